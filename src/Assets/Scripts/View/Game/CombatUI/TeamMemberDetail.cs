@@ -1,0 +1,104 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using Galletor.Hunter.Framework.MonoView;
+using Galletor.Hunter.Framework.Common;
+using Galletor.Hunter.Framework.Event;
+using Galletor.Hunter.Model.Sys;
+using Galletor.Hunter.Framework.Event.EventProtos;
+using Galletor.Hunter.Framework.Dialog.ViewStackItems;
+using Galletor.Hunter.Model.User;
+using Galletor.Hunter.Manager;
+using Galletor.Hunter.Controller.Sys;
+using Galletor.Hunter.Framework.Dialog;
+using Galletor.Hunter.Util;
+using LitJson;
+using Galletor.Hunter.Model.VO.CombatUI;
+using Galletor.Hunter.Model.CombatUI;
+using Galletor.Hunter.Framework.Sound;
+using Galletor.Hunter.Model.Role;
+using Galletor.Hunter.Model.VO.Common;
+using Galletor.Hunter.Util.Model;
+using Galletor.Hunter.Framework.Net;
+using Galletor.Hunter.Model.PvP;
+using Galletor.Hunter.Model.VO.PvP;
+using Galletor.Hunter.Controller.CombatUI;
+using Galletor.Hunter.Model.VO.PvE;
+using Galletor.Hunter.Model.PvEExercise;
+using Galletor.Hunter.Controller.Common;
+using Galletor.Hunter.Model.Guide;
+using Galletor.Hunter.View.PvE;
+using Galletor.Hunter.Controller.Guide;
+using Galletor.Hunter.Controller.User;
+using Galletor.Hunter.Controller.Role.Model;
+using Galletor.Hunter.Controller.Role;
+using Galletor.Hunter.Controller.Captcha;
+using Galletor.Hunter.View.Common;
+using Galletor.Hunter.Util.Resource;
+using Galletor.Hunter.Util.DataStat;
+using Galletor.Hunter.Util.DataStat.Story;
+using Galletor.Hunter.Model.VO.User;
+
+namespace Galletor.Hunter.View.CombatUI{
+    public class TeamMemberDetail : MonoBehaviour
+    {
+        public Text Name;
+        public Text Society;
+        public Text Level;
+        public Image HeadIcon;
+        public Button Kick;
+
+        private UserVO mInfo;
+
+        void Awake() {
+            string backUrl = ResourceManager.GetPath(false, true, "CombatUI/tichu");
+            transform.Find("KickBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(backUrl);
+        }
+
+        public void InitDetail(UserVO info, int LeaderId) {
+            mInfo = info;
+            Name.text = info.name;
+            if (int.Parse(info.uid) == LeaderId) {
+                Name.text += "(队长)";
+            }
+            Society.text = info.sociatyName == string.Empty ? "[暂无工会]" : "[" + info.sociatyName + "]";
+            Level.text = string.Format("Lv.{0}", info.lv);
+
+            string res = string.Empty;
+            switch (info.sex) {
+                case 1:
+                    res = "icon/man_74";
+                    break;
+                case 2:
+                    res = "icon/woman_74";
+                    break;
+                case 3:
+                    res = "icon/barbarian_74";
+                    break;
+                default:
+                    res = "icon/man_74";
+                    break;
+            }
+            HeadIcon.overrideSprite = Resources.Load(res, typeof(Sprite)) as Sprite;
+            if (LeaderId != int.Parse(UserModel.Instance.Uid)) {
+                Kick.interactable = false;
+                Kick.transform.FindChild("Image").GetComponent<Image>().color = Color.grey;
+            }
+            else {
+                if (info.uid == UserModel.Instance.Uid) Kick.gameObject.SetActive(false);
+                Kick.onClick.AddListener(KickBtn);
+            }
+        }
+
+        private void KickBtn() {
+            DialogSystem.Instance.ShowAffirmDialog("您确定要将[" + mInfo.name + "]踢出队伍吗？", "踢出队伍", () => {
+                var wwwForm = new WWWForm();
+                wwwForm.AddField("toId", mInfo.uid);
+                HTTP.JsonAct("?act=Team.kick", wwwForm, (ret) => {
+                    Destroy(this.gameObject);
+                }, true);
+            });
+        }
+    }
+
+}

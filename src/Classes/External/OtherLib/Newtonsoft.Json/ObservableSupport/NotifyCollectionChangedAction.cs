@@ -1,0 +1,11 @@
+namespace Newtonsoft.Json.ObservableSupport
+{
+  public enum NotifyCollectionChangedAction
+  {
+    Add,
+    Remove,
+    Replace,
+    Move,
+    Reset
+  }
+}

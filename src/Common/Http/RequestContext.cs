@@ -1,0 +1,8 @@
+namespace Galletor.Hunter.Framework.Net
+{
+	public class RequestContext
+	{
+		public HttpRequest Request { get; set; }
+		public GameResponse Response { get; set; }
+	}
+}

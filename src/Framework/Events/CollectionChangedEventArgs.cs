@@ -1,0 +1,8 @@
+namespace Galletor.Hunter.Combat.Events
+{
+    public enum CollectionChangeMethod
+    {
+        Add,
+        Remove
+    }
+}

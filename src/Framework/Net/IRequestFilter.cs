@@ -1,0 +1,9 @@
+namespace Galletor.Hunter.Framework.Net
+{
+    public interface IRequestFilter
+    {
+        int Priority { get; }
+
+        void Filter(RequestContext context);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Galletor.Hunter.Framework.Net
+{
+    public enum RequestFilterPriority
+    {
+        Lowest,
+        NetMock,
+        Loading,
+        Highest
+    }
+}

@@ -1,0 +1,10 @@
+namespace Galletor.Hunter.Framework.Resource
+{
+    public enum UpdateMode
+    {
+        //全量模式
+        FullClient,
+        //动态资源模式
+        Dynamic
+    }
+}

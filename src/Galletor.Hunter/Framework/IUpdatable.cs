@@ -1,0 +1,7 @@
+namespace Galletor.Hunter.Framework
+{
+    public interface IUpdatable
+    {
+        void Update();
+    }
+}

@@ -1,0 +1,66 @@
+using UnityEngine;
+using Galletor.Hunter.Model.VO.User;
+using UnityEngine.UI;
+using Galletor.Hunter.View.Dialog;
+using Galletor.Hunter.Framework.Common;
+using Galletor.Hunter.Framework.Language;
+using Galletor.Hunter.Manager;
+
+namespace Galletor.Hunter.View.Society
+{
+    public class ApplyDetail : MonoBehaviour
+    {
+        public Image HeadIcon;
+        public Text LevelText;
+        public Text NameText;
+        public Common.ImgStrView BattleISV;
+
+        public Button AgreeBtn;
+        public Button RejectBtn;
+
+        private UserVO UserInfo;
+        private SocietyDialog Dialog;
+
+        public void Init(UserVO Info, SocietyDialog parent)
+        {
+            UserInfo = Info;
+            Dialog = parent;
+            string ResPath;
+            var sex = (int)UserInfo.sex;
+            switch (sex)
+            {
+                case 1:
+                    ResPath = "icon/man_74";
+                    break;
+                case 2:
+                    ResPath = "icon/woman_74";
+                    break;
+                case 3:
+                    ResPath = "icon/barbarian_74";
+                    break;
+                default:
+                    ResPath = "icon/man_74";
+                    break;
+            }
+            HeadIcon.overrideSprite = Resources.Load("icon/" + ResPath, typeof(Sprite)) as Sprite;
+            LevelText.text = string.Format("Lv.{0}", UserInfo.lv);
+            NameText.text = UserInfo.name;
+            BattleISV.SetValue((int)UserInfo.MilitaryPower + "", Common.ImgStrView.PivotType.Left);
+
+            AgreeBtn.onClick.RemoveAllListeners();
+            AgreeBtn.onClick.AddListener(AgreeBtnCB);
+            RejectBtn.onClick.RemoveAllListeners();
+            RejectBtn.onClick.AddListener(RejectBtnCB);
+        }
+
+        private void AgreeBtnCB()
+        {
+            Dialog.ChildClickBtn(int.Parse(UserInfo.uid), gameObject, true);
+        }
+
+        private void RejectBtnCB()
+        {
+            Dialog.ChildClickBtn(int.Parse(UserInfo.uid), gameObject, false);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace PlistCS
+{
+  public enum plistType
+  {
+    Auto,
+    Binary,
+    Xml,
+  }
+}

@@ -1,0 +1,9 @@
+namespace Galletor.Hunter.Framework.Resource
+{
+    public enum ResourceStatus
+    {
+        Unchecked,
+        UpToDate,
+        Failed
+    }
+}

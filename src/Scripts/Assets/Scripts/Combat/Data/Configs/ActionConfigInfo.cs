@@ -1,0 +1,19 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Galletor.Hunter.Combat.Data;
+using Galletor.Hunter.Combat.Data.Configs.Parameters;
+
+namespace Galletor.Hunter.Combat.Data.Configs
+{
+    public class ActionConfigInfo
+    {
+        [JsonProperty("handler")]
+        public string HandlerId { get; set; }
+
+        [JsonProperty("id")]
+        public int Id { get; set; }
+
+        [JsonProperty("param")]
+        public JObject Parameter { get; set; }
+    }
+}
