@@ -1,0 +1,6 @@
+namespace Newtonsoft.Json.ObservableSupport
+{
+  public class NotifyCollectionChangedEventArgs : System.EventArgs
+  {
+  }
+}
