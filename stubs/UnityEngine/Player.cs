@@ -1,0 +1,185 @@
+// Stand-in of the Unity engine (UnityEngine): the player, the host's part of the engine. It makes the root object
+// with the given MonoBehaviour, runs frames on the one clock and reads typed commands, one a line:
+//   click PATH | type PATH TEXT | toggle PATH | frames N | wait SECONDS | dump [PATH] | quit
+// PATH: object names from a scene root (the root's own name first) joined with '/'.
+// dump prints the active hierarchy, one object a line, indented two spaces a level:
+//   name [Text "..."] [InputField "..."] [Toggle on|off] [Slider 0.5] [Button | Button (disabled)]
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public class Player
+    {
+        public static Player Current { get; private set; }
+        public GameObject Root { get; private set; }
+
+        public Player(Type rootBehaviour, string persistentDataPath = null)
+        {
+            Engine.Reset();
+            Current = this;
+            Application.SetPersistentDataPath(persistentDataPath);
+            Root = new GameObject(rootBehaviour.Name);
+            Root.AddComponent(rootBehaviour);
+            Frames(1);
+        }
+
+        public void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
+
+        public void Settle()
+        {
+            var clock = Stopwatch.StartNew();
+            while (true)
+            {
+                while (InFlight() && clock.ElapsedMilliseconds < 15000)
+                {
+                    foreach (var w in Engine.web.ToArray()) if (!w.isDone) w.Wait(15000 - (int)clock.ElapsedMilliseconds);
+                    Frames(1);
+                }
+                Frames(5);
+                if (!InFlight() || clock.ElapsedMilliseconds >= 15000) return;
+            }
+        }
+        static bool InFlight() { Engine.web.RemoveAll(w => w.isDone); return Engine.web.Any(w => !w.isDone); }
+
+        public string Command(string line)
+        {
+            string result;
+            try { result = Execute(line.Trim()); }
+            catch (Exception e) { result = "error: " + e.GetType().Name + ": " + e.Message; }
+            Settle();
+            return result;
+        }
+
+        public void Run(TextReader input, TextWriter output)
+        {
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                var l = line.Trim();
+                if (l.Length == 0) continue;
+                if (l == "quit") break;
+                var r = Command(l);
+                if (r.Length > 0) output.WriteLine(r.TrimEnd('\n'));
+                output.Flush();
+            }
+        }
+
+        string Execute(string line)
+        {
+            var sp = line.IndexOf(' ');
+            var cmd = sp < 0 ? line : line.Substring(0, sp);
+            var arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            switch (cmd)
+            {
+                case "frames": Frames(int.Parse(arg)); return "";
+                case "wait":
+                    var until = Time.unscaledTime + float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
+                    while (Time.unscaledTime < until - 1e-4f) Frames(1);
+                    return "";
+                case "dump":
+                    var sb = new StringBuilder();
+                    if (arg.Length > 0) { var g = Resolve(arg); if (g == null) return "error: not found: " + arg; Dump(g, 0, sb); }
+                    else foreach (var r in Engine.SceneObjects().Where(o => o.transform.parent == null)) Dump(r, 0, sb);
+                    return sb.ToString().TrimEnd('\n');
+                case "click": return Click(arg);
+                case "toggle":
+                {
+                    var g = Resolve(arg);
+                    if (g == null || !g.activeInHierarchy) return "error: " + (g == null ? "not found: " : "inactive: ") + arg;
+                    var t = (Toggle)g.FindComponent(typeof(Toggle));
+                    if (t == null) return "error: no Toggle at " + arg;
+                    t.isOn = !t.isOn;
+                    return "";
+                }
+                case "type":
+                {
+                    var g = null as GameObject;
+                    var text = "";
+                    // the path is the longest prefix of the argument that names an object
+                    var parts = arg.Split(' ');
+                    for (int i = parts.Length; i >= 1 && g == null; i--)
+                    {
+                        g = Resolve(string.Join(" ", parts.Take(i)));
+                        if (g != null) text = string.Join(" ", parts.Skip(i));
+                    }
+                    if (g == null || !g.activeInHierarchy) return "error: " + (g == null ? "not found: " : "inactive: ") + arg;
+                    var f = (InputField)g.FindComponent(typeof(InputField));
+                    if (f == null) return "error: no InputField at " + arg;
+                    f.text = text;
+                    f.onEndEdit.Invoke(f.text);
+                    return "";
+                }
+                default: return "error: unknown command: " + cmd;
+            }
+        }
+
+        string Click(string path)
+        {
+            var g = Resolve(path);
+            if (g == null) return "error: not found: " + path;
+            if (!g.activeInHierarchy) return "error: inactive: " + path;
+            var b = (Selectable)g.FindComponent(typeof(Selectable));
+            if (b != null && !b.IsInteractable()) return "error: not interactable: " + path;
+            var data = new PointerEventData(EventSystem.current) { pointerPress = g, clickCount = 1 };
+            bool any = Dispatch<IPointerDownHandler>(g, h => h.OnPointerDown(data));
+            any |= Dispatch<IPointerUpHandler>(g, h => h.OnPointerUp(data));
+            any |= Dispatch<IPointerClickHandler>(g, h => h.OnPointerClick(data));
+            return any ? "" : "error: nothing to click at " + path;
+        }
+        // as EventSystems' ExecuteHierarchy: the nearest object up the parents that handles the event gets it
+        static bool Dispatch<T>(GameObject g, Action<T> call) where T : class
+        {
+            for (var t = g.transform; t != null; t = t.parent)
+            {
+                var hs = t.gameObject.components.Where(c => c is T && !c.destroyed && (!(c is Behaviour bh) || bh.isActiveAndEnabled)).ToArray();
+                if (hs.Length == 0) continue;
+                foreach (var h in hs) call(h as T);
+                return true;
+            }
+            return false;
+        }
+
+        static GameObject Resolve(string path)
+        {
+            path = path.Trim('/');
+            var first = path.Split('/')[0];
+            var rest = path.Substring(first.Length).TrimStart('/');
+            GameObject inactive = null;
+            foreach (var r in Engine.SceneObjects().Where(o => o.name == first).OrderBy(o => o.transform.parent == null ? 0 : 1))
+            {
+                var t = rest.Length == 0 ? r.transform : r.transform.FindPlain(rest);
+                if (t == null) continue;
+                if (t.gameObject.activeInHierarchy) return t.gameObject;
+                inactive = inactive ?? t.gameObject;
+            }
+            return inactive;
+        }
+
+        static void Dump(GameObject g, int depth, StringBuilder sb)
+        {
+            if (!g.activeInHierarchy) return;
+            sb.Append(' ', depth * 2).Append(g.name);
+            foreach (var c in g.components)
+            {
+                switch (c)
+                {
+                    case Text t: sb.Append(" Text \"").Append(Esc(t.text)).Append('"'); break;
+                    case InputField f: sb.Append(" InputField \"").Append(Esc(f.text)).Append('"'); break;
+                    case Toggle t: sb.Append(" Toggle ").Append(t.isOn ? "on" : "off"); break;
+                    case Slider s: sb.Append(" Slider ").Append(s.value.ToString(System.Globalization.CultureInfo.InvariantCulture)); break;
+                    case Button b: sb.Append(b.IsInteractable() ? " Button" : " Button (disabled)"); break;
+                }
+            }
+            sb.Append('\n');
+            foreach (var ch in g.transform.children.ToArray()) Dump(ch.gameObject, depth + 1, sb);
+        }
+        static string Esc(string s) { return (s ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\""); }
+    }
+}
