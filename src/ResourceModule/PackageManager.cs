@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Galletor.Hunter.Framework.Asset;
 using Galletor.Hunter.Framework.Common;
 
 namespace Galletor.Hunter.Framework.Resource

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Galletor.Hunter.Framework.Common;
-using Galletor.Hunter.Framework.Protocol;
 
 namespace Galletor.Hunter.Framework.Resource
 {

@@ -8,7 +8,6 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.View.Dialog;
 using Galletor.Hunter.Framework.Language;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Model.Adventure;
 using Galletor.Hunter.View.Common;
 using Galletor.Hunter.Framework.Lisenter;

@@ -5,6 +5,8 @@ namespace Galletor.Hunter.Framework.Resource
         //全量模式
         FullClient,
         //动态资源模式
-        Dynamic
+        Dynamic,
+        //本地优先模式
+        LocalFirstMode
     }
 }

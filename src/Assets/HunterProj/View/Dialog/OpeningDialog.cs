@@ -1,7 +1,6 @@
 using UnityEngine.UI;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Framework.Language;
 using DG.Tweening;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework;
-using Galletor.Hunter.Framework.MonoView;
 using UnityEngine.UI;
 using Galletor.Hunter.Util;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Dialog;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Common;
 using UnityEngine.UI;

@@ -6,7 +6,6 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Model.Mission;
 using Galletor.Hunter.Model.Avatar;
 using Galletor.Hunter.Model;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Framework.Event;
 using Galletor.Hunter.Framework.Timer;
 using Galletor.Hunter.Manager;

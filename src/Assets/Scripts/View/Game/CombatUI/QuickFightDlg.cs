@@ -22,7 +22,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Galletor.Hunter.Controller.CombatUI;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Manager;
 using System;
 using Galletor.Hunter.Model.VO.User;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Event;
 using Galletor.Hunter.Model.Sys;

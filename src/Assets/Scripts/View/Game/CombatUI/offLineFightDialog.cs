@@ -7,7 +7,6 @@ using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Language;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Framework.Tween;
 using Galletor.Hunter.Manager;

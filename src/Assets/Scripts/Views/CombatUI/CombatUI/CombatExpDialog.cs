@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Common;
 using UnityEngine;

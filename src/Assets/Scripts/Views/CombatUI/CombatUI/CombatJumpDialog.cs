@@ -1,5 +1,4 @@
 using System;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Common;
 using UnityEngine;

@@ -6,7 +6,6 @@ using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Debugging;
 using Galletor.Hunter.Framework.Dialog;
-using Galletor.Hunter.Framework.MonoView;
 using Galletor.Hunter.Framework.Timer;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Model;

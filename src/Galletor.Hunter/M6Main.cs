@@ -1,0 +1,122 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Galletor.Hunter.Framework.Config;
+
+namespace Galletor.Hunter
+{
+    /// <summary>
+    /// 第一个场景上的主脚本：协程宿主、输入锁、界面层；启动时依次
+    /// 加载语言文本、读系统设置、注册请求过滤器与状态处理，再打开第一个界面（选服与登录）。
+    /// 各步见 M6Main.*.cs
+    /// </summary>
+    public partial class M6Main : MonoBehaviour
+    {
+        /// <summary>
+        /// 设计分辨率
+        /// </summary>
+        public const float DesignWidth = 960f;
+        public const float DesignHeight = 640f;
+
+        private int mInputLocks;
+
+        public static M6Main Instance { get; private set; }
+
+        /// <summary>
+        /// 界面缩放（屏幕对设计分辨率）
+        /// </summary>
+        public float ScaleFactor
+        {
+            get { return Mathf.Min(Screen.width / DesignWidth, Screen.height / DesignHeight); }
+        }
+
+        /// <summary>
+        /// 界面根（Canvas），其下为各层
+        /// </summary>
+        public Transform Canvas { get; private set; }
+
+        protected void Awake()
+        {
+            Instance = this;
+            DontDestroyOnLoad(gameObject);
+            createLayers();
+            LoadLanguage();
+            InitSettings();
+            RegisterFilters();
+        }
+
+        protected void Start()
+        {
+            OpenFirstScreen();
+        }
+
+        /// <summary>
+        /// 延迟 seconds 秒执行
+        /// </summary>
+        public Coroutine DelayExecute(float seconds, Action action)
+        {
+            return StartCoroutine(delayExecute(seconds, action));
+        }
+
+        /// <summary>
+        /// 下一帧执行
+        /// </summary>
+        public Coroutine ExecuteAtNextFrame(Action action)
+        {
+            return StartCoroutine(delayExecute(-1, action));
+        }
+
+        /// <summary>
+        /// 锁定输入（可嵌套，解锁同样次数后恢复）
+        /// </summary>
+        public void LockInput()
+        {
+            mInputLocks++;
+            EventSystem.current.enabled = false;
+        }
+
+        public void UnlockInput()
+        {
+            if (mInputLocks > 0 && --mInputLocks == 0)
+            {
+                EventSystem.current.enabled = true;
+            }
+        }
+
+        private IEnumerator delayExecute(float seconds, Action action)
+        {
+            if (seconds < 0)
+            {
+                yield return null;
+            }
+            else
+            {
+                yield return new WaitForSeconds(seconds);
+            }
+            action();
+        }
+
+        /// <summary>
+        /// Canvas 下的界面层，自下而上，层名即标签
+        /// </summary>
+        private void createLayers()
+        {
+            GameObject canvas = new GameObject("Canvas");
+            canvas.AddComponent<Canvas>();
+            canvas.transform.SetParent(transform);
+            Canvas = canvas.transform;
+            foreach (string name in LayerTagNames.All)
+            {
+                GameObject layer = new GameObject(name);
+                layer.tag = name;
+                layer.transform.SetParent(Canvas);
+            }
+        }
+
+        partial void LoadLanguage();
+        partial void InitSettings();
+        partial void RegisterFilters();
+        partial void OpenFirstScreen();
+    }
+}
