@@ -75,7 +75,7 @@ namespace Galletor.Hunter.Model.Upgrade
         bool _isProgress = false;
         Galletor.Hunter.Model.Upgrade.VO.LocalVersionVO _localVersionVO;
 
-        public void check(bool isProgress)
+        public void check(bool isProgress = false)
         {
             if(!isChecking)
             {

@@ -292,7 +292,7 @@ namespace Galletor.Hunter.Platform{
                 WWWForm form = new WWWForm();
                 form.AddField("orderId", info);
 			    instance.PayPlat(form, null);
-                SppModel.Instance.TenCentPayBanlance(form);
+                SppModel.Instance.TenCentPayBanlance(form, null);
                 MLogger.LogError("MpassportController, PaySuccess, TenCentPayBanlance ok");
             }
 		}

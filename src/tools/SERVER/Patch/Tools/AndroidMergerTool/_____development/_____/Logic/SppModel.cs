@@ -10,6 +10,7 @@ using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Platform;
 using Galletor.Hunter.Util;
+using Log = Galletor.Framework.Log;
 
 namespace Galletor.Hunter.Model.Spp
 {

@@ -1,0 +1,13 @@
+namespace Galletor.Hunter.Model.Login
+{
+    /// <summary>
+    /// 随机名字表（StaticData name）的一行
+    /// </summary>
+    public class NameVO
+    {
+        public int sid;
+        public string surname;
+        public string male;
+        public string female;
+    }
+}
