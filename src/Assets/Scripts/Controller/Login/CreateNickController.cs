@@ -6,6 +6,7 @@ using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Model.Login;
 using Galletor.Hunter.Model.User;
+using Galletor.Hunter.Model.VO.User;
 using Galletor.Hunter.Platform;
 using Galletor.Hunter.Platform.VO;
 using Galletor.Hunter.View.Login;
@@ -43,17 +44,16 @@ namespace Galletor.Hunter.Controller.Login
         }
 
         /// <summary>
-        /// 随机名字：姓 + 男/女名
+        /// 随机名字：同性别的名 + 任意的姓
         /// </summary>
         public string GetRandomName(int sex)
         {
-            if (mNames.Length == 0)
+            NameVO[] firsts = System.Array.FindAll(mNames, n => n.sex == (sex == 1 ? 1 : 0));
+            if (firsts.Length == 0)
             {
                 return string.Empty;
             }
-            NameVO first = mNames[Random.Range(0, mNames.Length)];
-            NameVO second = mNames[Random.Range(0, mNames.Length)];
-            return first.surname + (sex == 1 ? second.female : second.male);
+            return firsts[Random.Range(0, firsts.Length)].first + mNames[Random.Range(0, mNames.Length)].last;
         }
 
         protected override void OnBind(CreateNickView view)
@@ -80,6 +80,7 @@ namespace Galletor.Hunter.Controller.Login
             form.AddField("sex", mSex);
             HTTP.JsonAct("?act=User.createNick", form, ret =>
             {
+                Singleton<UserModel>.Instance.SetUserVO(ret.data["user"].GetType<UserVO>());
                 MpassportController.Instance().SetGameStatus(GameStatusMode.CreateRoleSuccess, name, Singleton<UserModel>.Instance.Uid);
                 Close();
                 LoginController.Instance.StartGame();

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Controller.Application;
 using Galletor.Hunter.Framework.Common;
-using Galletor.Hunter.Framework.Config;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
@@ -12,6 +11,7 @@ using Galletor.Hunter.Model.Spp;
 using Galletor.Hunter.Model.Systemsetting;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Model.VO;
+using Galletor.Hunter.Model.VO.User;
 using Galletor.Hunter.Controller.Spp;
 using Galletor.Hunter.Platform;
 using Galletor.Hunter.View.Login;
@@ -202,21 +202,26 @@ namespace Galletor.Hunter.Controller.Login
         #region 进入游戏
 
         /// <summary>
-        /// 进入选择的游戏服务器，取玩家信息
+        /// 进入选择的游戏服务器，取玩家信息；新玩家先创建角色
         /// </summary>
         private void enterServer(SppServerItem server)
         {
             SystemSettingModel.Instance.lastServer = server.serverId;
             if (!string.IsNullOrEmpty(server.serverUrl))
             {
-                Config.HTTPROOT = server.serverUrl;
+                Framework.Config.Config.HTTPROOT = server.serverUrl;
+            }
+            if (!string.IsNullOrEmpty(server.chatServer))
+            {
+                Framework.Config.Config.CHATHOST = server.chatServer;
+                Framework.Config.Config.CHATPORT = server.chatPort;
             }
 
             WWWForm form = new WWWForm();
             LoginModel.Instance.Puinfo.addToForm(form);
-            form.AddField("serverId", server.serverId);
-            HTTP.JsonAct("?act=User.login", form, ret =>
+            HTTP.JsonAct(UrlConfig.SHOW_USER_INFO, form, ret =>
             {
+                Singleton<UserModel>.Instance.SetUserVO(ret.data["user"].GetType<UserVO>());
                 View.ShowRemoveEffect(null, () =>
                 {
                     Close();

@@ -5,9 +5,8 @@ namespace Galletor.Hunter.Model.Login
     /// </summary>
     public class NameVO
     {
-        public int sid;
-        public string surname;
-        public string male;
-        public string female;
+        public int sex;
+        public string first;
+        public string last;
     }
 }
