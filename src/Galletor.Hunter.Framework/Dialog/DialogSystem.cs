@@ -60,6 +60,7 @@ namespace Galletor.Hunter.Framework.Dialog
             }
             if (layer != null)
             {
+                dialog.name = dialog.name.Replace("(Clone)", string.Empty);
                 dialog.CachedTransform.SetParent(layer.transform);
                 dialog.CachedTransform.localPosition = Vector3.zero;
                 dialog.CachedTransform.localScale = Vector3.one;
