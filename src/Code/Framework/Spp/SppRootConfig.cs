@@ -9,6 +9,8 @@ namespace Galletor.Hunter.Platform
         {
             get
             {
+                string local = System.Environment.GetEnvironmentVariable("HUNTER_SPP_ROOT"); // the stand-in servers on this machine (stubs/GameServer)
+                if (!string.IsNullOrEmpty(local)) { return local; }
                 if (SPPROOT != null)
                 {
                     return SPPROOT;

@@ -1,0 +1,535 @@
+// Stand-in of the game's servers (account/server-list service, game server, chat server), on 127.0.0.1 only.
+// HTTP: "?act=Name.method" with the client's form fields; the account service answers {code,msg,data} (SppResponse),
+// the game server {code,msg,ct,data} (GameResponse). One player's state and the config tables come from gamedata.json
+// beside the program; each act is answered by a generic handler that the data file's "acts" section drives.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class StandInServer
+    {
+        private readonly string mDataPath;
+        private readonly object mLock = new object();
+        private HttpListener mListener;
+        private ChatServer mChat;
+        private JObject mData;
+        private bool mLoggedIn;
+        private int mNextOrder = 1;
+        private readonly HashSet<string> mPaidOrders = new HashSet<string>();
+
+        /// <summary>Where requests are logged (null: silent).</summary>
+        public TextWriter Log;
+
+        public StandInServer(string dataPath = null)
+        {
+            mDataPath = dataPath ?? Path.Combine(AppContext.BaseDirectory, "gamedata.json");
+            if (!File.Exists(mDataPath))
+            {
+                mDataPath = Path.Combine(Path.GetDirectoryName(typeof(StandInServer).Assembly.Location), "gamedata.json");
+            }
+        }
+
+        public int HttpPort { get; private set; }
+        public int ChatPort { get { return mChat == null ? 0 : mChat.Port; } }
+        /// <summary>Root of both the account service and the game server ("http://127.0.0.1:PORT/").</summary>
+        public string BaseUrl { get { return "http://127.0.0.1:" + HttpPort + "/"; } }
+        /// <summary>The player's state (user, equip, bag ...) as the acts change it.</summary>
+        public JObject Player { get { return (JObject)mData["player"]; } }
+        public JObject Data { get { return mData; } }
+        public ChatServer Chat { get { return mChat; } }
+
+        /// <summary>Starts the HTTP server on 127.0.0.1:port and the chat server on 127.0.0.1:chatPort (0: a free port). Returns BaseUrl.</summary>
+        public string Start(int port = 0, int chatPort = 0)
+        {
+            mData = JObject.Parse(File.ReadAllText(mDataPath));
+            mLoggedIn = false;
+            for (int attempt = 0; ; attempt++)
+            {
+                int p = port != 0 ? port : FreePort();
+                var listener = new HttpListener();
+                listener.Prefixes.Add("http://127.0.0.1:" + p + "/");
+                try { listener.Start(); }
+                catch (HttpListenerException) when (port == 0 && attempt < 5) { listener.Close(); continue; }
+                mListener = listener;
+                HttpPort = p;
+                break;
+            }
+            mChat = new ChatServer((int)(mData["chat"]?["history"] ?? 20));
+            mChat.Start(chatPort);
+            Task.Run(AcceptLoop);
+            return BaseUrl;
+        }
+
+        public void Stop()
+        {
+            var listener = mListener;
+            mListener = null;
+            if (listener != null) { try { listener.Stop(); listener.Close(); } catch (ObjectDisposedException) { } }
+            if (mChat != null) { mChat.Stop(); }
+        }
+
+        /// <summary>Payment always answers unpaid; only a test's own call marks an order paid.</summary>
+        public void SetOrderPaid(string orderId)
+        {
+            lock (mLock) { mPaidOrders.Add(orderId); }
+        }
+
+        private static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int p = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return p;
+        }
+
+        private async Task AcceptLoop()
+        {
+            while (mListener != null)
+            {
+                HttpListenerContext ctx;
+                try { ctx = await mListener.GetContextAsync(); }
+                catch (Exception) { return; }
+                _ = Task.Run(() => Serve(ctx));
+            }
+        }
+
+        private void Serve(HttpListenerContext ctx)
+        {
+            try
+            {
+                var form = ReadForm(ctx.Request);
+                string act;
+                JObject answer;
+                if (!form.TryGetValue("act", out act))
+                {
+                    ctx.Response.StatusCode = 404;
+                    answer = new JObject { ["code"] = 1, ["msg"] = "no act: " + ctx.Request.Url.AbsolutePath };
+                }
+                else
+                {
+                    answer = Handle(act, form);
+                }
+                string text = answer.ToString(Formatting.None);
+                if (Log != null) { Log.WriteLine(act + " " + JsonConvert.SerializeObject(form) + " -> " + (text.Length > 300 ? text.Substring(0, 300) + "..." : text)); }
+                byte[] bytes = Encoding.UTF8.GetBytes(text);
+                ctx.Response.ContentType = "application/json; charset=utf-8";
+                ctx.Response.ContentLength64 = bytes.Length;
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.Close();
+            }
+            catch (Exception e)
+            {
+                if (Log != null) { Log.WriteLine("error: " + e); }
+                try { ctx.Response.StatusCode = 500; ctx.Response.Close(); } catch (Exception) { }
+            }
+        }
+
+        /// <summary>The query string and the posted fields (urlencoded or multipart, as a WWWForm sends them).</summary>
+        private static Dictionary<string, string> ReadForm(HttpListenerRequest req)
+        {
+            var form = new Dictionary<string, string>();
+            ParseUrlEncoded(req.Url.Query.TrimStart('?'), form);
+            if (!req.HasEntityBody) { return form; }
+            string body;
+            using (var reader = new StreamReader(req.InputStream, Encoding.UTF8)) { body = reader.ReadToEnd(); }
+            string type = req.ContentType ?? string.Empty;
+            int b = type.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
+            if (type.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase) && b >= 0)
+            {
+                string boundary = "--" + type.Substring(b + 9).Trim('"', ' ');
+                foreach (string part in body.Split(new[] { boundary }, StringSplitOptions.None))
+                {
+                    int headEnd = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                    int n = part.IndexOf("name=\"", StringComparison.Ordinal);
+                    if (headEnd < 0 || n < 0 || n > headEnd) { continue; }
+                    string name = part.Substring(n + 6, part.IndexOf('"', n + 6) - n - 6);
+                    string value = part.Substring(headEnd + 4);
+                    if (value.EndsWith("\r\n")) { value = value.Substring(0, value.Length - 2); }
+                    form[name] = value;
+                }
+            }
+            else
+            {
+                ParseUrlEncoded(body, form);
+            }
+            return form;
+        }
+
+        private static void ParseUrlEncoded(string text, Dictionary<string, string> form)
+        {
+            foreach (string pair in text.Split('&'))
+            {
+                if (pair.Length == 0) { continue; }
+                int eq = pair.IndexOf('=');
+                string key = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
+                form[key] = eq < 0 ? string.Empty : WebUtility.UrlDecode(pair.Substring(eq + 1));
+            }
+        }
+
+        // ------------------------------------------------------------------ acts
+
+        /// <summary>Answers one act with the given form fields (also callable without HTTP).</summary>
+        public JObject Handle(string act, IDictionary<string, string> form)
+        {
+            lock (mLock)
+            {
+                var spec = mData["acts"]?[act] as JObject;
+                bool spp = spec != null && (bool?)spec["spp"] == true;
+                var answer = new JObject { ["code"] = 0, ["msg"] = string.Empty };
+                if (!spp) { answer["ct"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+                var ctx = new Ctx { Form = form, Answer = answer, Act = act };
+                try
+                {
+                    if (!spp && mData["acts"]?[act]?["open"] == null && !mLoggedIn && !act.StartsWith("StaticData.") && !act.StartsWith("Index."))
+                    {
+                        throw new Refusal((int)mData["codes"]["sessionExpired"], "session expired");
+                    }
+                    if (spec == null)
+                    {
+                        // An act the data file doesn't describe: the part of the state named after the controller, if any.
+                        string family = act.Split('.')[0];
+                        answer["data"] = Player[family]?.DeepClone() ?? new JObject();
+                        return answer;
+                    }
+                    foreach (JObject op in (spec["do"] as JArray ?? new JArray()))
+                    {
+                        Do(op, ctx);
+                    }
+                    if (spec["data"] != null) { answer["data"] = Render(spec["data"], ctx); }
+                    else if (answer["data"] == null) { answer["data"] = new JObject(); }
+                    if (spec["msg"] != null) { answer["msg"] = Render(spec["msg"], ctx); }
+                }
+                catch (Refusal r)
+                {
+                    answer["code"] = r.Code;
+                    answer["msg"] = r.Message;
+                    answer["data"] = new JObject();
+                }
+                return answer;
+            }
+        }
+
+        private class Ctx
+        {
+            public string Act;
+            public IDictionary<string, string> Form;
+            public JObject Answer;
+            public Dictionary<string, JToken> Vars = new Dictionary<string, JToken>();
+        }
+
+        private class Refusal : Exception
+        {
+            public readonly int Code;
+            public Refusal(int code, string msg) : base(msg) { Code = code; }
+        }
+
+        /// <summary>One step of an act: reads and writes the state; a Refusal answers an error.</summary>
+        private void Do(JObject op, Ctx ctx)
+        {
+            var prop = op.Properties().First();
+            JToken arg = prop.Value;
+            switch (prop.Name)
+            {
+                case "need": // form fields that must be present and not empty
+                    foreach (string f in arg)
+                    {
+                        string v;
+                        if (!ctx.Form.TryGetValue(f, out v) || string.IsNullOrEmpty(v)) { throw new Refusal(1, "missing " + f); }
+                    }
+                    break;
+                case "set": // {"path": value, ...}
+                    foreach (var p in ((JObject)arg).Properties()) { SetPath(p.Name, Render(p.Value, ctx)); }
+                    break;
+                case "let": // {"name": value, ...}: values the answer refers to as "%name"
+                    foreach (var p in ((JObject)arg).Properties()) { ctx.Vars[p.Name] = Render(p.Value, ctx); }
+                    break;
+                case "add": // {"path": number, ...}: a number may not go below zero
+                    foreach (var p in ((JObject)arg).Properties()) { Add(p.Name, Num(Render(p.Value, ctx))); }
+                    break;
+                case "give": // {"item": id, "num": n}: into the bag
+                    ctx.Vars["given"] = GiveItem((int)Num(Render(arg["item"], ctx)), (int)Num(Render(arg["num"] ?? 1, ctx)));
+                    break;
+                case "take": // {"uid": userItemId, "num": n, "sell": true}: out of the bag
+                    TakeItem((int)Num(Render(arg["uid"], ctx)), arg["num"] == null ? (int?)null : (int)Num(Render(arg["num"], ctx)), (bool?)arg["sell"] == true, ctx);
+                    break;
+                case "buy": // {"table","key","id","count","price","pay","item","per"}: pay price*count, the items into the bag
+                    Buy((JObject)arg, ctx);
+                    break;
+                case "push": // {"path": p, "v": value, "max": n}
+                    {
+                        var list = GetPath(Render(arg["path"], ctx).ToString()) as JArray;
+                        list.Add(Render(arg["v"], ctx));
+                        while (arg["max"] != null && list.Count > (int)arg["max"]) { list.RemoveAt(0); }
+                    }
+                    break;
+                case "pull": // {"path": p, "key": k, "id": v}: removes the entries whose k equals v
+                    {
+                        var list = GetPath(arg["path"].ToString()) as JArray;
+                        string id = Render(arg["id"], ctx).ToString();
+                        foreach (var e in list.Where(e => (string)e[arg["key"].ToString()] == id).ToList()) { e.Remove(); }
+                    }
+                    break;
+                case "find": // {"as": var, "path": list, "key": k, "id": v}: the entry, or a refusal
+                    {
+                        var list = GetPath(Render(arg["path"], ctx).ToString()) as JArray;
+                        string id = Render(arg["id"], ctx).ToString();
+                        var found = list?.FirstOrDefault(e => (string)e[arg["key"].ToString()] == id);
+                        if (found == null) { throw new Refusal(1, "not found: " + id); }
+                        ctx.Vars[arg["as"].ToString()] = found;
+                    }
+                    break;
+                case "login": // the account service: a new account is created with its password; a known one must match
+                    Login(ctx);
+                    break;
+                case "logout":
+                    mLoggedIn = false;
+                    break;
+                case "order": // Pay.createOrder: an order, unpaid
+                    ctx.Vars["orderId"] = "LOCAL" + (mNextOrder++).ToString("D6");
+                    break;
+                case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 0 (waiting)
+                    ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 0;
+                    break;
+                case "conf": // StaticData.getConf: {"dtype": table}
+                    {
+                        string key = Render(arg, ctx).ToString();
+                        var table = mData["conf"][key];
+                        if (table == null) { throw new Refusal(1, "no table " + key); }
+                        ctx.Answer["data"] = new JObject { [key] = table.DeepClone() };
+                    }
+                    break;
+                case "versions": // StaticData.getChangedData: each table's version
+                    {
+                        var versions = new JObject();
+                        foreach (var p in ((JObject)mData["conf"]).Properties()) { versions[p.Name] = (string)mData["confVersion"] ?? "1"; }
+                        ctx.Answer["data"] = versions;
+                    }
+                    break;
+                case "fight": // the combat log of the data file, by name
+                    ctx.Vars["fight"] = mData["fights"][Render(arg, ctx).ToString()]?.DeepClone() ?? mData["fights"]["default"].DeepClone();
+                    break;
+                case "chat": // {"channel": name, "type": n, "content": text}: a system message to a chat channel
+                    if (mChat != null) { mChat.Broadcast(Render(arg["channel"], ctx).ToString(), (int)Num(Render(arg["type"], ctx)), Render(arg["content"], ctx).ToString()); }
+                    break;
+                default:
+                    throw new InvalidOperationException("unknown op " + prop.Name + " in " + ctx.Act);
+            }
+        }
+
+        private void Login(Ctx ctx)
+        {
+            string name = ctx.Form.TryGetValue("pname", out var n) ? n : null;
+            string pwd = ctx.Form.TryGetValue("password", out var p) ? p : null;
+            string puid = ctx.Form.TryGetValue("puid", out var u) ? u : null;
+            var accounts = (JObject)mData["accounts"];
+            JObject account = null;
+            if (!string.IsNullOrEmpty(puid))
+            {
+                account = accounts.Properties().Select(x => (JObject)x.Value).FirstOrDefault(a => (string)a["puid"] == puid);
+                if (account == null) { throw new Refusal(1, "unknown puid " + puid); }
+                name = account.Parent is JProperty jp ? jp.Name : name;
+            }
+            else if (ctx.Form.TryGetValue("platUid", out var plat) && !string.IsNullOrEmpty(plat))
+            {
+                name = plat;
+                account = accounts[name] as JObject ?? (JObject)(accounts[name] = new JObject { ["password"] = string.Empty, ["puid"] = (10000 + accounts.Count + 1).ToString() });
+            }
+            else
+            {
+                if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pwd)) { throw new Refusal(1, "account and password required"); }
+                account = accounts[name] as JObject;
+                if (account == null)
+                {
+                    account = new JObject { ["password"] = pwd, ["puid"] = (10000 + accounts.Count + 1).ToString() };
+                    accounts[name] = account;
+                }
+                else if ((string)account["password"] != pwd)
+                {
+                    throw new Refusal(2, "wrong password");
+                }
+            }
+            if (ctx.Form.TryGetValue("ServerId", out var sid)) { mData["lastLoginServerId"] = int.Parse(sid); }
+            mLoggedIn = true;
+            ctx.Vars["account"] = name;
+            ctx.Vars["puid"] = (string)account["puid"];
+            ctx.Vars["sign"] = "local-" + account["puid"];
+        }
+
+        private JObject GiveItem(int itemId, int num)
+        {
+            var bag = (JArray)Player["bag"]["bagInfo"];
+            var same = bag.FirstOrDefault(e => (int)e["itemId"] == itemId && !IsEquipment(itemId)) as JObject;
+            if (same != null)
+            {
+                same["num"] = (int)same["num"] + num;
+                return same;
+            }
+            int uid = (int)Player["nextUserItemId"];
+            Player["nextUserItemId"] = uid + 1;
+            var entry = new JObject { ["userItemId"] = uid, ["itemId"] = itemId, ["level"] = 0, ["num"] = num, ["et"] = 0, ["gem"] = new JArray(), ["reforge"] = 0 };
+            bag.Add(entry);
+            return entry;
+        }
+
+        private bool IsEquipment(int itemId)
+        {
+            var item = Row("item", "sid", itemId.ToString());
+            return item != null && (int)item["type"] >= 1 && (int)item["type"] <= 10;
+        }
+
+        private void TakeItem(int userItemId, int? num, bool sell, Ctx ctx)
+        {
+            var bag = (JArray)Player["bag"]["bagInfo"];
+            var entry = bag.FirstOrDefault(e => (int)e["userItemId"] == userItemId);
+            if (entry == null) { throw new Refusal(1, "no item " + userItemId); }
+            int have = (int)entry["num"];
+            int n = num ?? have;
+            if (n > have) { throw new Refusal(1, "not enough items"); }
+            if (n == have) { entry.Remove(); } else { entry["num"] = have - n; }
+            ctx.Vars["taken"] = entry;
+            if (sell)
+            {
+                var item = Row("item", "sid", entry["itemId"].ToString());
+                Add("user.gold", n * Num(item?["sale_price"] ?? 0));
+            }
+        }
+
+        private void Buy(JObject arg, Ctx ctx)
+        {
+            string table = arg["table"].ToString();
+            var row = Row(table, arg["key"].ToString(), Render(arg["id"], ctx).ToString());
+            if (row == null) { throw new Refusal(1, "no such goods"); }
+            int count = arg["count"] == null ? 1 : Math.Max(1, (int)Num(Render(arg["count"], ctx)));
+            double price = Num(row[arg["price"].ToString()]);
+            Add(Render(arg["pay"], ctx).ToString(), -price * count);
+            ctx.Vars["row"] = row;
+            if (arg["item"] != null)
+            {
+                int per = arg["per"] == null ? 1 : Math.Max(1, (int)Num(row[arg["per"].ToString()]));
+                ctx.Vars["given"] = GiveItem((int)Num(row[arg["item"].ToString()]), per * count);
+            }
+        }
+
+        private JObject Row(string table, string key, string id)
+        {
+            return (mData["conf"][table] as JArray)?.FirstOrDefault(r => (string)r[key] == id) as JObject;
+        }
+
+        private void Add(string path, double by)
+        {
+            double now = Num(GetPath(path)) + by;
+            if (now < 0) { throw new Refusal(3, "not enough " + path.Split('.').Last()); }
+            SetPath(path, now == Math.Floor(now) && Math.Abs(now) < long.MaxValue ? (JToken)(long)now : now);
+        }
+
+        private static double Num(JToken t)
+        {
+            if (t == null || t.Type == JTokenType.Null) { return 0; }
+            if (t.Type == JTokenType.Integer || t.Type == JTokenType.Float) { return (double)t; }
+            double d;
+            return double.TryParse(t.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0;
+        }
+
+        /// <summary>"player.user.gold" or "user.gold" (the player's state), "conf.item", "accounts" ...</summary>
+        private JToken GetPath(string path)
+        {
+            JToken t = Player.SelectToken(path);
+            return t ?? mData.SelectToken(path);
+        }
+
+        private void SetPath(string path, JToken value)
+        {
+            JToken root = Player.SelectToken(path.Split('.')[0]) != null ? Player : mData;
+            string[] parts = path.Split('.');
+            for (int i = 0; i < parts.Length - 1; i++)
+            {
+                root = root[parts[i]] ?? (root[parts[i]] = new JObject());
+            }
+            root[parts[parts.Length - 1]] = value;
+        }
+
+        /// <summary>
+        /// A template of the data file: "$path" a copy of the state at path, "@field" a form field ("@field:int" a number),
+        /// "%var" a value of this act, "#now" the time, "#http"/"#chatHost"/"#chatPort" where this server listens; others as they are.
+        /// </summary>
+        private JToken Render(JToken t, Ctx ctx)
+        {
+            switch (t.Type)
+            {
+                case JTokenType.Object:
+                    {
+                        var o = new JObject();
+                        foreach (var p in ((JObject)t).Properties()) { o[p.Name] = Render(p.Value, ctx); }
+                        return o;
+                    }
+                case JTokenType.Array:
+                    return new JArray(((JArray)t).Select(e => Render(e, ctx)));
+                case JTokenType.String:
+                    return RenderString((string)t, ctx);
+                default:
+                    return t.DeepClone();
+            }
+        }
+
+        /// <summary>The "#http", "#chatHost", "#chatPort" of state (e.g. the server list) as this server listens.</summary>
+        private JToken Where(JToken t)
+        {
+            if (t.Type == JTokenType.String && ((string)t).StartsWith("#")) { return RenderString((string)t, null); }
+            foreach (var v in t.SelectTokens("..*").OfType<JValue>().Where(x => x.Type == JTokenType.String && ((string)x).StartsWith("#")).ToList())
+            {
+                v.Replace(RenderString((string)v, null));
+            }
+            return t;
+        }
+
+        private JToken RenderString(string s, Ctx ctx)
+        {
+            if (s.Length < 2) { return s; }
+            string type = null;
+            int colon = s.LastIndexOf(':');
+            if ("$@%".IndexOf(s[0]) >= 0 && colon > 0) { type = s.Substring(colon + 1); s = s.Substring(0, colon); }
+            JToken v;
+            switch (s[0])
+            {
+                case '$': v = Where(GetPath(s.Substring(1))?.DeepClone() ?? JValue.CreateNull()); break;
+                case '@': v = ctx.Form.TryGetValue(s.Substring(1), out var f) ? f : string.Empty; break;
+                case '%':
+                    {
+                        string[] parts = s.Substring(1).Split(new[] { '.' }, 2);
+                        v = ctx.Vars.TryGetValue(parts[0], out var x) ? x : JValue.CreateNull();
+                        if (parts.Length > 1) { v = v.SelectToken(parts[1]) ?? JValue.CreateNull(); }
+                        v = v.DeepClone();
+                        break;
+                    }
+                case '#':
+                    switch (s)
+                    {
+                        case "#now": return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                        case "#http": return BaseUrl;
+                        case "#chatHost": return "127.0.0.1";
+                        case "#chatPort": return ChatPort;
+                        default: return s;
+                    }
+                default: return s;
+            }
+            switch (type)
+            {
+                case "int": return (long)Num(v);
+                case "neg": return -(long)Num(v);
+                case "str": return v.Type == JTokenType.Null ? string.Empty : v.ToString();
+                default: return v;
+            }
+        }
+    }
+}
