@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+namespace T2PChat.SimpleChat
+{
+    /// <summary>
+    /// 最近的聊天消息（最多Capacity条，旧的先丢弃）。
+    /// </summary>
+    public class MessageCache
+    {
+        private readonly List<ChatMessage> mMessages = new List<ChatMessage>();
+
+        public MessageCache(int capacity = 50)
+        {
+            Capacity = capacity;
+        }
+
+        public int Capacity { get; private set; }
+
+        public List<ChatMessage> Messages
+        {
+            get { return mMessages; }
+        }
+
+        public void Add(ChatMessage message)
+        {
+            mMessages.Add(message);
+            if (mMessages.Count > Capacity)
+            {
+                mMessages.RemoveAt(0);
+            }
+        }
+    }
+}
