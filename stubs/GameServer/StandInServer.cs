@@ -208,6 +208,13 @@ namespace GameServer
                     }
                     if (spec["data"] != null) { answer["data"] = Render(spec["data"], ctx); }
                     else if (answer["data"] == null) { answer["data"] = new JObject(); }
+                    if (ctx.Added.Count + ctx.Updated.Count + ctx.Deleted.Count > 0)
+                    {
+                        // What moved in or out of the bag, as PackageModel.ModifyPackage reads it.
+                        var change = new JObject { ["addItems"] = new JArray(ctx.Added.Distinct().Select(e => e.DeepClone())), ["updateItems"] = new JArray(ctx.Updated.Distinct().Except(ctx.Added).Select(e => e.DeepClone())), ["delItems"] = new JArray(ctx.Deleted.Select(e => e.DeepClone())) };
+                        if (answer["data"] is JObject d && d["packageChange"] == null) { d["packageChange"] = change; }
+                        if (ctx.Vars.TryGetValue("fight", out var fight) && fight is JObject) { fight["packageChange"] = change.DeepClone(); }
+                    }
                     if (spec["msg"] != null) { answer["msg"] = Render(spec["msg"], ctx); }
                 }
                 catch (Refusal r)
@@ -226,6 +233,7 @@ namespace GameServer
             public IDictionary<string, string> Form;
             public JObject Answer;
             public Dictionary<string, JToken> Vars = new Dictionary<string, JToken>();
+            public readonly List<JToken> Added = new List<JToken>(), Updated = new List<JToken>(), Deleted = new List<JToken>();
         }
 
         private class Refusal : Exception
@@ -249,42 +257,78 @@ namespace GameServer
                     }
                     break;
                 case "set": // {"path": value, ...}
-                    foreach (var p in ((JObject)arg).Properties()) { SetPath(p.Name, Render(p.Value, ctx)); }
+                    foreach (var p in ((JObject)arg).Properties()) { SetPath(PathOf(p.Name, ctx), Render(p.Value, ctx), ctx); }
                     break;
                 case "let": // {"name": value, ...}: values the answer refers to as "%name"
                     foreach (var p in ((JObject)arg).Properties()) { ctx.Vars[p.Name] = Render(p.Value, ctx); }
                     break;
-                case "add": // {"path": number, ...}: a number may not go below zero
-                    foreach (var p in ((JObject)arg).Properties()) { Add(p.Name, Num(Render(p.Value, ctx))); }
+                case "add": // {"path": number or [factors], ...}: a number may not go below zero
+                    foreach (var p in ((JObject)arg).Properties())
+                    {
+                        var v = Render(p.Value, ctx);
+                        Add(PathOf(p.Name, ctx), v is JArray factors ? factors.Aggregate(1.0, (x, f) => x * Num(f)) : Num(v), ctx);
+                    }
+                    break;
+                case "require": // {"path": p, "min": n, "msg": text}
+                    if (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) < Num(Render(arg["min"], ctx))) { throw new Refusal(4, Render(arg["msg"] ?? "not allowed", ctx).ToString()); }
+                    break;
+                case "once": // {"path": list, "id": v}: refused when v is in the list already, else added
+                    {
+                        var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
+                        var id = Render(arg["id"], ctx);
+                        if (list.Any(e => e.ToString() == id.ToString())) { throw new Refusal(4, "already received"); }
+                        list.Add(id);
+                    }
+                    break;
+                case "put": // {"path": list, "index": i, "v": value}: list[i] = value
+                    {
+                        var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
+                        int i = (int)Num(Render(arg["index"], ctx));
+                        if (i < 0 || i > 20) { throw new Refusal(1, "bad index " + i); }
+                        while (list.Count <= i) { list.Add(0); }
+                        list[i] = Render(arg["v"], ctx);
+                    }
+                    break;
+                case "filter": // {"as": var, "path": list, "key": k, "contains": text}
+                    {
+                        string text = Render(arg["contains"], ctx).ToString();
+                        var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
+                        ctx.Vars[arg["as"].ToString()] = new JArray(list.Where(e => (KeyOf(e, arg["key"]) ?? string.Empty).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).Select(e => e.DeepClone()));
+                    }
                     break;
                 case "give": // {"item": id, "num": n}: into the bag
-                    ctx.Vars["given"] = GiveItem((int)Num(Render(arg["item"], ctx)), (int)Num(Render(arg["num"] ?? 1, ctx)));
+                    ctx.Vars["given"] = GiveItem((int)Num(Render(arg["item"], ctx)), (int)Num(Render(arg["num"] ?? 1, ctx)), ctx);
                     break;
-                case "take": // {"uid": userItemId, "num": n, "sell": true}: out of the bag
-                    TakeItem((int)Num(Render(arg["uid"], ctx)), arg["num"] == null ? (int?)null : (int)Num(Render(arg["num"], ctx)), (bool?)arg["sell"] == true, ctx);
+                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true}: out of the bag
+                    {
+                        var uids = Render(arg["uid"], ctx).ToString().Split(new[] { ',', '_', ';', '|' }, StringSplitOptions.RemoveEmptyEntries);
+                        if (uids.Length == 0) { throw new Refusal(1, "no item chosen"); }
+                        foreach (string uid in uids) { TakeItem(int.Parse(uid), arg["num"] == null ? (int?)null : (int)Num(Render(arg["num"], ctx)), (bool?)arg["sell"] == true, ctx); }
+                        ctx.Vars["takenCount"] = uids.Length;
+                    }
                     break;
                 case "buy": // {"table","key","id","count","price","pay","item","per"}: pay price*count, the items into the bag
                     Buy((JObject)arg, ctx);
                     break;
                 case "push": // {"path": p, "v": value, "max": n}
                     {
-                        var list = GetPath(Render(arg["path"], ctx).ToString()) as JArray;
+                        var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         list.Add(Render(arg["v"], ctx));
                         while (arg["max"] != null && list.Count > (int)arg["max"]) { list.RemoveAt(0); }
                     }
                     break;
                 case "pull": // {"path": p, "key": k, "id": v}: removes the entries whose k equals v
                     {
-                        var list = GetPath(arg["path"].ToString()) as JArray;
+                        var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         string id = Render(arg["id"], ctx).ToString();
-                        foreach (var e in list.Where(e => (string)e[arg["key"].ToString()] == id).ToList()) { e.Remove(); }
+                        foreach (var e in list.Where(e => KeyOf(e, arg["key"]) == id).ToList()) { e.Remove(); }
                     }
                     break;
                 case "find": // {"as": var, "path": list, "key": k, "id": v}: the entry, or a refusal
                     {
-                        var list = GetPath(Render(arg["path"], ctx).ToString()) as JArray;
+                        var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         string id = Render(arg["id"], ctx).ToString();
-                        var found = list?.FirstOrDefault(e => (string)e[arg["key"].ToString()] == id);
+                        var found = list.FirstOrDefault(e => KeyOf(e, arg["key"]) == id);
                         if (found == null) { throw new Refusal(1, "not found: " + id); }
                         ctx.Vars[arg["as"].ToString()] = found;
                     }
@@ -316,8 +360,15 @@ namespace GameServer
                         ctx.Answer["data"] = versions;
                     }
                     break;
-                case "fight": // the combat log of the data file, by name
-                    ctx.Vars["fight"] = mData["fights"][Render(arg, ctx).ToString()]?.DeepClone() ?? mData["fights"]["default"].DeepClone();
+                case "award": // {"gold","exp","diamond","items": "itemId_num;itemId_num" or [..]}: to the player; "%award" as the client shows it
+                    ctx.Vars["award"] = Award((JObject)Render(arg, ctx), ctx);
+                    break;
+                case "fight": // the combat log of the data file, by name; its award goes to the player
+                    {
+                        var log = (JObject)(mData["fights"][Render(arg, ctx).ToString()] ?? mData["fights"]["default"]).DeepClone();
+                        if (log["award"] is JObject a) { log["award"] = Award(a, ctx); }
+                        ctx.Vars["fight"] = log;
+                    }
                     break;
                 case "chat": // {"channel": name, "type": n, "content": text}: a system message to a chat channel
                     if (mChat != null) { mChat.Broadcast(Render(arg["channel"], ctx).ToString(), (int)Num(Render(arg["type"], ctx)), Render(arg["content"], ctx).ToString()); }
@@ -325,6 +376,13 @@ namespace GameServer
                 default:
                     throw new InvalidOperationException("unknown op " + prop.Name + " in " + ctx.Act);
             }
+        }
+
+        /// <summary>An entry's key ("godHood.ini_id"), or the entry itself when there is no key.</summary>
+        private static string KeyOf(JToken e, JToken key)
+        {
+            var t = key == null || key.Type == JTokenType.Null ? e : e.SelectToken(key.ToString());
+            return t == null || t.Type == JTokenType.Null ? null : t.ToString();
         }
 
         private void Login(Ctx ctx)
@@ -366,19 +424,43 @@ namespace GameServer
             ctx.Vars["sign"] = "local-" + account["puid"];
         }
 
-        private JObject GiveItem(int itemId, int num)
+        private JObject Award(JObject a, Ctx ctx)
+        {
+            var shown = new JObject();
+            foreach (string k in new[] { "gold", "exp", "diamond", "smelting" })
+            {
+                if (a[k] == null) { continue; }
+                shown[k] = (long)Num(a[k]);
+                if (Player["user"][k] != null) { Add("user." + k, Num(a[k]), ctx); }
+            }
+            var items = new JArray();
+            IEnumerable<JToken> list = a["items"] is JArray arr ? arr
+                : (a["items"]?.ToString() ?? string.Empty).Split(new[] { ';', '|', ',' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Select(x => x.Split('_')).Where(x => x[0].Length > 0).Select(x => (JToken)new JObject { ["itemId"] = int.Parse(x[0]), ["num"] = x.Length > 1 ? int.Parse(x[1]) : 1 });
+            foreach (var e in list.ToList())
+            {
+                var given = GiveItem((int)e["itemId"], (int)(e["num"] ?? 1), ctx);
+                items.Add(new JObject { ["userItemId"] = given["userItemId"], ["itemId"] = e["itemId"], ["level"] = 0, ["num"] = (int)(e["num"] ?? 1) });
+            }
+            shown["items"] = items;
+            return shown;
+        }
+
+        private JObject GiveItem(int itemId, int num, Ctx ctx)
         {
             var bag = (JArray)Player["bag"]["bagInfo"];
             var same = bag.FirstOrDefault(e => (int)e["itemId"] == itemId && !IsEquipment(itemId)) as JObject;
             if (same != null)
             {
                 same["num"] = (int)same["num"] + num;
+                ctx.Updated.Add(same);
                 return same;
             }
             int uid = (int)Player["nextUserItemId"];
             Player["nextUserItemId"] = uid + 1;
             var entry = new JObject { ["userItemId"] = uid, ["itemId"] = itemId, ["level"] = 0, ["num"] = num, ["et"] = 0, ["gem"] = new JArray(), ["reforge"] = 0 };
             bag.Add(entry);
+            ctx.Added.Add(entry);
             return entry;
         }
 
@@ -396,12 +478,12 @@ namespace GameServer
             int have = (int)entry["num"];
             int n = num ?? have;
             if (n > have) { throw new Refusal(1, "not enough items"); }
-            if (n == have) { entry.Remove(); } else { entry["num"] = have - n; }
+            if (n == have) { entry.Remove(); ctx.Deleted.Add(entry); } else { entry["num"] = have - n; ctx.Updated.Add(entry); }
             ctx.Vars["taken"] = entry;
             if (sell)
             {
                 var item = Row("item", "sid", entry["itemId"].ToString());
-                Add("user.gold", n * Num(item?["sale_price"] ?? 0));
+                Add("user.gold", n * Num(item?["sale_price"] ?? 0), ctx);
             }
         }
 
@@ -412,12 +494,12 @@ namespace GameServer
             if (row == null) { throw new Refusal(1, "no such goods"); }
             int count = arg["count"] == null ? 1 : Math.Max(1, (int)Num(Render(arg["count"], ctx)));
             double price = Num(row[arg["price"].ToString()]);
-            Add(Render(arg["pay"], ctx).ToString(), -price * count);
+            Add(Render(arg["pay"], ctx).ToString(), -price * count, ctx);
             ctx.Vars["row"] = row;
             if (arg["item"] != null)
             {
                 int per = arg["per"] == null ? 1 : Math.Max(1, (int)Num(row[arg["per"].ToString()]));
-                ctx.Vars["given"] = GiveItem((int)Num(row[arg["item"].ToString()]), per * count);
+                ctx.Vars["given"] = GiveItem((int)Num(row[arg["item"].ToString()]), per * count, ctx);
             }
         }
 
@@ -426,11 +508,24 @@ namespace GameServer
             return (mData["conf"][table] as JArray)?.FirstOrDefault(r => (string)r[key] == id) as JObject;
         }
 
-        private void Add(string path, double by)
+        private void Add(string path, double by, Ctx ctx)
         {
-            double now = Num(GetPath(path)) + by;
+            double now = Num(GetPath(path, ctx)) + by;
             if (now < 0) { throw new Refusal(3, "not enough " + path.Split('.').Last()); }
-            SetPath(path, now == Math.Floor(now) && Math.Abs(now) < long.MaxValue ? (JToken)(long)now : now);
+            SetPath(path, now == Math.Floor(now) && Math.Abs(now) < long.MaxValue ? (JToken)(long)now : now, ctx);
+        }
+
+        /// <summary>A path whose "@field" parts are form fields ("equip.@type.level").</summary>
+        private static string PathOf(string path, Ctx ctx)
+        {
+            return string.Join(".", path.Split('.').Select(p => p.StartsWith("@") && ctx.Form.TryGetValue(p.Substring(1), out var v) ? v : p));
+        }
+
+        private JArray ListAt(string path, Ctx ctx)
+        {
+            var list = GetPath(path, ctx) as JArray;
+            if (list == null) { list = new JArray(); SetPath(path, list, ctx); }
+            return list;
         }
 
         private static double Num(JToken t)
@@ -441,17 +536,27 @@ namespace GameServer
             return double.TryParse(t.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0;
         }
 
-        /// <summary>"player.user.gold" or "user.gold" (the player's state), "conf.item", "accounts" ...</summary>
-        private JToken GetPath(string path)
+        /// <summary>"user.gold" (the player's state), "conf.item", "accounts" (the data file), "%var.field" (a value of the act).</summary>
+        private JToken GetPath(string path, Ctx ctx = null)
         {
+            if (path.StartsWith("%") && ctx != null)
+            {
+                string[] p = path.Substring(1).Split(new[] { '.' }, 2);
+                return ctx.Vars.TryGetValue(p[0], out var v) ? (p.Length > 1 ? v.SelectToken(p[1]) : v) : null;
+            }
             JToken t = Player.SelectToken(path);
             return t ?? mData.SelectToken(path);
         }
 
-        private void SetPath(string path, JToken value)
+        private void SetPath(string path, JToken value, Ctx ctx = null)
         {
-            JToken root = Player.SelectToken(path.Split('.')[0]) != null ? Player : mData;
             string[] parts = path.Split('.');
+            JToken root = Player.SelectToken(parts[0]) != null || mData[parts[0]] == null ? Player : mData;
+            if (path.StartsWith("%") && ctx != null)
+            {
+                root = ctx.Vars[parts[0].Substring(1)];
+                parts = parts.Skip(1).ToArray();
+            }
             for (int i = 0; i < parts.Length - 1; i++)
             {
                 root = root[parts[i]] ?? (root[parts[i]] = new JObject());
@@ -502,13 +607,15 @@ namespace GameServer
             JToken v;
             switch (s[0])
             {
-                case '$': v = Where(GetPath(s.Substring(1))?.DeepClone() ?? JValue.CreateNull()); break;
+                case '$': v = Where(GetPath(ctx == null ? s.Substring(1) : PathOf(s.Substring(1), ctx))?.DeepClone() ?? JValue.CreateNull()); break;
                 case '@': v = ctx.Form.TryGetValue(s.Substring(1), out var f) ? f : string.Empty; break;
                 case '%':
                     {
-                        string[] parts = s.Substring(1).Split(new[] { '.' }, 2);
-                        v = ctx.Vars.TryGetValue(parts[0], out var x) ? x : JValue.CreateNull();
-                        if (parts.Length > 1) { v = v.SelectToken(parts[1]) ?? JValue.CreateNull(); }
+                        string rest = s.Substring(1);
+                        int cut = rest.IndexOfAny(new[] { '.', '[' });
+                        string name = cut < 0 ? rest : rest.Substring(0, cut);
+                        v = ctx.Vars.TryGetValue(name, out var x) ? x : JValue.CreateNull();
+                        if (cut >= 0) { v = v.SelectToken(rest.Substring(cut).TrimStart('.')) ?? JValue.CreateNull(); }
                         v = v.DeepClone();
                         break;
                     }
@@ -516,6 +623,12 @@ namespace GameServer
                     switch (s)
                     {
                         case "#now": return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                        case "#id": // a new id (guild, team, order ...)
+                            {
+                                long id = (long)(mData["nextId"] ?? 100) + 1;
+                                mData["nextId"] = id;
+                                return id;
+                            }
                         case "#http": return BaseUrl;
                         case "#chatHost": return "127.0.0.1";
                         case "#chatPort": return ChatPort;
