@@ -70,6 +70,17 @@ namespace GameServer
             return BaseUrl;
         }
 
+        /// <summary>
+        /// Starts the stand-in in this process (host/ and tests) and points the client at it: sets HUNTER_SPP_ROOT,
+        /// the setting that SppRootConfig.SPPURLROOT reads; the server list then gives the game server and chat addresses.
+        /// </summary>
+        public static StandInServer StartForClient(int port = 0, int chatPort = 0, string dataPath = null)
+        {
+            var server = new StandInServer(dataPath);
+            Environment.SetEnvironmentVariable("HUNTER_SPP_ROOT", server.Start(port, chatPort));
+            return server;
+        }
+
         public void Stop()
         {
             var listener = mListener;
