@@ -122,6 +122,16 @@ namespace GameServer
                 var form = ReadForm(ctx.Request);
                 string act;
                 JObject answer;
+                string file = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(mDataPath), ctx.Request.Url.AbsolutePath.TrimStart('/')));
+                if (!form.ContainsKey("act") && ctx.Request.Url.AbsolutePath.StartsWith("/public/") && file.StartsWith(Path.GetDirectoryName(mDataPath)) && File.Exists(file))
+                {
+                    // The CDN root (Config.HTTPROOT + "public/"): files of a "public" folder beside the data file, if any.
+                    byte[] content = File.ReadAllBytes(file);
+                    ctx.Response.ContentLength64 = content.Length;
+                    ctx.Response.OutputStream.Write(content, 0, content.Length);
+                    ctx.Response.Close();
+                    return;
+                }
                 if (!form.TryGetValue("act", out act))
                 {
                     ctx.Response.StatusCode = 404;
@@ -409,9 +419,14 @@ namespace GameServer
                 if (account == null) { throw new Refusal(1, "unknown puid " + puid); }
                 name = account.Parent is JProperty jp ? jp.Name : name;
             }
-            else if (ctx.Form.TryGetValue("platUid", out var plat) && !string.IsNullOrEmpty(plat))
+            else if (ctx.Act == "Index.loginByPlatUid")
             {
-                name = plat;
+                // A channel sign-in: the channel's user id, whichever field the platform branch sends it in.
+                string plat = new[] { "platUid", "channeluserid", "username", "openid", "userID", "player_id", "uid", "id" }
+                    .Select(f => ctx.Form.TryGetValue(f, out var x) ? x : null).FirstOrDefault(x => !string.IsNullOrEmpty(x));
+                if (plat == null) { throw new Refusal(1, "no channel user"); }
+                name = (ctx.Form.TryGetValue("plat", out var channel) ? channel + ":" : string.Empty) + plat;
+                ctx.Vars["platUid"] = plat;
                 account = accounts[name] as JObject ?? (JObject)(accounts[name] = new JObject { ["password"] = string.Empty, ["puid"] = (10000 + accounts.Count + 1).ToString() });
             }
             else
