@@ -216,6 +216,11 @@ namespace GameServer
                     {
                         throw new Refusal((int)mData["codes"]["sessionExpired"], "session expired");
                     }
+                    var server = (mData["servers"] as JArray)?.FirstOrDefault(x => (int)x["serverId"] == (int)(mData["lastLoginServerId"] ?? 0));
+                    if (!spp && server != null && (int)server["status"] == 2 && !act.StartsWith("Index."))
+                    {
+                        throw new Refusal((int)mData["codes"]["maintenance"], "server under maintenance");
+                    }
                     if (spec == null)
                     {
                         // An act the data file doesn't describe: the part of the state named after the controller, if any.
