@@ -210,6 +210,8 @@ namespace GameServer
                 var answer = new JObject { ["code"] = 0, ["msg"] = string.Empty };
                 if (!spp) { answer["ct"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
                 var ctx = new Ctx { Form = form, Answer = answer, Act = act };
+                var before = (JObject)mData.DeepClone(); // a refused act changes nothing
+                bool loggedIn = mLoggedIn;
                 try
                 {
                     if (!spp && mData["acts"]?[act]?["open"] == null && !mLoggedIn && !act.StartsWith("StaticData.") && !act.StartsWith("Index."))
@@ -243,10 +245,12 @@ namespace GameServer
                     }
                     if (spec["msg"] != null) { answer["msg"] = Render(spec["msg"], ctx); }
                 }
-                catch (Refusal r)
+                catch (Exception e) when (e is Refusal || e is FormatException || e is InvalidCastException || e is ArgumentException || e is NullReferenceException)
                 {
-                    answer["code"] = r.Code;
-                    answer["msg"] = r.Message;
+                    mData = before;
+                    mLoggedIn = loggedIn;
+                    answer["code"] = e is Refusal r ? r.Code : 1;
+                    answer["msg"] = e.Message;
                     answer["data"] = new JObject();
                 }
                 return answer;
@@ -567,6 +571,16 @@ namespace GameServer
             return double.TryParse(t.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0;
         }
 
+        /// <summary>A number, or a refusal of a text that is none (an empty field counts 0).</summary>
+        private static double Strict(JToken t)
+        {
+            if (t.Type == JTokenType.String && ((string)t).Length > 0 && !double.TryParse((string)t, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _))
+            {
+                throw new Refusal(1, "not a number: " + t);
+            }
+            return Num(t);
+        }
+
         /// <summary>"user.gold" (the player's state), "conf.item", "accounts" (the data file), "%var.field" (a value of the act).</summary>
         private JToken GetPath(string path, Ctx ctx = null)
         {
@@ -669,8 +683,8 @@ namespace GameServer
             }
             switch (type)
             {
-                case "int": return (long)Num(v);
-                case "neg": return -(long)Num(v);
+                case "int": return (long)Strict(v);
+                case "neg": return -(long)Strict(v);
                 case "str": return v.Type == JTokenType.Null ? string.Empty : v.ToString();
                 default: return v;
             }
