@@ -24,6 +24,8 @@ namespace GameServer
         private ChatServer mChat;
         private JObject mData;
         private bool mLoggedIn;
+        private string mSession; // the session cookie of the last sign-in: an older one answers "same id logged in"
+        private int mSessions;
         private int mNextOrder = 1;
         private readonly HashSet<string> mPaidOrders = new HashSet<string>();
 
@@ -139,7 +141,9 @@ namespace GameServer
                 }
                 else
                 {
-                    answer = Handle(act, form);
+                    string session = mSession;
+                    answer = Handle(act, form, ctx.Request.Cookies["HSID"]?.Value);
+                    if (mSession != null && mSession != session) { ctx.Response.AppendHeader("Set-Cookie", "HSID=" + mSession + "; path=/"); }
                 }
                 string text = answer.ToString(Formatting.None);
                 if (Log != null) { Log.WriteLine(act + " " + JsonConvert.SerializeObject(form) + " -> " + (text.Length > 300 ? text.Substring(0, 300) + "..." : text)); }
@@ -201,7 +205,7 @@ namespace GameServer
         // ------------------------------------------------------------------ acts
 
         /// <summary>Answers one act with the given form fields (also callable without HTTP).</summary>
-        public JObject Handle(string act, IDictionary<string, string> form)
+        public JObject Handle(string act, IDictionary<string, string> form, string session = null)
         {
             lock (mLock)
             {
@@ -212,11 +216,16 @@ namespace GameServer
                 var ctx = new Ctx { Form = form, Answer = answer, Act = act };
                 var before = (JObject)mData.DeepClone(); // a refused act changes nothing
                 bool loggedIn = mLoggedIn;
+                string lastSession = mSession;
                 try
                 {
                     if (!spp && mData["acts"]?[act]?["open"] == null && !mLoggedIn && !act.StartsWith("StaticData.") && !act.StartsWith("Index."))
                     {
                         throw new Refusal((int)mData["codes"]["sessionExpired"], "session expired");
+                    }
+                    if (!spp && session != null && mSession != null && session != mSession && !act.StartsWith("StaticData.") && !act.StartsWith("Index."))
+                    {
+                        throw new Refusal((int)mData["codes"]["sameIdLogin"], "the account signed in elsewhere");
                     }
                     var server = (mData["servers"] as JArray)?.FirstOrDefault(x => (int)x["serverId"] == (int)(mData["lastLoginServerId"] ?? 0));
                     if (!spp && server != null && (int)server["status"] == 2 && !act.StartsWith("Index."))
@@ -249,6 +258,7 @@ namespace GameServer
                 {
                     mData = before;
                     mLoggedIn = loggedIn;
+                    mSession = lastSession;
                     answer["code"] = e is Refusal r ? r.Code : 1;
                     answer["msg"] = e.Message;
                     answer["data"] = new JObject();
@@ -300,13 +310,13 @@ namespace GameServer
                     }
                     break;
                 case "require": // {"path": p, "min": n, "msg": text}
-                    if (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) < Num(Render(arg["min"], ctx))) { throw new Refusal(4, Render(arg["msg"] ?? "not allowed", ctx).ToString()); }
+                    if (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) < Num(Render(arg["min"], ctx))) { throw new Refusal(1, Render(arg["msg"] ?? "not allowed", ctx).ToString()); }
                     break;
                 case "once": // {"path": list, "id": v}: refused when v is in the list already, else added
                     {
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         var id = Render(arg["id"], ctx);
-                        if (list.Any(e => e.ToString() == id.ToString())) { throw new Refusal(4, "already received"); }
+                        if (list.Any(e => e.ToString() == id.ToString())) { throw new Refusal(1, "already received"); }
                         list.Add(id);
                     }
                     break;
@@ -368,6 +378,7 @@ namespace GameServer
                     break;
                 case "logout":
                     mLoggedIn = false;
+                    mSession = null;
                     break;
                 case "order": // Pay.createOrder: an order, unpaid
                     ctx.Vars["orderId"] = "LOCAL" + (mNextOrder++).ToString("D6");
@@ -449,11 +460,12 @@ namespace GameServer
                 }
                 else if ((string)account["password"] != pwd)
                 {
-                    throw new Refusal(2, "wrong password");
+                    throw new Refusal(1, "wrong password");
                 }
             }
             if (ctx.Form.TryGetValue("ServerId", out var sid)) { mData["lastLoginServerId"] = int.Parse(sid); }
             mLoggedIn = true;
+            mSession = "s" + (++mSessions);
             ctx.Vars["account"] = name;
             ctx.Vars["puid"] = (string)account["puid"];
             ctx.Vars["sign"] = "local-" + account["puid"];
@@ -546,7 +558,7 @@ namespace GameServer
         private void Add(string path, double by, Ctx ctx)
         {
             double now = Num(GetPath(path, ctx)) + by;
-            if (now < 0) { throw new Refusal(3, "not enough " + path.Split('.').Last()); }
+            if (now < 0) { throw new Refusal(1, "not enough " + path.Split('.').Last()); }
             SetPath(path, now == Math.Floor(now) && Math.Abs(now) < long.MaxValue ? (JToken)(long)now : now, ctx);
         }
 
