@@ -5,7 +5,7 @@
 //                     WhisperMessageRequest {ToUserId, Content}
 //   server -> client: LoginResponse {UserId}, HeartbeatResponse, JoinChannelSucceedResponse / JoinChannelFailedResponse {ChannelName},
 //                     ChannelMessageResponse / WhisperMessageResponse {FromUserId, FromUserName, ToUserName, Content, MessageType},
-//                     ChatErrorResponse {ErrorCode: 1 login duplicated, 2 not logged in, 3 target offline}, BanResponse
+//                     ChatErrorResponse {ErrorCode: 1 signed in elsewhere (to the older connection), 2 not logged in, 3 target offline}, BanResponse
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -107,7 +107,13 @@ namespace GameServer
             {
                 string uid = (string)m["UserId"];
                 if (string.IsNullOrEmpty(uid)) { s.Send(Error(2)); return; }
-                if (mSessions.Any(o => o != s && o.UserId == uid)) { s.Send(Error(1)); return; }
+                foreach (var old in mSessions.Where(o => o != s && o.UserId == uid).ToList())
+                {
+                    // The newest sign-in wins; the older connection is told and closed.
+                    old.Send(Error(1));
+                    old.UserId = null;
+                    old.Close();
+                }
                 s.UserId = uid;
                 s.Name = (string)m["Nickname"] ?? uid;
                 s.Send(new JObject { ["type"] = "LoginResponse", ["UserId"] = uid });
