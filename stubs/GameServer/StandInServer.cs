@@ -245,6 +245,11 @@ namespace GameServer
                     }
                     if (spec["data"] != null) { answer["data"] = Render(spec["data"], ctx); }
                     else if (answer["data"] == null) { answer["data"] = new JObject(); }
+                    if (answer["data"] is JObject withUser && withUser["currUser"] == null && !JToken.DeepEquals(before["player"]["user"], Player["user"]))
+                    {
+                        // The player's new gold, diamonds, level ...: FilterController passes "currUser" to UserModel.SetUserVO.
+                        withUser["currUser"] = Player["user"].DeepClone();
+                    }
                     if (ctx.Added.Count + ctx.Updated.Count + ctx.Deleted.Count > 0)
                     {
                         // What moved in or out of the bag, as PackageModel.ModifyPackage reads it.
@@ -259,7 +264,7 @@ namespace GameServer
                     mData = before;
                     mLoggedIn = loggedIn;
                     mSession = lastSession;
-                    answer["code"] = e is Refusal r ? r.Code : 1;
+                    answer["code"] = e is Refusal r ? r.Code : Refused;
                     answer["msg"] = e.Message;
                     answer["data"] = new JObject();
                 }
@@ -275,6 +280,9 @@ namespace GameServer
             public Dictionary<string, JToken> Vars = new Dictionary<string, JToken>();
             public readonly List<JToken> Added = new List<JToken>(), Updated = new List<JToken>(), Deleted = new List<JToken>();
         }
+
+        /// <summary>The code of an act refused (not one of the client's StatusCode values, which have handlers).</summary>
+        public const int Refused = 3;
 
         private class Refusal : Exception
         {
@@ -293,7 +301,7 @@ namespace GameServer
                     foreach (string f in arg)
                     {
                         string v;
-                        if (!ctx.Form.TryGetValue(f, out v) || string.IsNullOrEmpty(v)) { throw new Refusal(1, "missing " + f); }
+                        if (!ctx.Form.TryGetValue(f, out v) || string.IsNullOrEmpty(v)) { throw new Refusal(Refused, "missing " + f); }
                     }
                     break;
                 case "set": // {"path": value, ...}
@@ -310,13 +318,13 @@ namespace GameServer
                     }
                     break;
                 case "require": // {"path": p, "min": n, "msg": text}
-                    if (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) < Num(Render(arg["min"], ctx))) { throw new Refusal(1, Render(arg["msg"] ?? "not allowed", ctx).ToString()); }
+                    if (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) < Num(Render(arg["min"], ctx))) { throw new Refusal(Refused, Render(arg["msg"] ?? "not allowed", ctx).ToString()); }
                     break;
                 case "once": // {"path": list, "id": v}: refused when v is in the list already, else added
                     {
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         var id = Render(arg["id"], ctx);
-                        if (list.Any(e => e.ToString() == id.ToString())) { throw new Refusal(1, "already received"); }
+                        if (list.Any(e => e.ToString() == id.ToString())) { throw new Refusal(Refused, "already received"); }
                         list.Add(id);
                     }
                     break;
@@ -324,7 +332,7 @@ namespace GameServer
                     {
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         int i = (int)Num(Render(arg["index"], ctx));
-                        if (i < 0 || i > 20) { throw new Refusal(1, "bad index " + i); }
+                        if (i < 0 || i > 20) { throw new Refusal(Refused, "bad index " + i); }
                         while (list.Count <= i) { list.Add(0); }
                         list[i] = Render(arg["v"], ctx);
                     }
@@ -342,7 +350,7 @@ namespace GameServer
                 case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true}: out of the bag
                     {
                         var uids = Render(arg["uid"], ctx).ToString().Split(new[] { ',', '_', ';', '|' }, StringSplitOptions.RemoveEmptyEntries);
-                        if (uids.Length == 0) { throw new Refusal(1, "no item chosen"); }
+                        if (uids.Length == 0) { throw new Refusal(Refused, "no item chosen"); }
                         foreach (string uid in uids) { TakeItem(int.Parse(uid), arg["num"] == null ? (int?)null : (int)Num(Render(arg["num"], ctx)), (bool?)arg["sell"] == true, ctx); }
                         ctx.Vars["takenCount"] = uids.Length;
                     }
@@ -369,7 +377,7 @@ namespace GameServer
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         string id = Render(arg["id"], ctx).ToString();
                         var found = list.FirstOrDefault(e => KeyOf(e, arg["key"]) == id);
-                        if (found == null) { throw new Refusal(1, "not found: " + id); }
+                        if (found == null) { throw new Refusal(Refused, "not found: " + id); }
                         ctx.Vars[arg["as"].ToString()] = found;
                     }
                     break;
@@ -390,7 +398,7 @@ namespace GameServer
                     {
                         string key = Render(arg, ctx).ToString();
                         var table = mData["conf"][key];
-                        if (table == null) { throw new Refusal(1, "no table " + key); }
+                        if (table == null) { throw new Refusal(Refused, "no table " + key); }
                         ctx.Answer["data"] = new JObject { [key] = table.DeepClone() };
                     }
                     break;
@@ -436,7 +444,7 @@ namespace GameServer
             if (!string.IsNullOrEmpty(puid))
             {
                 account = accounts.Properties().Select(x => (JObject)x.Value).FirstOrDefault(a => (string)a["puid"] == puid);
-                if (account == null) { throw new Refusal(1, "unknown puid " + puid); }
+                if (account == null) { throw new Refusal(Refused, "unknown puid " + puid); }
                 name = account.Parent is JProperty jp ? jp.Name : name;
             }
             else if (ctx.Act == "Index.loginByPlatUid")
@@ -444,14 +452,14 @@ namespace GameServer
                 // A channel sign-in: the channel's user id, whichever field the platform branch sends it in.
                 string plat = new[] { "platUid", "channeluserid", "username", "openid", "userID", "player_id", "uid", "id" }
                     .Select(f => ctx.Form.TryGetValue(f, out var x) ? x : null).FirstOrDefault(x => !string.IsNullOrEmpty(x));
-                if (plat == null) { throw new Refusal(1, "no channel user"); }
+                if (plat == null) { throw new Refusal(Refused, "no channel user"); }
                 name = (ctx.Form.TryGetValue("plat", out var channel) ? channel + ":" : string.Empty) + plat;
                 ctx.Vars["platUid"] = plat;
                 account = accounts[name] as JObject ?? (JObject)(accounts[name] = new JObject { ["password"] = string.Empty, ["puid"] = (10000 + accounts.Count + 1).ToString() });
             }
             else
             {
-                if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pwd)) { throw new Refusal(1, "account and password required"); }
+                if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pwd)) { throw new Refusal(Refused, "account and password required"); }
                 account = accounts[name] as JObject;
                 if (account == null)
                 {
@@ -460,7 +468,7 @@ namespace GameServer
                 }
                 else if ((string)account["password"] != pwd)
                 {
-                    throw new Refusal(1, "wrong password");
+                    throw new Refusal(Refused, "wrong password");
                 }
             }
             if (ctx.Form.TryGetValue("ServerId", out var sid)) { mData["lastLoginServerId"] = int.Parse(sid); }
@@ -521,10 +529,10 @@ namespace GameServer
         {
             var bag = (JArray)Player["bag"]["bagInfo"];
             var entry = bag.FirstOrDefault(e => (int)e["userItemId"] == userItemId);
-            if (entry == null) { throw new Refusal(1, "no item " + userItemId); }
+            if (entry == null) { throw new Refusal(Refused, "no item " + userItemId); }
             int have = (int)entry["num"];
             int n = num ?? have;
-            if (n > have) { throw new Refusal(1, "not enough items"); }
+            if (n > have) { throw new Refusal(Refused, "not enough items"); }
             if (n == have) { entry.Remove(); ctx.Deleted.Add(entry); } else { entry["num"] = have - n; ctx.Updated.Add(entry); }
             ctx.Vars["taken"] = entry;
             if (sell)
@@ -538,7 +546,7 @@ namespace GameServer
         {
             string table = arg["table"].ToString();
             var row = Row(table, arg["key"].ToString(), Render(arg["id"], ctx).ToString());
-            if (row == null) { throw new Refusal(1, "no such goods"); }
+            if (row == null) { throw new Refusal(Refused, "no such goods"); }
             int count = arg["count"] == null ? 1 : Math.Max(1, (int)Num(Render(arg["count"], ctx)));
             double price = Num(row[arg["price"].ToString()]);
             Add(Render(arg["pay"], ctx).ToString(), -price * count, ctx);
@@ -558,7 +566,7 @@ namespace GameServer
         private void Add(string path, double by, Ctx ctx)
         {
             double now = Num(GetPath(path, ctx)) + by;
-            if (now < 0) { throw new Refusal(1, "not enough " + path.Split('.').Last()); }
+            if (now < 0) { throw new Refusal(Refused, "not enough " + path.Split('.').Last()); }
             SetPath(path, now == Math.Floor(now) && Math.Abs(now) < long.MaxValue ? (JToken)(long)now : now, ctx);
         }
 
@@ -588,7 +596,7 @@ namespace GameServer
         {
             if (t.Type == JTokenType.String && ((string)t).Length > 0 && !double.TryParse((string)t, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _))
             {
-                throw new Refusal(1, "not a number: " + t);
+                throw new Refusal(Refused, "not a number: " + t);
             }
             return Num(t);
         }
