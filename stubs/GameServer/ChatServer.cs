@@ -58,10 +58,10 @@ namespace GameServer
             get { lock (mLock) { return mSessions.Where(s => s.UserId != null).Select(s => s.UserId).ToArray(); } }
         }
 
-        /// <summary>A message from the system (no sender) to a channel's members, kept in its history.</summary>
-        public void Broadcast(string channel, int messageType, string content)
+        /// <summary>A message to a channel's members (from the system unless a sender is given), kept in its history.</summary>
+        public void Broadcast(string channel, int messageType, string content, string fromId = "0", string fromName = "system")
         {
-            ToChannel(channel, Message("ChannelMessageResponse", "0", "system", channel, content, messageType));
+            ToChannel(channel, Message("ChannelMessageResponse", fromId, fromName, channel, content, messageType));
         }
 
         private async Task AcceptLoop()

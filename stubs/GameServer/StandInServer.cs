@@ -419,8 +419,12 @@ namespace GameServer
                         ctx.Vars["fight"] = log;
                     }
                     break;
-                case "chat": // {"channel": name, "type": n, "content": text}: a system message to a chat channel
-                    if (mChat != null) { mChat.Broadcast(Render(arg["channel"], ctx).ToString(), (int)Num(Render(arg["type"], ctx)), Render(arg["content"], ctx).ToString()); }
+                case "chat": // {"channel", "type", "content": text or object (sent as JSON text), "from", "fromName"}: a message to a chat channel
+                    if (mChat != null)
+                    {
+                        mChat.Broadcast(Render(arg["channel"], ctx).ToString(), (int)Num(Render(arg["type"], ctx)), Text(Render(arg["content"], ctx)),
+                            arg["from"] == null ? "0" : Text(Render(arg["from"], ctx)), arg["fromName"] == null ? "system" : Text(Render(arg["fromName"], ctx)));
+                    }
                     break;
                 default:
                     throw new InvalidOperationException("unknown op " + prop.Name + " in " + ctx.Act);
@@ -589,6 +593,11 @@ namespace GameServer
             if (t.Type == JTokenType.Integer || t.Type == JTokenType.Float) { return (double)t; }
             double d;
             return double.TryParse(t.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0;
+        }
+
+        private static string Text(JToken t)
+        {
+            return t.Type == JTokenType.String ? (string)t : t.ToString(Formatting.None);
         }
 
         /// <summary>A number, or a refusal of a text that is none (an empty field counts 0).</summary>
