@@ -73,13 +73,18 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Starts the stand-in in this process (host/ and tests) and points the client at it: sets HUNTER_SPP_ROOT,
-        /// the setting that SppRootConfig.SPPURLROOT reads; the server list then gives the game server and chat addresses.
+        /// Starts the stand-in in this process (host/ and tests) and points the client at it: sets HUNTER_SPP_ROOT, the
+        /// setting that SppRootConfig.SPPURLROOT reads (the server list then gives the game server and chat addresses),
+        /// and HUNTER_HTTPROOT, HUNTER_CHATHOST, HUNTER_CHATPORT, the first values of Config (before a server is chosen).
         /// </summary>
         public static StandInServer StartForClient(int port = 0, int chatPort = 0, string dataPath = null)
         {
             var server = new StandInServer(dataPath);
-            Environment.SetEnvironmentVariable("HUNTER_SPP_ROOT", server.Start(port, chatPort));
+            string url = server.Start(port, chatPort);
+            Environment.SetEnvironmentVariable("HUNTER_SPP_ROOT", url);
+            Environment.SetEnvironmentVariable("HUNTER_HTTPROOT", url);
+            Environment.SetEnvironmentVariable("HUNTER_CHATHOST", "127.0.0.1");
+            Environment.SetEnvironmentVariable("HUNTER_CHATPORT", server.ChatPort.ToString());
             return server;
         }
 
