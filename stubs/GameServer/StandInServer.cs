@@ -55,6 +55,7 @@ namespace GameServer
         {
             mData = JObject.Parse(File.ReadAllText(mDataPath));
             mLoggedIn = false;
+            mSession = null;
             for (int attempt = 0; ; attempt++)
             {
                 int p = port != 0 ? port : FreePort();
@@ -96,10 +97,21 @@ namespace GameServer
             if (mChat != null) { mChat.Stop(); }
         }
 
-        /// <summary>Payment always answers unpaid; only a test's own call marks an order paid.</summary>
-        public void SetOrderPaid(string orderId)
+        /// <summary>
+        /// Payment always answers unpaid; only a test's own call marks an order paid: its diamonds then go to the
+        /// player (user.diamond and user.recharge). Returns false for an unknown or already paid order.
+        /// </summary>
+        public bool SetOrderPaid(string orderId)
         {
-            lock (mLock) { mPaidOrders.Add(orderId); }
+            lock (mLock)
+            {
+                var order = mData["orders"]?[orderId];
+                if (order == null || !mPaidOrders.Add(orderId)) { return false; }
+                var user = (JObject)Player["user"];
+                user["diamond"] = (long)user["diamond"] + (long)order["diamond"];
+                user["recharge"] = (long)user["recharge"] + (long)order["diamond"];
+                return true;
+            }
         }
 
         private static int FreePort()
@@ -393,8 +405,13 @@ namespace GameServer
                     mLoggedIn = false;
                     mSession = null;
                     break;
-                case "order": // Pay.createOrder: an order, unpaid
-                    ctx.Vars["orderId"] = "LOCAL" + (mNextOrder++).ToString("D6");
+                case "order": // Pay.createOrder {"id", "diamond"}: an order, unpaid
+                    {
+                        string id = "LOCAL" + (mNextOrder++).ToString("D6");
+                        ctx.Vars["orderId"] = id;
+                        var orders = mData["orders"] as JObject ?? (JObject)(mData["orders"] = new JObject());
+                        orders[id] = new JObject { ["id"] = Render(arg["id"], ctx), ["diamond"] = Render(arg["diamond"], ctx) };
+                    }
                     break;
                 case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 0 (waiting)
                     ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 0;
