@@ -260,19 +260,23 @@ namespace GameServer
                     {
                         Do(op, ctx);
                     }
+                    JObject change = null;
+                    if (spec["do"] != null)
+                    {
+                        // What moved in or out of the bag, as PackageModel.ModifyPackage reads it (also in a fight's log).
+                        change = new JObject { ["addItems"] = new JArray(ctx.Added.Distinct().Select(e => e.DeepClone())), ["updateItems"] = new JArray(ctx.Updated.Distinct().Except(ctx.Added).Select(e => e.DeepClone())), ["delItems"] = new JArray(ctx.Deleted.Select(e => e.DeepClone())) };
+                        if (ctx.Vars.TryGetValue("fight", out var fight) && fight is JObject) { fight["packageChange"] = change.DeepClone(); }
+                    }
                     if (spec["data"] != null) { answer["data"] = Render(spec["data"], ctx); }
                     else if (answer["data"] == null) { answer["data"] = new JObject(); }
-                    if (answer["data"] is JObject withUser && withUser["currUser"] == null && !JToken.DeepEquals(before["player"]["user"], Player["user"]))
+                    if (answer["data"] is JObject d)
                     {
-                        // The player's new gold, diamonds, level ...: FilterController passes "currUser" to UserModel.SetUserVO.
-                        withUser["currUser"] = Player["user"].DeepClone();
-                    }
-                    if (ctx.Added.Count + ctx.Updated.Count + ctx.Deleted.Count > 0)
-                    {
-                        // What moved in or out of the bag, as PackageModel.ModifyPackage reads it.
-                        var change = new JObject { ["addItems"] = new JArray(ctx.Added.Distinct().Select(e => e.DeepClone())), ["updateItems"] = new JArray(ctx.Updated.Distinct().Except(ctx.Added).Select(e => e.DeepClone())), ["delItems"] = new JArray(ctx.Deleted.Select(e => e.DeepClone())) };
-                        if (answer["data"] is JObject d && d["packageChange"] == null) { d["packageChange"] = change; }
-                        if (ctx.Vars.TryGetValue("fight", out var fight) && fight is JObject) { fight["packageChange"] = change.DeepClone(); }
+                        if (change != null && d["packageChange"] == null) { d["packageChange"] = change; }
+                        if (d["currUser"] == null && !JToken.DeepEquals(before["player"]["user"], Player["user"]))
+                        {
+                            // The player's new gold, diamonds, level ...: FilterController passes "currUser" to UserModel.SetUserVO.
+                            d["currUser"] = Player["user"].DeepClone();
+                        }
                     }
                     if (spec["msg"] != null) { answer["msg"] = Render(spec["msg"], ctx); }
                 }
@@ -364,8 +368,16 @@ namespace GameServer
                 case "give": // {"item": id, "num": n}: into the bag
                     ctx.Vars["given"] = GiveItem((int)Num(Render(arg["item"], ctx)), (int)Num(Render(arg["num"] ?? 1, ctx)), ctx);
                     break;
-                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true}: out of the bag
+                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n}: out of the bag
                     {
+                        if (arg["item"] != null)
+                        {
+                            string itemId = Render(arg["item"], ctx).ToString();
+                            var entry = Player["bag"]["bagInfo"].FirstOrDefault(e => e["itemId"].ToString() == itemId);
+                            if (entry == null) { throw new Refusal(Refused, "no item " + itemId + " in the bag"); }
+                            TakeItem((int)entry["userItemId"], (int)Num(Render(arg["num"] ?? 1, ctx)), false, ctx);
+                            break;
+                        }
                         var uids = Render(arg["uid"], ctx).ToString().Split(new[] { ',', '_', ';', '|' }, StringSplitOptions.RemoveEmptyEntries);
                         if (uids.Length == 0) { throw new Refusal(Refused, "no item chosen"); }
                         foreach (string uid in uids) { TakeItem(int.Parse(uid), arg["num"] == null ? (int?)null : (int)Num(Render(arg["num"], ctx)), (bool?)arg["sell"] == true, ctx); }
@@ -521,7 +533,9 @@ namespace GameServer
             foreach (var e in list.ToList())
             {
                 var given = GiveItem((int)e["itemId"], (int)(e["num"] ?? 1), ctx);
-                items.Add(new JObject { ["userItemId"] = given["userItemId"], ["itemId"] = e["itemId"], ["level"] = 0, ["num"] = (int)(e["num"] ?? 1) });
+                var shownItem = (JObject)given.DeepClone();
+                shownItem["num"] = (int)(e["num"] ?? 1);
+                items.Add(shownItem);
             }
             shown["items"] = items;
             return shown;
