@@ -1,0 +1,103 @@
+using Galletor.Hunter.Framework.Common;
+using Galletor.Hunter.Model.Package;
+using Galletor.Hunter.Model.VO.Common;
+using Galletor.Hunter.Util;
+
+namespace Galletor.Hunter.Model.Equipment
+{
+    /// <summary>
+    /// 一件装备（包裹物品 + 装备配置）
+    /// </summary>
+    public class EquipmentVO
+    {
+        private readonly PackageInfoVO _info;
+
+        public EquipmentVO(PackageInfoVO info)
+        {
+            _info = info;
+        }
+
+        public int ItemId
+        {
+            get { return _info.itemId; }
+        }
+
+        public int UserItemId
+        {
+            get { return _info.userItemId; }
+        }
+
+        /// <summary>
+        /// 强化等级
+        /// </summary>
+        public int Level
+        {
+            get { return _info.level; }
+        }
+
+        public string Name
+        {
+            get { return _info.ItemVO.name; }
+        }
+
+        public string Icon
+        {
+            get { return _info.ItemVO.icon; }
+        }
+
+        public int Quality
+        {
+            get { return _info.ItemVO.quality; }
+        }
+
+        /// <summary>
+        /// 使用等级
+        /// </summary>
+        public int RequireLevel
+        {
+            get { return _info.ItemVO.level; }
+        }
+
+        /// <summary>
+        /// 镶嵌宝石的战斗力
+        /// </summary>
+        public int gemPower
+        {
+            get
+            {
+                int power = 0;
+                if (_info.gem == null) return power;
+                foreach (int sid in _info.gem)
+                {
+                    if (sid == 0) continue;
+                    GemVO gem = Singleton<StaticHttpData>.Instance.GetGemBySid(sid);
+                    if (gem != null) power += gem.power;
+                }
+                return power;
+            }
+        }
+
+        /// <summary>
+        /// 战斗力：装备属性（含强化加成）+ 宝石 + 洗炼
+        /// </summary>
+        public int Power
+        {
+            get
+            {
+                int power = gemPower + _info.reforge * 10;
+                EquipVO info = Singleton<StaticHttpData>.Instance.GetEquip(_info.itemId);
+                if (info == null) return power;
+                int level = _info.level;
+                int hp = info.hp + (int)(info.hp * level * 0.1);
+                int mp = info.mp + (int)(info.mp * level * 0.1);
+                int atk = info.attack + (int)(info.attack * level * 0.2);
+                int def = info.armor + (int)(info.armor * level * 0.1);
+                int hit = info.hit + (int)(info.hit * level * 0.1);
+                int dodge = info.dodge + (int)(info.dodge * level * 0.1);
+                int crit = info.crit + (int)(info.crit * level * 0.1);
+                int uncrit = info.uncrit + (int)(info.uncrit * level * 0.1);
+                return power + hp + mp + atk * 5 + def * 5 + hit * 20 + dodge * 20 + crit * 25 + uncrit * 25;
+            }
+        }
+    }
+}
