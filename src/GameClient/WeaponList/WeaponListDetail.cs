@@ -82,7 +82,7 @@ namespace Galletor.Hunter.Controller.WeaponList
             }
             transform.FindChild("WeaponName").GetComponent<Text>().text = WeaponInfo.ItemVO.name + " +" + WeaponInfo.level;
 
-            if (WeaponInfo.ItemVO.type == (int)EquipVO.typeEnum.Weapon || WeaponInfo.ItemVO.type == (int)EquipVO.typeEnum.GodHead)
+            if (WeaponInfo.ItemVO.type == (int)ItemType.Equipment || WeaponInfo.ItemVO.type == (int)ItemType.GodHead)
             {
                 EquipVO equip = Singleton<StaticHttpData>.Instance.GetEquip(WeaponInfo.itemId);
                 Text battleNumText = transform.FindChild("Battle/BattleNum").GetComponent<Text>();

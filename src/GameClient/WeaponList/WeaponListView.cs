@@ -57,7 +57,7 @@ namespace Galletor.Hunter.Controller.WeaponList
             GameObject ChooseEquipList = transform.FindChild("WeaponTips/forge_Choose/ChooseForge/ScrollRect/Grid").gameObject;
             ShowList(ChooseEquipList, false);
 
-            if (PackageController.Instance.equip_levelup_guide && ForgeController.Instance.PanelType == ForgeController.ForgePanelType.Forge)
+            if (PackageController.Instance.equip_levelup_guide && ForgeController.Instance.PanelType == ForgeController.ForgePanelType.Streng)
             {
                 if (ChooseEquipList.transform.childCount > 0 && ChooseEquipList.transform.GetChild(0) != null)
                 {
@@ -297,17 +297,17 @@ namespace Galletor.Hunter.Controller.WeaponList
         {
             foreach (PackageInfoVO equip in list)
             {
-                if (equip.ItemVO.type != (int)EquipVO.typeEnum.Weapon &&
-                    equip.ItemVO.type != (int)EquipVO.typeEnum.GodHead)
+                if (equip.ItemVO.type != (int)ItemType.Equipment &&
+                    equip.ItemVO.type != (int)ItemType.GodHead)
                 {
                     continue;
                 }
-                if (equip.ItemVO.type != (int)EquipVO.typeEnum.GodHead &&
+                if (equip.ItemVO.type != (int)ItemType.GodHead &&
                     equip.ItemVO.level > Singleton<UserModel>.Instance.Level)
                 {
                     continue;
                 }
-                if (equip.ItemVO.type == (int)EquipVO.typeEnum.GodHead &&
+                if (equip.ItemVO.type == (int)ItemType.GodHead &&
                     equip.ItemVO.level > GodHeadController.Instance.GodHead.godHood.lv)
                 {
                     continue;

@@ -299,7 +299,7 @@ namespace Galletor.Hunter.View.Attribute
         private void ShowChild(ArtifactType type)
         {
             _type = type;
-            if (type == ArtifactType.attribute)
+            if (type == ArtifactType.Attribute)
             {
                 showAttribte(true);
                 HideArtifact();
@@ -634,7 +634,7 @@ namespace Galletor.Hunter.View.Attribute
         {
             base.OnShow();
             SB_TopBar.SelectedIndex = (int)_type;
-            if (_type == ArtifactType.attribute)
+            if (_type == ArtifactType.Attribute)
             {
                 showAttribte(true);
             }

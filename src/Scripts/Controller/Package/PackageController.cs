@@ -169,7 +169,7 @@ namespace Galletor.Hunter.Controller.Package
             WWWForm form = new WWWForm();
             form.AddField("userItemId", item.userItemId);
             form.AddField("num", 1);
-            HTTP.JsonAct("?act=Package.useItem", form, ret =>
+            HTTP.JsonAct("?act=Bag.useItem", form, ret =>
             {
                 if (ret.data["packageChange"] != null)
                 {
@@ -221,7 +221,7 @@ namespace Galletor.Hunter.Controller.Package
             WWWForm form = new WWWForm();
             form.AddField("num", num);
             form.AddField("diamond", price);
-            HTTP.JsonAct("?act=Package.openGrid", form, ret =>
+            HTTP.JsonAct("?act=Bag.openGrid", form, ret =>
             {
                 PackageModel model = Singleton<PackageModel>.Instance;
                 model.Slot = ret.data["slot"].GetType<int>();

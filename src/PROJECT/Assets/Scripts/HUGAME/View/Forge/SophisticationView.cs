@@ -75,7 +75,7 @@ namespace Galletor.Hunter.View.Forge
                 DialogSystem.Instance.ShowAllWeaponList(Singleton<UserModel>.Instance.AttrUserInfoVO, ChooseItem);
             });
 
-            int type = _choosePart == EquipmentPart.Weapon ? 1 : 2;
+            int type = _choosePart == EquipmentPart.weapon ? 1 : 2;
             _randomInfo = Singleton<StaticHttpData>.Instance.GetRandomResetByTypeAndLevel(type, _chooseItem.ItemVO.level);
             if (_randomInfo != null)
             {
@@ -85,7 +85,7 @@ namespace Galletor.Hunter.View.Forge
 
         private void SetInfo()
         {
-            if (_choosePart == EquipmentPart.Weapon)
+            if (_choosePart == EquipmentPart.weapon)
             {
                 attackNum.text = _chooseItem.reforge.ToString();
                 if (plusnum >= 0)
