@@ -4,6 +4,7 @@ using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Controller.HUD;
 using Galletor.Hunter.Controller.TopMsg;
+using Galletor.Hunter.Managers;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.View.MainInterFace;
 using T2PChat.Data;

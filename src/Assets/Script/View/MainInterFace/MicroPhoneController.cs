@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Galletor.Hunter.Framework.Common;
+using Galletor.Hunter.Managers;
 using Galletor.Hunter.Model.User;
 using T2PChat.SimpleChat;
 
