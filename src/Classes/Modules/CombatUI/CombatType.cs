@@ -13,5 +13,8 @@ namespace Galletor.Hunter.Controller.CombatUI
         SocietySence= 7,  // 联盟战场
         Abattoir    = 8,  // 屠宰场
         VipSence    = 9,  //安澜战场
+        GodMulti    = 10, // 双人竞技
+        None        = Normal, // 没有特殊战斗
+        Null        = Normal,
     }
 }

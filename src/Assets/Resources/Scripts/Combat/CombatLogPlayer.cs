@@ -17,6 +17,8 @@ using Galletor.Hunter.Controller.CombatUI;
 using Newtonsoft.Json;
 using DG.Tweening;
 using Galletor.Hunter.Combat.Data.Configs;
+using Galletor.Hunter.Combat.Entities;
+using ECombatType = Galletor.Hunter.Controller.CombatUI.CombatType;
 
 namespace Galletor.Hunter.Combat
 {
