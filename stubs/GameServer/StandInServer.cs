@@ -24,6 +24,8 @@ namespace GameServer
         private ChatServer mChat;
         private JObject mData;
         private bool mLoggedIn;
+        private string mSession; // the session cookie of the last sign-in: an older one answers "same id logged in"
+        private int mSessions;
         private int mNextOrder = 1;
         private readonly HashSet<string> mPaidOrders = new HashSet<string>();
 
@@ -139,7 +141,9 @@ namespace GameServer
                 }
                 else
                 {
-                    answer = Handle(act, form);
+                    string session = mSession;
+                    answer = Handle(act, form, ctx.Request.Cookies["HSID"]?.Value);
+                    if (mSession != null && mSession != session) { ctx.Response.AppendHeader("Set-Cookie", "HSID=" + mSession + "; path=/"); }
                 }
                 string text = answer.ToString(Formatting.None);
                 if (Log != null) { Log.WriteLine(act + " " + JsonConvert.SerializeObject(form) + " -> " + (text.Length > 300 ? text.Substring(0, 300) + "..." : text)); }
@@ -201,7 +205,7 @@ namespace GameServer
         // ------------------------------------------------------------------ acts
 
         /// <summary>Answers one act with the given form fields (also callable without HTTP).</summary>
-        public JObject Handle(string act, IDictionary<string, string> form)
+        public JObject Handle(string act, IDictionary<string, string> form, string session = null)
         {
             lock (mLock)
             {
@@ -210,11 +214,23 @@ namespace GameServer
                 var answer = new JObject { ["code"] = 0, ["msg"] = string.Empty };
                 if (!spp) { answer["ct"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
                 var ctx = new Ctx { Form = form, Answer = answer, Act = act };
+                var before = (JObject)mData.DeepClone(); // a refused act changes nothing
+                bool loggedIn = mLoggedIn;
+                string lastSession = mSession;
                 try
                 {
                     if (!spp && mData["acts"]?[act]?["open"] == null && !mLoggedIn && !act.StartsWith("StaticData.") && !act.StartsWith("Index."))
                     {
                         throw new Refusal((int)mData["codes"]["sessionExpired"], "session expired");
+                    }
+                    if (!spp && session != null && mSession != null && session != mSession && !act.StartsWith("StaticData.") && !act.StartsWith("Index."))
+                    {
+                        throw new Refusal((int)mData["codes"]["sameIdLogin"], "the account signed in elsewhere");
+                    }
+                    var server = (mData["servers"] as JArray)?.FirstOrDefault(x => (int)x["serverId"] == (int)(mData["lastLoginServerId"] ?? 0));
+                    if (!spp && server != null && (int)server["status"] == 2 && !act.StartsWith("Index."))
+                    {
+                        throw new Refusal((int)mData["codes"]["maintenance"], "server under maintenance");
                     }
                     if (spec == null)
                     {
@@ -229,6 +245,11 @@ namespace GameServer
                     }
                     if (spec["data"] != null) { answer["data"] = Render(spec["data"], ctx); }
                     else if (answer["data"] == null) { answer["data"] = new JObject(); }
+                    if (answer["data"] is JObject withUser && withUser["currUser"] == null && !JToken.DeepEquals(before["player"]["user"], Player["user"]))
+                    {
+                        // The player's new gold, diamonds, level ...: FilterController passes "currUser" to UserModel.SetUserVO.
+                        withUser["currUser"] = Player["user"].DeepClone();
+                    }
                     if (ctx.Added.Count + ctx.Updated.Count + ctx.Deleted.Count > 0)
                     {
                         // What moved in or out of the bag, as PackageModel.ModifyPackage reads it.
@@ -238,10 +259,13 @@ namespace GameServer
                     }
                     if (spec["msg"] != null) { answer["msg"] = Render(spec["msg"], ctx); }
                 }
-                catch (Refusal r)
+                catch (Exception e) when (e is Refusal || e is FormatException || e is InvalidCastException || e is ArgumentException || e is NullReferenceException)
                 {
-                    answer["code"] = r.Code;
-                    answer["msg"] = r.Message;
+                    mData = before;
+                    mLoggedIn = loggedIn;
+                    mSession = lastSession;
+                    answer["code"] = e is Refusal r ? r.Code : Refused;
+                    answer["msg"] = e.Message;
                     answer["data"] = new JObject();
                 }
                 return answer;
@@ -256,6 +280,9 @@ namespace GameServer
             public Dictionary<string, JToken> Vars = new Dictionary<string, JToken>();
             public readonly List<JToken> Added = new List<JToken>(), Updated = new List<JToken>(), Deleted = new List<JToken>();
         }
+
+        /// <summary>The code of an act refused (not one of the client's StatusCode values, which have handlers).</summary>
+        public const int Refused = 3;
 
         private class Refusal : Exception
         {
@@ -274,7 +301,7 @@ namespace GameServer
                     foreach (string f in arg)
                     {
                         string v;
-                        if (!ctx.Form.TryGetValue(f, out v) || string.IsNullOrEmpty(v)) { throw new Refusal(1, "missing " + f); }
+                        if (!ctx.Form.TryGetValue(f, out v) || string.IsNullOrEmpty(v)) { throw new Refusal(Refused, "missing " + f); }
                     }
                     break;
                 case "set": // {"path": value, ...}
@@ -291,13 +318,13 @@ namespace GameServer
                     }
                     break;
                 case "require": // {"path": p, "min": n, "msg": text}
-                    if (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) < Num(Render(arg["min"], ctx))) { throw new Refusal(4, Render(arg["msg"] ?? "not allowed", ctx).ToString()); }
+                    if (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) < Num(Render(arg["min"], ctx))) { throw new Refusal(Refused, Render(arg["msg"] ?? "not allowed", ctx).ToString()); }
                     break;
                 case "once": // {"path": list, "id": v}: refused when v is in the list already, else added
                     {
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         var id = Render(arg["id"], ctx);
-                        if (list.Any(e => e.ToString() == id.ToString())) { throw new Refusal(4, "already received"); }
+                        if (list.Any(e => e.ToString() == id.ToString())) { throw new Refusal(Refused, "already received"); }
                         list.Add(id);
                     }
                     break;
@@ -305,7 +332,7 @@ namespace GameServer
                     {
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         int i = (int)Num(Render(arg["index"], ctx));
-                        if (i < 0 || i > 20) { throw new Refusal(1, "bad index " + i); }
+                        if (i < 0 || i > 20) { throw new Refusal(Refused, "bad index " + i); }
                         while (list.Count <= i) { list.Add(0); }
                         list[i] = Render(arg["v"], ctx);
                     }
@@ -323,7 +350,7 @@ namespace GameServer
                 case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true}: out of the bag
                     {
                         var uids = Render(arg["uid"], ctx).ToString().Split(new[] { ',', '_', ';', '|' }, StringSplitOptions.RemoveEmptyEntries);
-                        if (uids.Length == 0) { throw new Refusal(1, "no item chosen"); }
+                        if (uids.Length == 0) { throw new Refusal(Refused, "no item chosen"); }
                         foreach (string uid in uids) { TakeItem(int.Parse(uid), arg["num"] == null ? (int?)null : (int)Num(Render(arg["num"], ctx)), (bool?)arg["sell"] == true, ctx); }
                         ctx.Vars["takenCount"] = uids.Length;
                     }
@@ -350,7 +377,7 @@ namespace GameServer
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         string id = Render(arg["id"], ctx).ToString();
                         var found = list.FirstOrDefault(e => KeyOf(e, arg["key"]) == id);
-                        if (found == null) { throw new Refusal(1, "not found: " + id); }
+                        if (found == null) { throw new Refusal(Refused, "not found: " + id); }
                         ctx.Vars[arg["as"].ToString()] = found;
                     }
                     break;
@@ -359,6 +386,7 @@ namespace GameServer
                     break;
                 case "logout":
                     mLoggedIn = false;
+                    mSession = null;
                     break;
                 case "order": // Pay.createOrder: an order, unpaid
                     ctx.Vars["orderId"] = "LOCAL" + (mNextOrder++).ToString("D6");
@@ -370,7 +398,7 @@ namespace GameServer
                     {
                         string key = Render(arg, ctx).ToString();
                         var table = mData["conf"][key];
-                        if (table == null) { throw new Refusal(1, "no table " + key); }
+                        if (table == null) { throw new Refusal(Refused, "no table " + key); }
                         ctx.Answer["data"] = new JObject { [key] = table.DeepClone() };
                     }
                     break;
@@ -416,7 +444,7 @@ namespace GameServer
             if (!string.IsNullOrEmpty(puid))
             {
                 account = accounts.Properties().Select(x => (JObject)x.Value).FirstOrDefault(a => (string)a["puid"] == puid);
-                if (account == null) { throw new Refusal(1, "unknown puid " + puid); }
+                if (account == null) { throw new Refusal(Refused, "unknown puid " + puid); }
                 name = account.Parent is JProperty jp ? jp.Name : name;
             }
             else if (ctx.Act == "Index.loginByPlatUid")
@@ -424,14 +452,14 @@ namespace GameServer
                 // A channel sign-in: the channel's user id, whichever field the platform branch sends it in.
                 string plat = new[] { "platUid", "channeluserid", "username", "openid", "userID", "player_id", "uid", "id" }
                     .Select(f => ctx.Form.TryGetValue(f, out var x) ? x : null).FirstOrDefault(x => !string.IsNullOrEmpty(x));
-                if (plat == null) { throw new Refusal(1, "no channel user"); }
+                if (plat == null) { throw new Refusal(Refused, "no channel user"); }
                 name = (ctx.Form.TryGetValue("plat", out var channel) ? channel + ":" : string.Empty) + plat;
                 ctx.Vars["platUid"] = plat;
                 account = accounts[name] as JObject ?? (JObject)(accounts[name] = new JObject { ["password"] = string.Empty, ["puid"] = (10000 + accounts.Count + 1).ToString() });
             }
             else
             {
-                if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pwd)) { throw new Refusal(1, "account and password required"); }
+                if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pwd)) { throw new Refusal(Refused, "account and password required"); }
                 account = accounts[name] as JObject;
                 if (account == null)
                 {
@@ -440,11 +468,12 @@ namespace GameServer
                 }
                 else if ((string)account["password"] != pwd)
                 {
-                    throw new Refusal(2, "wrong password");
+                    throw new Refusal(Refused, "wrong password");
                 }
             }
             if (ctx.Form.TryGetValue("ServerId", out var sid)) { mData["lastLoginServerId"] = int.Parse(sid); }
             mLoggedIn = true;
+            mSession = "s" + (++mSessions);
             ctx.Vars["account"] = name;
             ctx.Vars["puid"] = (string)account["puid"];
             ctx.Vars["sign"] = "local-" + account["puid"];
@@ -500,10 +529,10 @@ namespace GameServer
         {
             var bag = (JArray)Player["bag"]["bagInfo"];
             var entry = bag.FirstOrDefault(e => (int)e["userItemId"] == userItemId);
-            if (entry == null) { throw new Refusal(1, "no item " + userItemId); }
+            if (entry == null) { throw new Refusal(Refused, "no item " + userItemId); }
             int have = (int)entry["num"];
             int n = num ?? have;
-            if (n > have) { throw new Refusal(1, "not enough items"); }
+            if (n > have) { throw new Refusal(Refused, "not enough items"); }
             if (n == have) { entry.Remove(); ctx.Deleted.Add(entry); } else { entry["num"] = have - n; ctx.Updated.Add(entry); }
             ctx.Vars["taken"] = entry;
             if (sell)
@@ -517,7 +546,7 @@ namespace GameServer
         {
             string table = arg["table"].ToString();
             var row = Row(table, arg["key"].ToString(), Render(arg["id"], ctx).ToString());
-            if (row == null) { throw new Refusal(1, "no such goods"); }
+            if (row == null) { throw new Refusal(Refused, "no such goods"); }
             int count = arg["count"] == null ? 1 : Math.Max(1, (int)Num(Render(arg["count"], ctx)));
             double price = Num(row[arg["price"].ToString()]);
             Add(Render(arg["pay"], ctx).ToString(), -price * count, ctx);
@@ -537,7 +566,7 @@ namespace GameServer
         private void Add(string path, double by, Ctx ctx)
         {
             double now = Num(GetPath(path, ctx)) + by;
-            if (now < 0) { throw new Refusal(3, "not enough " + path.Split('.').Last()); }
+            if (now < 0) { throw new Refusal(Refused, "not enough " + path.Split('.').Last()); }
             SetPath(path, now == Math.Floor(now) && Math.Abs(now) < long.MaxValue ? (JToken)(long)now : now, ctx);
         }
 
@@ -560,6 +589,16 @@ namespace GameServer
             if (t.Type == JTokenType.Integer || t.Type == JTokenType.Float) { return (double)t; }
             double d;
             return double.TryParse(t.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0;
+        }
+
+        /// <summary>A number, or a refusal of a text that is none (an empty field counts 0).</summary>
+        private static double Strict(JToken t)
+        {
+            if (t.Type == JTokenType.String && ((string)t).Length > 0 && !double.TryParse((string)t, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _))
+            {
+                throw new Refusal(Refused, "not a number: " + t);
+            }
+            return Num(t);
         }
 
         /// <summary>"user.gold" (the player's state), "conf.item", "accounts" (the data file), "%var.field" (a value of the act).</summary>
@@ -664,8 +703,8 @@ namespace GameServer
             }
             switch (type)
             {
-                case "int": return (long)Num(v);
-                case "neg": return -(long)Num(v);
+                case "int": return (long)Strict(v);
+                case "neg": return -(long)Strict(v);
                 case "str": return v.Type == JTokenType.Null ? string.Empty : v.ToString();
                 default: return v;
             }
