@@ -20,18 +20,12 @@ using Galletor.Hunter.Manager;
 using Galletor.Hunter.Model.Adventure;
 using Galletor.Hunter.Model.Adventure.SenceCopy;
 using Galletor.Hunter.Model.Package;
-using Galletor.Hunter.Model.Section;
-using Galletor.Hunter.Model.Skill;
-using Galletor.Hunter.Model.Task;
 using Galletor.Hunter.Model.User;
-using Galletor.Hunter.Server;
 using Galletor.Hunter.View.Attribute;
-using Galletor.Hunter.View.Chat;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Controller.NewHand;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.VO.Common;
-using Galletor.Hunter.View.Skill;
 using Galletor.Hunter.Controller.TopMsg;
 
 namespace Galletor.Hunter.Controller.CombatUI

@@ -7,8 +7,6 @@ using DG.Tweening;
 
 using Galletor.Hunter.Combat.Entities;
 using Galletor.Hunter.Combat.Cameras;
-using Galletor.Hunter.Combat.Processers;
-using Galletor.Hunter.Combat.Structs;
 using Galletor.Hunter.Combat.Data;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Model.User;
@@ -19,8 +17,6 @@ using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.View.Common;
-using Galletor.Hunter.Escort;
-using Galletor.Hunter.Model.Activity;
 using Galletor.Hunter.View.Activity;
 using Galletor.Hunter.Controller.TopMsg;
 using Galletor.Hunter.Model.Package;

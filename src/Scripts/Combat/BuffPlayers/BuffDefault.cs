@@ -3,7 +3,6 @@ using Galletor.Hunter.Combat.Data;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Util;
-using Galletor.Hunter.Accounts;
 using UnityEngine;
 
 namespace Galletor.Hunter.Combat.BuffPlayers

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Galletor.Hunter.Accounts;
 using Galletor.Hunter.Combat.Data;
 using Galletor.Hunter.Combat.Huds;
 using Galletor.Hunter.Combat.Maps;

@@ -7,7 +7,6 @@ using Galletor.Hunter.Framework.Config;
 using Galletor.Hunter.Framework.Net;
 using Newtonsoft.Json;
 using Galletor.Hunter.Combat.Data;
-using Galletor.Hunter.Framework.Utilty;
 using Galletor.Hunter.Controller.CombatUI;
 
 namespace Galletor.Hunter.Combat

@@ -14,8 +14,6 @@ using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.View.Activity;
 using Galletor.Hunter.View.Adventure.SenceCopy;
-using Galletor.Hunter.Util.Log;
-using Galletor.Hunter.Model.Energy;
 
 namespace Galletor.Hunter.View.Adventure
 {

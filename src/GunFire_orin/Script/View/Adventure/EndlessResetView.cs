@@ -8,14 +8,11 @@ using Galletor.Hunter.Util;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Model.Adventure.SenceCopy;
 using UnityEngine.UI;
-using Galletor.Hunter.Model.Energy;
 using Galletor.Hunter.Model.User;
 using LitJson;
 using Galletor.Hunter.Config;
-using Galletor.Hunter.Util.Log;
 using Galletor.Hunter.Model;
 using Galletor.Hunter.Model.Vip;
-using Galletor.Hunter.Model.Adventure.Explorer;
 
 namespace Galletor.Hunter.View.Adventure
 {

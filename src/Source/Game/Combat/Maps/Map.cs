@@ -10,7 +10,6 @@ using Galletor.Hunter.Combat.Effects;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.VO.Common;
-using Galletor.Hunter.Model.Config;
 using Galletor.Hunter.Model;
 
 namespace Galletor.Hunter.Combat.Maps

@@ -13,7 +13,6 @@ using Galletor.Hunter.Util;
 using Galletor.Hunter.Controller.CombatUI;
 using Galletor.Hunter.Combat.Data;
 using Galletor.Hunter.Controller.Adventure;
-using Galletor.Hunter.Model.Role;
 using Galletor.Hunter.Model.Package;
 
 namespace Galletor.Hunter.Model.Adventure.SenceCopy

@@ -13,7 +13,6 @@ using Galletor.Hunter.Controller.Adventure;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Framework.Util;
 using Galletor.Hunter.Controller;
-using Galletor.Hunter.Controller.CopyBoss;
 
 namespace Galletor.Hunter.Model.Adventure
 {

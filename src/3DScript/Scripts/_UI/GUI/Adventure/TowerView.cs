@@ -3,7 +3,6 @@ using Galletor.Hunter.Model.Adventure;
 using UnityEngine.UI;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Framework.Language;
-using Galletor.Hunter.Common;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Model.Adventure;

@@ -1,12 +1,10 @@
 using System.Collections;
 using Galletor.Hunter.Controller.CombatUI;
 using Galletor.Hunter.Framework.Common;
-using Galletor.Hunter.Framework.CraterShader.UI.Effects;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Model.Adventure;
-using Galletor.Hunter.Model.Base;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Util;

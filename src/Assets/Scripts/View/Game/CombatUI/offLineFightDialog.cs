@@ -8,13 +8,11 @@ using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
-using Galletor.Hunter.Framework.Tween;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Util;
-using Galletor.Hunter.Util.Resource;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,20 +1,13 @@
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
-using Galletor.Hunter.Controller.BarrierSoul;
-using Galletor.Hunter.Controller.Challenges;
 using Galletor.Hunter.Controller.CombatUI;
 using Galletor.Hunter.Controller.HUD;
-using Galletor.Hunter.Controller.Properties;
-using Galletor.Hunter.Controller.Ranking;
-using Galletor.Hunter.Controller.Skills;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Model.VO.Common;
-using Galletor.Hunter.Model.VO.JsonObject;
-using Galletor.Hunter.Model.VO.Wing;
 using Galletor.Hunter.Util;
 
 namespace Galletor.Hunter.View.CombatUI

@@ -1,10 +1,6 @@
-using GAgent;
 using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Combat.Entities;
-using Galletor.Hunter.Framework.Tween.Timeline;
-using Galletor.Hunter.Framework.Tween.Timeline.Actions;
-using Galletor.Hunter.Framework.Tween.Timeline.Tracks;
 using Galletor.Hunter.Util;
 
 namespace Galletor.Hunter.Combat.Huds

@@ -4,7 +4,6 @@ using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Model.Adventure.SenceCopy;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.User;
-using Galletor.Hunter.Framework.Network;
 using Galletor.Hunter.Framework.Language;
 
 namespace Galletor.Hunter.View.Adventure.SenceCopy

@@ -5,7 +5,6 @@ using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Model.Adventure.SenceCopy;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.User;
-using Galletor.Hunter.Framework.Network;
 
 namespace Galletor.Hunter.View.Adventure.SenceCopy
 {

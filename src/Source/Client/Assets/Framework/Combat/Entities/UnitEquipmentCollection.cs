@@ -2,7 +2,6 @@ using UnityEngine;
 using Galletor.Framework.Log;
 using Galletor.Hunter.Combat.Data;
 using Galletor.Hunter.Model.VO.Common;
-using Galletor.Hunter.Res;
 
 namespace Galletor.Hunter.Combat.Entities
 {
