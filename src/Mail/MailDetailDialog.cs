@@ -4,21 +4,16 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Model.Mail;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework.Common;
-using Galletor.Hunter.Framework.Setting;
 using Galletor.Hunter.Framework.Log;
 using System.Collections.Generic;
 using Galletor.Hunter.Util;
 using LitJson;
 using Galletor.Hunter.Model.Package;
-using Galletor.Hunter.Controller.Onhook;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Log;
 using Galletor.Hunter.Framework;
-using Galletor.Hunter.Controller.PlayerBags;
 using Galletor.Hunter.View.Activity;
 using Galletor.Hunter.Controller.Props;
 using Galletor.Hunter.Controller.Mail;
-using Galletor.Hunter.Framework.Utils;
 
 namespace Galletor.Hunter.View.Mail
 {

@@ -4,8 +4,6 @@ using Galletor.Hunter.Framework;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Language;
-using Galletor.Hunter.Log;
-using Galletor.Hunter.Util.UnityExtensions;
 
 namespace Galletor.Hunter.View.Mail
 {

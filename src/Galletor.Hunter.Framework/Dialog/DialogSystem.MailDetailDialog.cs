@@ -5,20 +5,15 @@ using System.Linq;
 using Galletor.Hunter.Model.Mail;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework.Common;
-using Galletor.Hunter.Framework.Setting;
 using Galletor.Hunter.Framework.Log;
 using Galletor.Hunter.Util;
 using LitJson;
 using Galletor.Hunter.Model.Package;
-using Galletor.Hunter.Controller.Onhook;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Log;
 using Galletor.Hunter.Framework;
-using Galletor.Hunter.Controller.PlayerBags;
 using Galletor.Hunter.View.Activity;
 using Galletor.Hunter.Controller.Props;
 using Galletor.Hunter.Controller.Mail;
-using Galletor.Hunter.Framework.Utils;
 using Galletor.Hunter.View.Mail;
 
 namespace Galletor.Hunter.Framework.Dialog

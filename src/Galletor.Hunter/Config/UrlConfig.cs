@@ -11,5 +11,7 @@ namespace Galletor.Hunter.Config
         public const string PACKAGE_SELLITEM = "?act=Package.sellItem";
         public const string AdvanceInBag = "?act=Artifact.advanceInBag";
         public const string ARTIFACT_DIAMOND = "?act=Artifact.advanceByDiamond";
+        public const string MAIL_LIST = "?act=Mail.getMailList";
+        public const string MAIL_GET = "?act=Mail.getMail";
     }
 }

@@ -46,7 +46,7 @@ namespace Galletor.Hunter.View.Society
             {
                 _SMTeamList = ret.data["list"].GetType<SocietyManorTeamVO[]>().ToList();
                 SetList();
-            }, isLoading: true);
+            });
 
             CreateTeamBtn.onClick.RemoveAllListeners();
             CreateTeamBtn.onClick.AddListener(CreateTeamClick);

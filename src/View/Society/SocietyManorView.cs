@@ -1,17 +1,13 @@
 using UnityEngine;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Dialog;
-using Galletor.Hunter.Controller.Dialog;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.Society;
 using System.Collections.Generic;
 using LitJson;
 using Galletor.Hunter.Model.VO.Common;
-using Galletor.Hunter.Model.VO.Dungeon;
-using Galletor.Hunter.Model.VO.Player;
 using UnityEngine.UI;
-using Spine.Unity;
 using DG.Tweening;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Language;

@@ -1,8 +1,5 @@
-using Galletor.Hunter.Controller.Arena;
 using Galletor.Hunter.Controller.HUD;
-using Galletor.Hunter.Framework.Controller;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Model.Friend;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.View.Social;
 using UnityEngine;

@@ -48,7 +48,7 @@ namespace Galletor.Hunter.View.Society
             data.AddField("sid", _societyManorInfo.sid);
             HTTP.JsonAct("?act=GulidFight.getGulidRank", data, (ret) => {
                 DialogSystem.Instance.ShowManorDetailDlg(_manorInfo, _societyManorInfo, ret.data["list"].asList());
-            }, isLoading: true);
+            });
         }
     }
 }

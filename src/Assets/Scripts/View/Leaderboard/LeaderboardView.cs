@@ -12,7 +12,6 @@ using Galletor.Hunter.Util;
 using Galletor.Hunter.View.Common;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Controller.CombatUI;
-using Galletor.Hunter.Framework.Model;
 using Galletor.Hunter.Framework.Util;
 using Galletor.Hunter.Model.User;
 

@@ -2,18 +2,11 @@ using UnityEngine.UI;
 using UnityEngine;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Dialog;
-using Galletor.Hunter.Framework.Image;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Event;
 using Galletor.Hunter.Model.Friends;
-using Galletor.Hunter.Framework.Pool;
-using Galletor.Hunter.Model.Shape;
-using Galletor.Hunter.Model.Event;
-using Galletor.Hunter.Framework.RedPoint;
-using Galletor.Hunter.Framework.Name;
 using Galletor.Hunter.Util;
-using Galletor.Hunter.Model.Chat;
 
 namespace Galletor.Hunter.View.Social
 {

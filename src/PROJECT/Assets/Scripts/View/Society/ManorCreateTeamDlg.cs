@@ -7,9 +7,6 @@ using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Model.Adventure;
 using Galletor.Hunter.View.Adventure;
-using zprotocol;
-using zprotocol.combat;
-using zprotocol.copy;
 
 namespace Galletor.Hunter.View.Society
 {

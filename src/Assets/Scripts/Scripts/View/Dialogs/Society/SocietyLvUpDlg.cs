@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Config;
 using Galletor.Hunter.Controller.Society;
-using Galletor.Hunter.Controller.User;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
