@@ -436,10 +436,17 @@ namespace GameServer
                         ctx.Answer["data"] = new JObject { [key] = table.DeepClone() };
                     }
                     break;
-                case "versions": // StaticData.getChangedData: each table's version
+                case "versions": // StaticData.getChangedData: each table's version (from its content: the client caches tables by it)
                     {
                         var versions = new JObject();
-                        foreach (var p in ((JObject)mData["conf"]).Properties()) { versions[p.Name] = (string)mData["confVersion"] ?? "1"; }
+                        using (var sha = System.Security.Cryptography.SHA1.Create())
+                        {
+                            foreach (var p in ((JObject)mData["conf"]).Properties())
+                            {
+                                byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(p.Value.ToString(Formatting.None)));
+                                versions[p.Name] = BitConverter.ToString(hash, 0, 4).Replace("-", string.Empty).ToLowerInvariant();
+                            }
+                        }
                         ctx.Answer["data"] = versions;
                     }
                     break;
