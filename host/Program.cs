@@ -16,11 +16,13 @@ namespace Hunter.Host
             string persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "hunter-player");
             Directory.CreateDirectory(persistentDataPath);
 
-            // The stand-in servers (stubs/GameServer) are started here, before the client, once they exist.
+            // The stand-in servers (stubs/GameServer), in this process, unless HUNTER_SPP_ROOT points at running ones.
+            GameServer.StandInServer servers = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("HUNTER_SPP_ROOT")) ? GameServer.StandInServer.StartForClient() : null;
 
             var player = new Player(typeof(Galletor.Hunter.M6Main), persistentDataPath);
             player.Settle();
             player.Run(Console.In, Console.Out);
+            servers?.Stop();
         }
     }
 }
