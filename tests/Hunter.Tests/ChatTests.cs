@@ -14,8 +14,10 @@ namespace Hunter.Tests
 {
     /// <summary>
     /// The client's chat library (T2PChat.ChatClient) against the stand-in chat server: sign-in, channels, whispers,
-    /// messages handed to the listeners in the player's frames.
+    /// messages handed to the listeners in the player's frames. The engine stand-in's player is one per process: tests
+    /// that run it share the "Player" collection, so that they don't run at the same time.
     /// </summary>
+    [Collection("Player")]
     public class ChatTests
     {
         private class Root : MonoBehaviour
