@@ -1,6 +1,5 @@
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Resource;
-using Galletor.Hunter.Framework.Cache;
 using Galletor.Hunter.Controller.Application;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Language;
@@ -8,9 +7,7 @@ using Galletor.Hunter.View.Dialog;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Controller.HUD;
 using Galletor.Hunter.Controller.Login;
-using Galletor.Hunter.LogWriter;
 using Galletor.Hunter.Framework.Config;
-using Galletor.Hunter.Model.Version;
 using Galletor.Hunter.Model.Upgrade.Utils;
 using Galletor.Hunter.Model.Upgrade.VO;
 using Galletor.Hunter.Controller.Common;

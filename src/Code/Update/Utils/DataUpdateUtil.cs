@@ -11,7 +11,6 @@ using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.VO.Common;
 using System.Linq;
 using Galletor.Hunter.Framework.Resource;
-using Galletor.Hunter.Framework.Cache;
 using Galletor.Hunter.Model.Attribute;
 using Galletor.Framework.Log;
 

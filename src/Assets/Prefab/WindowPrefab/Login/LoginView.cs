@@ -15,9 +15,7 @@ using Galletor.Hunter.Model.Systemsetting;
 using Galletor.Hunter.Model.VO;
 using Galletor.Hunter.Platform;
 using Galletor.Hunter.Platform.VO;
-using Galletor.Hunter.Shader;
 using Galletor.Hunter.Util;
-using Galletor.Hunter.Util.UnityExtensions;
 using Galletor.Hunter.Manager;
 
 namespace Galletor.Hunter.View.Login

@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Galletor.Hunter.Animations;
-using Galletor.Hunter.Controller.Combat;
 using Galletor.Hunter.Controller.CombatUI;
 using Galletor.Hunter.Controller.Login;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Model.Hunter;
 using Galletor.Hunter.Util;
 namespace Galletor.Hunter.View.Login
 {
