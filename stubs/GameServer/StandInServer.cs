@@ -55,6 +55,7 @@ namespace GameServer
         {
             mData = JObject.Parse(File.ReadAllText(mDataPath));
             mLoggedIn = false;
+            mSession = null;
             for (int attempt = 0; ; attempt++)
             {
                 int p = port != 0 ? port : FreePort();
@@ -73,13 +74,18 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Starts the stand-in in this process (host/ and tests) and points the client at it: sets HUNTER_SPP_ROOT,
-        /// the setting that SppRootConfig.SPPURLROOT reads; the server list then gives the game server and chat addresses.
+        /// Starts the stand-in in this process (host/ and tests) and points the client at it: sets HUNTER_SPP_ROOT, the
+        /// setting that SppRootConfig.SPPURLROOT reads (the server list then gives the game server and chat addresses),
+        /// and HUNTER_HTTPROOT, HUNTER_CHATHOST, HUNTER_CHATPORT, the first values of Config (before a server is chosen).
         /// </summary>
         public static StandInServer StartForClient(int port = 0, int chatPort = 0, string dataPath = null)
         {
             var server = new StandInServer(dataPath);
-            Environment.SetEnvironmentVariable("HUNTER_SPP_ROOT", server.Start(port, chatPort));
+            string url = server.Start(port, chatPort);
+            Environment.SetEnvironmentVariable("HUNTER_SPP_ROOT", url);
+            Environment.SetEnvironmentVariable("HUNTER_HTTPROOT", url);
+            Environment.SetEnvironmentVariable("HUNTER_CHATHOST", "127.0.0.1");
+            Environment.SetEnvironmentVariable("HUNTER_CHATPORT", server.ChatPort.ToString());
             return server;
         }
 
@@ -91,10 +97,21 @@ namespace GameServer
             if (mChat != null) { mChat.Stop(); }
         }
 
-        /// <summary>Payment always answers unpaid; only a test's own call marks an order paid.</summary>
-        public void SetOrderPaid(string orderId)
+        /// <summary>
+        /// Payment always answers unpaid; only a test's own call marks an order paid: its diamonds then go to the
+        /// player (user.diamond and user.recharge). Returns false for an unknown or already paid order.
+        /// </summary>
+        public bool SetOrderPaid(string orderId)
         {
-            lock (mLock) { mPaidOrders.Add(orderId); }
+            lock (mLock)
+            {
+                var order = mData["orders"]?[orderId];
+                if (order == null || !mPaidOrders.Add(orderId)) { return false; }
+                var user = (JObject)Player["user"];
+                user["diamond"] = (long)user["diamond"] + (long)order["diamond"];
+                user["recharge"] = (long)user["recharge"] + (long)order["diamond"];
+                return true;
+            }
         }
 
         private static int FreePort()
@@ -388,8 +405,13 @@ namespace GameServer
                     mLoggedIn = false;
                     mSession = null;
                     break;
-                case "order": // Pay.createOrder: an order, unpaid
-                    ctx.Vars["orderId"] = "LOCAL" + (mNextOrder++).ToString("D6");
+                case "order": // Pay.createOrder {"id", "diamond"}: an order, unpaid
+                    {
+                        string id = "LOCAL" + (mNextOrder++).ToString("D6");
+                        ctx.Vars["orderId"] = id;
+                        var orders = mData["orders"] as JObject ?? (JObject)(mData["orders"] = new JObject());
+                        orders[id] = new JObject { ["id"] = Render(arg["id"], ctx), ["diamond"] = Render(arg["diamond"], ctx) };
+                    }
                     break;
                 case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 0 (waiting)
                     ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 0;
@@ -419,8 +441,12 @@ namespace GameServer
                         ctx.Vars["fight"] = log;
                     }
                     break;
-                case "chat": // {"channel": name, "type": n, "content": text}: a system message to a chat channel
-                    if (mChat != null) { mChat.Broadcast(Render(arg["channel"], ctx).ToString(), (int)Num(Render(arg["type"], ctx)), Render(arg["content"], ctx).ToString()); }
+                case "chat": // {"channel", "type", "content": text or object (sent as JSON text), "from", "fromName"}: a message to a chat channel
+                    if (mChat != null)
+                    {
+                        mChat.Broadcast(Render(arg["channel"], ctx).ToString(), (int)Num(Render(arg["type"], ctx)), Text(Render(arg["content"], ctx)),
+                            arg["from"] == null ? "0" : Text(Render(arg["from"], ctx)), arg["fromName"] == null ? "system" : Text(Render(arg["fromName"], ctx)));
+                    }
                     break;
                 default:
                     throw new InvalidOperationException("unknown op " + prop.Name + " in " + ctx.Act);
@@ -589,6 +615,11 @@ namespace GameServer
             if (t.Type == JTokenType.Integer || t.Type == JTokenType.Float) { return (double)t; }
             double d;
             return double.TryParse(t.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0;
+        }
+
+        private static string Text(JToken t)
+        {
+            return t.Type == JTokenType.String ? (string)t : t.ToString(Formatting.None);
         }
 
         /// <summary>A number, or a refusal of a text that is none (an empty field counts 0).</summary>
