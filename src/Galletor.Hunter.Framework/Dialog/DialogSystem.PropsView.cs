@@ -10,7 +10,6 @@ using Galletor.Hunter.Framework.GameTime;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Framework.Log;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Model.Common;
 using Galletor.Hunter.Model.Equipment;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Model.User;
@@ -19,7 +18,6 @@ using Galletor.Hunter.Util;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Controller;
-using Galletor.Hunter.View.Chest;
 using Galletor.Hunter.View.Props;
 
 namespace Galletor.Hunter.Framework.Dialog

@@ -9,7 +9,6 @@ using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Controller.Equipment;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Model.Attribute;
-using Galletor.Hunter.Controller.Attr;
 using Galletor.Hunter.Controller.Package;
 using Galletor.Hunter.Model.VO.Common;
 

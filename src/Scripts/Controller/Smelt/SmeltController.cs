@@ -1,7 +1,6 @@
 using Galletor.Hunter.Controller.HUD;
 using Galletor.Hunter.Controller.Shop;
 using Galletor.Hunter.Framework.Common;
-using Galletor.Hunter.Framework.Controller;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Event;
 using Galletor.Hunter.Manager;

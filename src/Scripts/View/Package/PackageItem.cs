@@ -14,7 +14,6 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.GameTime;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
-using Galletor.Hunter.Framework.View;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Model.Equipment;
 using Galletor.Hunter.Model.Package;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Galletor.Hunter.Controller.Package;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Language;
-using Galletor.Hunter.Framework.View;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Framework.Common;
 namespace Galletor.Hunter.View.Package

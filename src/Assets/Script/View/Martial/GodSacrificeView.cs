@@ -6,11 +6,8 @@ using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Language;
-using Galletor.Hunter.Framework.Music;
 using Galletor.Hunter.Framework.Net;
-using Galletor.Hunter.Framework.RequirePackage;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.View.MainView.ModelStage;
 using UnityEngine.UI;
 using LitJson;
 using Galletor.Hunter.Model.Attribute;
@@ -18,7 +15,6 @@ using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Util;
-using Serializer;
 
 namespace Galletor.Hunter.View.Martial
 {

@@ -10,15 +10,12 @@ using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Controller.Common;
 using Galletor.Hunter.Controller.HUD;
 using Galletor.Hunter.Framework.GameTime;
-using Galletor.Hunter.Controller.Guide;
 using Galletor.Hunter.Config;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Event;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Model.VO.Common;
-using Galletor.Hunter.Server;
-using Galletor.Hunter.View.Battle;
 using Galletor.Hunter.View.HUD;
 using Galletor.Hunter.View.Martial;
 

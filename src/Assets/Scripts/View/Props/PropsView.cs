@@ -9,7 +9,6 @@ using Galletor.Hunter.Framework.GameTime;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Framework.Log;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Model.Common;
 using Galletor.Hunter.Model.Equipment;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Model.User;
@@ -18,10 +17,7 @@ using Galletor.Hunter.Util;
 using UnityEngine.UI;
 using System;
 using Galletor.Hunter.Framework;
-using Connector;
 using Galletor.Hunter.Controller;
-using LuaInterface;
-using Galletor.Hunter.View.Chest;
 
 namespace Galletor.Hunter.View.Props
 {

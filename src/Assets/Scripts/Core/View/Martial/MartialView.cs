@@ -8,7 +8,6 @@ using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Util;
 using DG.Tweening;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Model.ShopMall;
 using Galletor.Hunter.Framework.Language;
 using System;
 using Galletor.Hunter.Controller.Forge;

@@ -6,8 +6,6 @@ using Galletor.Hunter.Controller.Props;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
-using Galletor.Hunter.Framework.GameInterface.Mediator;
-using Galletor.Hunter.Framework.GameInterface.View;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Manager;
@@ -16,7 +14,6 @@ using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.View.Activity;
-using Galletor.Hunter.View.FunctionUnlock;
 
 namespace Galletor.Hunter.View.Forge
 {

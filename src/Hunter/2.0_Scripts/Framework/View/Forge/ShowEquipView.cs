@@ -4,37 +4,20 @@ using Galletor.Hunter.Controller.Forge;
 using Galletor.Hunter.Controller.NewHand;
 using Galletor.Hunter.Controller.Package;
 using Galletor.Hunter.Controller.Shop;
-using Galletor.Hunter.Framework.Achieve;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Event;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Model.Mission;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Util;
 using DG.Tweening;
-using Galletor.Hunter.Controller.Guide;
-using Galletor.Hunter.Framework.Effect;
-using Galletor.Hunter.Framework.Guide;
-using Galletor.Hunter.Framework.Loading;
-using Galletor.Hunter.Framework.Utility;
-using Galletor.Hunter.Model.Hero;
-using Galletor.Hunter.Util.HTTPSimulater;
 using LitJson;
-using Galletor.Hunter.Framework.ResourceInfo;
-using Galletor.Hunter.Controller.Mission;
-using Galletor.Model.Mission;
-using Galletor.Hunter.Framework.Net.Connector.Http;
-using Galletor.Hunter.Framework.CallBack;
 using Galletor.Hunter.Config;
 
-using Galletor.Hunter.Framework.Net.Connector.Share.main;
 using Galletor.Hunter.Model.Equipment;
-using Galletor.Hunter.Util.TimeTip;
-using Galletor.Hunter.View.App;
 
 namespace Galletor.Hunter.View.Forge
 {

@@ -10,13 +10,10 @@ using Galletor.Hunter.Controller.Package;
 using Galletor.Hunter.Framework.Dialog;
 using UnityEngine.UI;
 using Galletor.Hunter.Util;
-using Galletor.Hunter.Data;
 using DG.Tweening;
 using Galletor.Hunter.Framework.Log;
 using Galletor.Hunter.View.Activity;
 using Galletor.Hunter.Model.VO.Common;
-using Galletor.Hunter.Model.VO.Formation;
-using Galletor.Hunter.Model.NewHand;
 using Galletor.Hunter.Controller.NewHand;
 using Galletor.Hunter.Manager;
 namespace Galletor.Hunter.View.Forge

@@ -14,7 +14,6 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.GameTime;
 using Galletor.Hunter.Framework.Net;
-using Galletor.Hunter.Model.VO.Formation;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Controller.NewHand;

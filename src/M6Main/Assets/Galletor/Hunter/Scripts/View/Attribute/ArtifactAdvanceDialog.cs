@@ -7,7 +7,6 @@ using Galletor.Hunter.Framework.GameTime;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Model.VO.Common;
-using Galletor.Hunter.Service;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.View.Common;
 
