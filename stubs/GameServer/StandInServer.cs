@@ -55,6 +55,7 @@ namespace GameServer
         {
             mData = JObject.Parse(File.ReadAllText(mDataPath));
             mLoggedIn = false;
+            mSession = null;
             for (int attempt = 0; ; attempt++)
             {
                 int p = port != 0 ? port : FreePort();
@@ -73,13 +74,18 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Starts the stand-in in this process (host/ and tests) and points the client at it: sets HUNTER_SPP_ROOT,
-        /// the setting that SppRootConfig.SPPURLROOT reads; the server list then gives the game server and chat addresses.
+        /// Starts the stand-in in this process (host/ and tests) and points the client at it: sets HUNTER_SPP_ROOT, the
+        /// setting that SppRootConfig.SPPURLROOT reads (the server list then gives the game server and chat addresses),
+        /// and HUNTER_HTTPROOT, HUNTER_CHATHOST, HUNTER_CHATPORT, the first values of Config (before a server is chosen).
         /// </summary>
         public static StandInServer StartForClient(int port = 0, int chatPort = 0, string dataPath = null)
         {
             var server = new StandInServer(dataPath);
-            Environment.SetEnvironmentVariable("HUNTER_SPP_ROOT", server.Start(port, chatPort));
+            string url = server.Start(port, chatPort);
+            Environment.SetEnvironmentVariable("HUNTER_SPP_ROOT", url);
+            Environment.SetEnvironmentVariable("HUNTER_HTTPROOT", url);
+            Environment.SetEnvironmentVariable("HUNTER_CHATHOST", "127.0.0.1");
+            Environment.SetEnvironmentVariable("HUNTER_CHATPORT", server.ChatPort.ToString());
             return server;
         }
 
@@ -91,10 +97,21 @@ namespace GameServer
             if (mChat != null) { mChat.Stop(); }
         }
 
-        /// <summary>Payment always answers unpaid; only a test's own call marks an order paid.</summary>
-        public void SetOrderPaid(string orderId)
+        /// <summary>
+        /// Payment always answers unpaid; only a test's own call marks an order paid: its diamonds then go to the
+        /// player (user.diamond and user.recharge). Returns false for an unknown or already paid order.
+        /// </summary>
+        public bool SetOrderPaid(string orderId)
         {
-            lock (mLock) { mPaidOrders.Add(orderId); }
+            lock (mLock)
+            {
+                var order = mData["orders"]?[orderId];
+                if (order == null || !mPaidOrders.Add(orderId)) { return false; }
+                var user = (JObject)Player["user"];
+                user["diamond"] = (long)user["diamond"] + (long)order["diamond"];
+                user["recharge"] = (long)user["recharge"] + (long)order["diamond"];
+                return true;
+            }
         }
 
         private static int FreePort()
@@ -243,19 +260,23 @@ namespace GameServer
                     {
                         Do(op, ctx);
                     }
+                    JObject change = null;
+                    if (spec["do"] != null)
+                    {
+                        // What moved in or out of the bag, as PackageModel.ModifyPackage reads it (also in a fight's log).
+                        change = new JObject { ["addItems"] = new JArray(ctx.Added.Distinct().Select(e => e.DeepClone())), ["updateItems"] = new JArray(ctx.Updated.Distinct().Except(ctx.Added).Select(e => e.DeepClone())), ["delItems"] = new JArray(ctx.Deleted.Select(e => e.DeepClone())) };
+                        if (ctx.Vars.TryGetValue("fight", out var fight) && fight is JObject) { fight["packageChange"] = change.DeepClone(); }
+                    }
                     if (spec["data"] != null) { answer["data"] = Render(spec["data"], ctx); }
                     else if (answer["data"] == null) { answer["data"] = new JObject(); }
-                    if (answer["data"] is JObject withUser && withUser["currUser"] == null && !JToken.DeepEquals(before["player"]["user"], Player["user"]))
+                    if (answer["data"] is JObject d)
                     {
-                        // The player's new gold, diamonds, level ...: FilterController passes "currUser" to UserModel.SetUserVO.
-                        withUser["currUser"] = Player["user"].DeepClone();
-                    }
-                    if (ctx.Added.Count + ctx.Updated.Count + ctx.Deleted.Count > 0)
-                    {
-                        // What moved in or out of the bag, as PackageModel.ModifyPackage reads it.
-                        var change = new JObject { ["addItems"] = new JArray(ctx.Added.Distinct().Select(e => e.DeepClone())), ["updateItems"] = new JArray(ctx.Updated.Distinct().Except(ctx.Added).Select(e => e.DeepClone())), ["delItems"] = new JArray(ctx.Deleted.Select(e => e.DeepClone())) };
-                        if (answer["data"] is JObject d && d["packageChange"] == null) { d["packageChange"] = change; }
-                        if (ctx.Vars.TryGetValue("fight", out var fight) && fight is JObject) { fight["packageChange"] = change.DeepClone(); }
+                        if (change != null && d["packageChange"] == null) { d["packageChange"] = change; }
+                        if (d["currUser"] == null && !JToken.DeepEquals(before["player"]["user"], Player["user"]))
+                        {
+                            // The player's new gold, diamonds, level ...: FilterController passes "currUser" to UserModel.SetUserVO.
+                            d["currUser"] = Player["user"].DeepClone();
+                        }
                     }
                     if (spec["msg"] != null) { answer["msg"] = Render(spec["msg"], ctx); }
                 }
@@ -347,8 +368,16 @@ namespace GameServer
                 case "give": // {"item": id, "num": n}: into the bag
                     ctx.Vars["given"] = GiveItem((int)Num(Render(arg["item"], ctx)), (int)Num(Render(arg["num"] ?? 1, ctx)), ctx);
                     break;
-                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true}: out of the bag
+                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n}: out of the bag
                     {
+                        if (arg["item"] != null)
+                        {
+                            string itemId = Render(arg["item"], ctx).ToString();
+                            var entry = Player["bag"]["bagInfo"].FirstOrDefault(e => e["itemId"].ToString() == itemId);
+                            if (entry == null) { throw new Refusal(Refused, "no item " + itemId + " in the bag"); }
+                            TakeItem((int)entry["userItemId"], (int)Num(Render(arg["num"] ?? 1, ctx)), false, ctx);
+                            break;
+                        }
                         var uids = Render(arg["uid"], ctx).ToString().Split(new[] { ',', '_', ';', '|' }, StringSplitOptions.RemoveEmptyEntries);
                         if (uids.Length == 0) { throw new Refusal(Refused, "no item chosen"); }
                         foreach (string uid in uids) { TakeItem(int.Parse(uid), arg["num"] == null ? (int?)null : (int)Num(Render(arg["num"], ctx)), (bool?)arg["sell"] == true, ctx); }
@@ -388,8 +417,13 @@ namespace GameServer
                     mLoggedIn = false;
                     mSession = null;
                     break;
-                case "order": // Pay.createOrder: an order, unpaid
-                    ctx.Vars["orderId"] = "LOCAL" + (mNextOrder++).ToString("D6");
+                case "order": // Pay.createOrder {"id", "diamond"}: an order, unpaid
+                    {
+                        string id = "LOCAL" + (mNextOrder++).ToString("D6");
+                        ctx.Vars["orderId"] = id;
+                        var orders = mData["orders"] as JObject ?? (JObject)(mData["orders"] = new JObject());
+                        orders[id] = new JObject { ["id"] = Render(arg["id"], ctx), ["diamond"] = Render(arg["diamond"], ctx) };
+                    }
                     break;
                 case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 0 (waiting)
                     ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 0;
@@ -402,10 +436,17 @@ namespace GameServer
                         ctx.Answer["data"] = new JObject { [key] = table.DeepClone() };
                     }
                     break;
-                case "versions": // StaticData.getChangedData: each table's version
+                case "versions": // StaticData.getChangedData: each table's version (from its content: the client caches tables by it)
                     {
                         var versions = new JObject();
-                        foreach (var p in ((JObject)mData["conf"]).Properties()) { versions[p.Name] = (string)mData["confVersion"] ?? "1"; }
+                        using (var sha = System.Security.Cryptography.SHA1.Create())
+                        {
+                            foreach (var p in ((JObject)mData["conf"]).Properties())
+                            {
+                                byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(p.Value.ToString(Formatting.None)));
+                                versions[p.Name] = BitConverter.ToString(hash, 0, 4).Replace("-", string.Empty).ToLowerInvariant();
+                            }
+                        }
                         ctx.Answer["data"] = versions;
                     }
                     break;
@@ -499,7 +540,9 @@ namespace GameServer
             foreach (var e in list.ToList())
             {
                 var given = GiveItem((int)e["itemId"], (int)(e["num"] ?? 1), ctx);
-                items.Add(new JObject { ["userItemId"] = given["userItemId"], ["itemId"] = e["itemId"], ["level"] = 0, ["num"] = (int)(e["num"] ?? 1) });
+                var shownItem = (JObject)given.DeepClone();
+                shownItem["num"] = (int)(e["num"] ?? 1);
+                items.Add(shownItem);
             }
             shown["items"] = items;
             return shown;
