@@ -4,7 +4,6 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Galletor.Framework;
 using Galletor.Framework.Log;
 using Galletor.Hunter.Controller.NewHand;
 using Galletor.Hunter.Controller.Props;

@@ -1,4 +1,3 @@
-using Connector;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

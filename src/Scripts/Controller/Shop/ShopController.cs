@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Galletor.Hunter.Controller.HUD;
 using Galletor.Hunter.Controller.NewHand;
-using Galletor.Hunter.Framework.Binding;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Model.VO.Common;
@@ -16,7 +15,6 @@ using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Util;
 using System.Collections.Generic;
 using Galletor.Hunter.View.Shop;
-using Galletor.Hunter.Controller.UserStrength;
 using Galletor.Hunter.Manager;
 
 namespace Galletor.Hunter.Controller.Shop

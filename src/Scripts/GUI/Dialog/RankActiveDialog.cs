@@ -7,7 +7,6 @@ using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.Package;
-using AssemblyCSharp.Scripts._Framework.GuideMgr;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Manager;

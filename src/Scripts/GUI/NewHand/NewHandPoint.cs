@@ -1,12 +1,8 @@
 using UnityEngine;
 using DG.Tweening;
-using Galletor.Hunter.Model.Common;
 using Galletor.Hunter.Model.Login;
-using Galletor.Hunter.Controller.Battle;
 using Galletor.Hunter.Controller.NewHand;
-using M6.Framework.Mediator;
 using Galletor.Hunter.Config;
-using Galletor.Hunter.Model.Guide;
 
 namespace Galletor.Hunter.View.NewHand
 {

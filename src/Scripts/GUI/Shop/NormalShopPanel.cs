@@ -6,7 +6,6 @@ using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.GameTime;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
-using Galletor.Hunter.Framework.Res;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Util;
 

@@ -1,4 +1,3 @@
-using Connector;
 using UnityEngine;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Common;

@@ -1,4 +1,3 @@
-using Connector;
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;

@@ -9,7 +9,6 @@ using Galletor.Hunter.Controller.Shop;
 using System;
 using Galletor.Hunter.Controller.Society;
 using Galletor.Hunter.Framework.Dialog;
-using Galletor.Hunter.Controller.Dialog;
 using Galletor.Hunter.Controller.Props;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Controller.NewHand;

@@ -4,7 +4,6 @@ using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Controller.Shop;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Language;
-using Galletor.Hunter.View.Main;
 using Galletor.Hunter.Controller.NewHand;
 
 namespace Galletor.Hunter.View.Shop

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
-using Galletor.Hunter.View.Main;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Model.Package;

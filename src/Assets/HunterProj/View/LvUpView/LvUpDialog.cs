@@ -1,20 +1,13 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Model.Skill;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework;
-using Galletor.Hunter.Model.Mission;
-using Galletor.Hunter.Model.Avatar;
-using Galletor.Hunter.Model;
 using Galletor.Hunter.Framework.Event;
 using DG.Tweening;
 using System;
-using Galletor.Hunter.Common;
-using Galletor.Hunter.Controller.Guide;
-using Galletor.Hunter.Framework.Timer;
 
 
 namespace Galletor.Hunter.View.LvUpView

@@ -8,8 +8,6 @@ using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Model.Player;
-using Galletor.Hunter.Controller.Player;
 using Galletor.Hunter.Model.VO.Common;
 
 namespace Galletor.Hunter.View.Activity

@@ -11,7 +11,6 @@ using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Model.Recharging;
 using Galletor.Hunter.Framework.Dialog;
-using Galletor.Hunter.Model.Activity;
 using Galletor.Hunter.Controller.Activity;
 using Galletor.Hunter.Framework.Language;
 
