@@ -9,7 +9,6 @@ using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Controller.Equipment;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Model.Attribute;
-using Galletor.Hunter.Controller.Attr;
 using Galletor.Hunter.Controller.Package;
 using Galletor.Hunter.Model.VO.Common;
 
@@ -82,7 +81,7 @@ namespace Galletor.Hunter.Controller.WeaponList
             }
             transform.FindChild("WeaponName").GetComponent<Text>().text = WeaponInfo.ItemVO.name + " +" + WeaponInfo.level;
 
-            if (WeaponInfo.ItemVO.type == (int)EquipVO.typeEnum.Weapon || WeaponInfo.ItemVO.type == (int)EquipVO.typeEnum.GodHead)
+            if (WeaponInfo.ItemVO.type == (int)ItemType.Equipment || WeaponInfo.ItemVO.type == (int)ItemType.GodHead)
             {
                 EquipVO equip = Singleton<StaticHttpData>.Instance.GetEquip(WeaponInfo.itemId);
                 Text battleNumText = transform.FindChild("Battle/BattleNum").GetComponent<Text>();
