@@ -74,6 +74,7 @@ namespace LitJson
         public ICollection<string> Keys { get { return Obj.Keys; } }
         public ICollection<JsonData> Values { get { return Obj.Values; } }
         public bool ContainsKey(string key) { return _object != null && _object.ContainsKey(key); }
+        public bool Contains(string key) { return ContainsKey(key); }
         public void Add(string key, JsonData value) { Obj.Add(key, value); }
         public int Add(JsonData value) { Arr.Add(value); return _array.Count - 1; }
         public bool Remove(string key) { return _object != null && _object.Remove(key); }
