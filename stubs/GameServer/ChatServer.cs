@@ -5,7 +5,7 @@
 //                     WhisperMessageRequest {ToUserId, Content}
 //   server -> client: LoginResponse {UserId}, HeartbeatResponse, JoinChannelSucceedResponse / JoinChannelFailedResponse {ChannelName},
 //                     ChannelMessageResponse / WhisperMessageResponse {FromUserId, FromUserName, ToUserName, Content, MessageType},
-//                     ChatErrorResponse {ErrorCode: 1 login duplicated, 2 not logged in, 3 target offline}, BanResponse
+//                     ChatErrorResponse {ErrorCode: 1 signed in elsewhere (to the older connection), 2 not logged in, 3 target offline}, BanResponse
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,10 +58,10 @@ namespace GameServer
             get { lock (mLock) { return mSessions.Where(s => s.UserId != null).Select(s => s.UserId).ToArray(); } }
         }
 
-        /// <summary>A message from the system (no sender) to a channel's members, kept in its history.</summary>
-        public void Broadcast(string channel, int messageType, string content)
+        /// <summary>A message to a channel's members (from the system unless a sender is given), kept in its history.</summary>
+        public void Broadcast(string channel, int messageType, string content, string fromId = "0", string fromName = "system")
         {
-            ToChannel(channel, Message("ChannelMessageResponse", "0", "system", channel, content, messageType));
+            ToChannel(channel, Message("ChannelMessageResponse", fromId, fromName, channel, content, messageType));
         }
 
         private async Task AcceptLoop()
@@ -107,7 +107,13 @@ namespace GameServer
             {
                 string uid = (string)m["UserId"];
                 if (string.IsNullOrEmpty(uid)) { s.Send(Error(2)); return; }
-                if (mSessions.Any(o => o != s && o.UserId == uid)) { s.Send(Error(1)); return; }
+                foreach (var old in mSessions.Where(o => o != s && o.UserId == uid).ToList())
+                {
+                    // The newest sign-in wins; the older connection is told and closed.
+                    old.Send(Error(1));
+                    old.UserId = null;
+                    old.Close();
+                }
                 s.UserId = uid;
                 s.Name = (string)m["Nickname"] ?? uid;
                 s.Send(new JObject { ["type"] = "LoginResponse", ["UserId"] = uid });

@@ -24,6 +24,8 @@ namespace GameServer
         private ChatServer mChat;
         private JObject mData;
         private bool mLoggedIn;
+        private string mSession; // the session cookie of the last sign-in: an older one answers "same id logged in"
+        private int mSessions;
         private int mNextOrder = 1;
         private readonly HashSet<string> mPaidOrders = new HashSet<string>();
 
@@ -53,6 +55,7 @@ namespace GameServer
         {
             mData = JObject.Parse(File.ReadAllText(mDataPath));
             mLoggedIn = false;
+            mSession = null;
             for (int attempt = 0; ; attempt++)
             {
                 int p = port != 0 ? port : FreePort();
@@ -71,13 +74,18 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Starts the stand-in in this process (host/ and tests) and points the client at it: sets HUNTER_SPP_ROOT,
-        /// the setting that SppRootConfig.SPPURLROOT reads; the server list then gives the game server and chat addresses.
+        /// Starts the stand-in in this process (host/ and tests) and points the client at it: sets HUNTER_SPP_ROOT, the
+        /// setting that SppRootConfig.SPPURLROOT reads (the server list then gives the game server and chat addresses),
+        /// and HUNTER_HTTPROOT, HUNTER_CHATHOST, HUNTER_CHATPORT, the first values of Config (before a server is chosen).
         /// </summary>
         public static StandInServer StartForClient(int port = 0, int chatPort = 0, string dataPath = null)
         {
             var server = new StandInServer(dataPath);
-            Environment.SetEnvironmentVariable("HUNTER_SPP_ROOT", server.Start(port, chatPort));
+            string url = server.Start(port, chatPort);
+            Environment.SetEnvironmentVariable("HUNTER_SPP_ROOT", url);
+            Environment.SetEnvironmentVariable("HUNTER_HTTPROOT", url);
+            Environment.SetEnvironmentVariable("HUNTER_CHATHOST", "127.0.0.1");
+            Environment.SetEnvironmentVariable("HUNTER_CHATPORT", server.ChatPort.ToString());
             return server;
         }
 
@@ -89,10 +97,21 @@ namespace GameServer
             if (mChat != null) { mChat.Stop(); }
         }
 
-        /// <summary>Payment always answers unpaid; only a test's own call marks an order paid.</summary>
-        public void SetOrderPaid(string orderId)
+        /// <summary>
+        /// Payment always answers unpaid; only a test's own call marks an order paid: its diamonds then go to the
+        /// player (user.diamond and user.recharge). Returns false for an unknown or already paid order.
+        /// </summary>
+        public bool SetOrderPaid(string orderId)
         {
-            lock (mLock) { mPaidOrders.Add(orderId); }
+            lock (mLock)
+            {
+                var order = mData["orders"]?[orderId];
+                if (order == null || !mPaidOrders.Add(orderId)) { return false; }
+                var user = (JObject)Player["user"];
+                user["diamond"] = (long)user["diamond"] + (long)order["diamond"];
+                user["recharge"] = (long)user["recharge"] + (long)order["diamond"];
+                return true;
+            }
         }
 
         private static int FreePort()
@@ -139,7 +158,9 @@ namespace GameServer
                 }
                 else
                 {
-                    answer = Handle(act, form);
+                    string session = mSession;
+                    answer = Handle(act, form, ctx.Request.Cookies["HSID"]?.Value);
+                    if (mSession != null && mSession != session) { ctx.Response.AppendHeader("Set-Cookie", "HSID=" + mSession + "; path=/"); }
                 }
                 string text = answer.ToString(Formatting.None);
                 if (Log != null) { Log.WriteLine(act + " " + JsonConvert.SerializeObject(form) + " -> " + (text.Length > 300 ? text.Substring(0, 300) + "..." : text)); }
@@ -201,7 +222,7 @@ namespace GameServer
         // ------------------------------------------------------------------ acts
 
         /// <summary>Answers one act with the given form fields (also callable without HTTP).</summary>
-        public JObject Handle(string act, IDictionary<string, string> form)
+        public JObject Handle(string act, IDictionary<string, string> form, string session = null)
         {
             lock (mLock)
             {
@@ -210,11 +231,23 @@ namespace GameServer
                 var answer = new JObject { ["code"] = 0, ["msg"] = string.Empty };
                 if (!spp) { answer["ct"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
                 var ctx = new Ctx { Form = form, Answer = answer, Act = act };
+                var before = (JObject)mData.DeepClone(); // a refused act changes nothing
+                bool loggedIn = mLoggedIn;
+                string lastSession = mSession;
                 try
                 {
                     if (!spp && mData["acts"]?[act]?["open"] == null && !mLoggedIn && !act.StartsWith("StaticData.") && !act.StartsWith("Index."))
                     {
                         throw new Refusal((int)mData["codes"]["sessionExpired"], "session expired");
+                    }
+                    if (!spp && session != null && mSession != null && session != mSession && !act.StartsWith("StaticData.") && !act.StartsWith("Index."))
+                    {
+                        throw new Refusal((int)mData["codes"]["sameIdLogin"], "the account signed in elsewhere");
+                    }
+                    var server = (mData["servers"] as JArray)?.FirstOrDefault(x => (int)x["serverId"] == (int)(mData["lastLoginServerId"] ?? 0));
+                    if (!spp && server != null && (int)server["status"] == 2 && !act.StartsWith("Index."))
+                    {
+                        throw new Refusal((int)mData["codes"]["maintenance"], "server under maintenance");
                     }
                     if (spec == null)
                     {
@@ -227,21 +260,33 @@ namespace GameServer
                     {
                         Do(op, ctx);
                     }
+                    JObject change = null;
+                    if (spec["do"] != null)
+                    {
+                        // What moved in or out of the bag, as PackageModel.ModifyPackage reads it (also in a fight's log).
+                        change = new JObject { ["addItems"] = new JArray(ctx.Added.Distinct().Select(e => e.DeepClone())), ["updateItems"] = new JArray(ctx.Updated.Distinct().Except(ctx.Added).Select(e => e.DeepClone())), ["delItems"] = new JArray(ctx.Deleted.Select(e => e.DeepClone())) };
+                        if (ctx.Vars.TryGetValue("fight", out var fight) && fight is JObject) { fight["packageChange"] = change.DeepClone(); }
+                    }
                     if (spec["data"] != null) { answer["data"] = Render(spec["data"], ctx); }
                     else if (answer["data"] == null) { answer["data"] = new JObject(); }
-                    if (ctx.Added.Count + ctx.Updated.Count + ctx.Deleted.Count > 0)
+                    if (answer["data"] is JObject d)
                     {
-                        // What moved in or out of the bag, as PackageModel.ModifyPackage reads it.
-                        var change = new JObject { ["addItems"] = new JArray(ctx.Added.Distinct().Select(e => e.DeepClone())), ["updateItems"] = new JArray(ctx.Updated.Distinct().Except(ctx.Added).Select(e => e.DeepClone())), ["delItems"] = new JArray(ctx.Deleted.Select(e => e.DeepClone())) };
-                        if (answer["data"] is JObject d && d["packageChange"] == null) { d["packageChange"] = change; }
-                        if (ctx.Vars.TryGetValue("fight", out var fight) && fight is JObject) { fight["packageChange"] = change.DeepClone(); }
+                        if (change != null && d["packageChange"] == null) { d["packageChange"] = change; }
+                        if (d["currUser"] == null && !JToken.DeepEquals(before["player"]["user"], Player["user"]))
+                        {
+                            // The player's new gold, diamonds, level ...: FilterController passes "currUser" to UserModel.SetUserVO.
+                            d["currUser"] = Player["user"].DeepClone();
+                        }
                     }
                     if (spec["msg"] != null) { answer["msg"] = Render(spec["msg"], ctx); }
                 }
-                catch (Refusal r)
+                catch (Exception e) when (e is Refusal || e is FormatException || e is InvalidCastException || e is ArgumentException || e is NullReferenceException)
                 {
-                    answer["code"] = r.Code;
-                    answer["msg"] = r.Message;
+                    mData = before;
+                    mLoggedIn = loggedIn;
+                    mSession = lastSession;
+                    answer["code"] = e is Refusal r ? r.Code : Refused;
+                    answer["msg"] = e.Message;
                     answer["data"] = new JObject();
                 }
                 return answer;
@@ -256,6 +301,9 @@ namespace GameServer
             public Dictionary<string, JToken> Vars = new Dictionary<string, JToken>();
             public readonly List<JToken> Added = new List<JToken>(), Updated = new List<JToken>(), Deleted = new List<JToken>();
         }
+
+        /// <summary>The code of an act refused (not one of the client's StatusCode values, which have handlers).</summary>
+        public const int Refused = 3;
 
         private class Refusal : Exception
         {
@@ -274,7 +322,7 @@ namespace GameServer
                     foreach (string f in arg)
                     {
                         string v;
-                        if (!ctx.Form.TryGetValue(f, out v) || string.IsNullOrEmpty(v)) { throw new Refusal(1, "missing " + f); }
+                        if (!ctx.Form.TryGetValue(f, out v) || string.IsNullOrEmpty(v)) { throw new Refusal(Refused, "missing " + f); }
                     }
                     break;
                 case "set": // {"path": value, ...}
@@ -291,13 +339,13 @@ namespace GameServer
                     }
                     break;
                 case "require": // {"path": p, "min": n, "msg": text}
-                    if (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) < Num(Render(arg["min"], ctx))) { throw new Refusal(4, Render(arg["msg"] ?? "not allowed", ctx).ToString()); }
+                    if (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) < Num(Render(arg["min"], ctx))) { throw new Refusal(Refused, Render(arg["msg"] ?? "not allowed", ctx).ToString()); }
                     break;
                 case "once": // {"path": list, "id": v}: refused when v is in the list already, else added
                     {
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         var id = Render(arg["id"], ctx);
-                        if (list.Any(e => e.ToString() == id.ToString())) { throw new Refusal(4, "already received"); }
+                        if (list.Any(e => e.ToString() == id.ToString())) { throw new Refusal(Refused, "already received"); }
                         list.Add(id);
                     }
                     break;
@@ -305,7 +353,7 @@ namespace GameServer
                     {
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         int i = (int)Num(Render(arg["index"], ctx));
-                        if (i < 0 || i > 20) { throw new Refusal(1, "bad index " + i); }
+                        if (i < 0 || i > 20) { throw new Refusal(Refused, "bad index " + i); }
                         while (list.Count <= i) { list.Add(0); }
                         list[i] = Render(arg["v"], ctx);
                     }
@@ -320,10 +368,18 @@ namespace GameServer
                 case "give": // {"item": id, "num": n}: into the bag
                     ctx.Vars["given"] = GiveItem((int)Num(Render(arg["item"], ctx)), (int)Num(Render(arg["num"] ?? 1, ctx)), ctx);
                     break;
-                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true}: out of the bag
+                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n}: out of the bag
                     {
+                        if (arg["item"] != null)
+                        {
+                            string itemId = Render(arg["item"], ctx).ToString();
+                            var entry = Player["bag"]["bagInfo"].FirstOrDefault(e => e["itemId"].ToString() == itemId);
+                            if (entry == null) { throw new Refusal(Refused, "no item " + itemId + " in the bag"); }
+                            TakeItem((int)entry["userItemId"], (int)Num(Render(arg["num"] ?? 1, ctx)), false, ctx);
+                            break;
+                        }
                         var uids = Render(arg["uid"], ctx).ToString().Split(new[] { ',', '_', ';', '|' }, StringSplitOptions.RemoveEmptyEntries);
-                        if (uids.Length == 0) { throw new Refusal(1, "no item chosen"); }
+                        if (uids.Length == 0) { throw new Refusal(Refused, "no item chosen"); }
                         foreach (string uid in uids) { TakeItem(int.Parse(uid), arg["num"] == null ? (int?)null : (int)Num(Render(arg["num"], ctx)), (bool?)arg["sell"] == true, ctx); }
                         ctx.Vars["takenCount"] = uids.Length;
                     }
@@ -350,7 +406,7 @@ namespace GameServer
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         string id = Render(arg["id"], ctx).ToString();
                         var found = list.FirstOrDefault(e => KeyOf(e, arg["key"]) == id);
-                        if (found == null) { throw new Refusal(1, "not found: " + id); }
+                        if (found == null) { throw new Refusal(Refused, "not found: " + id); }
                         ctx.Vars[arg["as"].ToString()] = found;
                     }
                     break;
@@ -359,9 +415,15 @@ namespace GameServer
                     break;
                 case "logout":
                     mLoggedIn = false;
+                    mSession = null;
                     break;
-                case "order": // Pay.createOrder: an order, unpaid
-                    ctx.Vars["orderId"] = "LOCAL" + (mNextOrder++).ToString("D6");
+                case "order": // Pay.createOrder {"id", "diamond"}: an order, unpaid
+                    {
+                        string id = "LOCAL" + (mNextOrder++).ToString("D6");
+                        ctx.Vars["orderId"] = id;
+                        var orders = mData["orders"] as JObject ?? (JObject)(mData["orders"] = new JObject());
+                        orders[id] = new JObject { ["id"] = Render(arg["id"], ctx), ["diamond"] = Render(arg["diamond"], ctx) };
+                    }
                     break;
                 case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 0 (waiting)
                     ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 0;
@@ -370,14 +432,21 @@ namespace GameServer
                     {
                         string key = Render(arg, ctx).ToString();
                         var table = mData["conf"][key];
-                        if (table == null) { throw new Refusal(1, "no table " + key); }
+                        if (table == null) { throw new Refusal(Refused, "no table " + key); }
                         ctx.Answer["data"] = new JObject { [key] = table.DeepClone() };
                     }
                     break;
-                case "versions": // StaticData.getChangedData: each table's version
+                case "versions": // StaticData.getChangedData: each table's version (from its content: the client caches tables by it)
                     {
                         var versions = new JObject();
-                        foreach (var p in ((JObject)mData["conf"]).Properties()) { versions[p.Name] = (string)mData["confVersion"] ?? "1"; }
+                        using (var sha = System.Security.Cryptography.SHA1.Create())
+                        {
+                            foreach (var p in ((JObject)mData["conf"]).Properties())
+                            {
+                                byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(p.Value.ToString(Formatting.None)));
+                                versions[p.Name] = BitConverter.ToString(hash, 0, 4).Replace("-", string.Empty).ToLowerInvariant();
+                            }
+                        }
                         ctx.Answer["data"] = versions;
                     }
                     break;
@@ -391,8 +460,12 @@ namespace GameServer
                         ctx.Vars["fight"] = log;
                     }
                     break;
-                case "chat": // {"channel": name, "type": n, "content": text}: a system message to a chat channel
-                    if (mChat != null) { mChat.Broadcast(Render(arg["channel"], ctx).ToString(), (int)Num(Render(arg["type"], ctx)), Render(arg["content"], ctx).ToString()); }
+                case "chat": // {"channel", "type", "content": text or object (sent as JSON text), "from", "fromName"}: a message to a chat channel
+                    if (mChat != null)
+                    {
+                        mChat.Broadcast(Render(arg["channel"], ctx).ToString(), (int)Num(Render(arg["type"], ctx)), Text(Render(arg["content"], ctx)),
+                            arg["from"] == null ? "0" : Text(Render(arg["from"], ctx)), arg["fromName"] == null ? "system" : Text(Render(arg["fromName"], ctx)));
+                    }
                     break;
                 default:
                     throw new InvalidOperationException("unknown op " + prop.Name + " in " + ctx.Act);
@@ -416,7 +489,7 @@ namespace GameServer
             if (!string.IsNullOrEmpty(puid))
             {
                 account = accounts.Properties().Select(x => (JObject)x.Value).FirstOrDefault(a => (string)a["puid"] == puid);
-                if (account == null) { throw new Refusal(1, "unknown puid " + puid); }
+                if (account == null) { throw new Refusal(Refused, "unknown puid " + puid); }
                 name = account.Parent is JProperty jp ? jp.Name : name;
             }
             else if (ctx.Act == "Index.loginByPlatUid")
@@ -424,14 +497,14 @@ namespace GameServer
                 // A channel sign-in: the channel's user id, whichever field the platform branch sends it in.
                 string plat = new[] { "platUid", "channeluserid", "username", "openid", "userID", "player_id", "uid", "id" }
                     .Select(f => ctx.Form.TryGetValue(f, out var x) ? x : null).FirstOrDefault(x => !string.IsNullOrEmpty(x));
-                if (plat == null) { throw new Refusal(1, "no channel user"); }
+                if (plat == null) { throw new Refusal(Refused, "no channel user"); }
                 name = (ctx.Form.TryGetValue("plat", out var channel) ? channel + ":" : string.Empty) + plat;
                 ctx.Vars["platUid"] = plat;
                 account = accounts[name] as JObject ?? (JObject)(accounts[name] = new JObject { ["password"] = string.Empty, ["puid"] = (10000 + accounts.Count + 1).ToString() });
             }
             else
             {
-                if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pwd)) { throw new Refusal(1, "account and password required"); }
+                if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pwd)) { throw new Refusal(Refused, "account and password required"); }
                 account = accounts[name] as JObject;
                 if (account == null)
                 {
@@ -440,11 +513,12 @@ namespace GameServer
                 }
                 else if ((string)account["password"] != pwd)
                 {
-                    throw new Refusal(2, "wrong password");
+                    throw new Refusal(Refused, "wrong password");
                 }
             }
             if (ctx.Form.TryGetValue("ServerId", out var sid)) { mData["lastLoginServerId"] = int.Parse(sid); }
             mLoggedIn = true;
+            mSession = "s" + (++mSessions);
             ctx.Vars["account"] = name;
             ctx.Vars["puid"] = (string)account["puid"];
             ctx.Vars["sign"] = "local-" + account["puid"];
@@ -466,7 +540,9 @@ namespace GameServer
             foreach (var e in list.ToList())
             {
                 var given = GiveItem((int)e["itemId"], (int)(e["num"] ?? 1), ctx);
-                items.Add(new JObject { ["userItemId"] = given["userItemId"], ["itemId"] = e["itemId"], ["level"] = 0, ["num"] = (int)(e["num"] ?? 1) });
+                var shownItem = (JObject)given.DeepClone();
+                shownItem["num"] = (int)(e["num"] ?? 1);
+                items.Add(shownItem);
             }
             shown["items"] = items;
             return shown;
@@ -500,10 +576,10 @@ namespace GameServer
         {
             var bag = (JArray)Player["bag"]["bagInfo"];
             var entry = bag.FirstOrDefault(e => (int)e["userItemId"] == userItemId);
-            if (entry == null) { throw new Refusal(1, "no item " + userItemId); }
+            if (entry == null) { throw new Refusal(Refused, "no item " + userItemId); }
             int have = (int)entry["num"];
             int n = num ?? have;
-            if (n > have) { throw new Refusal(1, "not enough items"); }
+            if (n > have) { throw new Refusal(Refused, "not enough items"); }
             if (n == have) { entry.Remove(); ctx.Deleted.Add(entry); } else { entry["num"] = have - n; ctx.Updated.Add(entry); }
             ctx.Vars["taken"] = entry;
             if (sell)
@@ -517,7 +593,7 @@ namespace GameServer
         {
             string table = arg["table"].ToString();
             var row = Row(table, arg["key"].ToString(), Render(arg["id"], ctx).ToString());
-            if (row == null) { throw new Refusal(1, "no such goods"); }
+            if (row == null) { throw new Refusal(Refused, "no such goods"); }
             int count = arg["count"] == null ? 1 : Math.Max(1, (int)Num(Render(arg["count"], ctx)));
             double price = Num(row[arg["price"].ToString()]);
             Add(Render(arg["pay"], ctx).ToString(), -price * count, ctx);
@@ -537,7 +613,7 @@ namespace GameServer
         private void Add(string path, double by, Ctx ctx)
         {
             double now = Num(GetPath(path, ctx)) + by;
-            if (now < 0) { throw new Refusal(3, "not enough " + path.Split('.').Last()); }
+            if (now < 0) { throw new Refusal(Refused, "not enough " + path.Split('.').Last()); }
             SetPath(path, now == Math.Floor(now) && Math.Abs(now) < long.MaxValue ? (JToken)(long)now : now, ctx);
         }
 
@@ -560,6 +636,21 @@ namespace GameServer
             if (t.Type == JTokenType.Integer || t.Type == JTokenType.Float) { return (double)t; }
             double d;
             return double.TryParse(t.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0;
+        }
+
+        private static string Text(JToken t)
+        {
+            return t.Type == JTokenType.String ? (string)t : t.ToString(Formatting.None);
+        }
+
+        /// <summary>A number, or a refusal of a text that is none (an empty field counts 0).</summary>
+        private static double Strict(JToken t)
+        {
+            if (t.Type == JTokenType.String && ((string)t).Length > 0 && !double.TryParse((string)t, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _))
+            {
+                throw new Refusal(Refused, "not a number: " + t);
+            }
+            return Num(t);
         }
 
         /// <summary>"user.gold" (the player's state), "conf.item", "accounts" (the data file), "%var.field" (a value of the act).</summary>
@@ -664,8 +755,8 @@ namespace GameServer
             }
             switch (type)
             {
-                case "int": return (long)Num(v);
-                case "neg": return -(long)Num(v);
+                case "int": return (long)Strict(v);
+                case "neg": return -(long)Strict(v);
                 case "str": return v.Type == JTokenType.Null ? string.Empty : v.ToString();
                 default: return v;
             }
