@@ -6,7 +6,7 @@ namespace Hunter.Host
 {
     /// <summary>
     /// Starts the client as Unity's first scene would: the player makes the root object with M6Main,
-    /// then reads one command a line from standard input (click, type, toggle, frames, wait, dump, quit).
+    /// after starting the stand-in servers, then reads one command a line from standard input (click, type, toggle, frames, wait, dump, quit).
     /// Argument: the player's data folder (PlayerPrefs, saved files); default a folder under the temp path.
     /// </summary>
     public static class Program
@@ -16,7 +16,8 @@ namespace Hunter.Host
             string persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "hunter-player");
             Directory.CreateDirectory(persistentDataPath);
 
-            // The stand-in servers (stubs/GameServer) are started here, before the client, once they exist.
+            // The stand-in servers (account, game, chat) on free loopback ports; the client's settings point at them.
+            GameServer.StandInServer.StartForClient();
 
             var player = new Player(typeof(Galletor.Hunter.M6Main), persistentDataPath);
             player.Settle();

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
-using Galletor.Hunter.Framework.SystemMsg;
-using Galletor.Hunter.View.NetWork;
 using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework.Common;
-using Galletor.Hunter.Framework.Third.OpenResource.Node;
 using Galletor.Hunter.Framework.Util;
 using Galletor.Hunter.View.Attribute;
 

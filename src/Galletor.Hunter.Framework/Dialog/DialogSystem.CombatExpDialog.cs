@@ -8,7 +8,6 @@ using LitJson;
 using Galletor.Hunter.Framework.GameTime;
 using Galletor.Hunter.Framework;
 using UnityEngine.UI;
-using Galletor.Hunter.Model.VO.JsonObject;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.View.CombatUI;
 

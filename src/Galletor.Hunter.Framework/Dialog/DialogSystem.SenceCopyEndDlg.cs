@@ -4,7 +4,6 @@ using Galletor.Hunter.Framework;
 using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework.Common;
-using Galletor.Hunter.Taurus.Core.UI;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.View.Adventure;

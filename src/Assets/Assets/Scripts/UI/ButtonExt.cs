@@ -2,10 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Util;
 using UnityEngine.Events;
-using Galletor.Hunter.Util.DataStat;
-using Galletor.Hunter.Util.DataStat.Common;
-using Galletor.Hunter.Framework.Sound;
-using Galletor.Hunter.Controller.Sys;
 
 
 public class ButtonExt : Button {    

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Event;
-using Galletor.Hunter.Framework.Timer;
 using Galletor.Hunter.Manager;
 
 namespace Galletor.Hunter.View.Common{

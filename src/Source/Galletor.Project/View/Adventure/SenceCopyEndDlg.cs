@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Galletor.Hunter.Framework.Common;
-using Galletor.Hunter.Taurus.Core.UI;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Util;
 

@@ -9,7 +9,6 @@ using LitJson;
 using Galletor.Hunter.Framework.GameTime;
 using Galletor.Hunter.Framework;
 using UnityEngine.UI;
-using Galletor.Hunter.Model.VO.JsonObject;
 using Galletor.Hunter.Framework.Language;
 
 namespace Galletor.Hunter.View.CombatUI

@@ -2,8 +2,6 @@ using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
-using Galletor.Hunter.Framework.SystemMsg;
-using Galletor.Hunter.View.NetWork;
 using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework.Common;
@@ -12,7 +10,6 @@ using Galletor.Hunter.Framework.Common;
 /// <summary>
 /// 属性加成详细界面
 /// </summary>
-using Galletor.Hunter.Framework.Third.OpenResource.Node;
 using Galletor.Hunter.Framework.Util;
 
 namespace Galletor.Hunter.View.Attribute

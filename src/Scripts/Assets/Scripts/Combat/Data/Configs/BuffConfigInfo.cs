@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Galletor.Hunter.Combat.Data;
-using Galletor.Hunter.Combat.Data.Configs.Parameters;
 
 namespace Galletor.Hunter.Combat.Data.Configs
 {

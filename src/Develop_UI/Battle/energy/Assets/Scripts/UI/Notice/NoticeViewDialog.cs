@@ -4,11 +4,9 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Framework.Util;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Model.URL;
 using Galletor.Hunter.Platform;
 using UnityEngine;
 using UnityEngine.UI;
-using Galletor.Framework.Tools;
 using Galletor.Framework.Log;
 using Galletor.Hunter.Util;
 

@@ -1,5 +1,4 @@
 using LitJson;
-using Galletor.Hunter.Controller.Dialog;
 using Galletor.Hunter.Controller.HUD;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
