@@ -1,15 +1,229 @@
-// Stand-in of the Unity engine (UnityEngine): 3D, audio and effects hold their data; nothing is drawn or heard.
-// An Animation plays a clip for its length on the one clock.
+// Stand-in of the Unity engine (UnityEngine): 3D, audio, effects and IMGUI hold their data; nothing is drawn or heard.
+// An Animation plays a clip for its length on the one clock (stepped each frame by Engine, firing the clip's
+// AnimationEvents by SendMessage); on a placeholder/prefab object a clip it lacks is a 1-second placeholder clip.
+// A ParticleSystem is alive for its duration after Play (1 s on a placeholder).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine
 {
+    internal interface IFrameStep { void Step(float dt); }
+
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+
+    public struct Keyframe
+    {
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+    }
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public string stringParameter { get; set; }
+        public float time { get; set; }
+        public SendMessageOptions messageOptions { get; set; }
+    }
+    public sealed class AnimationClip : Object
+    {
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public float length { get; set; } = 1f;
+        public float frameRate { get; set; } = 30f;
+        public WrapMode wrapMode { get; set; }
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            if (curve.keys != null && curve.keys.Length > 0) length = Math.Max(length == 1f ? 0 : length, curve.keys.Max(k => k.time));
+        }
+    }
+    public sealed class AnimationState
+    {
+        internal AnimationClip clip;
+        internal bool playing;
+        public string name { get; internal set; }
+        public float speed { get; set; } = 1f;
+        public float time { get; set; }
+        public float length { get { return clip.length; } }
+        public float normalizedTime { get { return clip.length > 0 ? time / clip.length : 1f; } set { time = value * clip.length; } }
+        public WrapMode wrapMode { get; set; }
+    }
+
+    public sealed class Animation : Behaviour, IFrameStep
+    {
+        readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+        public bool playAutomatically { get; set; } = true;
+        public WrapMode wrapMode { get; set; }
+        public AnimationClip clip { get; set; }
+
+        public AnimationState this[string name] { get { return State(name); } }
+        AnimationState State(string name)
+        {
+            if (!states.TryGetValue(name, out var s))
+            {
+                if (!go.blank) return null;
+                s = states[name] = new AnimationState { name = name, clip = new AnimationClip { name = name } };
+            }
+            return s;
+        }
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode };
+            if (this.clip == null) this.clip = clip;
+        }
+        public AnimationClip GetClip(string name) { return State(name)?.clip; }
+        public bool isPlaying { get { return states.Values.Any(s => s.playing); } }
+        public bool IsPlaying(string name) { return states.TryGetValue(name, out var s) && s.playing; }
+        public bool Play() { return clip != null && Play(clip.name); }
+        public bool Play(string animation)
+        {
+            var s = State(animation);
+            if (s == null) return false;
+            foreach (var o in states.Values) o.playing = false;
+            s.time = 0; s.playing = true;
+            return true;
+        }
+        public AnimationState PlayQueued(string animation, QueueMode queue) { return Play(animation) ? State(animation) : null; }
+        public void Stop() { foreach (var s in states.Values) { s.playing = false; s.time = 0; } }
+
+        void IFrameStep.Step(float dt)
+        {
+            foreach (var s in states.Values.Where(x => x.playing).ToArray())
+            {
+                float from = s.time, to = s.time + dt * s.speed;
+                s.time = to;
+                foreach (var e in s.clip.events.Where(e => e.time >= from && e.time < to).ToArray())
+                    gameObject.SendMessage(e.functionName, e.stringParameter, e.messageOptions);
+                var wrap = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode != WrapMode.Default ? wrapMode : s.clip.wrapMode;
+                if (s.time >= s.clip.length)
+                {
+                    if (wrap == WrapMode.Loop || wrap == WrapMode.PingPong) s.time -= s.clip.length;
+                    else if (wrap != WrapMode.ClampForever) { s.playing = false; s.time = 0; }
+                }
+            }
+        }
+    }
+
+    public sealed class ParticleSystem : Component, IFrameStep
+    {
+        float age = -1f;
+        float? dur;
+        public float duration { get { return dur ?? (go.blank ? 1f : 5f); } set { dur = value; } }
+        public bool loop { get; set; }
+        public float startSize { get; set; } = 1f;
+        public bool isPlaying { get { return age >= 0 && (loop || age < duration); } }
+        public void Play() { age = 0; }
+        public void Stop() { age = -1f; }
+        public bool IsAlive() { return isPlaying; }
+        void IFrameStep.Step(float dt) { if (age >= 0) age += dt; }
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float volume { get; set; } = 1f;
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public void PlayOneShot(AudioClip clip) { }
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+    }
+    public struct RaycastHit
+    {
+        public Transform transform { get; internal set; }
+    }
+    public static class Physics
+    {
+        // nothing is hit: there is no geometry
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default(RaycastHit); return false; }
+    }
+    public class Collider : Component { public bool enabled { get; set; } = true; }
+    public sealed class CapsuleCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+    }
+    public sealed class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+    }
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public Material material { get; set; } = new Material();
+        public Material[] materials { get; set; } = { new Material() };
+    }
+    public sealed class SkinnedMeshRenderer : Renderer { }
+
     public sealed class Camera : Behaviour
     {
         public static Camera main { get { return FindObjectOfType<Camera>(); } }
+        public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, transform.forward); }
     }
 
+    public sealed class LightmapData
+    {
+        public Texture2D lightmapFar { get; set; }
+        public Texture2D lightmapNear { get; set; }
+    }
+    public static class LightmapSettings
+    {
+        public static LightmapData[] lightmaps { get; set; } = new LightmapData[0];
+    }
+
+    // asset bundles hold their assets as Resources does (prefab files, text files, placeholders)
     public class AssetBundle : Object
     {
-        public Object mainAsset { get { return null; } }
+        public Object mainAsset { get { return Load(name); } }
+        public static AssetBundle CreateFromFile(string path) { return System.IO.File.Exists(path) ? new AssetBundle { name = path } : null; }
+        public Object Load(string name) { return Resources.Load(name); }
+        public Object Load(string name, Type type) { return Resources.Load(name, type); }
+        public ResourceRequest LoadAsync(string name, Type type) { return new ResourceRequest { asset = Load(name, type) }; }
         public void Unload(bool unloadAllLoadedObjects) { }
+    }
+
+    // IMGUI: OnGUI is never called by the player; these hold no state
+    public sealed class GUIContent { public string text; public GUIContent() { } public GUIContent(string text) { this.text = text; } }
+    public sealed class GUIStyle
+    {
+        public bool richText { get; set; }
+        public RectOffset margin { get; set; }
+        public FontStyle fontStyle { get; set; }
+    }
+    public sealed class GUILayoutOption { }
+    public static class GUI
+    {
+        public delegate void WindowFunction(int id);
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
+        public static void DragWindow(Rect position) { }
+        public static void EndScrollView() { }
+        public static bool Button(Rect position, string text) { return false; }
+    }
+    public static class GUILayout
+    {
+        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
+        public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void EndVertical() { }
+        public static void BeginHorizontal(params GUILayoutOption[] options) { }
+        public static void EndHorizontal() { }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
     }
 }

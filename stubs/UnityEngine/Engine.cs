@@ -132,6 +132,10 @@ namespace UnityEngine
                 }
             foreach (var mb in Live()) if (mb.started && mb.enabledState && !mb.destroyed) Call(mb, "Update");
             RunCoroutines(false);
+            foreach (var g in objects.ToArray())
+                if (!g.destroyed && g.InScene && g.activeInHierarchy)
+                    foreach (var c in g.components.ToArray())
+                        if (c is IFrameStep s && !(c is Behaviour b && !b.enabled)) s.Step(Time.deltaTime);
             foreach (var mb in Live()) if (mb.started && mb.enabledState && !mb.destroyed) Call(mb, "LateUpdate");
             inEndOfFrame = true;
             RunCoroutines(true);

@@ -164,7 +164,7 @@ namespace UnityEngine
 
         static void Dump(GameObject g, int depth, StringBuilder sb)
         {
-            if (!g.activeInHierarchy) return;
+            if (!g.activeInHierarchy || (g.hideFlags & HideFlags.HideInHierarchy) != 0) return;
             sb.Append(' ', depth * 2).Append(g.name);
             foreach (var c in g.components)
             {

@@ -72,6 +72,9 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
+        public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out var c) ? c : Color.white; }
     }
     public class Font : Object { }
     public class AudioClip : Object { public float length { get; set; } }

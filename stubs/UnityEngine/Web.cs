@@ -54,7 +54,7 @@ namespace UnityEngine
                 else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
             }
             Engine.web.Add(this);
-            task = Run(req);
+            task = url.StartsWith("file://") ? ReadFile(new Uri(url).LocalPath) : Run(req);
         }
 
         async Task Run(HttpRequestMessage req)
@@ -71,6 +71,13 @@ namespace UnityEngine
             catch (Exception e) { err = e.InnerException?.Message ?? e.Message; }
             finally { req.Dispose(); done = true; }
         }
+        Task ReadFile(string path)
+        {
+            if (System.IO.File.Exists(path)) body = System.IO.File.ReadAllBytes(path); else err = "Couldn't open file " + path;
+            done = true;
+            return Task.CompletedTask;
+        }
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
         internal void Wait(int ms) { try { task.Wait(Math.Max(0, ms)); } catch (AggregateException) { } }
 
         public string url { get; private set; }
