@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Galletor.Hunter.Controller.Forge;
+using Galletor.Hunter.Controller.Smelt;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
@@ -57,6 +59,9 @@ namespace Galletor.Hunter.Controller.Package
             base.OnBind(view);
             view.LeftBtn.onClick.AddListener(() => TurnPage(-1));
             view.RightBtn.onClick.AddListener(() => TurnPage(1));
+            //打造、熔炼
+            view.buildBtn.onClick.AddListener(() => ForgeController.Instance.InitForgeWithOutWeapon());
+            view.smeltingBtn.onClick.AddListener(() => SmeltController.Instance.Show());
         }
 
         /// <summary>

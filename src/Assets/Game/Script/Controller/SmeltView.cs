@@ -12,7 +12,7 @@ using Galletor.Hunter.Framework.Language;
 namespace Galletor.Hunter.View.Smelt
 {
 	[Galletor.Hunter.Framework.RequirePrefab ("GUI/Smelt/SmeltView")]
-	public class SmeltView : Galletor.Hunter.Framework.SceneBase
+	public class SmeltView : SceneBase
 	{
 		public Text SmeltNumText;
 		public Button ChangeViewButton;
