@@ -6,7 +6,7 @@ namespace Hunter.Host
 {
     /// <summary>
     /// Starts the client as Unity's first scene would: the player makes the root object with M6Main,
-    /// after starting the stand-in servers, then reads one command a line from standard input (click, type, toggle, frames, wait, dump, quit).
+    /// then reads one command a line from standard input (click, type, toggle, frames, wait, dump, quit).
     /// Argument: the player's data folder (PlayerPrefs, saved files); default a folder under the temp path.
     /// </summary>
     public static class Program
@@ -16,13 +16,8 @@ namespace Hunter.Host
             string persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "hunter-player");
             Directory.CreateDirectory(persistentDataPath);
 
-<<<<<<< HEAD
             // The stand-in servers (stubs/GameServer), in this process, unless HUNTER_SPP_ROOT points at running ones.
             GameServer.StandInServer servers = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("HUNTER_SPP_ROOT")) ? GameServer.StandInServer.StartForClient() : null;
-=======
-            // The stand-in servers (account, game, chat) on free loopback ports; the client's settings point at them.
-            GameServer.StandInServer.StartForClient();
->>>>>>> core
 
             var player = new Player(typeof(Galletor.Hunter.M6Main), persistentDataPath);
             player.Settle();
