@@ -22,6 +22,7 @@ using UnityEngine.UI;
 
 namespace Galletor.Hunter.Controller.Society
 {
+    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT: the class, not the namespace Galletor.Hunter.Config
     public class SocietyController : BasicSceneController<SocietyView>
     {
         private static readonly SocietyController mInstance = new SocietyController();
