@@ -161,6 +161,15 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
+        public Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+    }
+    public struct Bounds
+    {
+        public Vector3 center, size;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        public Vector3 extents { get { return size * 0.5f; } }
+        public Vector3 min { get { return center - extents; } }
+        public Vector3 max { get { return center + extents; } }
     }
     public class Renderer : Component
     {
@@ -174,6 +183,12 @@ namespace UnityEngine
     {
         public static Camera main { get { return FindObjectOfType<Camera>(); } }
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, transform.forward); }
+        // no projection: world units are pixels, the camera's position is the screen's centre
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            var p = position - transform.position;
+            return new Vector3(p.x + Screen.width / 2f, p.y + Screen.height / 2f, p.z);
+        }
     }
 
     public sealed class LightmapData
@@ -196,6 +211,20 @@ namespace UnityEngine
         public ResourceRequest LoadAsync(string name, Type type) { return new ResourceRequest { asset = Load(name, type) }; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
+
+    // Android bridge: there is no Java VM; a static field read gives an object of the field's name
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
+        internal string ClassName { get; }
+        public T GetStatic<T>(string fieldName)
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default(T);
+        }
+        public IntPtr GetRawObject() { return IntPtr.Zero; }
+        public void Dispose() { }
+    }
+    public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 
     // IMGUI: OnGUI is never called by the player; these hold no state
     public sealed class GUIContent { public string text; public GUIContent() { } public GUIContent(string text) { this.text = text; } }

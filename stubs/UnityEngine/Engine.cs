@@ -27,20 +27,20 @@ namespace UnityEngine
         internal bool done;
         internal object wait;          // what it yielded last
         internal int stepFrame;        // frame of its last step
-        internal float resumeAt;       // for WaitForSeconds
+        internal double resumeAt;       // for WaitForSeconds
     }
 
     public static class Time
     {
         public const float Step = 1f / 30f;
-        internal static float scaledTime, unscaled;
+        internal static double scaledTime, unscaled;
         internal static int frames;
-        public static float time { get { return scaledTime; } }
+        public static float time { get { return (float)scaledTime; } }
         public static float deltaTime { get { return Step * timeScale; } }
-        public static float unscaledTime { get { return unscaled; } }
+        public static float unscaledTime { get { return (float)unscaled; } }
         public static float unscaledDeltaTime { get { return Step; } }
-        public static float realtimeSinceStartup { get { return unscaled; } }
-        public static float timeSinceLevelLoad { get { return scaledTime; } }
+        public static float realtimeSinceStartup { get { return (float)unscaled; } }
+        public static float timeSinceLevelLoad { get { return (float)scaledTime; } }
         public static float fixedDeltaTime { get; set; } = Step;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return frames; } }
@@ -50,7 +50,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static readonly List<WWW> web = new List<WWW>();
         static bool inEndOfFrame;
@@ -122,7 +122,7 @@ namespace UnityEngine
 
         internal static void Frame()
         {
-            if (Time.frames > 0) { Time.scaledTime += Time.Step * Time.timeScale; Time.unscaled += Time.Step; }
+            if (Time.frames > 0) { Time.scaledTime += (double)Time.timeScale / 30; Time.unscaled = Time.frames / 30.0; }
             Time.frames++;
             foreach (var mb in Live())
                 if (!mb.started && mb.enabledState)
@@ -130,6 +130,7 @@ namespace UnityEngine
                     mb.started = true;
                     if (Call(mb, "Start") is IEnumerator e) StartCoroutine(mb, e, "Start");
                 }
+            foreach (var mb in Live()) if (mb.started && mb.enabledState && !mb.destroyed) Call(mb, "FixedUpdate"); // fixed step = frame step
             foreach (var mb in Live()) if (mb.started && mb.enabledState && !mb.destroyed) Call(mb, "Update");
             RunCoroutines(false);
             foreach (var g in objects.ToArray())
@@ -144,6 +145,8 @@ namespace UnityEngine
             destroyQueue.RemoveAll(d => d.Value <= Time.scaledTime);
             foreach (var d in due) DestroyNow(d.Key);
         }
+
+        internal static void Quit() { foreach (var mb in Live()) Call(mb, "OnApplicationQuit"); }
 
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
@@ -212,7 +215,7 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void ScheduleDestroy(Object obj, float t) { destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.scaledTime + t)); }
+        internal static void ScheduleDestroy(Object obj, float t) { destroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.scaledTime + t)); }
         internal static void DestroyNow(Object obj)
         {
             if (obj == null) return;

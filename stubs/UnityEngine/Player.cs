@@ -68,7 +68,9 @@ namespace UnityEngine
                 var r = Command(l);
                 if (r.Length > 0) output.WriteLine(r.TrimEnd('\n'));
                 output.Flush();
+                if (Application.quitRequested) break;
             }
+            Engine.Quit();
         }
 
         string Execute(string line)

@@ -23,8 +23,8 @@
 // 1. Transform.Find/FindChild of a missing child makes a blank child of that name (each missing path segment).
 // 2. GetComponent<T>() / GetComponent(Type) of a missing component adds it.
 // 3. A component added there gets each reference field the editor would fill (public or [SerializeField], of a
-//    Component or GameObject type, of the client's own component types, still null) set to a blank child named after
-//    the field (with the field type's component on it).
+//    Component or GameObject type, still null; also the engine's own, e.g. ScrollRect.content) set to a blank child
+//    named after the field (with the field type's component on it), three levels deep at most.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -69,11 +69,14 @@ namespace UnityEngine
         public Material() { }
         public Material(string name) { this.name = name; }
         public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { name = source.name; shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
+        public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
         public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out var c) ? c : Color.white; }
     }
     public class Font : Object { }
@@ -148,8 +151,8 @@ namespace UnityEngine
         internal static void FillReferences(Component c)
         {
             var g = c.gameObject;
-            if (g.blankDepth >= MaxDepth || c.GetType().Assembly == typeof(Object).Assembly) return;
-            for (var type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+            if (g.blankDepth >= MaxDepth) return;
+            for (var type = c.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(Component); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.IsNotSerialized || f.IsInitOnly) continue;

@@ -15,7 +15,18 @@ namespace UnityEngine
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 offsetMin { get; set; }
+        public Vector2 offsetMax { get; set; }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+        // bottom-left, top-left, top-right, bottom-right
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            var r = rect;
+            corners[0] = TransformPoint(new Vector3(r.x, r.y));
+            corners[1] = TransformPoint(new Vector3(r.x, r.y + r.height));
+            corners[2] = TransformPoint(new Vector3(r.x + r.width, r.y + r.height));
+            corners[3] = TransformPoint(new Vector3(r.x + r.width, r.y));
+        }
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
@@ -25,6 +36,7 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
+        public float scaleFactor { get; set; } = 1f;
     }
     public sealed class CanvasGroup : Behaviour
     {
@@ -51,6 +63,7 @@ namespace UnityEngine.UI
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public static Material defaultGraphicMaterial { get { return new Material("Default UI Material"); } }
         public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
+        public virtual Material materialForRendering { get { return material ?? defaultMaterial; } }
         public virtual void SetNativeSize() { }
     }
     public abstract class MaskableGraphic : Graphic { }
@@ -125,7 +138,7 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         public Graphic graphic;
-        public ToggleGroup group;
+        public ToggleGroup group { get; set; }
         bool on;
         public bool isOn
         {
@@ -182,8 +195,9 @@ namespace UnityEngine.UI
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public Text textComponent;
-        public Graphic placeholder;
+        public OnChangeEvent onValueChange { get { return onValueChanged; } set { onValueChanged = value; } }
+        public Text textComponent { get; set; }
+        public Graphic placeholder { get; set; }
         public int characterLimit;
         public ContentType contentType;
         string value = "";
@@ -201,6 +215,7 @@ namespace UnityEngine.UI
             }
         }
         public bool isFocused { get { return false; } }
+        public void MoveTextEnd(bool shift) { }
     }
 
     public class ScrollRect : UIBehaviour
@@ -208,12 +223,19 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         public RectTransform content;
+        public Scrollbar verticalScrollbar;
         public bool horizontal = true, vertical = true;
         Vector2 pos = new Vector2(0, 1);
         public Vector2 normalizedPosition { get { return pos; } set { pos = value; onValueChanged.Invoke(value); } }
         public float horizontalNormalizedPosition { get { return pos.x; } set { normalizedPosition = new Vector2(value, pos.y); } }
         public float verticalNormalizedPosition { get { return pos.y; } set { normalizedPosition = new Vector2(pos.x, value); } }
         public void StopMovement() { }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        public float value { get; set; }
+        public float size { get; set; } = 0.2f;
     }
 
     public abstract class LayoutGroup : UIBehaviour
@@ -240,6 +262,7 @@ namespace UnityEngine.UI
     {
         public enum FitMode { Unconstrained, MinSize, PreferredSize }
         public FitMode horizontalFit, verticalFit;
+        public void SetLayoutVertical() { }
     }
     public class LayoutElement : UIBehaviour
     {
