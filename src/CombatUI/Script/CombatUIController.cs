@@ -271,7 +271,7 @@ namespace Galletor.Hunter.Controller.CombatUI
 
             if (CombatHud == null)
             {
-                Application.LoadLevelAdditive(1);
+                UnityEngine.Application.LoadLevelAdditive(1);
             }
 
             // 本来是异步加载,但暂时还没有完成.这里临时加个等待
@@ -355,7 +355,7 @@ namespace Galletor.Hunter.Controller.CombatUI
                 }
                 else
                 {
-                    HTTP.json(Config.HTTPROOT + "?act=Fight.quickFight", null, ret =>
+                    HTTP.json(Framework.Config.Config.HTTPROOT + "?act=Fight.quickFight", null, ret =>
                     {
                         if (ret.data["award"] != null)
                         {

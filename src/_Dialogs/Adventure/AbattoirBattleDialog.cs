@@ -24,7 +24,7 @@ namespace Galletor.Hunter.View.Adventure
 
         public GameObject BottomGrid;
 
-        public void Init(Common.UnitInfo[] UnitData, AbattoirMatchDialog.MathDlgType type, Action callback)
+        public void Init(Combat.Data.UnitInfo[] UnitData, AbattoirMatchDialog.MathDlgType type, Action callback)
         {
             for (int i = 0; i < UnitData.Length; i++)
             {
@@ -57,7 +57,7 @@ namespace Galletor.Hunter.View.Adventure
         {
         }
 
-        void SetUnit(GameObject GO, Common.UnitInfo data)
+        void SetUnit(GameObject GO, Combat.Data.UnitInfo data)
         {
             string path;
             switch (data.sex)

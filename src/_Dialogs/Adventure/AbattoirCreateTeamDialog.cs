@@ -9,6 +9,7 @@ using Galletor.Hunter.Manager;
 using Galletor.Hunter.View.Dialog;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Model.Adventure;
+using Galletor.Hunter.Framework;
 
 namespace Galletor.Hunter.View.Adventure
 {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Controller.CombatUI;
-using Galletor.Hunter.Framework.Timer;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Util.Resource;
 using Galletor.Hunter.Util;
 using DG.Tweening;
 
