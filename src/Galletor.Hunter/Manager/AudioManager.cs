@@ -28,11 +28,11 @@ namespace Galletor.Hunter.Manager
         public void PlayMDie() { play("mdie"); }
 
         /// <summary>
-        /// 技能音效：按技能动作号
+        /// 技能音效：按特效名中的技能号（如 "fx03..." 的 "03"）
         /// </summary>
-        public void PlaySkill(ActionInfo action)
+        public void PlaySkill(string action)
         {
-            play("Skill/" + action.action);
+            play("Skill/" + action);
         }
 
         private void play(string name)

@@ -51,7 +51,7 @@ namespace Galletor.Hunter.View.Adventure
             });
             Btn_Shop.onClick.AddListener(() =>
             {
-                Controller.Shop.ShopController.Instance.InitShop(Controller.Shop.ShopController.ShopType.Shop, Controller.Shop.ShopController.SubNormalShopType.Normal);
+                Hunter.Controller.Shop.ShopController.Instance.InitShop(Hunter.Controller.Shop.ShopController.ShopType.Shop, Hunter.Controller.Shop.ShopController.SubNormalShopType.Normal);
                 close();
             });
         }

@@ -160,7 +160,7 @@ namespace Galletor.Hunter.View.CombatUI
 				M6Main.Instance.StartCoroutine( CombatUIController.Instance.BossFight(log));
                 if (Singleton<UserModel>.Instance.NewHand > 0 && Singleton<UserModel>.Instance.NewHand < 23)
                 {
-                    Controller.NewHand.NewHandsController.Instance.ClickBG(string.Empty); 
+                    Hunter.Controller.NewHand.NewHandsController.Instance.ClickBG(string.Empty); 
                 }
             });
         }
