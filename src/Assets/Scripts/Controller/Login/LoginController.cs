@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using Galletor.Hunter.Config;
 using Galletor.Hunter.Controller.Application;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
