@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Galletor.Hunter.Accounts;
 using Galletor.Hunter.Combat.Data;
 using Galletor.Hunter.Combat.Huds;
 using Galletor.Hunter.Combat.Maps;
@@ -17,6 +16,8 @@ using Galletor.Hunter.Controller.CombatUI;
 using Newtonsoft.Json;
 using DG.Tweening;
 using Galletor.Hunter.Combat.Data.Configs;
+using Galletor.Hunter.Combat.Entities;
+using ECombatType = Galletor.Hunter.Controller.CombatUI.CombatType;
 
 namespace Galletor.Hunter.Combat
 {
