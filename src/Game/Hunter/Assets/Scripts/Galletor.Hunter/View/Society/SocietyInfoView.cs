@@ -74,7 +74,7 @@ namespace Galletor.Hunter.View.Society
 
         void SetGoldContributeBar()
         {
-            float value = (float)Info.contribution_gold / lvUpInfo.gold;
+            float value = (float)(Info.contribution_gold / lvUpInfo.gold);
             if (value > 1)
                 value = 1;
             GoldContributionBar.value = value;
