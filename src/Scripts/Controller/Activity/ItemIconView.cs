@@ -28,7 +28,7 @@ namespace Galletor.Hunter.View.Activity
 		private bool isShow = false;
 		private object _extraData;
 
-		public void Init (PackageInfoVO info, Action<PackageInfoVO, object> click)
+		public void Init (PackageInfoVO info, Action<PackageInfoVO, object> click = null)
 		{
 			_info = info;
 			SetMode (false);
