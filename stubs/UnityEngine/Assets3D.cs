@@ -161,6 +161,16 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
+        public Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+    }
+    public struct Bounds
+    {
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; }
+        public Vector3 extents { get { return size * 0.5f; } }
+        public Vector3 min { get { return center - extents; } }
+        public Vector3 max { get { return center + extents; } }
     }
     public class Renderer : Component
     {
@@ -174,6 +184,12 @@ namespace UnityEngine
     {
         public static Camera main { get { return FindObjectOfType<Camera>(); } }
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, transform.forward); }
+        // a plain projection: the camera looks along its forward, 100 pixels a unit, its position at the screen's centre
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            var local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            return new Vector3(Screen.width / 2f + local.x * 100f, Screen.height / 2f + local.y * 100f, local.z);
+        }
     }
 
     public sealed class LightmapData

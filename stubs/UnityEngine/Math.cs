@@ -102,6 +102,12 @@ namespace UnityEngine
         // Unity's order: Z, then X, then Y
         public static Quaternion Euler(float x, float y, float z) { return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward); }
         public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
+        // the rotation that turns Vector3.forward to the direction, the world's up kept up
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            var m = forward.magnitude; if (m < 1e-6f) return identity;
+            return Euler(-(float)Math.Asin(forward.y / m) * Mathf.Rad2Deg, (float)Math.Atan2(forward.x, forward.z) * Mathf.Rad2Deg, 0);
+        }
         public Vector3 eulerAngles
         {
             get

@@ -48,6 +48,13 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static void Quit() { quitRequested = true; }
         public static void LoadLevelAdditive(string name) { }
+        // scene N of the build: the prefab file Resources/Scenes/N.prefab.json; its children become the scene's roots
+        public static void LoadLevelAdditive(int index)
+        {
+            var scene = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Scenes/" + index));
+            while (scene.transform.childCount > 0) scene.transform.GetChild(0).SetParent(null, true);
+            Object.Destroy(scene);
+        }
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 

@@ -69,6 +69,10 @@ namespace UnityEngine
         public Material() { }
         public Material(string name) { this.name = name; }
         public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { name = source.name; shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
+        public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out var f) ? f : 0f; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }

@@ -16,6 +16,8 @@ namespace UnityEngine
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+        public Vector2 offsetMin { get; set; }
+        public Vector2 offsetMax { get; set; }
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
@@ -25,6 +27,7 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
+        public float scaleFactor { get; set; } = 1f;
     }
     public sealed class CanvasGroup : Behaviour
     {
@@ -51,6 +54,7 @@ namespace UnityEngine.UI
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public static Material defaultGraphicMaterial { get { return new Material("Default UI Material"); } }
         public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
+        public virtual Material materialForRendering { get { return material ?? defaultMaterial; } }
         public virtual void SetNativeSize() { }
     }
     public abstract class MaskableGraphic : Graphic { }
