@@ -27,6 +27,7 @@ using Galletor.Hunter.Controller.NewHand;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Controller.TopMsg;
+using static UnityEngine.Object;
 
 namespace Galletor.Hunter.Controller.CombatUI
 {

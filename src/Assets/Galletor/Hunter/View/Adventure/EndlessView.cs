@@ -277,7 +277,7 @@ namespace Galletor.Hunter.View.Adventure
         {
             GameObject obj = Resources.Load<GameObject>("GUI/Adventure/EndlessResetSuccesView");
             GameObject instance = Instantiate(obj) as GameObject;
-            instance.transform.SetParentTo(transform);
+            DisplayUtils.SetParentTo(instance.transform, transform);
             M6Main.Instance.StartCoroutine(DelayRemove(instance.transform));
 
             FirstGetEndlessInfo();
