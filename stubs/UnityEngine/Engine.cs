@@ -11,12 +11,10 @@ namespace UnityEngine
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -40,8 +38,6 @@ namespace UnityEngine
         public static float unscaledTime { get { return (float)unscaled; } }
         public static float unscaledDeltaTime { get { return Step; } }
         public static float realtimeSinceStartup { get { return (float)unscaled; } }
-        public static float timeSinceLevelLoad { get { return (float)scaledTime; } }
-        public static float fixedDeltaTime { get; set; } = Step;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return frames; } }
     }
@@ -166,7 +162,6 @@ namespace UnityEngine
         {
             foreach (var c in coroutines.ToArray()) if (c.owner == (object)owner && which(c)) { c.done = true; coroutines.Remove(c); }
         }
-        internal static bool HasCoroutine(MonoBehaviour owner, string name) { return coroutines.Any(c => c.owner == (object)owner && c.methodName == name && !c.done); }
 
         static bool Ready(Coroutine co, bool endOfFrame)
         {
@@ -203,15 +198,10 @@ namespace UnityEngine
             co.wait = y;
             if (y is Coroutine c && c.done) Step(co);
         }
-        internal static IEnumerator Invoker(MonoBehaviour mb, string name, float time, float repeat)
+        internal static IEnumerator Invoker(MonoBehaviour mb, string name, float time)
         {
             if (time > 0) yield return new WaitForSeconds(time); else yield return null;
-            while (true)
-            {
-                Call(mb, name);
-                if (repeat < 0) yield break;
-                yield return repeat > 0 ? new WaitForSeconds(repeat) : null;
-            }
+            Call(mb, name);
         }
 
         // ---- destroy ----
@@ -274,7 +264,7 @@ namespace UnityEngine
         {
             var m = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
             var copy = (Object)m.Invoke(o, null);
-            typeof(Object).GetField("id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, new Object().GetInstanceID());
+            typeof(Object).GetField("id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, new Object().id);
             return copy;
         }
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)

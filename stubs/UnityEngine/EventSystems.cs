@@ -14,12 +14,10 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public GameObject pointerPress { get; set; }
         public Vector2 position { get; set; }
         public int clickCount { get; set; }
-        public InputButton button { get; set; }
     }
 
     public class UIBehaviour : MonoBehaviour
@@ -43,7 +41,6 @@ namespace UnityEngine.EventSystems
                 if (currentSystem == null) currentSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
                 return currentSystem;
             }
-            set { currentSystem = value; }
         }
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }

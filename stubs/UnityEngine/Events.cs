@@ -8,7 +8,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
@@ -16,7 +15,6 @@ namespace UnityEngine.Events
         internal List<Delegate> calls = new List<Delegate>();
 
         internal void AddPersistent(Object target, string method) { persistent.Add(new KeyValuePair<Object, string>(target, method)); }
-        public int GetPersistentEventCount() { return persistent.Count; }
         public void RemoveAllListeners() { calls.Clear(); }
 
         internal UnityEventBase CloneFor(Dictionary<Object, Object> map)

@@ -14,16 +14,13 @@ namespace UnityEngine
         public static bool developerConsoleVisible { get; set; }
         public static void Log(object message) { Console.WriteLine(message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -39,16 +36,8 @@ namespace UnityEngine
         public static string persistentDataPath { get { if (dataDir == null) SetPersistentDataPath(null); return dataDir; } }
         public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Cache"); } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static string version { get { return "1.0"; } }
-        public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
         public static void Quit() { quitRequested = true; }
         public static void LoadLevelAdditive(string name) { }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class PlayerPrefs
@@ -65,18 +54,15 @@ namespace UnityEngine
                 return prefs;
             }
         }
-        // values are stored with their type: "s:text", "i:5", "f:1.5"
+        // values are stored with their type: "s:text", "i:5"
         static void Put(string key, string value) { Prefs[key] = value; Save(); }
         static string Get(string key, char type) { return Prefs.TryGetValue(key, out var v) && v[0] == type ? v.Substring(2) : null; }
         public static void SetString(string key, string value) { Put(key, "s:" + value); }
         public static void SetInt(string key, int value) { Put(key, "i:" + value); }
-        public static void SetFloat(string key, float value) { Put(key, "f:" + value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
         public static int GetInt(string key, int defaultValue = 0) { var v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
-        public static float GetFloat(string key, float defaultValue = 0f) { var v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         public static void Save() { File.WriteAllText(File_, JsonSerializer.Serialize(Prefs)); }
     }
 
@@ -91,7 +77,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetButtonUp(string buttonName) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
     }

@@ -61,23 +61,18 @@ namespace UnityEngine
     {
         public Texture2D texture { get; set; } = new Texture2D();
         public Rect rect { get { return new Rect(0, 0, texture.width, texture.height); } }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, name = texture?.name }; }
     }
-    public class Shader : Object { public static Shader Find(string name) { return new Shader { name = name }; } }
     public class Material : Object
     {
         public Material() { }
         public Material(string name) { this.name = name; }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { name = source.name; shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
-        public Shader shader { get; set; }
+        public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-        public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out var c) ? c : Color.white; }
     }
     public class Font : Object { }
     public class AudioClip : Object { public float length { get; set; } }

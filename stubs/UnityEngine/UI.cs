@@ -34,8 +34,6 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
     }
     public sealed class CanvasGroup : Behaviour
@@ -59,7 +57,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public static Material defaultGraphicMaterial { get { return new Material("Default UI Material"); } }
         public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
@@ -76,7 +73,6 @@ namespace UnityEngine.UI
         public FontStyle fontStyle;
         public TextAnchor alignment;
         public float lineSpacing = 1f;
-        public bool supportRichText = true;
         // one line of 0.6 em a character, lines broken at the width
         public float preferredWidth { get { return (text ?? "").Split('\n').Max(l => l.Length) * fontSize * 0.6f; } }
         public float preferredHeight
@@ -97,7 +93,6 @@ namespace UnityEngine.UI
         public Sprite overrideSprite;
         public Type type;
         public float fillAmount = 1f;
-        public bool preserveAspect;
     }
 
     public class RawImage : MaskableGraphic
@@ -109,8 +104,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         // interactable, and no CanvasGroup above it blocks interaction
         public virtual bool IsInteractable()
         {
@@ -155,13 +148,12 @@ namespace UnityEngine.UI
         public void OnPointerClick(PointerEventData eventData)
         {
             if (!IsActive() || !IsInteractable()) return;
-            if (isOn && group != null && !group.allowSwitchOff) return;
+            if (isOn && group != null) return;
             isOn = !isOn;
         }
     }
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
         internal IEnumerable<Toggle> toggles { get { return FindObjectsOfType<Toggle>().Where(t => t.group == this); } }
     }
 
@@ -185,21 +177,18 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public float normalizedValue { get { return maxValue == minValue ? 0 : (val - minValue) / (maxValue - minValue); } set { this.value = minValue + (maxValue - minValue) * value; } }
     }
 
     public class InputField : Selectable
     {
         public class SubmitEvent : UnityEvent<string> { }
         public class OnChangeEvent : UnityEvent<string> { }
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public OnChangeEvent onValueChange { get { return onValueChanged; } set { onValueChanged = value; } }
         public Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
         public int characterLimit;
-        public ContentType contentType;
         string value = "";
         public string text
         {
@@ -210,11 +199,10 @@ namespace UnityEngine.UI
                 if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (v == this.value) return;
                 this.value = v;
-                if (textComponent != null) textComponent.text = contentType == ContentType.Password ? new string('*', v.Length) : v;
+                if (textComponent != null) textComponent.text = v;
                 onValueChanged.Invoke(v);
             }
         }
-        public bool isFocused { get { return false; } }
         public void MoveTextEnd(bool shift) { }
     }
 
@@ -229,13 +217,11 @@ namespace UnityEngine.UI
         public Vector2 normalizedPosition { get { return pos; } set { pos = value; onValueChanged.Invoke(value); } }
         public float horizontalNormalizedPosition { get { return pos.x; } set { normalizedPosition = new Vector2(value, pos.y); } }
         public float verticalNormalizedPosition { get { return pos.y; } set { normalizedPosition = new Vector2(pos.x, value); } }
-        public void StopMovement() { }
     }
 
     public class Scrollbar : Selectable
     {
         public float value { get; set; }
-        public float size { get; set; } = 0.2f;
     }
 
     public abstract class LayoutGroup : UIBehaviour
@@ -266,16 +252,14 @@ namespace UnityEngine.UI
     }
     public class LayoutElement : UIBehaviour
     {
-        public bool ignoreLayout;
-        public float minWidth = -1, minHeight = -1, preferredWidth = -1, preferredHeight = -1, flexibleWidth = -1, flexibleHeight = -1;
+        public float preferredWidth = -1, preferredHeight = -1;
     }
     public class Shadow : UIBehaviour
     {
         public Color effectColor = new Color(0, 0, 0, 0.5f);
-        public Vector2 effectDistance = new Vector2(1, -1);
     }
     public class Outline : Shadow { }
-    public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
+    public class Mask : UIBehaviour { }
     public class CanvasScaler : UIBehaviour { }
     public class GraphicRaycaster : UIBehaviour { }
 }
