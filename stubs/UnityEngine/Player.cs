@@ -68,7 +68,9 @@ namespace UnityEngine
                 var r = Command(l);
                 if (r.Length > 0) output.WriteLine(r.TrimEnd('\n'));
                 output.Flush();
+                if (Application.quitRequested) break;
             }
+            Engine.Quit();
         }
 
         string Execute(string line)
@@ -164,7 +166,7 @@ namespace UnityEngine
 
         static void Dump(GameObject g, int depth, StringBuilder sb)
         {
-            if (!g.activeInHierarchy) return;
+            if (!g.activeInHierarchy || (g.hideFlags & HideFlags.HideInHierarchy) != 0) return;
             sb.Append(' ', depth * 2).Append(g.name);
             foreach (var c in g.components)
             {
