@@ -78,7 +78,7 @@ namespace Galletor.Hunter.Model.Upgrade
             {
                 isChecking = true;
                 _isProgress = isProgress;
-                ResourceSystem.Instance.Config.CdnRoot = Config.HTTPROOT + "public/";
+                ResourceSystem.Instance.Config.CdnRoot = global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "public/";
                 ResourceSystem.Instance.Config.UpdateMode = UpgradeConfig.Mode;
                 if (!_isProgress)
                 {

@@ -97,7 +97,7 @@ namespace Galletor.Hunter.Controller.Society
 
         public void RefreshSocietyInfo()
         {
-            HTTP.json(Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
+            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
             {
                 SocietyInfo = ret.data["sociatyInfo"].GetType<SocietyVO>();
                 SocietyUsers = ret.data["memberInfos"].GetType<UserVO[]>().ToList();
@@ -168,7 +168,7 @@ namespace Galletor.Hunter.Controller.Society
             }
             WWWForm wwwForm = new WWWForm();
             wwwForm.AddField("name", societyName);
-            HTTP.json(Config.HTTPROOT + "?act=Sociaty.create", wwwForm, ret=>
+            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.create", wwwForm, ret=>
             {
                 DialogSystem.Instance.ShowConfirmDialog("创建成功",
                     () =>
@@ -291,7 +291,7 @@ namespace Galletor.Hunter.Controller.Society
                 CurrentBtn.transform.FindChild("Choose").gameObject.SetActive(false);
             CurrentBtn = View.Btn_Info;
             CurrentBtn.transform.FindChild("Choose").gameObject.SetActive(true);
-            HTTP.json(Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
+            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
             {
                 SocietyInfo = ret.data["sociatyInfo"].GetType<SocietyVO>();
                 SocietyUsers = ret.data["memberInfos"].GetType<UserVO[]>().ToList();
