@@ -27,6 +27,7 @@ using Galletor.Hunter.Controller.NewHand;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Controller.TopMsg;
+using static UnityEngine.Object;
 
 namespace Galletor.Hunter.Controller.CombatUI
 {
@@ -271,7 +272,7 @@ namespace Galletor.Hunter.Controller.CombatUI
 
             if (CombatHud == null)
             {
-                Application.LoadLevelAdditive(1);
+                UnityEngine.Application.LoadLevelAdditive(1);
             }
 
             // 本来是异步加载,但暂时还没有完成.这里临时加个等待
@@ -355,7 +356,7 @@ namespace Galletor.Hunter.Controller.CombatUI
                 }
                 else
                 {
-                    HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Fight.quickFight", null, ret =>
+                    HTTP.json(Framework.Config.Config.HTTPROOT + "?act=Fight.quickFight", null, ret =>
                     {
                         if (ret.data["award"] != null)
                         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Galletor.Hunter.Controller.Rank;
 using Galletor.Hunter.Controller.Society;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Config;
@@ -11,7 +10,6 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Event;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
-using Galletor.Hunter.Model.Rank;
 using Galletor.Hunter.Model.Society;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.View.Common;
@@ -20,6 +18,7 @@ using Galletor.Hunter.Model.VO.User;
 
 namespace Galletor.Hunter.View.Society
 {
+    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT: the class, not the namespace Galletor.Hunter.Config
     public class SocietyMemberView : MonoBehaviour
     {
         public Text Info_NoticeText;
