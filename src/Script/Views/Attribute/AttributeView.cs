@@ -1607,25 +1607,25 @@ namespace Galletor.Hunter.View.Attribute
             switch(itemPart.name)
             {
                 case "weapon":
-                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)Galletor.Hunter.Controller.Activity.GodHeadItemType.weapon);
+                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)GodHeadSubType.Weapon);
                     break;
                 case "clothe":
-                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)Galletor.Hunter.Controller.Activity.GodHeadItemType.clothe);
+                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)GodHeadSubType.Cloth);
                     break;
                 case "belt":
-                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)Galletor.Hunter.Controller.Activity.GodHeadItemType.belt);
+                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)GodHeadSubType.Belt);
                     break;
                 case "skill1":
                     SkillPos = 1;
-                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)Galletor.Hunter.Controller.Activity.GodHeadItemType.skill);
+                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)GodHeadSubType.SkillBook);
                     break;
                 case "skill2":
                     SkillPos  = 2;
-                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)Galletor.Hunter.Controller.Activity.GodHeadItemType.skill);
+                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)GodHeadSubType.SkillBook);
                     break;
                 case "skill3":
                     SkillPos  = 3;
-                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)Galletor.Hunter.Controller.Activity.GodHeadItemType.skill);
+                    ItemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.GodHead, (int)GodHeadSubType.SkillBook);
                     break;
             }
 

@@ -10,44 +10,42 @@ namespace Galletor.Hunter.Model.Equipment
     /// </summary>
     public class EquipmentVO
     {
-        private readonly PackageInfoVO _info;
+        private readonly ItemVO _itemVO;
+        private readonly int[] _gem;
+        private readonly int _reforge;
 
         public EquipmentVO(PackageInfoVO info)
         {
-            _info = info;
+            ItemId = info.itemId;
+            UserItemId = info.userItemId;
+            Level = info.level;
+            _gem = info.gem;
+            _reforge = info.reforge;
+            _itemVO = info.ItemVO;
         }
 
-        public int ItemId
-        {
-            get { return _info.itemId; }
-        }
+        public int ItemId { get; private set; }
 
-        public int UserItemId
-        {
-            get { return _info.userItemId; }
-        }
+        public int UserItemId { get; private set; }
 
         /// <summary>
-        /// 强化等级
+        /// 强化等级（可改来预览强化后的战斗力）
         /// </summary>
-        public int Level
-        {
-            get { return _info.level; }
-        }
+        public int Level { get; set; }
 
         public string Name
         {
-            get { return _info.ItemVO.name; }
+            get { return _itemVO.name; }
         }
 
         public string Icon
         {
-            get { return _info.ItemVO.icon; }
+            get { return _itemVO.icon; }
         }
 
         public int Quality
         {
-            get { return _info.ItemVO.quality; }
+            get { return _itemVO.quality; }
         }
 
         /// <summary>
@@ -55,7 +53,7 @@ namespace Galletor.Hunter.Model.Equipment
         /// </summary>
         public int RequireLevel
         {
-            get { return _info.ItemVO.level; }
+            get { return _itemVO.level; }
         }
 
         /// <summary>
@@ -66,8 +64,8 @@ namespace Galletor.Hunter.Model.Equipment
             get
             {
                 int power = 0;
-                if (_info.gem == null) return power;
-                foreach (int sid in _info.gem)
+                if (_gem == null) return power;
+                foreach (int sid in _gem)
                 {
                     if (sid == 0) continue;
                     GemVO gem = Singleton<StaticHttpData>.Instance.GetGemBySid(sid);
@@ -84,10 +82,10 @@ namespace Galletor.Hunter.Model.Equipment
         {
             get
             {
-                int power = gemPower + _info.reforge * 10;
-                EquipVO info = Singleton<StaticHttpData>.Instance.GetEquip(_info.itemId);
+                int power = gemPower + _reforge * 10;
+                EquipVO info = Singleton<StaticHttpData>.Instance.GetEquip(ItemId);
                 if (info == null) return power;
-                int level = _info.level;
+                int level = Level;
                 int hp = info.hp + (int)(info.hp * level * 0.1);
                 int mp = info.mp + (int)(info.mp * level * 0.1);
                 int atk = info.attack + (int)(info.attack * level * 0.2);

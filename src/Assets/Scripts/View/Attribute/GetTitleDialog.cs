@@ -30,7 +30,7 @@ namespace Galletor.Hunter.View.Attribute
 
                 Image titleTex = new GameObject().AddComponent<Image>();
                 titleTex.sprite = Resources.Load<Sprite>(titlePath);
-                titleTex.transform.SetParentTo(TitleNameGrid.transform);
+                DisplayUtils.SetParentTo(titleTex.transform, TitleNameGrid.transform);
             }
 
             countdownTime = 3;

@@ -55,7 +55,7 @@ namespace Galletor.Hunter.View.Attribute {
 
 			go.AddComponent<RoleRotate>();
 
-			go.SetGameObjectLayer(9);
+			DisplayUtils.SetGameObjectLayer(go, 9);
 			_curGodhead = go;
 
 			if (showTween != 0) {

@@ -106,7 +106,7 @@ namespace Galletor.Hunter.View.Attribute
         {
             var ifEvent = new InputField.OnChangeEvent();
             ifEvent.AddListener(RefreshAllPrice);
-            IFNum.onValueChange = ifEvent;
+            IFNum.onValueChanged = ifEvent;
             ReduceBtn.onClick.RemoveAllListeners();
             ReduceBtn.onClick.AddListener(ReduceBtnClick);
             AddBtn.onClick.RemoveAllListeners();
