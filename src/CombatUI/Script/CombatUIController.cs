@@ -357,7 +357,6 @@ namespace Galletor.Hunter.Controller.CombatUI
                 else
                 {
                     HTTP.json(Framework.Config.Config.HTTPROOT + "?act=Fight.quickFight", null, ret =>
-                    HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Fight.quickFight", null, ret =>
                     {
                         if (ret.data["award"] != null)
                         {

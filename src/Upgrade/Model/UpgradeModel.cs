@@ -79,7 +79,6 @@ namespace Galletor.Hunter.Model.Upgrade
                 isChecking = true;
                 _isProgress = isProgress;
                 ResourceSystem.Instance.Config.CdnRoot = Framework.Config.Config.HTTPROOT + "public/";
-                ResourceSystem.Instance.Config.CdnRoot = global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "public/";
                 ResourceSystem.Instance.Config.UpdateMode = UpgradeConfig.Mode;
                 if (!_isProgress)
                 {

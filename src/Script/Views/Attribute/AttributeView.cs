@@ -939,7 +939,7 @@ namespace Galletor.Hunter.View.Attribute
                     id = currentEternal;
                     artifactName = "wing_rank";
                     back = Quaternion.AngleAxis(270f, Vector3.right);
-                    noti = ctr.ValidateShowEternal();
+                    noti = ctr.ValidateShowEternal(null);
                     if (id < _data.user.eternal)
                     {
                         animType = 1;
@@ -953,7 +953,7 @@ namespace Galletor.Hunter.View.Attribute
                     id = currentMount;
                     back = Quaternion.AngleAxis(230f, Vector3.up);
                     artifactName = "horse_rank";
-                    noti = ctr.ValidateShowMount();
+                    noti = ctr.ValidateShowMount(null);
                     if (id < _data.user.mount)
                     {
                         animType = 1;
@@ -967,7 +967,7 @@ namespace Galletor.Hunter.View.Attribute
                     id = currentLikewise;
                     back = Quaternion.identity;
                     artifactName = "weapon_rank";
-                    noti = ctr.ValidateShowLikewise();
+                    noti = ctr.ValidateShowLikewise(null);
                     if (id < _data.user.likewise)
                     {
                         animType = 1;

@@ -25,7 +25,6 @@ namespace Galletor.Hunter.Combat
 			WWWForm form = new WWWForm();
 			form.AddField("pvc", UpgradeConfig.AppVersion);
 			var request = new HttpRequest(Framework.Config.Config.HTTPROOT + "?act=Fight.fight")
-			var request = new HttpRequest(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Fight.fight")
 				{
 					IsInBackground = true, 
 					FilterError = false,
