@@ -10,7 +10,6 @@ using Galletor.Hunter.View.Dialog;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Model.Adventure;
 using Galletor.Hunter.View.Common;
-using Galletor.Hunter.Framework.Lisenter;
 using Galletor.Hunter.Framework;
 
 namespace Galletor.Hunter.Framework.Dialog

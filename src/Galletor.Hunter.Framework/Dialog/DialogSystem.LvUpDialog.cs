@@ -3,18 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Manager;
-using Galletor.Hunter.Model.Skill;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework;
-using Galletor.Hunter.Model.Mission;
-using Galletor.Hunter.Model.Avatar;
-using Galletor.Hunter.Model;
 using Galletor.Hunter.Framework.Event;
 using DG.Tweening;
-using Galletor.Hunter.Common;
-using Galletor.Hunter.Controller.Guide;
-using Galletor.Hunter.Framework.Timer;
 using Galletor.Hunter.View.LvUpView;
 
 namespace Galletor.Hunter.Framework.Dialog

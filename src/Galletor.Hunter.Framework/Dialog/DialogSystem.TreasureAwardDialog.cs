@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections;
 using Galletor.Hunter.Framework.Common;
-using Galletor.Hunter.View.Main;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Model.Package;
