@@ -368,6 +368,19 @@ namespace GameServer
                 case "give": // {"item": id, "num": n}: into the bag
                     ctx.Vars["given"] = GiveItem((int)Num(Render(arg["item"], ctx)), (int)Num(Render(arg["num"] ?? 1, ctx)), ctx);
                     break;
+                case "wear": // {"part": p, "uid": userItemId}: the bag's item onto the part, what was there back into the bag
+                    {
+                        string part = Render(arg["part"], ctx).ToString();
+                        TakeItem((int)Num(Render(arg["uid"], ctx)), 1, false, ctx);
+                        var worn = ((JObject)ctx.Vars["taken"].DeepClone());
+                        worn["num"] = 1;
+                        Unwear(part, ctx, false);
+                        Player["equip"][part] = worn;
+                    }
+                    break;
+                case "unwear": // {"part": p}: what is worn there back into the bag
+                    Unwear(Render(arg["part"], ctx).ToString(), ctx, true);
+                    break;
                 case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n}: out of the bag
                     {
                         if (arg["item"] != null)
@@ -564,6 +577,19 @@ namespace GameServer
             bag.Add(entry);
             ctx.Added.Add(entry);
             return entry;
+        }
+
+        private void Unwear(string part, Ctx ctx, bool must)
+        {
+            var worn = Player["equip"]?[part] as JObject;
+            if (worn == null)
+            {
+                if (must) { throw new Refusal(Refused, "nothing worn there"); }
+                return;
+            }
+            ((JArray)Player["bag"]["bagInfo"]).Add(worn);
+            ctx.Added.Add(worn);
+            Player["equip"][part] = null;
         }
 
         private bool IsEquipment(int itemId)
