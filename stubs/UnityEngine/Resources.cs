@@ -43,6 +43,7 @@ namespace UnityEngine
         internal TextAsset(string name, byte[] data) { this.name = name; this.data = data; }
         public string text { get { return Encoding.UTF8.GetString(data); } }
         public byte[] bytes { get { return data; } }
+        public override string ToString() { return text; } // as Unity's: a text asset's string is its text
     }
     public class Texture : Object
     {

@@ -4,6 +4,7 @@ using Galletor.Hunter.Controller.Login;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Dialog;
+using Galletor.Hunter.Framework.Resource;
 using Galletor.Hunter.Model.Login;
 using Galletor.Hunter.Model.Spp;
 using Galletor.Hunter.Model.Upgrade;
@@ -33,6 +34,10 @@ namespace Galletor.Hunter.Controller.Spp
         /// <param name="autoLogin">显示后调起平台登录</param>
         public void InitStart(bool reset, bool autoLogin = false)
         {
+            if (ResourceSystem.Instance.Config == null)
+            {
+                ResourceSystem.Instance.Initialize(new ResourceSystemConfig());
+            }
             if (reset)
             {
                 clear();
