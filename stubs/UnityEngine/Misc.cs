@@ -45,7 +45,6 @@ namespace UnityEngine
             while (scene.transform.childCount > 0) scene.transform.GetChild(0).SetParent(null, true);
             Object.Destroy(scene);
         }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class PlayerPrefs
