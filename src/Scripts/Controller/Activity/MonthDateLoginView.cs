@@ -30,7 +30,7 @@ namespace Galletor.Hunter.View.Activity
 			DateNow = 1;
 			WWWForm wWWForm = new WWWForm ();
 			wWWForm.AddField ("type", 2);
-			HTTP.json (Config.HTTPROOT + "?act=User.showGift", wWWForm, delegate(GameResponse ret) {
+			HTTP.json (global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=User.showGift", wWWForm, delegate(GameResponse ret) {
 				if (ret.code == 0) {
 					LoginAward = new Dictionary<int, LoginAwardVO> ();
 					List<JsonData> lst = ret.data ["list"].asList ();
@@ -130,7 +130,7 @@ namespace Galletor.Hunter.View.Activity
 			WWWForm wWWForm = new WWWForm ();
 			wWWForm.AddField ("type", 2);
 			wWWForm.AddField ("date",DateNow);
-			HTTP.json (Config.HTTPROOT + "?act=User.getGiftAward", wWWForm, delegate(GameResponse ret) {
+			HTTP.json (global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=User.getGiftAward", wWWForm, delegate(GameResponse ret) {
 				if (ret.code == 0) {
 					//award 获得的物品
 
@@ -161,7 +161,7 @@ namespace Galletor.Hunter.View.Activity
 				WWWForm wWWForm = new WWWForm ();
 				wWWForm.AddField ("type", 2);
 				wWWForm.AddField ("date",ClickDate);
-				HTTP.json (Config.HTTPROOT + "?act=User.getGiftAward", wWWForm, delegate(GameResponse ret) {
+				HTTP.json (global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=User.getGiftAward", wWWForm, delegate(GameResponse ret) {
 						//award 获得的物品
 
 						if(ret.data["award"] != null)
