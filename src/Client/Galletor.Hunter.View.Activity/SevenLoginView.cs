@@ -53,11 +53,7 @@ namespace Galletor.Hunter.View.Activity {
             DateNow = 1;
             WWWForm wf = new WWWForm();
             wf.AddField("type", 1);
-<<<<<<< HEAD
-            HTTP.json(Framework.Config.Config.HTTPROOT + "?act=User.showGift", wf, (ret) => {
-=======
             HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=User.showGift", wf, (ret) => {
->>>>>>> core
                 if (ret.code != 0) {
                     MLogger.Log(ret.msg);
                 }
@@ -319,11 +315,7 @@ namespace Galletor.Hunter.View.Activity {
             WWWForm wf = new WWWForm();
             wf.AddField("type", 1);
             wf.AddField("date", DateNow);
-<<<<<<< HEAD
-            HTTP.json(Framework.Config.Config.HTTPROOT + "?act=User.getGiftAward", wf, (ret) => {
-=======
             HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=User.getGiftAward", wf, (ret) => {
->>>>>>> core
                 if (ret.data["award"] != null) {
                     DialogSystem.Instance.ShowGetItemDialog(ret.data["award"], "领取成功", "七日奖励:" + Singleton<LanguageSystem>.Instance.getReplaceTxt("activity", "sevenData", Singleton<LanguageSystem>.Instance.getText("common", "num" + DateNow)));
                 }

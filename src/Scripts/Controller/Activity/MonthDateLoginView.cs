@@ -30,11 +30,7 @@ namespace Galletor.Hunter.View.Activity
 			DateNow = 1;
 			WWWForm wWWForm = new WWWForm ();
 			wWWForm.AddField ("type", 2);
-<<<<<<< HEAD
-			HTTP.json (Framework.Config.Config.HTTPROOT + "?act=User.showGift", wWWForm, delegate(GameResponse ret) {
-=======
 			HTTP.json (global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=User.showGift", wWWForm, delegate(GameResponse ret) {
->>>>>>> core
 				if (ret.code == 0) {
 					LoginAward = new Dictionary<int, LoginAwardVO> ();
 					List<JsonData> lst = ret.data ["list"].asList ();
@@ -134,11 +130,7 @@ namespace Galletor.Hunter.View.Activity
 			WWWForm wWWForm = new WWWForm ();
 			wWWForm.AddField ("type", 2);
 			wWWForm.AddField ("date",DateNow);
-<<<<<<< HEAD
-			HTTP.json (Framework.Config.Config.HTTPROOT + "?act=User.getGiftAward", wWWForm, delegate(GameResponse ret) {
-=======
 			HTTP.json (global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=User.getGiftAward", wWWForm, delegate(GameResponse ret) {
->>>>>>> core
 				if (ret.code == 0) {
 					//award 获得的物品
 
@@ -169,11 +161,7 @@ namespace Galletor.Hunter.View.Activity
 				WWWForm wWWForm = new WWWForm ();
 				wWWForm.AddField ("type", 2);
 				wWWForm.AddField ("date",ClickDate);
-<<<<<<< HEAD
-				HTTP.json (Framework.Config.Config.HTTPROOT + "?act=User.getGiftAward", wWWForm, delegate(GameResponse ret) {
-=======
 				HTTP.json (global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=User.getGiftAward", wWWForm, delegate(GameResponse ret) {
->>>>>>> core
 						//award 获得的物品
 
 						if(ret.data["award"] != null)
