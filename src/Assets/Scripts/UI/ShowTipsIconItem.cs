@@ -1,9 +1,7 @@
 using UnityEngine;
 using Galletor.Hunter.Controller.Common;
-using Galletor.Hunter.Framework.Sound;
 using DG.Tweening;
 using UnityEngine.UI;
-using Galletor.Hunter.Model.CombatUI;
 
 
 namespace Galletor.Hunter.View.Common {

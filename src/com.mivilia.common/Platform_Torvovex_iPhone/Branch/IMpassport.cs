@@ -47,7 +47,6 @@ namespace Galletor.Hunter.Platform.Branch
         /// Need the client to obtain the server order
         /// </summary>
         bool needGetServerOrder { get; }
-        bool UseBriteniaPP { get; }
 
         string getOrderPath { get; }
 
