@@ -8,7 +8,7 @@ namespace Galletor.Hunter
 {
     /// <summary>
     /// 第一个场景上的主脚本：协程宿主、输入锁、界面层；启动时依次
-    /// 加载语言文本、读系统设置、注册请求过滤器与状态处理，再打开第一个界面（选服与登录）。
+    /// 启动游戏时钟、加载语言文本、读系统设置、注册请求过滤器与状态处理，再打开第一个界面（选服与登录）。
     /// 各步见 M6Main.*.cs
     /// </summary>
     public partial class M6Main : MonoBehaviour
@@ -41,6 +41,7 @@ namespace Galletor.Hunter
             Instance = this;
             DontDestroyOnLoad(gameObject);
             createLayers();
+            InitTime();
             LoadLanguage();
             InitSettings();
             RegisterFilters();
@@ -114,6 +115,7 @@ namespace Galletor.Hunter
             }
         }
 
+        partial void InitTime();
         partial void LoadLanguage();
         partial void InitSettings();
         partial void RegisterFilters();

@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using System.IO;
+using Galletor.Hunter;
+using Galletor.Hunter.Framework.GameTime;
+using Galletor.Hunter.Framework.Language;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Hunter.Tests
+{
+    /// <summary>
+    /// The utilities that the jobs rest on, as the client's start (M6Main) joins them: the sensitive-word table that
+    /// the chat line goes through, the game clock (TimeManager's alarms and ticks) and the Timer, on the engine's clock.
+    /// </summary>
+    [Collection("Player")]
+    public class UtilitiesTests
+    {
+        private class Root : MonoBehaviour
+        {
+        }
+
+        private class Ticker : ITick
+        {
+            public float Total;
+            public void Tick(float deltatime) { Total += deltatime; }
+        }
+
+        private static Player startClient(out StandInServer server)
+        {
+            server = StandInServer.StartForClient();
+            string data = Path.Combine(Path.GetTempPath(), "hunter-utilities-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            return new Player(typeof(M6Main), data);
+        }
+
+        [Fact]
+        public void StartLoadsTheSensitiveWordsThatMaskAChatLine()
+        {
+            StandInServer server;
+            startClient(out server);
+            try
+            {
+                Assert.Equal("你才是**，别用**", LanguageSystem.Instance.FilterSensitive("你才是傻逼，别用外挂"));
+                Assert.Equal("一起打怪吧", LanguageSystem.Instance.FilterSensitive("一起打怪吧"));
+                Assert.Equal("官方客服", LanguageSystem.Instance.GetSensitiveString("我是官方客服"));
+                Assert.Equal(string.Empty, LanguageSystem.Instance.GetSensitiveString("猎人"));
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public void GameClockRingsAlarmsWhenTheirTimeComesAndTicksEachFrame()
+        {
+            StandInServer server;
+            Player player = startClient(out server);
+            try
+            {
+                // The server's time, as FilterController takes it from each answer's "ct"; a skew within the
+                // tolerance is kept, a larger one taken.
+                TimeManager.SyncServerTime(1700000000);
+                Assert.Equal(1700000000 + TimeManager.NowGame, TimeManager.NowServer);
+                TimeManager.SyncServerTime(TimeManager.NowServer + TimeManager.TolerantTime);
+                Assert.Equal(1700000000 + TimeManager.NowGame, TimeManager.NowServer);
+
+                var rung = new List<string>();
+                var ticker = new Ticker();
+                TimeManager.Instance.RegisterTick(ticker);
+                long now = TimeManager.NowServerMs;
+                TimeManager.Instance.RegisterAlarm(new Alarm(now + 2000, () => rung.Add("late")));
+                TimeManager.Instance.RegisterAlarm(new Alarm(now + 1000, () => rung.Add("early")));
+                var dropped = new Alarm(now + 1500, () => rung.Add("dropped"));
+                TimeManager.Instance.RegisterAlarm(dropped);
+                TimeManager.Instance.UnRegisterAlarm(dropped);
+
+                player.Frames(15);   // half a second
+                Assert.Empty(rung);
+                player.Frames(30);   // one and a half
+                Assert.Equal(new[] { "early" }, rung);
+                player.Frames(30);   // two and a half
+                Assert.Equal(new[] { "early", "late" }, rung);
+                Assert.InRange(ticker.Total, 75 * Time.Step - 0.001f, 75 * Time.Step + 0.001f);
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public void TimerFiresOnTheEngineClockUpToItsRepeatCount()
+        {
+            var player = new Player(typeof(Root));
+            var fired = new List<float>();
+            var timer = new Timer(1f, t => fired.Add(Time.time), 2);
+            for (int i = 0; i < 30; i++) { player.Frames(1); timer.exec(Time.time); }
+            Assert.Empty(fired);   // not started
+
+            timer.Start();
+            for (int i = 0; i < 150; i++) { player.Frames(1); timer.exec(Time.time); }
+            Assert.Equal(2, fired.Count);
+            Assert.Equal(2, timer.currentCount);
+            Assert.InRange(fired[0], 1f, 1f + 2 * Time.Step);
+            Assert.InRange(fired[1] - fired[0], 1f, 1f + 2 * Time.Step);
+        }
+    }
+}
