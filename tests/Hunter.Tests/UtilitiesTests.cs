@@ -3,6 +3,7 @@ using System.IO;
 using Galletor.Hunter;
 using Galletor.Hunter.Framework.GameTime;
 using Galletor.Hunter.Framework.Language;
+using Galletor.Hunter.View.Common;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -105,6 +106,46 @@ namespace Hunter.Tests
             Assert.Equal(2, timer.currentCount);
             Assert.InRange(fired[0], 1f, 1f + 2 * Time.Step);
             Assert.InRange(fired[1] - fired[0], 1f, 1f + 2 * Time.Step);
+        }
+
+        private static string shown(ImgStrView view)
+        {
+            Transform num = view.transform.Find("Num");
+            string text = "";
+            for (int i = 0; i < num.childCount; i++)
+            {
+                Transform digit = num.Find(i.ToString());
+                for (int j = 0; j < digit.childCount; j++)
+                {
+                    if (digit.GetChild(j).gameObject.activeSelf) text += digit.GetChild(j).name;
+                }
+            }
+            return text;
+        }
+
+        [Fact]
+        public void ImageNumberShowsItsDigitsAndRollsToANewValueOfTheSameLength()
+        {
+            var player = new Player(typeof(Root));
+            var digits = new GameObject("digit", typeof(RectTransform));
+            for (int i = 0; i < 10; i++) new GameObject(i.ToString(), typeof(RectTransform)).transform.SetParent(digits.transform);
+            var view = new GameObject("power", typeof(RectTransform)).AddComponent<ImgStrView>();
+            view.transform.SetParent(player.Root.transform);
+            view.unitPrefab = digits;
+
+            view.SetValue(305, false);
+            Assert.Equal("305", shown(view));
+
+            view.SetValue(318);      // same length: rolls over a second of the engine clock
+            player.Frames(3);
+            Assert.NotEqual("318", shown(view));
+            player.Frames(40);
+            Assert.Equal("318", shown(view));
+            Assert.Equal("318", view.value);
+
+            view.SetValue(1024);     // another length: shown at once (the old number goes at the end of the frame)
+            player.Frames(1);
+            Assert.Equal("1024", shown(view));
         }
     }
 }
