@@ -3,35 +3,26 @@ using Galletor.Hunter.Framework.Config;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Net;
-using Galletor.Hunter.Framework.Platform;
 using Galletor.Hunter.Model.Society;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Model.VO.User;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Controller.HUD;
-using Galletor.Hunter.Controller.Guide;
 using Galletor.Hunter.Controller.Shop;
-using Galletor.Hunter.Controller.Chat;
 using LitJson;
 using System;
 using System.Collections.Generic;
 using Galletor.Hunter.View.Society;
 using UnityEngine;
-using Galletor.View.UI.Common;
 using Galletor.Hunter.Controller.Common;
 using System.Linq;
-using Galletor.Hunter.Controller.Hero;
-using Galletor.Hunter.View.Hero;
-using Galletor.Hunter.Model.VO.Battle;
-using Galletor.Hunter.Util.Asset;
 using Galletor.Hunter.View.Shop;
-using Galletor.Hunter.View.Item;
-using Galletor.Hunter.Model.VO.Item;
 using UnityEngine.UI;
 
 namespace Galletor.Hunter.Controller.Society
 {
+    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT: the class, not the namespace Galletor.Hunter.Config
     public class SocietyController : BasicSceneController<SocietyView>
     {
         private static readonly SocietyController mInstance = new SocietyController();
