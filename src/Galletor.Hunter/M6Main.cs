@@ -41,6 +41,7 @@ namespace Galletor.Hunter
             Instance = this;
             DontDestroyOnLoad(gameObject);
             createLayers();
+            CreateUI3DCamera();
             InitTime();
             LoadLanguage();
             InitSettings();
@@ -115,6 +116,7 @@ namespace Galletor.Hunter
             }
         }
 
+        partial void CreateUI3DCamera();
         partial void InitTime();
         partial void LoadLanguage();
         partial void InitSettings();

@@ -70,7 +70,7 @@ namespace Galletor.Hunter.Util
         #endregion
 
         // 从后向前遍历，避免gameObject隐藏后枚举异常
-        public static void ActiveAllChild(Transform parent, bool active, Transform[] exceptions = null)
+        public static void ActiveAllChild(Transform parent, bool active, params Transform[] exceptions)
         {
             var si = parent.childCount;
             while (si-- > 0)
