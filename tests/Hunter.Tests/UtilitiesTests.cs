@@ -3,9 +3,11 @@ using System.IO;
 using Galletor.Hunter;
 using Galletor.Hunter.Framework.GameTime;
 using Galletor.Hunter.Framework.Language;
+using Galletor.Hunter.Model.Systemsetting;
 using Galletor.Hunter.View.Common;
 using GameServer;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Hunter.Tests
@@ -146,6 +148,43 @@ namespace Hunter.Tests
             view.SetValue(1024);     // another length: shown at once (the old number goes at the end of the frame)
             player.Frames(1);
             Assert.Equal("1024", shown(view));
+        }
+
+        [Fact]
+        public void SpriteSheetEffectPlaysOnceOnTheEngineClockAndFollowsTheEffectsSwitch()
+        {
+            StandInServer server;
+            Player player = startClient(out server);
+            try
+            {
+                var button = new GameObject("button", typeof(RectTransform));
+                button.transform.SetParent(player.Root.transform);
+                UIUVEffectItem once = button.AddComponent<UIUVEffectItem>();
+                once.SetConfig(new Texture2D(256, 256), 4, 4, Vector3.one, 16, 15, true, true);
+                Assert.Null(button.transform.Find("UIEffect"));
+                player.Frames(2);    // shown at the next frame: the first of the 4x4 sheet
+                Transform effect = button.transform.Find("UIEffect");
+                Assert.True(effect.gameObject.activeSelf);
+                Assert.Equal(new Rect(0, 0.75f, 0.25f, 0.25f), effect.GetComponent<RawImage>().uvRect);
+
+                player.Frames(20);   // 15 pictures a second: two thirds through the sheet
+                Assert.NotNull(button.transform.Find("UIEffect"));
+                player.Frames(20);   // the 16th picture passed: gone
+                Assert.Null(button.transform.Find("UIEffect"));
+
+                var other = new GameObject("other", typeof(RectTransform));
+                other.transform.SetParent(player.Root.transform);
+                other.AddComponent<UIUVEffectItem>().SetConfig(new Texture2D(256, 256), 4, 4, Vector3.one, 16, 15);
+                player.Frames(2);
+                SystemSettingModel.Instance.effectImgSwitch = false;
+                Assert.False(other.transform.Find("UIEffect").gameObject.activeSelf);
+                SystemSettingModel.Instance.effectImgSwitch = true;
+                Assert.True(other.transform.Find("UIEffect").gameObject.activeSelf);
+            }
+            finally
+            {
+                server.Stop();
+            }
         }
     }
 }
