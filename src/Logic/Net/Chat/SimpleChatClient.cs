@@ -16,8 +16,6 @@ using Galletor.Hunter.View.Dialog;
 using UnityEngine;
 using Galletor.Framework.Log;
 using Galletor.Hunter.Framework;
-using Galletor.Hunter.Framework.TimeStamp;
-using Galletor.Hunter.Framework.ToolTip;
 
 namespace T2PChat.SimpleChat
 {

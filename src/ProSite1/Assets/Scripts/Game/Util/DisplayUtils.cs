@@ -6,7 +6,7 @@ using Galletor.Framework.Log;
 
 namespace Galletor.Hunter.Util
 {
-    public class DisplayUtils
+    public static class DisplayUtils
     {
         #region Number
         public static GameObject CreateStrGameObj(string prefabPath, string value)
@@ -83,7 +83,7 @@ namespace Galletor.Hunter.Util
             }
         }
 
-        public static void SetParentTo(Transform child, Transform parent)
+        public static void SetParentTo(this Transform child, Transform parent)
         {
             if (parent != null)
                 child.SetParent(parent);
@@ -103,7 +103,7 @@ namespace Galletor.Hunter.Util
             return go;
         }
 
-        public static void SetGameObjectLayer(GameObject go, int layer)
+        public static void SetGameObjectLayer(this GameObject go, int layer)
         {
             go.layer = layer;
             var tr = go.transform;
