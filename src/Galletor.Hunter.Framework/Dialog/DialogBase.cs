@@ -13,6 +13,11 @@ namespace Galletor.Hunter.Framework.Dialog
         public bool isClickMaskClose;
 
         /// <summary>
+        /// 弹出效果是否已完成
+        /// </summary>
+        public bool hasShowComplete;
+
+        /// <summary>
         /// 关闭弹框
         /// </summary>
         public virtual void close()
@@ -32,6 +37,7 @@ namespace Galletor.Hunter.Framework.Dialog
         protected virtual void ShowEffect()
         {
             CachedTransform.localScale = Vector3.one;
+            hasShowComplete = true;
         }
 
         protected override void OnDispose()

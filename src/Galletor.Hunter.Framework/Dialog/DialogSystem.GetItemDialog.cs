@@ -19,10 +19,11 @@ namespace Galletor.Hunter.Framework.Dialog
     // GetItemDialog (View/Dialog/GetItemDialog.cs)
     public partial class DialogSystem
     {
-        public void ShowGetItemDialog(JsonData award, string topText, string showText, Action callback = null)
+        public void ShowGetItemDialog(JsonData award, string topText, string showText, Action callback = null, bool isGetItem = false)
         {
             var dialog = Open<GetItemDialog>();
-            dialog.Init(award, topText, showText, callback);
+            if (isGetItem) dialog.InitGetItem(award, topText, showText, callback);
+            else dialog.Init(award, topText, showText, callback);
         }
     }
 }
