@@ -16,8 +16,9 @@ namespace Hunter.Tests
         [Fact]
         public void ConfirmDialogOpensInTheDialogLayerAndItsButtonAnswers()
         {
-            var player = new Player(typeof(M6Main), Path.Combine(Path.GetTempPath(), "hunter-start-test"));
-            Assert.Contains("DialogLayer", player.Command("dump M6Main/Canvas"));
+            using var session = new GameSession();
+            var player = session.Player;
+            Assert.Contains("Server Button", player.Command("dump " + GameSession.Login));
 
             bool ok = false;
             DialogSystem.Instance.ShowConfirmDialog("sure?", () => ok = true);
