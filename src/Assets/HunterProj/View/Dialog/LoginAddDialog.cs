@@ -12,19 +12,7 @@ using UnityEngine;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.View;
-using Galletor.Hunter.Util.Skill;
-using Galletor.Hunter.Model.Skill;
-using Galletor.Hunter.View.MySkill;
-using Galletor.Hunter.View.TimeBox;
 using Galletor.Hunter.Framework.Event;
-using Galletor.Hunter.Framework.Timer;
-using Galletor.Hunter.Model.Item;
-using Galletor.Hunter.Common;
-using Galletor.Hunter.Model.VO.Battle;
-using Galletor.Hunter.Controller.Guide;
-using Galletor.Hunter.Model.Petting;
-using Galletor.Hunter.Model.TimeExChange;
-using Galletor.Hunter.Controller.Soul;
 
 namespace Galletor.Hunter.View.Dialog
 {
