@@ -26,6 +26,10 @@ namespace Hunter.Tests
             Galletor.Hunter.Framework.Config.Config.CHATHOST = "127.0.0.1";
             Galletor.Hunter.Framework.Config.Config.CHATPORT = Server.ChatPort;
             UpgradeConfig.PlatForm = "DEFAULT"; // the account and password screen (no channel SDK)
+            // A start is a new process: the platform controller is chosen anew from PlatForm (an earlier start in
+            // this process may have made it for the channel SDK).
+            typeof(Galletor.Hunter.Platform.MpassportController).GetField("controller",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             mDataPath = Path.Combine(Path.GetTempPath(), "hunter-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(mDataPath);
             Player = new Player(typeof(Galletor.Hunter.M6Main), mDataPath);
@@ -52,6 +56,14 @@ namespace Hunter.Tests
             Do("type " + Login + "/Panel/PwdInput " + password);
             Do("click " + Login + "/Panel/Button");
             Do("wait 1");
+        }
+
+        /// <summary>Logs in, keeps the offered nickname and waits for the main screen (HUD).</summary>
+        public void EnterMainScreen(string account = "test", string password = "test")
+        {
+            LogIn(account, password);
+            Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+            Player.Command("wait 5");
         }
 
         public void Dispose()

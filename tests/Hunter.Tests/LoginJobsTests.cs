@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using Galletor.Hunter.Model.Systemsetting;
+using Xunit;
+
+namespace Hunter.Tests
+{
+    /// <summary>
+    /// Login, loading and account jobs (issue 7), each from M6Main through the player's commands against the
+    /// stand-in servers: server list and login screen, account login to the main screen, a new player's nickname,
+    /// log out and the status handlers.
+    /// </summary>
+    [Collection("Player")]
+    public class LoginJobsTests
+    {
+        private const string Login = GameSession.Login;
+        private const string Hud = "M6Main/Canvas/HUDLayer/HUDLayer";
+        private const string Dialogs = "M6Main/Canvas/DialogLayer";
+
+        [Fact]
+        public void ServerListIsShownAndTheChosenServerIsShown()
+        {
+            using (var game = new GameSession())
+            {
+                Assert.Contains("Text \"1区 Local 1\"", game.Dump(Login + "/Panel/Server"));
+                game.Do("click " + Login + "/Panel/Server");
+                string list = game.Dump(Login + "/ChooseSeverPanel");
+                Assert.Contains("1 Text \"1区 Local 1\" Button", list);
+                Assert.Contains("2 Text \"2区 Local 2\" Button", list);
+                game.Do("click " + Login + "/ChooseSeverPanel/AllServerList/2");
+                Assert.Contains("Text \"2区 Local 2\"", game.Dump(Login + "/Panel/Server"));
+                Assert.DoesNotContain("ChooseSeverPanel", game.Dump(Login));
+            }
+        }
+
+        [Fact]
+        public void AccountLoginKeepsIdAndPasswordAndReachesTheMainScreen()
+        {
+            using (var game = new GameSession())
+            {
+                // No account typed: refused on the client, nothing sent.
+                game.Do("click " + Login + "/Panel/Button");
+                Assert.Contains("TipsText Text \"账号或密码不能为空\"", game.Dump(Dialogs));
+                Assert.Null(game.Server.Data["accounts"][""]);
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+
+                game.LogIn("test", "wrong");
+                Assert.Contains("Text \"wrong password\"", game.Dump(Dialogs));
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+
+                game.EnterMainScreen();
+                string hud = game.Dump(Hud);
+                Assert.Contains("Btn_Package Button", hud);
+                Assert.Contains("Txt_Coin Text \"10000\"", hud);
+                Assert.Contains("Txt_PlayerName Text \"" + (string)game.Server.Player["user"]["name"] + "\"", hud);
+                Assert.Equal(1, (int)game.Server.Data["lastLoginServerId"]);
+                Assert.Equal("test", SystemSettingModel.Instance.lastId);
+                Assert.Equal("test", SystemSettingModel.Instance.lastPwd);
+            }
+        }
+
+        [Fact]
+        public void NewAccountCreatesItsNickname()
+        {
+            using (var game = new GameSession())
+            {
+                game.LogIn("newbie", "pw9");
+                Assert.Equal("pw9", (string)game.Server.Data["accounts"]["newbie"]["password"]);
+                Assert.Contains("btn_create Button", game.Dump("M6Main/Canvas/SceneLayer/CreateNickView"));
+                game.Do("type M6Main/Canvas/SceneLayer/CreateNickView/input_name Hunter7");
+                game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                game.Player.Command("wait 5");
+                Assert.Contains("Txt_PlayerName Text \"Hunter7\"", game.Dump(Hud));
+                Assert.Equal("Hunter7", (string)game.Server.Player["user"]["name"]);
+            }
+        }
+
+        [Fact]
+        public void LogoutFromTheVipDialogReturnsToLogin()
+        {
+            using (var game = new GameSession())
+            {
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "/Btn_Head");
+                game.Do("wait 1");
+                game.Do("click " + Dialogs + "/VIPView/LogoutBtn");
+                game.Do("wait 1");
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+                Assert.DoesNotContain("Btn_Package", game.Dump("M6Main/Canvas/HUDLayer"));
+                Assert.Equal(1, (int)game.Server.Handle("Package.getBag", new Dictionary<string, string>())["code"]); // session ended
+            }
+        }
+
+        [Fact]
+        public void StatusCodesOfTheServerAreHandled()
+        {
+            using (var game = new GameSession())
+            {
+                game.EnterMainScreen();
+
+                // 2 the same account signed in elsewhere: SameIdLogin asks, then back to login.
+                game.Server.Handle("Index.login", new Dictionary<string, string> { ["pname"] = "test", ["password"] = "test", ["ServerId"] = "1" });
+                game.Do("click " + Hud + "/Btn_Email");
+                game.Do("wait 1");
+                Assert.Contains("Content Text \"您的账号已在其他设备登录\"", game.Dump(Dialogs));
+                game.Do("click " + Dialogs + "/ConfirmDialog/Button");
+                game.Do("wait 1");
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+
+                // 1 session expired: SessionExpired asks, then back to login.
+                game.LogIn("test", "test");
+                game.Do("wait 15");
+                game.Server.Handle("Index.logout", new Dictionary<string, string>());
+                game.Do("click " + Hud + "/Btn_Email");
+                game.Do("wait 1");
+                Assert.Contains("Content Text \"登录已失效，请重新登录\"", game.Dump(Dialogs));
+                game.Do("click " + Dialogs + "/ConfirmDialog/Button");
+                game.Do("wait 1");
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+
+                game.LogIn("test", "test");
+                game.Do("wait 15");
+                // 888 maintenance: ServerIsUnderMaintenance takes the code and shows nothing (no dialog, no message).
+                game.Server.Data["servers"][0]["status"] = 2;
+                game.Do("click " + Hud + "/Btn_Email");
+                game.Do("wait 1");
+                Assert.DoesNotContain("ConfirmDialog", game.Dump(Dialogs));
+                Assert.Equal("TopMsgLayer", game.Dump("M6Main/Canvas/TopMsgLayer").Trim());
+                game.Server.Data["servers"][0]["status"] = 4;
+            }
+        }
+    }
+}
