@@ -42,6 +42,8 @@ namespace Hunter.Tests
                 Assert.Contains("TipsText Text \"账号或密码不能为空\"", game.Dump(Dialogs));
                 Assert.Null(game.Server.Data["accounts"][""]);
                 Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+                game.Do("click " + Dialogs + "/Mask"); // the tip closes on a click beside it
+                Assert.DoesNotContain("TipsDialog", game.Dump(Dialogs));
 
                 game.LogIn("test", "wrong");
                 Assert.Contains("Text \"wrong password\"", game.Dump(Dialogs));
