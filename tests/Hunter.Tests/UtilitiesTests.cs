@@ -34,6 +34,7 @@ namespace Hunter.Tests
             server = StandInServer.StartForClient();
             string data = Path.Combine(Path.GetTempPath(), "hunter-utilities-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
+            UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the sign-in controller made here serves the later tests too
             return new Player(typeof(M6Main), data);
         }
 

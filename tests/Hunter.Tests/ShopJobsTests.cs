@@ -1,0 +1,111 @@
+using System;
+using Galletor.Hunter.Controller.Shop;
+using Galletor.Hunter.Util;
+using Xunit;
+
+namespace Hunter.Tests
+{
+    /// <summary>Issue 12: the shop (Btn_Store), its exchange shops, buying gold and the treasure draws.</summary>
+    [Collection("Player")]
+    public class ShopJobsTests
+    {
+        const string Hud = "M6Main/Canvas/HUDLayer/HUDLayer";
+        const string Shop = "M6Main/Canvas/SceneLayer/ShopView";
+        const string Dialogs = "M6Main/Canvas/DialogLayer";
+
+        static long User(GameSession game, string key) { return (long)game.Server.Player["user"][key]; }
+
+        static int Count(GameSession game, int itemId)
+        {
+            int n = 0;
+            foreach (var e in game.Server.Player["bag"]["bagInfo"]) { if ((int)e["itemId"] == itemId) n += (int)e["num"]; }
+            return n;
+        }
+
+        static GameSession OpenShop()
+        {
+            var game = new GameSession();
+            game.EnterMainScreen();
+            game.Do("click " + Hud + "/Btn_Store"); game.Do("wait 1");
+            return game;
+        }
+
+        [Fact]
+        public void ShopBuysForDiamondsAndExchangeShopsCheckTheirCurrency()
+        {
+            using var game = OpenShop();
+            string item = Shop + "/ButtonPanel/ShopPanel(Clone)/SpecialItemMask/Rect/Grid/SpecialItem(Clone)";
+            Assert.Contains("Name Text \"Healing Potion\"", game.Dump(item));
+            int potions = Count(game, 20001);
+            game.Do("click " + item); game.Do("wait 1");
+            string buy = Dialogs + "/ShopBuyItemView";
+            game.Do("type " + buy + "/IFNum 2"); game.Do("wait 1");
+            Assert.Contains("ItemBuyPriceText Text \"200\"", game.Dump(buy));
+            game.Do("click " + buy + "/BuyBtn"); game.Do("wait 1");
+            Assert.Equal(800, User(game, "diamond"));
+            Assert.Equal(potions + 2, Count(game, 20001));
+            Assert.Contains("Txt_Diamond Text \"800\"", game.Dump(Hud));
+            Assert.DoesNotContain("ShopBuyItemView", game.Dump(Dialogs));
+
+            // 99 potions cost 9900 diamonds: the dialog answers "no diamond" and sends nothing
+            game.Do("click " + item); game.Do("wait 1");
+            game.Do("type " + buy + "/IFNum 99"); game.Do("wait 1");
+            game.Do("click " + buy + "/BuyBtn"); game.Do("wait 1");
+            Assert.Contains("common - no diamond", game.Dump(Dialogs));
+            Assert.Equal(800, User(game, "diamond"));
+
+            // the smelting shop: no smelt points, refused before asking the server
+            ShopController.Instance.InitShop(ShopController.ShopType.Smelt); game.Do("wait 1");
+            bool? bought = null;
+            ShopController.Instance.BuyExcItem(StaticHttpData.Instance.GetExcShopBySid(4), ok => bought = ok); game.Do("wait 1");
+            Assert.False(bought);
+            Assert.Contains("主宰您熔炼值不够啊！", game.Dump(Dialogs));
+            // the contribution shop: 500 contribution pays 100
+            ShopController.Instance.InitShop(ShopController.ShopType.Contribute); game.Do("wait 1");
+            bought = null;
+            ShopController.Instance.BuyExcItem(StaticHttpData.Instance.GetExcShopBySid(6), ok => bought = ok); game.Do("wait 1");
+            Assert.True(bought);
+            Assert.Equal(400, User(game, "contribution"));
+            Assert.Equal(4, (int)game.Server.Player["excShop"][5]["remainNum"]);
+        }
+
+        [Fact]
+        public void BuyGoldPaysDiamondsForGold()
+        {
+            using var game = OpenShop();
+            game.Do("click " + Shop + "/BuyGoldBtn"); game.Do("wait 1");
+            string panel = Shop + "/ButtonPanel/BuyGoldPanel(Clone)";
+            Assert.Contains("DiamondPriceText Text \"10common - diamond\"", game.Dump(panel));
+            game.Do("click " + panel + "/BuyGoldBtn"); game.Do("wait 1");
+            game.Do("click " + Dialogs + "/AffirmDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 1");
+            Assert.Equal(990, User(game, "diamond"));
+            Assert.Equal(11000, User(game, "gold"));
+            Assert.Contains("dialog - buy success", game.Dump(Dialogs));
+            Assert.Contains("DiamondPriceText Text \"15common - diamond\"", game.Dump(panel));
+            Assert.Contains("Txt_Coin Text \"11000\"", game.Dump(Hud));
+        }
+
+        [Fact]
+        public void TreasureDrawsForGoldAndDiamondsAndCountsTheGoldDrawsLeft()
+        {
+            using var game = OpenShop();
+            game.Do("click " + Shop + "/TreasureIconBtn"); game.Do("wait 1");
+            string panel = Shop + "/ButtonPanel/TresurePanel(Clone)";
+            Assert.Contains("LeftOneText Text \"1000\"", game.Dump(panel));
+            int potions = Count(game, 20001);
+            game.Do("click " + panel + "/LeftOneBtn"); game.Do("wait 1");
+            Assert.Equal(9000, User(game, "gold"));
+            Assert.Equal(potions + 1, Count(game, 20001));
+            Assert.Contains("ShopChestAwardDialog", game.Dump(Dialogs));
+
+            // ten gold draws with 4 left: "time not enough", nothing sent
+            game.Do("click " + panel + "/LeftTenBtn"); game.Do("wait 1");
+            Assert.Contains("shop - time not enough", game.Dump(Dialogs));
+            Assert.Equal(4, (int)game.Server.Player["chest"]["remainNum"]);
+
+            game.Do("click " + panel + "/RightTenBtn"); game.Do("wait 1");
+            Assert.Equal(820, User(game, "diamond"));
+            Assert.Equal(5, Count(game, 20002));
+        }
+    }
+}
