@@ -31,5 +31,19 @@ namespace Hunter.Tests
             Assert.Equal(0, (long)game.Server.Player["user"]["recharge"]);
             Assert.Contains("Txt_Diamond Text \"1000\"", game.Dump(Hud));
         }
+
+        [Fact]
+        public void FirstRechargeGiftShowsItsItemsAndHoldsThemUntilARecharge()
+        {
+            using var game = new GameSession();
+            game.EnterMainScreen();
+            game.Do("click " + Hud + "/FirstRechargeBtn"); game.Do("wait 1");
+            string dialog = "M6Main/Canvas/DialogLayer/RechargePackageDialog";
+            Assert.Contains("WeaponItemName Text \"+1 Iron Sword\"", game.Dump(dialog));
+            // nothing recharged yet: the button takes no click and nothing is given
+            game.Do("click " + dialog + "/GetPackageBtn"); game.Do("wait 1");
+            Assert.Null(game.Server.Player["claimed"]["firstGift"]);
+            Assert.Equal(10000, (long)game.Server.Player["user"]["gold"]);
+        }
     }
 }
