@@ -595,7 +595,7 @@ namespace GameServer
         private bool IsEquipment(int itemId)
         {
             var item = Row("item", "sid", itemId.ToString());
-            return item != null && (int)item["type"] >= 1 && (int)item["type"] <= 10;
+            return item != null && (int)item["type"] == 2; // the client's ItemType.Equipment
         }
 
         private void TakeItem(int userItemId, int? num, bool sell, Ctx ctx)
