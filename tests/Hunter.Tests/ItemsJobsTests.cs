@@ -57,6 +57,10 @@ namespace Hunter.Tests
             tips = g.Dump(Dialogs + "/PropsView");
             Assert.Contains("name Text \"Leather Armour\"", tips);
             Assert.Contains("equip_Btn Button", tips);
+
+            // the bag's Build button opens the forge, asking for an equipment to choose
+            g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Build"); g.Do("wait 2");
+            Assert.Contains("IntroduceTxt Text \"forge - streng tips1\"", g.Dump("M6Main/Canvas/SceneLayer/ForgeView"));
         }
     }
 }
