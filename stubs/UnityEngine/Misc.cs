@@ -38,13 +38,8 @@ namespace UnityEngine
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static void Quit() { quitRequested = true; }
         public static void LoadLevelAdditive(string name) { }
-        // scene N of the build: the prefab file Resources/Scenes/N.prefab.json; its children become the scene's roots
-        public static void LoadLevelAdditive(int index)
-        {
-            var scene = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Scenes/" + index));
-            while (scene.transform.childCount > 0) scene.transform.GetChild(0).SetParent(null, true);
-            Object.Destroy(scene);
-        }
+        // scenes are not shipped with the stand-in: a scene not there loads nothing (as a missing asset is a blank)
+        public static void LoadLevelAdditive(int index) { }
     }
 
     public static class PlayerPrefs

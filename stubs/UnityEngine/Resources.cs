@@ -16,7 +16,7 @@
 //   -> its field/property values. A value for a field of an Object type is a path of the object below the prefab
 //   root ("" for the root itself): the GameObject, or the field type's component on it. A value for a UnityEvent field
 //   (onClick) is a list of persistent listeners "PATH:Type.method" (Type: the short or full name of a component on
-//   the object at PATH). Other values are plain JSON, converted to the field type.
+//   the object at PATH). A list of paths fills an array of an Object type. Other values are plain JSON, converted to the field type.
 // - "children": the child objects in order; "active": false makes an inactive object (default true).
 //
 // Placeholder rules, on an object that came from a placeholder or a prefab file (the flag is inherited by children):
@@ -227,7 +227,15 @@ namespace UnityEngine
                 }
                 return;
             }
-            if (typeof(Object).IsAssignableFrom(type))
+            if (type.IsArray && typeof(Object).IsAssignableFrom(type.GetElementType())) // a list of paths
+            {
+                var et = type.GetElementType();
+                var arr = Array.CreateInstance(et, v.GetArrayLength());
+                int i = 0;
+                foreach (var x in v.EnumerateArray()) { var t = At(root, x.GetString()); arr.SetValue(et == typeof(GameObject) ? t.gameObject : t.gameObject.FindComponent(et) ?? t.gameObject.AddComponent(et), i++); }
+                value = arr;
+            }
+            else if (typeof(Object).IsAssignableFrom(type))
             {
                 var t = At(root, v.GetString());
                 value = type == typeof(GameObject) ? (object)t.gameObject : t.gameObject.FindComponent(type) ?? t.gameObject.AddComponent(type);

@@ -32,6 +32,7 @@ namespace Hunter.Tests
         private static Player startClient(out StandInServer server)
         {
             server = StandInServer.StartForClient();
+            UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the platform SDK state is one per process
             string data = Path.Combine(Path.GetTempPath(), "hunter-utilities-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
             return new Player(typeof(M6Main), data);
