@@ -1,3 +1,4 @@
+using Galletor.Hunter.Controller.CombatUI;
 using Xunit;
 
 namespace Hunter.Tests
@@ -16,6 +17,8 @@ namespace Hunter.Tests
             var game = new GameSession();
             game.LogIn("test", "test");
             game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create"); game.Player.Command("wait 5");
+            // a fight of an earlier session stopped where the combat scene was needed: the controller is one per process
+            CombatUIController.Instance.CurCombatType = CombatType.Normal;
             return game;
         }
 
@@ -37,6 +40,25 @@ namespace Hunter.Tests
                 game.Do("click " + Adventure + "/TowerView/Btn_Challenge"); // the jump dialog counts down, then fights
                 game.Do("wait 10");
                 Assert.Equal(2, (int)game.Server.Player["tower"]["currTowerId"]);
+            }
+        }
+
+        [Fact]
+        public void EndlessShowsTheCurrentFloorsMonsterAndAFightGoesUpAFloor()
+        {
+            using (var game = enterMainScreen())
+            {
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click " + Adventure + "/SBar/Endless");
+                string endless = game.Dump(Adventure + "/EndlessView");
+                Assert.Contains("Monster3", endless);          // the floor's monster
+                Assert.DoesNotContain("Monster1", endless);    // floor 1: no floors below it to show
+                Assert.Contains("Txt_Title Text", endless);
+                Assert.Equal(1, (int)game.Server.Player["unlimited"]["currFloor"]);
+
+                game.Do("click " + Adventure + "/EndlessView/Btn_Fight"); // the jump dialog counts down, then fights
+                game.Do("wait 10");
+                Assert.Equal(2, (int)game.Server.Player["unlimited"]["currFloor"]);
             }
         }
     }
