@@ -61,5 +61,24 @@ namespace Hunter.Tests
                 Assert.Equal(2, (int)game.Server.Player["unlimited"]["currFloor"]);
             }
         }
+
+        [Fact]
+        public void WorldBossShowsItsViewAndAnInspireConfirmedIsCounted()
+        {
+            using (var game = enterMainScreen())
+            {
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click " + Adventure + "/SBar/WorldBoss");
+                string boss = game.Dump(Adventure + "/WorldBossView");
+                Assert.Contains("Btn_Inspire Button", boss);
+                Assert.Contains("Btn_Fight Button", boss);
+
+                game.Do("click " + Adventure + "/WorldBossView/Btn_Inspire");
+                Assert.Contains("AffirmDialog", game.Dump("M6Main/Canvas/DialogLayer"));
+                Assert.Equal(0, (int)game.Server.Player["worldBoss"]["inspire_succ_count"]);
+                game.Do("click M6Main/Canvas/DialogLayer/AffirmDialog/ItemTips/btns/useItem/ok_btn");
+                Assert.Equal(1, (int)game.Server.Player["worldBoss"]["inspire_succ_count"]);
+            }
+        }
     }
 }
