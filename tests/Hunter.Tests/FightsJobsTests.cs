@@ -80,5 +80,19 @@ namespace Hunter.Tests
                 Assert.Equal(1, (int)game.Server.Player["worldBoss"]["inspire_succ_count"]);
             }
         }
+
+        [Fact]
+        public void AbattoirShowsTheServersAwardsAndNoTeamButtonOutsideItsHours()
+        {
+            using (var game = enterMainScreen())
+            {
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click " + Adventure + "/SBar/Abattoir");
+                string abattoir = game.Dump(Adventure + "/AbattoirView");
+                Assert.Contains("NumText Text \"×2\"", abattoir);          // award 20001_2 of Abattoir.main
+                Assert.Contains("Text Text \"Abattoir - no member\"", abattoir);
+                Assert.DoesNotContain("Btn_CreateTeam Button", abattoir);  // no start/end time given: not open
+            }
+        }
     }
 }
