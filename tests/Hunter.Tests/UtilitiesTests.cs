@@ -33,6 +33,7 @@ namespace Hunter.Tests
         {
             server = StandInServer.StartForClient();
             UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the platform login is a singleton kept for the next tests
+            UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the platform SDK state is one per process
             string data = Path.Combine(Path.GetTempPath(), "hunter-utilities-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
             UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the sign-in controller made here serves the later tests too
