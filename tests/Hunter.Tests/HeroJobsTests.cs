@@ -63,5 +63,33 @@ namespace Hunter.Tests
                 Assert.DoesNotContain("TitleDialog", game.Dump("M6Main/Canvas/DialogLayer"));
             }
         }
+
+        [Fact]
+        public void ArtifactAdvancesByDiamondsAndAsksToBuyWhenItemsAreShort()
+        {
+            using (var game = new GameSession())
+            {
+                const string Art = "M6Main/Canvas/SceneLayer/ArtifactView";
+                OpenAttributes(game);
+                game.Do("click " + Attr + "/Top/SB_TopBar/ArtifactBtn");
+                game.Do("click " + Attr + "/Btn_Advance");
+                game.Do("wait 2");
+                Assert.Contains("Txt_Fighting Text \"20\"", game.Dump(Art)); // the next artifact's attack (conf.artifact sid 2)
+
+                int diamonds = (int)game.Server.Player["user"]["diamond"];
+                game.Do("click " + Art + "/Btn_DiamondAdvance");
+                game.Do("wait 1");
+                game.Do("click M6Main/Canvas/DialogLayer/AffirmDialog/ItemTips/btns/useItem/ok_btn");
+                game.Do("wait 2");
+                Assert.Equal(2, (int)game.Server.Player["user"]["likewise"]);
+                Assert.True((int)game.Server.Player["user"]["diamond"] < diamonds);
+
+                // by items (the view stays on the artifact): artifact 2 wants 20 of item 39001, none in the bag: the buy dialog, no request
+                game.Do("click " + Art + "/Btn_Advance");
+                game.Do("wait 2");
+                Assert.Contains("AttriBuyItemView", game.Dump("M6Main/Canvas/DialogLayer"));
+                Assert.Equal(2, (int)game.Server.Player["user"]["likewise"]);
+            }
+        }
     }
 }
