@@ -37,6 +37,7 @@ namespace Hunter.Tests
             string data = Path.Combine(Path.GetTempPath(), "hunter-utilities-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
             UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the sign-in controller made here serves the later tests too
+            UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the platform is read once, by the first start in the process
             return new Player(typeof(M6Main), data);
         }
 
