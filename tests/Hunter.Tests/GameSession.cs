@@ -18,18 +18,24 @@ namespace Hunter.Tests
         public readonly Player Player;
         private readonly string mDataPath;
 
-        public GameSession()
+        private static readonly string ConfiguredPlatform;
+
+        static GameSession() { ConfiguredPlatform = UpgradeConfig.PlatForm; } // read before any session sets it
+
+        /// <param name="channel">keep the configured platform (channel SDK sign-in) instead of the account screen</param>
+        public GameSession(bool channel = false)
         {
             Server = StandInServer.StartForClient();
             string root = Server.BaseUrl;
             Galletor.Hunter.Framework.Config.Config.HTTPROOT = root;
             Galletor.Hunter.Framework.Config.Config.CHATHOST = "127.0.0.1";
             Galletor.Hunter.Framework.Config.Config.CHATPORT = Server.ChatPort;
-            UpgradeConfig.PlatForm = "DEFAULT"; // the account and password screen (no channel SDK)
+            UpgradeConfig.PlatForm = channel ? ConfiguredPlatform : "DEFAULT"; // else the account and password screen (no channel SDK)
             // A start is a new process: the platform controller is chosen anew from PlatForm (an earlier start in
             // this process may have made it for the channel SDK).
             typeof(Galletor.Hunter.Platform.MpassportController).GetField("controller",
                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo = null; // and no one is signed in yet
             mDataPath = Path.Combine(Path.GetTempPath(), "hunter-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(mDataPath);
             Player = new Player(typeof(Galletor.Hunter.M6Main), mDataPath);

@@ -130,5 +130,40 @@ namespace Hunter.Tests
                 game.Server.Data["servers"][0]["status"] = 4;
             }
         }
+
+        [Fact]
+        public void ChannelSignInThroughTheConfiguredPlatformReachesTheMainScreen()
+        {
+            using (var game = new GameSession(channel: true))
+            {
+                game.Do("click " + Login + "/Panel/Button"); // the SDK signs in its local user, then loginByPlatUid
+                game.Do("wait 1");
+                // the name shown is the channel id and its user id
+                var uid = (string)game.Server.Data["accounts"]["PLATFORM_YIJIE:10001"]["puid"];
+                Assert.Contains("NameInput InputField \"local10001\"", game.Dump(Login + "/Panel"));
+                Assert.Equal(uid, Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo.puid.ToString());
+                game.Do("click " + Login + "/Panel/Button"); // signed in: enter the server
+                game.Do("wait 1");
+                game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                game.Player.Command("wait 5");
+                Assert.Contains("Txt_PlayerName Text \"" + (string)game.Server.Player["user"]["name"] + "\"", game.Dump(Hud));
+            }
+        }
+
+        [Fact]
+        public void NoticeButtonShowsTheServersNoticeAndCloses()
+        {
+            using (var game = new GameSession())
+            {
+                game.Do("click " + Login + "/NoticeButton");
+                game.Do("wait 1");
+                string notice = game.Dump(Dialogs + "/NoticeDialog");
+                Assert.Contains("TitleText Text \"" + (string)game.Server.Data["notice"]["title"] + "\"", notice);
+                Assert.Contains("content Text \"" + (string)game.Server.Data["notice"]["content"] + "\"", notice);
+                Assert.Contains("EndText Text \"" + (string)game.Server.Data["notice"]["date"] + "\"", notice);
+                game.Do("click " + Dialogs + "/NoticeDialog/BG/CloseBtn");
+                Assert.DoesNotContain("NoticeDialog", game.Dump(Dialogs));
+            }
+        }
     }
 }

@@ -52,6 +52,7 @@ namespace Galletor.Hunter.Controller.Login
             view.logoutBtn.onClick.AddListener(() => MpassportController.Instance().Logout());
             view.QQBtn.onClick.AddListener(() => { PlatTengxun = 1; LoginPlat(); });
             view.WXBtn.onClick.AddListener(() => { PlatTengxun = 2; LoginPlat(); });
+            view.NoticeButton.onClick.AddListener(DialogSystem.Instance.ShowNoticeDialog);
         }
 
         #region 选服
