@@ -26,6 +26,8 @@ namespace Hunter.Tests
             Galletor.Hunter.Framework.Config.Config.CHATHOST = "127.0.0.1";
             Galletor.Hunter.Framework.Config.Config.CHATPORT = Server.ChatPort;
             UpgradeConfig.PlatForm = "DEFAULT"; // the account and password screen (no channel SDK)
+            // the platform singleton lives for the process: drop one that an earlier start made under another platform
+            typeof(Galletor.Hunter.Platform.MpassportController).GetField("controller", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             mDataPath = Path.Combine(Path.GetTempPath(), "hunter-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(mDataPath);
             Player = new Player(typeof(Galletor.Hunter.M6Main), mDataPath);
