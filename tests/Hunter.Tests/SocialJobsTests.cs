@@ -44,5 +44,30 @@ namespace Hunter.Tests
                 Assert.Single(game.Server.Player["mails"]);
             }
         }
+
+        [Fact]
+        public void Friends_SearchByNameAndAskToBeFriends_AnEmptyNameSendsNothing()
+        {
+            using (var game = new GameSession())
+            {
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "Btn_Friends"); game.Do("wait 2");
+                Assert.Contains("FriendNumText Text \"好友列表：<color=#57F10B>0/50</color>\"", game.Dump(Scene + "SocialView"));
+                game.Do("click " + Scene + "SocialView/BottomGO/FriendsView(Clone)/SearchFriendBtn"); game.Do("wait 1");
+                string search = Dialogs + "SearchUserDialog/";
+
+                game.Do("click " + search + "SearchBtn"); game.Do("wait 1"); // empty name: the dialog returns, no request
+                Assert.DoesNotContain("Lv.", game.Dump(search + "NameGrid"));
+
+                game.Do("type " + search + "InputNameField Grey Fang");
+                game.Do("click " + search + "SearchBtn"); game.Do("wait 1");
+                Assert.Contains("20001 Text \"<color=#57F10B>Lv.12 Grey Fang</color>  <color=#E30BFD>【Iron Wolves】</color>\"", game.Dump(search + "NameGrid"));
+
+                game.Do("click " + search + "NameGrid/20001"); game.Do("wait 1");
+                game.Do("click " + Dialogs + "AffirmDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"好友申请已发送\"", game.Dump(Dialogs + "ConfirmDialog"));
+                Assert.Equal("20001", (string)game.Server.Player["friendApplies"].Single());
+            }
+        }
     }
 }
