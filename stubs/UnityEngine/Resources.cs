@@ -4,7 +4,7 @@
 // Where assets come from (AppContext.BaseDirectory + "/Resources/", i.e. src/Resources copied to the output):
 // - TextAsset: the file <path>.txt, .json, .bytes or .xml (or <path> itself).
 // - Prefab (GameObject, or a component of it): the file <path>.prefab.json where one exists, else a blank placeholder
-//   GameObject named after the last path segment. Sprites, textures, audio clips, materials, fonts: blank placeholders.
+//   GameObject named after the last path segment (an untyped load under Materials/ is a Material). Sprites, textures, audio clips, materials, fonts: blank placeholders.
 //
 // Prefab file format (JSON):
 //   { "name": "ConfirmDialog", "active": true,
@@ -16,7 +16,7 @@
 //   -> its field/property values. A value for a field of an Object type is a path of the object below the prefab
 //   root ("" for the root itself): the GameObject, or the field type's component on it. A value for a UnityEvent field
 //   (onClick) is a list of persistent listeners "PATH:Type.method" (Type: the short or full name of a component on
-//   the object at PATH). Other values are plain JSON, converted to the field type.
+//   the object at PATH). A field of an array type takes a list of paths. Other values are plain JSON, converted to the field type.
 // - "children": the child objects in order; "active": false makes an inactive object (default true).
 //
 // Placeholder rules, on an object that came from a placeholder or a prefab file (the flag is inherited by children):
@@ -91,6 +91,7 @@ namespace UnityEngine
         {
             path = path.Replace('\\', '/').Trim('/');
             if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)Load(path, typeof(GameObject))).GetComponent(type);
+            if (type == typeof(Object) && path.StartsWith("Materials/")) type = typeof(Material); // the project keeps its materials there
             var key = type.Name + ":" + path;
             if (cache.TryGetValue(key, out var hit) && hit != null) return hit;
             Object asset;
@@ -170,11 +171,12 @@ namespace UnityEngine
             var root = new GameObject(System.IO.Path.GetFileName(file).Replace(".prefab.json", "")) { isAsset = true };
             var all = new List<GameObject>();
             var fields = new List<(Component, JsonElement)>();
+            var added = new List<Component>(); // components a field's path adds (e.g. a panel's view): filled as placeholders too
             Build(root, doc.RootElement, all, fields);
             foreach (var (c, values) in fields)
-                foreach (var p in values.EnumerateObject()) Set(c, p.Name, p.Value, root.transform);
+                foreach (var p in values.EnumerateObject()) Set(c, p.Name, p.Value, root.transform, added);
             foreach (var g in all) g.blank = true;
-            foreach (var (c, _) in fields) Placeholders.FillReferences(c);
+            foreach (var c in fields.Select(x => x.Item1).Concat(added)) Placeholders.FillReferences(c);
             return root;
         }
         static void Build(GameObject g, JsonElement e, List<GameObject> all, List<(Component, JsonElement)> fields)
@@ -206,7 +208,7 @@ namespace UnityEngine
             }
             return null;
         }
-        static void Set(Component c, string member, JsonElement v, Transform root)
+        static void Set(Component c, string member, JsonElement v, Transform root, List<Component> added)
         {
             var f = c.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             var p = f == null ? c.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
@@ -227,13 +229,23 @@ namespace UnityEngine
                 }
                 return;
             }
-            if (typeof(Object).IsAssignableFrom(type))
+            if (type.IsArray && typeof(Object).IsAssignableFrom(type.GetElementType()))
             {
-                var t = At(root, v.GetString());
-                value = type == typeof(GameObject) ? (object)t.gameObject : t.gameObject.FindComponent(type) ?? t.gameObject.AddComponent(type);
+                var items = v.EnumerateArray().Select(x => Target(At(root, x.GetString()), type.GetElementType(), added)).ToArray();
+                var array = Array.CreateInstance(type.GetElementType(), items.Length);
+                Array.Copy(items, array, items.Length);
+                value = array;
             }
+            else if (typeof(Object).IsAssignableFrom(type)) value = Target(At(root, v.GetString()), type, added);
             else value = v.Deserialize(type, new JsonSerializerOptions { IncludeFields = true });
             if (f != null) f.SetValue(c, value); else p.SetValue(c, value);
+        }
+        static object Target(Transform t, Type type, List<Component> added)
+        {
+            if (type == typeof(GameObject)) return t.gameObject;
+            var c = t.gameObject.FindComponent(type);
+            if (c == null) added.Add(c = t.gameObject.AddComponent(type));
+            return c;
         }
         static Transform At(Transform root, string path)
         {
