@@ -69,5 +69,41 @@ namespace Hunter.Tests
                 Assert.Equal("20001", (string)game.Server.Player["friendApplies"].Single());
             }
         }
+
+        [Fact]
+        public void Guild_SearchThenCreateWithATypedName_AnEmptyNameIsAsked()
+        {
+            using (var game = new GameSession())
+            {
+                var user = game.Server.Player["user"]; user["lv"] = 30; user["viplv"] = 1; user["gold"] = 3000000; // the creation's conditions
+                game.EnterMainScreen();
+                string society = Scene + "SocietyView/";
+                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+
+                game.Do("click " + society + "SocietyBtns/CreateSocietyBtns/SearchBtn"); game.Do("wait 1");
+                game.Do("type " + society + "SearchSociety/Input Wolves");
+                game.Do("click " + society + "SearchSociety/SearchBtn"); game.Do("wait 1");
+                string found = game.Dump(society + "SearchSociety/List");
+                Assert.Contains("SocietyName Text \"[Iron Wolves]\"", found);
+                Assert.DoesNotContain("Silver Moon", found);
+
+                game.Do("click " + society + "SocietyBtns/CreateSocietyBtns/CreateBtn"); game.Do("wait 1");
+                game.Do("click " + society + "CreateSociety/CreateBtn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"请输入公会名称\"", game.Dump(Dialogs + "ConfirmDialog"));
+                game.Do("click " + Dialogs + "ConfirmDialog/Button");
+                Assert.Equal(0, (int)user["sociatyId"]);
+
+                int diamond = (int)user["diamond"];
+                game.Do("type " + society + "CreateSociety/Input Hawks");
+                game.Do("click " + society + "CreateSociety/CreateBtn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"创建成功\"", game.Dump(Dialogs + "ConfirmDialog"));
+                game.Do("click " + Dialogs + "ConfirmDialog/Button"); game.Do("wait 2");
+                string info = game.Dump(society + "SocietyMember");
+                Assert.Contains("SocietyNameText Text \"Hawks\"", info);
+                Assert.Contains("MemberText Text \"1/100\"", info);
+                Assert.Equal("Hawks", (string)user["sociatyName"]);
+                Assert.Equal(diamond - 100, (int)user["diamond"]);
+            }
+        }
     }
 }
