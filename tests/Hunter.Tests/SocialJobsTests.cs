@@ -1,0 +1,109 @@
+using System.Linq;
+using Xunit;
+
+namespace Hunter.Tests
+{
+    /// <summary>Issue 13: the social screens opened from the main screen's buttons, as a player uses them.</summary>
+    [Collection("Player")]
+    public class SocialJobsTests
+    {
+        private const string Hud = "M6Main/Canvas/HUDLayer/HUDLayer/";
+        private const string Scene = "M6Main/Canvas/SceneLayer/";
+        private const string Dialogs = "M6Main/Canvas/DialogLayer/";
+
+        private static int bagNum(GameSession game, int itemId)
+        {
+            return game.Server.Player["bag"]["bagInfo"].Where(i => (int)i["itemId"] == itemId).Sum(i => (int)i["num"]);
+        }
+
+        [Fact]
+        public void Mail_ListReadAndTakeTheAttachmentsIntoTheBag()
+        {
+            using (var game = new GameSession())
+            {
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "Btn_Email"); game.Do("wait 2");
+                string list = game.Dump(Scene + "MailView");
+                Assert.Contains("MailName Text \"Welcome, hunter\"", list);
+                Assert.Contains("MailName Text \"Arena reward\"", list);
+                Assert.Contains("MailNum Text \"2\"", list);
+
+                int gold = (int)game.Server.Player["user"]["gold"], potions = bagNum(game, 20001);
+                game.Do("click " + Scene + "MailView/GridPanel/MailDetail(Clone)/GetBtn"); game.Do("wait 1");
+                string read = game.Dump(Dialogs + "MailDetailDialog");
+                Assert.Contains("InfoText Text \"A gift to start your hunt.\"", read);
+                Assert.Contains("NumText Text \"×500\"", read);
+
+                game.Do("click " + Dialogs + "MailDetailDialog/AwardBtn"); game.Do("wait 2");
+                list = game.Dump(Scene + "MailView");
+                Assert.DoesNotContain("Welcome, hunter", list);
+                Assert.Contains("MailNum Text \"1\"", list);
+                Assert.DoesNotContain("MailDetailDialog", game.Dump(Dialogs.TrimEnd('/')));
+                Assert.Equal(gold + 500, (int)game.Server.Player["user"]["gold"]);
+                Assert.Equal(potions + 2, bagNum(game, 20001));
+                Assert.Single(game.Server.Player["mails"]);
+            }
+        }
+
+        [Fact]
+        public void Friends_SearchByNameAndAskToBeFriends_AnEmptyNameSendsNothing()
+        {
+            using (var game = new GameSession())
+            {
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "Btn_Friends"); game.Do("wait 2");
+                Assert.Contains("FriendNumText Text \"好友列表：<color=#57F10B>0/50</color>\"", game.Dump(Scene + "SocialView"));
+                game.Do("click " + Scene + "SocialView/BottomGO/FriendsView(Clone)/SearchFriendBtn"); game.Do("wait 1");
+                string search = Dialogs + "SearchUserDialog/";
+
+                game.Do("click " + search + "SearchBtn"); game.Do("wait 1"); // empty name: the dialog returns, no request
+                Assert.DoesNotContain("Lv.", game.Dump(search + "NameGrid"));
+
+                game.Do("type " + search + "InputNameField Grey Fang");
+                game.Do("click " + search + "SearchBtn"); game.Do("wait 1");
+                Assert.Contains("20001 Text \"<color=#57F10B>Lv.12 Grey Fang</color>  <color=#E30BFD>【Iron Wolves】</color>\"", game.Dump(search + "NameGrid"));
+
+                game.Do("click " + search + "NameGrid/20001"); game.Do("wait 1");
+                game.Do("click " + Dialogs + "AffirmDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"好友申请已发送\"", game.Dump(Dialogs + "ConfirmDialog"));
+                Assert.Equal("20001", (string)game.Server.Player["friendApplies"].Single());
+            }
+        }
+
+        [Fact]
+        public void Guild_SearchThenCreateWithATypedName_AnEmptyNameIsAsked()
+        {
+            using (var game = new GameSession())
+            {
+                var user = game.Server.Player["user"]; user["lv"] = 30; user["viplv"] = 1; user["gold"] = 3000000; // the creation's conditions
+                game.EnterMainScreen();
+                string society = Scene + "SocietyView/";
+                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+
+                game.Do("click " + society + "SocietyBtns/CreateSocietyBtns/SearchBtn"); game.Do("wait 1");
+                game.Do("type " + society + "SearchSociety/Input Wolves");
+                game.Do("click " + society + "SearchSociety/SearchBtn"); game.Do("wait 1");
+                string found = game.Dump(society + "SearchSociety/List");
+                Assert.Contains("SocietyName Text \"[Iron Wolves]\"", found);
+                Assert.DoesNotContain("Silver Moon", found);
+
+                game.Do("click " + society + "SocietyBtns/CreateSocietyBtns/CreateBtn"); game.Do("wait 1");
+                game.Do("click " + society + "CreateSociety/CreateBtn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"请输入公会名称\"", game.Dump(Dialogs + "ConfirmDialog"));
+                game.Do("click " + Dialogs + "ConfirmDialog/Button");
+                Assert.Equal(0, (int)user["sociatyId"]);
+
+                int diamond = (int)user["diamond"];
+                game.Do("type " + society + "CreateSociety/Input Hawks");
+                game.Do("click " + society + "CreateSociety/CreateBtn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"创建成功\"", game.Dump(Dialogs + "ConfirmDialog"));
+                game.Do("click " + Dialogs + "ConfirmDialog/Button"); game.Do("wait 2");
+                string info = game.Dump(society + "SocietyMember");
+                Assert.Contains("SocietyNameText Text \"Hawks\"", info);
+                Assert.Contains("MemberText Text \"1/100\"", info);
+                Assert.Equal("Hawks", (string)user["sociatyName"]);
+                Assert.Equal(diamond - 100, (int)user["diamond"]);
+            }
+        }
+    }
+}
