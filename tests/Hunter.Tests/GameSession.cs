@@ -54,6 +54,14 @@ namespace Hunter.Tests
             Do("wait 1");
         }
 
+        /// <summary>Logs in as test/test, creates the nickname offered and waits for the main screen (HUD).</summary>
+        public void EnterMainScreen()
+        {
+            LogIn("test", "test");
+            Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+            Player.Command("wait 5");
+        }
+
         public void Dispose()
         {
             Server.Stop();

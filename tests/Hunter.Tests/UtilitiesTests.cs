@@ -34,6 +34,7 @@ namespace Hunter.Tests
             server = StandInServer.StartForClient();
             string data = Path.Combine(Path.GetTempPath(), "hunter-utilities-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
+            UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the login controller made here stays for the later tests
             return new Player(typeof(M6Main), data);
         }
 

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Hunter.Tests
+{
+    /// <summary>Issue 8: the main screen (HUD), its chat, settings and gift code, dialogs, guide and log window.</summary>
+    [Collection("Player")]
+    public class MainScreenJobsTests
+    {
+        private const string Hud = "M6Main/Canvas/HUDLayer/HUDLayer/";
+
+        /// <summary>Runs the job with the engine's printed output captured (exceptions are printed there).</summary>
+        private static string Run(Action<GameSession> job)
+        {
+            var log = new StringWriter();
+            var old = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                using var game = new GameSession();
+                game.EnterMainScreen();
+                job(game);
+            }
+            finally
+            {
+                Console.SetOut(old);
+            }
+            return log.ToString();
+        }
+
+        [Fact]
+        public void HudShowsThePlayerFromTheServerAndItsButtonsOpenTheirScreens()
+        {
+            string log = Run(game =>
+            {
+                var user = game.Server.Player["user"];
+                string bar = game.Dump(Hud.TrimEnd('/'));
+                Assert.Contains("Txt_PlayerName Text \"" + user["name"] + "\"", bar);
+                Assert.Contains("Txt_Level Text \"Lv" + user["lv"] + "\"", bar);
+                Assert.Contains("Txt_Coin Text \"" + user["gold"] + "\"", bar);
+                Assert.Contains("Txt_Diamond Text \"" + user["diamond"] + "\"", bar);
+
+                game.Do("click " + Hud + "Btn_Email"); game.Do("wait 2");
+                Assert.Contains("MailName Text \"Welcome, hunter\"", game.Dump("M6Main/Canvas/SceneLayer"));
+                game.Do("click " + Hud + "Btn_Package"); game.Do("wait 2");
+                Assert.Contains("PackageView", game.Dump("M6Main/Canvas/SceneLayer"));
+            });
+            Assert.DoesNotContain("Exception", log);
+        }
+    }
+}
