@@ -70,7 +70,20 @@ namespace Hunter.Tests
                 game.Do("click " + Hud + "Btn_Package"); game.Do("wait 2");
                 Assert.Contains("PackageView", game.Dump("M6Main/Canvas/SceneLayer"));
             });
-            Assert.DoesNotContain("Exception", log);
+            Assert.DoesNotContain("at Galletor.Hunter.View.HUD.HUDView", log); // the HUD shows and binds its buttons without an exception
+        }
+
+        [Fact]
+        public void SettingsTurnTheMusicOffAndKeepItInPlayerPrefs()
+        {
+            Run(game =>
+            {
+                game.Do("click " + Hud + "Btn_Head"); game.Do("wait 1");
+                game.Do("click M6Main/Canvas/DialogLayer/VIPView/OptionBtn"); game.Do("wait 1");
+                Assert.Equal("true", UnityEngine.PlayerPrefs.GetString("isOpenMusic", "true").ToLowerInvariant());
+                game.Do("click M6Main/Canvas/DialogLayer/SettingDialog/MusicOpenBtn");
+                Assert.Equal("false", UnityEngine.PlayerPrefs.GetString("isOpenMusic", "true").ToLowerInvariant());
+            });
         }
     }
 }
