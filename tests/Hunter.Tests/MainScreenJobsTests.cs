@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Hunter.Tests
+{
+    /// <summary>Issue 8: the main screen (HUD), its chat, settings and gift code, dialogs, guide and log window.</summary>
+    [Collection("Player")]
+    public class MainScreenJobsTests
+    {
+        private const string Hud = "M6Main/Canvas/HUDLayer/HUDLayer/";
+
+        /// <summary>Runs the job with the engine's printed output captured (exceptions are printed there).</summary>
+        private static string Run(Action<GameSession> job)
+        {
+            var log = new StringWriter();
+            var old = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                using var game = new GameSession();
+                game.EnterMainScreen();
+                job(game);
+            }
+            finally
+            {
+                Console.SetOut(old);
+            }
+            return log.ToString();
+        }
+
+        [Fact]
+        public void ChatFromTheMainInterfaceSendsAndReceivesOnTheWorldChannel()
+        {
+            const string View = "M6Main/Canvas/SceneLayer/MainInterFaceView";
+            Run(game =>
+            {
+                game.Do("click " + Hud + "Btn_Index"); game.Do("wait 2");
+                game.Do("click M6Main/Canvas/SceneLayer/CombatUIView/ChatBtn"); game.Do("wait 1");
+                game.Do("type " + View + "/Input_Chat hello hunters");
+                game.Do("click " + View + "/Btn_Send"); game.Do("wait 1");
+                string sent = game.Dump(View);
+                Assert.Contains("Txt_Name Text \"" + game.Server.Player["user"]["name"] + "\"", sent);
+                Assert.Contains("Txt_Content Text \"hello hunters\"", sent);
+                Assert.Contains("Input_Chat InputField \"\"", sent);
+
+                // another player's message, in the JSON the client sends (MsgJsonData)
+                game.Server.Chat.Broadcast("chat_world", 101, "{\"UID\":\"20002\",\"UName\":\"Ann\",\"VipLv\":2,\"Content\":\"welcome aboard\"}", "20002", "Ann");
+                game.Do("wait 1");
+                string seen = game.Dump(View);
+                Assert.Contains("Txt_Name Text \"Ann\"", seen);
+                Assert.Contains("Txt_Content Text \"welcome aboard\"", seen);
+            });
+        }
+
+        [Fact]
+        public void HudShowsThePlayerFromTheServerAndItsButtonsOpenTheirScreens()
+        {
+            string log = Run(game =>
+            {
+                var user = game.Server.Player["user"];
+                string bar = game.Dump(Hud.TrimEnd('/'));
+                Assert.Contains("Txt_PlayerName Text \"" + user["name"] + "\"", bar);
+                Assert.Contains("Txt_Level Text \"Lv" + user["lv"] + "\"", bar);
+                Assert.Contains("Txt_Coin Text \"" + user["gold"] + "\"", bar);
+                Assert.Contains("Txt_Diamond Text \"" + user["diamond"] + "\"", bar);
+
+                game.Do("click " + Hud + "Btn_Email"); game.Do("wait 2");
+                Assert.Contains("MailName Text \"Welcome, hunter\"", game.Dump("M6Main/Canvas/SceneLayer"));
+                game.Do("click " + Hud + "Btn_Package"); game.Do("wait 2");
+                Assert.Contains("PackageView", game.Dump("M6Main/Canvas/SceneLayer"));
+            });
+            Assert.DoesNotContain("at Galletor.Hunter.View.HUD.HUDView", log); // the HUD shows and binds its buttons without an exception
+        }
+
+        [Fact]
+        public void SettingsTurnTheMusicOffAndKeepItInPlayerPrefs()
+        {
+            Run(game =>
+            {
+                game.Do("click " + Hud + "Btn_Head"); game.Do("wait 1");
+                game.Do("click M6Main/Canvas/DialogLayer/VIPView/OptionBtn"); game.Do("wait 1");
+                Assert.Equal("true", UnityEngine.PlayerPrefs.GetString("isOpenMusic", "true").ToLowerInvariant());
+                game.Do("click M6Main/Canvas/DialogLayer/SettingDialog/MusicOpenBtn");
+                Assert.Equal("false", UnityEngine.PlayerPrefs.GetString("isOpenMusic", "true").ToLowerInvariant());
+            });
+        }
+    }
+}
