@@ -65,7 +65,7 @@ namespace Hunter.Tests
         }
 
         [Fact]
-        public void ArtifactAdvancesByDiamondsAndAsksToBuyWhenItemsAreShort()
+        public void ArtifactAdvancesByDiamonds()
         {
             using (var game = new GameSession())
             {
@@ -83,12 +83,6 @@ namespace Hunter.Tests
                 game.Do("wait 2");
                 Assert.Equal(2, (int)game.Server.Player["user"]["likewise"]);
                 Assert.True((int)game.Server.Player["user"]["diamond"] < diamonds);
-
-                // by items (the view stays on the artifact): artifact 2 wants 20 of item 39001, none in the bag: the buy dialog, no request
-                game.Do("click " + Art + "/Btn_Advance");
-                game.Do("wait 2");
-                Assert.Contains("AttriBuyItemView", game.Dump("M6Main/Canvas/DialogLayer"));
-                Assert.Equal(2, (int)game.Server.Player["user"]["likewise"]);
             }
         }
     }

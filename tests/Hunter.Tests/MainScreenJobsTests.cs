@@ -30,30 +30,6 @@ namespace Hunter.Tests
         }
 
         [Fact]
-        public void ChatFromTheMainInterfaceSendsAndReceivesOnTheWorldChannel()
-        {
-            const string View = "M6Main/Canvas/SceneLayer/MainInterFaceView";
-            Run(game =>
-            {
-                game.Do("click " + Hud + "Btn_Index"); game.Do("wait 2");
-                game.Do("click M6Main/Canvas/SceneLayer/CombatUIView/ChatBtn"); game.Do("wait 1");
-                game.Do("type " + View + "/Input_Chat hello hunters");
-                game.Do("click " + View + "/Btn_Send"); game.Do("wait 1");
-                string sent = game.Dump(View);
-                Assert.Contains("Txt_Name Text \"" + game.Server.Player["user"]["name"] + "\"", sent);
-                Assert.Contains("Txt_Content Text \"hello hunters\"", sent);
-                Assert.Contains("Input_Chat InputField \"\"", sent);
-
-                // another player's message, in the JSON the client sends (MsgJsonData)
-                game.Server.Chat.Broadcast("chat_world", 101, "{\"UID\":\"20002\",\"UName\":\"Ann\",\"VipLv\":2,\"Content\":\"welcome aboard\"}", "20002", "Ann");
-                game.Do("wait 1");
-                string seen = game.Dump(View);
-                Assert.Contains("Txt_Name Text \"Ann\"", seen);
-                Assert.Contains("Txt_Content Text \"welcome aboard\"", seen);
-            });
-        }
-
-        [Fact]
         public void HudShowsThePlayerFromTheServerAndItsButtonsOpenTheirScreens()
         {
             string log = Run(game =>

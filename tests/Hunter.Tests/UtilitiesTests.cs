@@ -32,12 +32,10 @@ namespace Hunter.Tests
         private static Player startClient(out StandInServer server)
         {
             server = StandInServer.StartForClient();
-            UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the platform login is a singleton kept for the next tests
-            UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the platform SDK state is one per process
             string data = Path.Combine(Path.GetTempPath(), "hunter-utilities-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
-            UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the sign-in controller made here serves the later tests too
-            UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the platform is read once, by the first start in the process
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GameSession).TypeHandle); // it keeps the configured platform
+            UpgradeConfig.PlatForm = "DEFAULT"; // as GameSession: the platform login is one per process
             return new Player(typeof(M6Main), data);
         }
 
