@@ -78,7 +78,8 @@ namespace Hunter.Tests
                 ann.Send(new ChannelMessageRequest { ChannelName = "chat_world", Content = "hello", MessageType = ChatMessageType.Channel });
                 bob.Send(new WhisperMessageRequest { ToUserId = "1", Content = "psst" });
                 bob.Send(new WhisperMessageRequest { ToUserId = "9", Content = "anyone?" });
-                frames(player, () => bob.Seen.Contains("error TargetOffLine") && ann.Seen.Contains("Bob>Ann: psst"));
+                frames(player, () => bob.Seen.Contains("error TargetOffLine") && ann.Seen.Contains("Bob>Ann: psst")
+                    && bob.Seen.Contains("Ann@chat_world: hello") && ann.Seen.Contains("Ann@chat_world: hello"));
 
                 Assert.Contains("Ann@chat_world: hello", bob.Seen);
                 Assert.Contains("Ann@chat_world: hello", ann.Seen);
