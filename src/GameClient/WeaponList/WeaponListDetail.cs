@@ -113,7 +113,7 @@ namespace Galletor.Hunter.Controller.WeaponList
             }
         }
 
-        public int BattleNum(EquipVO info, int level)
+        public static int BattleNum(EquipVO info, int level)
         {
             int hp = info.hp + (int)(info.hp * level * 0.1);
             int mp = info.mp + (int)(info.mp * level * 0.1);

@@ -85,16 +85,7 @@ namespace Galletor.Hunter.Model.Equipment
                 int power = gemPower + _reforge * 10;
                 EquipVO info = Singleton<StaticHttpData>.Instance.GetEquip(ItemId);
                 if (info == null) return power;
-                int level = Level;
-                int hp = info.hp + (int)(info.hp * level * 0.1);
-                int mp = info.mp + (int)(info.mp * level * 0.1);
-                int atk = info.attack + (int)(info.attack * level * 0.2);
-                int def = info.armor + (int)(info.armor * level * 0.1);
-                int hit = info.hit + (int)(info.hit * level * 0.1);
-                int dodge = info.dodge + (int)(info.dodge * level * 0.1);
-                int crit = info.crit + (int)(info.crit * level * 0.1);
-                int uncrit = info.uncrit + (int)(info.uncrit * level * 0.1);
-                return power + hp + mp + atk * 5 + def * 5 + hit * 20 + dodge * 20 + crit * 25 + uncrit * 25;
+                return power + Galletor.Hunter.Controller.WeaponList.WeaponListDetail.BattleNum(info, Level);
             }
         }
     }
