@@ -400,6 +400,41 @@ namespace GameServer
                 case "buy": // {"table","key","id","count","price","pay","item","per"}: pay price*count, the items into the bag
                     Buy((JObject)arg, ctx);
                     break;
+                case "use": // {"items": [itemId, ...], "num": n, "padded": flag, "price": p}: n of those items out of the bag; what is short is paid p diamonds each when flag is not 0, else refused
+                    {
+                        var ids = ((JArray)arg["items"]).Select(x => Render(x, ctx).ToString()).ToList();
+                        int need = (int)Num(Render(arg["num"], ctx));
+                        foreach (var entry in Player["bag"]["bagInfo"].Where(e => ids.Contains(e["itemId"].ToString())).ToList())
+                        {
+                            int n = Math.Min(need, (int)entry["num"]);
+                            if (n > 0) { TakeItem((int)entry["userItemId"], n, false, ctx); }
+                            need -= n;
+                        }
+                        if (need > 0 && Num(Render(arg["padded"] ?? 0, ctx)) == 0) { throw new Refusal(Refused, "not enough items"); }
+                        if (need > 0) { Add("user.diamond", -need * Num(Render(arg["price"], ctx)), ctx); }
+                    }
+                    break;
+                case "at": // {"as": var, "path": list, "index": i, "remove": true}: the list's entry at i (null past its end), taken out with "remove"
+                    {
+                        var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
+                        int i = (int)Num(Render(arg["index"], ctx));
+                        ctx.Vars[arg["as"].ToString()] = i >= 0 && i < list.Count ? list[i] : JValue.CreateNull();
+                        if ((bool?)arg["remove"] == true && i >= 0 && i < list.Count) { list.RemoveAt(i); }
+                    }
+                    break;
+                case "replace": // {"path": list, "old": v, "new": w}: the entries equal to v become w
+                    {
+                        var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
+                        string old = Render(arg["old"], ctx).ToString();
+                        for (int i = 0; i < list.Count; i++) { if (list[i].ToString() == old) { list[i] = Render(arg["new"], ctx); } }
+                    }
+                    break;
+                case "when": // {"path": p, "min": n, "do": [steps], "else": [steps]}: the steps of "do" when the number at p is at least n, else those of "else"
+                    foreach (JObject step in (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) >= Num(Render(arg["min"], ctx)) ? arg["do"] : arg["else"]) as JArray ?? new JArray())
+                    {
+                        Do(step, ctx);
+                    }
+                    break;
                 case "push": // {"path": p, "v": value, "max": n}
                     {
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
@@ -414,10 +449,10 @@ namespace GameServer
                         foreach (var e in list.Where(e => KeyOf(e, arg["key"]) == id).ToList()) { e.Remove(); }
                     }
                     break;
-                case "find": // {"as": var, "path": list, "key": k, "id": v}: the entry, or a refusal
+                case "find": // {"as": var, "path": list, "key": k, "id": v}: the entry, or a refusal (k and v may be lists: every key matches)
                     {
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
-                        string id = Render(arg["id"], ctx).ToString();
+                        string id = arg["id"] is JArray ids ? string.Join(",", ids.Select(x => Render(x, ctx).ToString())) : Render(arg["id"], ctx).ToString();
                         var found = list.FirstOrDefault(e => KeyOf(e, arg["key"]) == id);
                         if (found == null) { throw new Refusal(Refused, "not found: " + id); }
                         ctx.Vars[arg["as"].ToString()] = found;
@@ -488,6 +523,7 @@ namespace GameServer
         /// <summary>An entry's key ("godHood.ini_id"), or the entry itself when there is no key.</summary>
         private static string KeyOf(JToken e, JToken key)
         {
+            if (key is JArray keys) { return string.Join(",", keys.Select(k => KeyOf(e, k))); }
             var t = key == null || key.Type == JTokenType.Null ? e : e.SelectToken(key.ToString());
             return t == null || t.Type == JTokenType.Null ? null : t.ToString();
         }
@@ -643,10 +679,15 @@ namespace GameServer
             SetPath(path, now == Math.Floor(now) && Math.Abs(now) < long.MaxValue ? (JToken)(long)now : now, ctx);
         }
 
-        /// <summary>A path whose "@field" parts are form fields ("equip.@type.level").</summary>
+        /// <summary>A path whose "@field" parts are form fields ("equip.@type.level"; "@type+sch", "skill@pos": with text before or after).</summary>
         private static string PathOf(string path, Ctx ctx)
         {
-            return string.Join(".", path.Split('.').Select(p => p.StartsWith("@") && ctx.Form.TryGetValue(p.Substring(1), out var v) ? v : p));
+            return string.Join(".", path.Split('.').Select(p =>
+            {
+                int at = p.IndexOf('@'), plus = p.IndexOf('+', Math.Max(at, 0));
+                string name = at < 0 ? null : plus < 0 ? p.Substring(at + 1) : p.Substring(at + 1, plus - at - 1);
+                return name != null && ctx.Form.TryGetValue(name, out var v) ? p.Substring(0, at) + v + (plus < 0 ? string.Empty : p.Substring(plus + 1)) : p;
+            }));
         }
 
         private JArray ListAt(string path, Ctx ctx)

@@ -85,5 +85,173 @@ namespace Hunter.Tests
                 Assert.True((int)game.Server.Player["user"]["diamond"] < diamonds);
             }
         }
+
+        const string Art = "M6Main/Canvas/SceneLayer/ArtifactView";
+
+        static void OpenArtifact(GameSession game)
+        {
+            OpenAttributes(game);
+            game.Do("click " + Attr + "/Top/SB_TopBar/ArtifactBtn");
+            game.Do("click " + Attr + "/Btn_Advance");
+            game.Do("wait 2");
+        }
+
+        /// <summary>Lets game time pass until the screen under path shows text (at most 5 seconds); the screen then.</summary>
+        static string WaitFor(GameSession game, string path, string text)
+        {
+            string screen = game.Dump(path);
+            for (int i = 0; i < 50 && !screen.Contains(text); i++)
+            {
+                game.Do("wait 0.1");
+                screen = game.Dump(path);
+            }
+            return screen;
+        }
+
+        static int BagCount(GameSession game, int itemId)
+        {
+            int n = 0;
+            foreach (var e in game.Server.Player["bag"]["bagInfo"]) { if ((int)e["itemId"] == itemId) { n += (int)e["num"]; } }
+            return n;
+        }
+
+        [Fact]
+        public void ArtifactAdvancesByItemsBoughtInTheBuyDialog()
+        {
+            using (var game = new GameSession())
+            {
+                OpenArtifact(game);
+                // artifact 1 wants 10 of item 20001, the bag holds 5: the buy dialog offers the 5 missing, no request
+                game.Do("click " + Art + "/Btn_Advance");
+                game.Do("wait 1");
+                string dialog = game.Dump("M6Main/Canvas/DialogLayer/AttriBuyItemView");
+                Assert.Contains("ItemNameText Text \"Healing Potion\"", dialog);
+                Assert.Contains("IFNum InputField \"5\"", dialog);
+                Assert.Contains("ItemBuyPriceText Text \"500\"", dialog);
+                Assert.Equal(0, (int)game.Server.Player["advance"]["likewisesch"]);
+
+                game.Do("click M6Main/Canvas/DialogLayer/AttriBuyItemView/BuyBtn");
+                game.Do("wait 2");
+                Assert.Equal(10, BagCount(game, 20001));
+                Assert.Equal(500, (int)game.Server.Player["user"]["diamond"]);
+
+                game.Do("click " + Art + "/Btn_Advance"); // the 10 items go, the blessing rises by 10 of 30
+                game.Do("wait 2");
+                Assert.Equal(0, BagCount(game, 20001));
+                Assert.Equal(10, (int)game.Server.Player["advance"]["likewisesch"]);
+                Assert.Equal(1, (int)game.Server.Player["user"]["likewise"]);
+                Assert.Contains("Slider_Progress Slider 0.33", game.Dump(Art));
+            }
+        }
+
+        [Fact]
+        public void ArtifactAutoAdvanceBuysWhatIsShortUntilTheDiamondsRunOut()
+        {
+            using (var game = new GameSession())
+            {
+                OpenArtifact(game);
+                game.Do("toggle " + Art + "/Toggle_AutoBuy");
+                game.Do("click " + Art + "/Btn_AutoAdvance");
+                Assert.Contains("not enough diamond", WaitFor(game, "M6Main/Canvas/TopMsgLayer", "not enough diamond"));
+                // first try: the 5 items and 5 bought (100 diamonds each); the second wants 10 bought, 1000 diamonds: refused
+                Assert.Equal(0, BagCount(game, 20001));
+                Assert.Equal(500, (int)game.Server.Player["user"]["diamond"]);
+                Assert.Equal(10, (int)game.Server.Player["advance"]["likewisesch"]);
+                Assert.Contains("Btn_StopAutoAdvance Button", game.Dump(Art));
+            }
+        }
+
+        [Fact]
+        public void ArtifactAutoAdvanceRunsToTheNextArtifactOrStops()
+        {
+            using (var game = new GameSession())
+            {
+                OpenArtifact(game);
+                game.Server.Player["user"]["diamond"] = 100000; // enough for every try
+                game.Do("toggle " + Art + "/Toggle_AutoBuy");
+                game.Do("click " + Art + "/Btn_AutoAdvance");
+                // the first try answered (each command waits for the answers), the next one is 0.3 s away:
+                game.Do("click " + Art + "/Btn_StopAutoAdvance"); // it still goes, then no more
+                game.Do("wait 3");
+                Assert.Equal(20, (int)game.Server.Player["advance"]["likewisesch"]);
+                Assert.Equal(1, (int)game.Server.Player["user"]["likewise"]);
+
+                game.Do("click " + Art + "/Btn_AutoAdvance"); // the third try fills the blessing: artifact 2, back to the attributes
+                game.Do("wait 3");
+                Assert.Equal(0, (int)game.Server.Player["advance"]["likewisesch"]);
+                Assert.Equal(2, (int)game.Server.Player["user"]["likewise"]);
+                Assert.Contains("AdvanceDialog", game.Dump("M6Main/Canvas/DialogLayer"));
+                Assert.Contains("AttributeView", game.Dump("M6Main/Canvas/SceneLayer"));
+            }
+        }
+
+        const string Martial = "M6Main/Canvas/SceneLayer/MartialView/bottom/MartialDetail";
+
+        static void ClickChild(string path, int n)
+        {
+            GameObject.Find(path).transform.GetChild(n).GetComponent<Button>().onClick.Invoke();
+        }
+
+        static string Skills(GameSession game, string list)
+        {
+            var parts = list.Split('.');
+            return game.Server.Player[parts[0]][parts[1]].ToString(Newtonsoft.Json.Formatting.None);
+        }
+
+        [Fact]
+        public void MartialSkillsLevelUpMountAndUnload()
+        {
+            using (var game = new GameSession())
+            {
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "Btn_Martial");
+                game.Do("wait 2");
+                string screen = game.Dump(Martial); // the first worn skill chosen: its next level's price and points
+                Assert.Contains("martialName Text \"Slash\"", screen);
+                Assert.Contains("PriceNum Text \"200\"", screen);
+                Assert.Contains("消耗技能点:<color=lime>2</color>", screen);
+                Assert.Contains("LastPointText Text \"10(点数已满)\"", screen);
+
+                game.Do("click " + Martial + "/martialState/martialUpBtn");
+                game.Do("wait 3");
+                Assert.Equal("[102]", Skills(game, "user.skills"));
+                Assert.Equal(8, (int)game.Server.Player["user"]["spoints"]);
+                Assert.Equal(9900, (int)game.Server.Player["user"]["gold"]);
+                screen = game.Dump(Martial);
+                Assert.Contains("PriceNum Text \"300\"", screen); // level 3 next, at hero level 30
+                Assert.Contains("需要等级:<color=red>30级</color>", screen);
+
+                ClickChild(Martial + "/BringSkillList", 1); // the empty slot: the skills not worn
+                game.Do("wait 1");
+                Assert.Contains("Name Text \"Whirlwind\"", game.Dump(Martial + "/NoEquipSkillGrid"));
+                ClickChild(Martial + "/NoEquipSkillGrid", 0);
+                game.Do("wait 2");
+                Assert.Equal("[102,201]", Skills(game, "user.skills"));
+                Assert.Equal("[]", Skills(game, "skill.skills"));
+
+                game.Do("click " + Martial + "/Btn_Exchange"); // the chosen slot's skill: take it off
+                game.Do("click " + Martial + "/Btn_Unload");
+                game.Do("wait 2");
+                Assert.Equal("[102]", Skills(game, "user.skills"));
+                Assert.Equal("[201]", Skills(game, "skill.skills"));
+            }
+        }
+
+        [Fact]
+        public void MartialSkillLevelUpWithTooLittleGoldIsRefusedByTheView()
+        {
+            using (var game = new GameSession())
+            {
+                game.Server.Player["user"]["gold"] = 50; // the level costs 100
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "Btn_Martial");
+                game.Do("wait 2");
+                game.Do("click " + Martial + "/martialState/martialUpBtn");
+                game.Do("wait 2");
+                Assert.Contains("主宰没钱不好办事啊！", game.Dump("M6Main/Canvas/DialogLayer/ConfirmDialog"));
+                Assert.Equal("[101]", Skills(game, "user.skills"));
+                Assert.Equal(50, (int)game.Server.Player["user"]["gold"]);
+            }
+        }
     }
 }
