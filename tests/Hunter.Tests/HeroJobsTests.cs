@@ -253,5 +253,96 @@ namespace Hunter.Tests
                 Assert.Equal(50, (int)game.Server.Player["user"]["gold"]);
             }
         }
+
+        const string Regulating = "M6Main/Canvas/SceneLayer/MartialView/bottom/RegulatingDetail";
+
+        static void OpenRegulating(GameSession game)
+        {
+            game.EnterMainScreen();
+            game.Do("click " + Hud + "Btn_Martial");
+            game.Do("wait 2");
+            game.Do("click M6Main/Canvas/SceneLayer/MartialView/RegulatingBtn");
+            game.Do("wait 2");
+        }
+
+        [Fact]
+        public void AcupointsChargeInTurnForGoldAndRaiseTheHero()
+        {
+            using (var game = new GameSession())
+            {
+                OpenRegulating(game);
+                string screen = game.Dump(Regulating); // meridian 1's three acupoints, the first to charge for 100 gold
+                Assert.Contains("PointName Text \"Baihui\"", screen);
+                Assert.Contains("PointName Text \"Yintang\"", screen);
+                Assert.Contains("PriceText Text \"100\"", screen);
+
+                game.Do("click " + Regulating + "/LevelUpBtn");
+                game.Do("wait 3");
+                Assert.Equal("[1001]", Skills(game, "acupoint.sids"));
+                Assert.Equal(9900, (int)game.Server.Player["user"]["gold"]);
+                Assert.Equal(52, (int)game.Server.Player["user"]["attack"]);
+                Assert.Contains("PriceText Text \"200\"", game.Dump(Regulating)); // then Shenting
+
+                game.Do("click " + Regulating + "/LevelUpBtn");
+                game.Do("wait 3");
+                Assert.Equal("[1001,1002]", Skills(game, "acupoint.sids"));
+                Assert.Equal(9700, (int)game.Server.Player["user"]["gold"]);
+            }
+        }
+
+        [Fact]
+        public void AcupointChargeWithTooLittleGoldOffersTheGoldShop()
+        {
+            using (var game = new GameSession())
+            {
+                game.Server.Player["user"]["gold"] = 50;
+                OpenRegulating(game);
+                game.Do("click " + Regulating + "/LevelUpBtn");
+                game.Do("wait 2");
+                Assert.Contains("主宰，咱钱不够了，去点石成金吧！", game.Dump("M6Main/Canvas/DialogLayer/AffirmDialog"));
+                Assert.Equal("[]", Skills(game, "acupoint.sids"));
+            }
+        }
+
+        /// <summary>Puts a stack into the stand-in server's bag before the sign-in (the player starts without it).</summary>
+        static void GiveBeforeSignIn(GameSession game, int userItemId, int itemId, int num)
+        {
+            ((Newtonsoft.Json.Linq.JArray)game.Server.Player["bag"]["bagInfo"]).Add(new Newtonsoft.Json.Linq.JObject
+            {
+                ["userItemId"] = userItemId, ["itemId"] = itemId, ["level"] = 0, ["num"] = num, ["et"] = 0, ["gem"] = null, ["reforge"] = 0
+            });
+        }
+
+        [Fact]
+        public void GodSacrificeFeedsTheBagsJadeToAStoneThatRisesALevel()
+        {
+            using (var game = new GameSession())
+            {
+                const string Dialog = "M6Main/Canvas/DialogLayer/GodSacrifactDialog";
+                GiveBeforeSignIn(game, 90, 30201, 2); // sacrifice jade
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "Btn_Martial");
+                game.Do("wait 2");
+                game.Do("click M6Main/Canvas/SceneLayer/MartialView/UnderstandBtn");
+                game.Do("wait 2");
+                Assert.Contains("LevelText Text \"Lv.0\"", game.Dump("M6Main/Canvas/SceneLayer/MartialView/bottom/GodBody"));
+                game.Do("click M6Main/Canvas/SceneLayer/MartialView/bottom/GodBody/GodSacrificeGo/GodStoneGO(Clone)/GodStoneImg");
+                game.Do("wait 1");
+                Assert.Contains("TopNameText Text \"Stone of Might <color=#57F10B>Lv.0</color>\"", game.Dump(Dialog));
+
+                game.Do("click " + Dialog + "/Btns/full_btn"); // the jade fills the first slot
+                game.Do("click " + Dialog + "/Btns/sacrifice_btn");
+                game.Do("wait 2");
+                Assert.Equal(0, BagCount(game, 30201));
+                Assert.Equal(2, (int)game.Server.Player["sacrifices"][0]["id"]); // Lv.1
+                string dialog = game.Dump(Dialog);
+                Assert.Contains("TopNameText Text \"Stone of Might <color=#57F10B>Lv.1</color>\"", dialog);
+                Assert.Contains("ExpText Text \"0/3\"", dialog);
+                Assert.Contains("LevelText Text \"Lv.1\"", game.Dump("M6Main/Canvas/SceneLayer/MartialView/bottom/GodBody"));
+
+                game.Do("click " + Dialog + "/Btns/full_btn"); // nothing left to feed
+                Assert.Contains("主宰包内没有符合条件的装备", game.Dump("M6Main/Canvas/DialogLayer/ConfirmDialog"));
+            }
+        }
     }
 }
