@@ -344,5 +344,87 @@ namespace Hunter.Tests
                 Assert.Contains("主宰包内没有符合条件的装备", game.Dump("M6Main/Canvas/DialogLayer/ConfirmDialog"));
             }
         }
+
+        const string GodHead = Attr + "/Center/GodHead";
+        const string GodHeadView = "M6Main/Canvas/SceneLayer/GodHeadView";
+
+        static void OpenGodHeads(GameSession game)
+        {
+            OpenAttributes(game);
+            game.Do("click " + Attr + "/Top/SB_TopBar/GodHeadBtn");
+            game.Do("wait 2");
+        }
+
+        [Fact]
+        public void GodHeadsUnlockAndSwitch()
+        {
+            using (var game = new GameSession())
+            {
+                GiveBeforeSignIn(game, 91, 30102, 1); // a godhead seal
+                OpenGodHeads(game);
+                string screen = game.Dump(Attr);
+                Assert.Contains("EquipBtn Button (disabled)", screen); // godhead 1001, the one worn
+                Assert.Contains("Txt_Fighting Text \"10\"", screen);
+
+                game.Do("click " + GodHead + "/RightBtn"); // godhead 2001, sealed: the seal in the bag unseals it
+                game.Do("click " + GodHead + "/UnlockGO/UnlockBtn");
+                game.Do("wait 2");
+                Assert.Equal(-1, (int)game.Server.Player["godhoods"][1]["godHood"]["ttl"]);
+                Assert.Equal(0, BagCount(game, 30102));
+                screen = game.Dump(GodHead);
+                Assert.Contains("EquipBtn Button", screen);
+                Assert.DoesNotContain("EquipBtn Button (disabled)", screen);
+
+                game.Do("click " + GodHead + "/UseGO/EquipBtn");
+                game.Do("wait 2");
+                Assert.Equal(2001, (int)game.Server.Player["init"]["godHood"]["ini_id"]);
+                Assert.Contains("EquipBtn Button (disabled)", game.Dump(GodHead));
+                Assert.Contains("ConfirmDialog", game.Dump("M6Main/Canvas/DialogLayer"));
+            }
+        }
+
+        [Fact]
+        public void GodHeadStarsUpToTenThenAdvances()
+        {
+            using (var game = new GameSession())
+            {
+                GiveBeforeSignIn(game, 91, 30102, 1);
+                GiveBeforeSignIn(game, 92, 30101, 4); // two star-ups' stones
+                game.Server.Player["godhoods"][0]["godHood"]["star"] = 9;
+                OpenGodHeads(game);
+                game.Do("click " + GodHead + "/UseGO/Advance");
+                game.Do("wait 2");
+                Assert.Contains("Btn_StarUp Button", game.Dump(GodHeadView));
+
+                game.Do("click " + GodHeadView + "/Btn_StarUp"); // half the star's exp
+                game.Do("wait 2");
+                var god = game.Server.Player["godhoods"][0]["godHood"];
+                Assert.Equal(10, (int)god["exp"]);
+                Assert.Equal(2, BagCount(game, 30101));
+                Assert.Contains("Slider_Progress Slider 0.5", game.Dump(GodHeadView));
+
+                game.Do("click " + GodHeadView + "/Btn_StarUp"); // the tenth star: the advance is offered
+                game.Do("wait 2");
+                god = game.Server.Player["godhoods"][0]["godHood"];
+                Assert.Equal(10, (int)god["star"]);
+                Assert.Equal(12, (int)god["attack"]);
+                string screen = game.Dump(GodHeadView);
+                Assert.Contains("Btn_Advance Button", screen);
+                Assert.DoesNotContain("Btn_StarUp", screen);
+
+                game.Do("click " + GodHeadView + "/Btn_Advance");
+                game.Do("wait 2");
+                god = game.Server.Player["godhoods"][0]["godHood"];
+                Assert.Equal(2, (int)god["lv"]);
+                Assert.Equal(0, (int)god["star"]);
+                Assert.Equal(0, BagCount(game, 30102));
+                Assert.Contains("AttributeView", game.Dump("M6Main/Canvas/SceneLayer"));
+
+                game.Do("click " + GodHead + "/UseGO/Advance"); // no stones left for level 2's first star: the buy dialog
+                game.Do("click " + GodHeadView + "/Btn_StarUp");
+                game.Do("wait 1");
+                Assert.Contains("ItemNameText Text \"Godhead Stone\"", game.Dump("M6Main/Canvas/DialogLayer/AttriBuyItemView"));
+            }
+        }
     }
 }
