@@ -426,5 +426,23 @@ namespace Hunter.Tests
                 Assert.Contains("ItemNameText Text \"Godhead Stone\"", game.Dump("M6Main/Canvas/DialogLayer/AttriBuyItemView"));
             }
         }
+
+        [Fact]
+        public void GodHeadFitsUpAWeaponFromTheBag()
+        {
+            using (var game = new GameSession())
+            {
+                GiveBeforeSignIn(game, 93, 50001, 1); // a godhead blade
+                OpenGodHeads(game);
+                game.Do("click " + GodHead + "/UseGO/weapon/Effect");
+                game.Do("wait 1");
+                Assert.Contains("WeaponName Text \"Godhead Blade +0\"", game.Dump("M6Main/Canvas/DialogLayer/WeaponListView"));
+                game.Do("click M6Main/Canvas/DialogLayer/WeaponListView/WeaponTips/forge_Choose/ChooseForge/ScrollRect/Grid/WeaponDetail(Clone)/Detail/chooseBtn");
+                game.Do("wait 2");
+                Assert.Equal(50001, (int)game.Server.Player["godhoods"][0]["equip"]["weapon"]["itemId"]);
+                Assert.Equal(0, BagCount(game, 50001));
+                Assert.DoesNotContain("WeaponListView", game.Dump("M6Main/Canvas/DialogLayer"));
+            }
+        }
     }
 }
