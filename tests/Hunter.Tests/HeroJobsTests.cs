@@ -192,7 +192,7 @@ namespace Hunter.Tests
             GameObject.Find(path).transform.GetChild(n).GetComponent<Button>().onClick.Invoke();
         }
 
-        static string Skills(GameSession game, string list)
+        static string ListAt(GameSession game, string list)
         {
             var parts = list.Split('.');
             return game.Server.Player[parts[0]][parts[1]].ToString(Newtonsoft.Json.Formatting.None);
@@ -214,7 +214,7 @@ namespace Hunter.Tests
 
                 game.Do("click " + Martial + "/martialState/martialUpBtn");
                 game.Do("wait 3");
-                Assert.Equal("[102]", Skills(game, "user.skills"));
+                Assert.Equal("[102]", ListAt(game, "user.skills"));
                 Assert.Equal(8, (int)game.Server.Player["user"]["spoints"]);
                 Assert.Equal(9900, (int)game.Server.Player["user"]["gold"]);
                 screen = game.Dump(Martial);
@@ -226,14 +226,14 @@ namespace Hunter.Tests
                 Assert.Contains("Name Text \"Whirlwind\"", game.Dump(Martial + "/NoEquipSkillGrid"));
                 ClickChild(Martial + "/NoEquipSkillGrid", 0);
                 game.Do("wait 2");
-                Assert.Equal("[102,201]", Skills(game, "user.skills"));
-                Assert.Equal("[]", Skills(game, "skill.skills"));
+                Assert.Equal("[102,201]", ListAt(game, "user.skills"));
+                Assert.Equal("[]", ListAt(game, "skill.skills"));
 
                 game.Do("click " + Martial + "/Btn_Exchange"); // the chosen slot's skill: take it off
                 game.Do("click " + Martial + "/Btn_Unload");
                 game.Do("wait 2");
-                Assert.Equal("[102]", Skills(game, "user.skills"));
-                Assert.Equal("[201]", Skills(game, "skill.skills"));
+                Assert.Equal("[102]", ListAt(game, "user.skills"));
+                Assert.Equal("[201]", ListAt(game, "skill.skills"));
             }
         }
 
@@ -249,8 +249,30 @@ namespace Hunter.Tests
                 game.Do("click " + Martial + "/martialState/martialUpBtn");
                 game.Do("wait 2");
                 Assert.Contains("主宰没钱不好办事啊！", game.Dump("M6Main/Canvas/DialogLayer/ConfirmDialog"));
-                Assert.Equal("[101]", Skills(game, "user.skills"));
+                Assert.Equal("[101]", ListAt(game, "user.skills"));
                 Assert.Equal(50, (int)game.Server.Player["user"]["gold"]);
+            }
+        }
+
+        [Fact]
+        public void MartialSkillLevelUpWithTooFewPointsBuysThemForDiamonds()
+        {
+            using (var game = new GameSession())
+            {
+                game.Server.Player["user"]["spoints"] = 1; // the level wants 2, the next point comes later
+                game.Server.Player["user"]["spoints_ct"] = 2000000000;
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "Btn_Martial");
+                game.Do("wait 2");
+                Assert.Contains("消耗技能点:<color=red>2</color>", game.Dump(Martial));
+                game.Do("click " + Martial + "/martialState/martialUpBtn");
+                game.Do("wait 1");
+                game.Do("click M6Main/Canvas/DialogLayer/AffirmDialog/ItemTips/btns/useItem/ok_btn"); // 20 diamonds a missing point
+                game.Do("wait 3");
+                Assert.Equal("[102]", ListAt(game, "user.skills"));
+                Assert.Equal(980, (int)game.Server.Player["user"]["diamond"]);
+                Assert.Equal(0, (int)game.Server.Player["user"]["spoints"]);
+                Assert.Contains("PriceNum Text \"300\"", game.Dump(Martial));
             }
         }
 
@@ -278,14 +300,14 @@ namespace Hunter.Tests
 
                 game.Do("click " + Regulating + "/LevelUpBtn");
                 game.Do("wait 3");
-                Assert.Equal("[1001]", Skills(game, "acupoint.sids"));
+                Assert.Equal("[1001]", ListAt(game, "acupoint.sids"));
                 Assert.Equal(9900, (int)game.Server.Player["user"]["gold"]);
                 Assert.Equal(52, (int)game.Server.Player["user"]["attack"]);
                 Assert.Contains("PriceText Text \"200\"", game.Dump(Regulating)); // then Shenting
 
                 game.Do("click " + Regulating + "/LevelUpBtn");
                 game.Do("wait 3");
-                Assert.Equal("[1001,1002]", Skills(game, "acupoint.sids"));
+                Assert.Equal("[1001,1002]", ListAt(game, "acupoint.sids"));
                 Assert.Equal(9700, (int)game.Server.Player["user"]["gold"]);
             }
         }
@@ -300,7 +322,7 @@ namespace Hunter.Tests
                 game.Do("click " + Regulating + "/LevelUpBtn");
                 game.Do("wait 2");
                 Assert.Contains("主宰，咱钱不够了，去点石成金吧！", game.Dump("M6Main/Canvas/DialogLayer/AffirmDialog"));
-                Assert.Equal("[]", Skills(game, "acupoint.sids"));
+                Assert.Equal("[]", ListAt(game, "acupoint.sids"));
             }
         }
 
