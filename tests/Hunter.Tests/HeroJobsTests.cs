@@ -121,6 +121,7 @@ namespace Hunter.Tests
             using (var game = new GameSession())
             {
                 OpenArtifact(game);
+                Assert.Contains("Txt_Consume Text \"消耗Healing Potion：5/10\"", game.Dump(Art));
                 // artifact 1 wants 10 of item 20001, the bag holds 5: the buy dialog offers the 5 missing, no request
                 game.Do("click " + Art + "/Btn_Advance");
                 game.Do("wait 1");
@@ -134,6 +135,7 @@ namespace Hunter.Tests
                 game.Do("wait 2");
                 Assert.Equal(10, BagCount(game, 20001));
                 Assert.Equal(500, (int)game.Server.Player["user"]["diamond"]);
+                Assert.Contains("Txt_Consume Text \"消耗Healing Potion：10/10\"", game.Dump(Art));
 
                 game.Do("click " + Art + "/Btn_Advance"); // the 10 items go, the blessing rises by 10 of 30
                 game.Do("wait 2");
@@ -297,6 +299,7 @@ namespace Hunter.Tests
                 Assert.Contains("PointName Text \"Baihui\"", screen);
                 Assert.Contains("PointName Text \"Yintang\"", screen);
                 Assert.Contains("PriceText Text \"100\"", screen);
+                Assert.Contains("CurrentInfoText Text \"Baihui（未激活）", screen);
 
                 game.Do("click " + Regulating + "/LevelUpBtn");
                 game.Do("wait 3");
@@ -423,7 +426,10 @@ namespace Hunter.Tests
                 var god = game.Server.Player["godhoods"][0]["godHood"];
                 Assert.Equal(10, (int)god["exp"]);
                 Assert.Equal(2, BagCount(game, 30101));
-                Assert.Contains("Slider_Progress Slider 0.5", game.Dump(GodHeadView));
+                string view = game.Dump(GodHeadView);
+                Assert.Contains("Slider_Progress Slider 0.5", view);
+                Assert.Contains("Txt_Progress Text \"升星进度 10/20\"", view);
+                Assert.Contains("Txt_Consume Text \"消耗Godhead Stone：2/2\"", view);
 
                 game.Do("click " + GodHeadView + "/Btn_StarUp"); // the tenth star: the advance is offered
                 game.Do("wait 2");
@@ -433,6 +439,8 @@ namespace Hunter.Tests
                 string screen = game.Dump(GodHeadView);
                 Assert.Contains("Btn_Advance Button", screen);
                 Assert.DoesNotContain("Btn_StarUp", screen);
+                Assert.Contains("Txt_AdvanceText Text \"进阶成功率80%\"", screen);
+                Assert.Contains("Txt_Consume Text \"消耗Godhead Seal：1/1\"", screen);
 
                 game.Do("click " + GodHeadView + "/Btn_Advance");
                 game.Do("wait 2");
