@@ -17,6 +17,151 @@ namespace Hunter.Tests
             return row == null ? 0 : (int)row["num"];
         }
 
+        const string Attr = "M6Main/Canvas/SceneLayer/AttributeView/";
+        const string Forge = "M6Main/Canvas/SceneLayer/ForgeView/";
+        const string WeaponList = Dialogs + "/WeaponListView/WeaponTips/forge_Choose/ChooseForge/ScrollRect/Grid/";
+
+        static JToken Worn(GameSession g, string part, string field = "itemId")
+        {
+            return g.Server.Player.SelectToken("equip." + part + "." + field);
+        }
+
+        /// <summary>The forge from the HUD (bag, Build), its weapon list (worn equipment) and the weapon chosen.</summary>
+        static void ForgeChooseWeapon(GameSession g, string chooseView = "ChooseEquip(Clone)/TopItem")
+        {
+            g.Do("click " + Forge + "ButtomPanel/" + chooseView); g.Do("wait 1");
+            Assert.Contains("WeaponName Text \"Iron Sword +" + Worn(g, "weapon", "level") + "\"", g.Dump(Dialogs + "/WeaponListView"));
+            g.Do("click " + WeaponList + "WeaponDetail(Clone)/Detail/chooseBtn"); g.Do("wait 1");
+        }
+
+        [Fact]
+        public void EquipmentDialogEquipsAndTakesOffByPart()
+        {
+            using var g = new GameSession();
+            g.EnterMainScreen();
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Attribut"); g.Do("wait 2");
+
+            // the empty clothe part: the bag's armour offered, chosen, worn
+            g.Do("click " + Attr + "clothe"); g.Do("wait 1");
+            string dialog = g.Dump(Dialogs + "/EquipmentDialog");
+            Assert.Contains("Name Text \"Leather Armour\"", dialog);
+            Assert.Contains("Power Text \"2040\"", dialog);
+            g.Do("click " + Dialogs + "/EquipmentDialog/Attr_Choose/ChooseAttr/ScrollRect/Grid/EquipmentDialogItem(Clone)/ChooseBtn"); g.Do("wait 1");
+            Assert.Equal(10002, (int)Worn(g, "clothe"));
+            Assert.Equal(0, BagNum(g, 10002));
+            Assert.DoesNotContain("Add", g.Dump(Attr + "clothe"));
+
+            // taken off from its tips: back into the bag
+            g.Do("click " + Attr + "clothe"); g.Do("wait 1");
+            Assert.Contains("name Text \"Leather Armour\"", g.Dump(Dialogs + "/PropsView"));
+            g.Do("click " + Dialogs + "/PropsView/WeaponTips/btns/AttrUser/disboard_Btn"); g.Do("wait 1");
+            Assert.Null(Worn(g, "clothe"));
+            Assert.Equal(1, BagNum(g, 10002));
+            Assert.Contains("Add", g.Dump(Attr + "clothe"));
+
+            // the worn weapon's change shows it as the one worn now
+            g.Do("click " + Attr + "weapon"); g.Do("wait 1");
+            g.Do("click " + Dialogs + "/PropsView/WeaponTips/btns/AttrUser/change_Btn"); g.Do("wait 1");
+            Assert.Contains("Name Text \"Iron Sword\"", g.Dump(Dialogs + "/EquipmentDialog/Attr_Choose/EquipNow"));
+        }
+
+        [Fact]
+        public void ForgeLevelsUpTheChosenWeaponAfterBuyingTheMissingStones()
+        {
+            using var g = new GameSession();
+            g.EnterMainScreen();
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
+            g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Build"); g.Do("wait 2");
+            ForgeChooseWeapon(g);
+            string show = g.Dump(Forge + "ButtomPanel");
+            Assert.Contains("plusAfter Text \"+1\"", show);
+            Assert.Contains("priceText Text \"<color=#FF7800>1500</color>\"", show);
+
+            // no strengthen stones: the buy dialog asks for the 3 missing, bought with diamonds
+            g.Do("click " + Forge + "ButtomPanel/ShowEquip(Clone)/UseBtn"); g.Do("wait 1");
+            string buy = g.Dump(Dialogs + "/AttriBuyItemView");
+            Assert.Contains("ItemNameText Text \"Strengthen Stone\"", buy);
+            Assert.Contains("IFNum InputField \"3\"", buy);
+            g.Do("click " + Dialogs + "/AttriBuyItemView/BuyBtn"); g.Do("wait 1");
+            Assert.Equal(3, BagNum(g, 30001));
+            Assert.Equal(970, (int)g.Server.Player["user"]["diamond"]);
+
+            g.Do("click " + Forge + "ButtomPanel/ShowEquip(Clone)/UseBtn"); g.Do("wait 3");
+            Assert.Equal(1, (int)Worn(g, "weapon", "level"));
+            Assert.Equal(0, BagNum(g, 30001));
+            Assert.Equal(8500, (int)g.Server.Player["user"]["gold"]);
+            show = g.Dump(Forge + "ButtomPanel");
+            Assert.Contains("Plus Text \"+1\"", show);
+            Assert.Contains("priceText Text \"<color=#FF7800>4500</color>\"", show);
+
+            // advance: the player's level is under the equipment's level + 10
+            g.Do("click " + Forge + "TopButton/Grid/Advance_Btn"); g.Do("wait 1");
+            ForgeChooseWeapon(g);
+            g.Do("click " + Forge + "ButtomPanel/ShowEquip(Clone)/UseBtn"); g.Do("wait 1");
+            Assert.Contains("到达11级后装备可以进阶", g.Dump(Dialogs + "/ConfirmDialog"));
+            Assert.Equal(10001, (int)Worn(g, "weapon"));
+        }
+
+        [Fact]
+        public void ForgeAnswersTooLittleGoldWithTheAffirmDialogAndAdvancesWhenLevelAndMaterialsSuffice()
+        {
+            using var g = new GameSession();
+            g.Server.Player["user"]["gold"] = 1000;
+            g.Server.Player["user"]["lv"] = 11;
+            g.EnterMainScreen();
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
+            g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Build"); g.Do("wait 2");
+            ForgeChooseWeapon(g);
+            g.Do("click " + Forge + "ButtomPanel/ShowEquip(Clone)/UseBtn"); g.Do("wait 1");
+            Assert.Contains("Content Text \"主宰，咱钱不够了，去点石成金吧！\"", g.Dump(Dialogs + "/AffirmDialog"));
+            Assert.Equal(0, (int)Worn(g, "weapon", "level"));
+
+            // advance to the next sword: 2 forge stones and 200 gold
+            g.Do("click " + Forge + "TopButton/Grid/Advance_Btn"); g.Do("wait 1");
+            ForgeChooseWeapon(g);
+            Assert.Contains("plusAfter Text \"LV.11\"", g.Dump(Forge + "ButtomPanel"));
+            g.Do("click " + Forge + "ButtomPanel/ShowEquip(Clone)/UseBtn"); g.Do("wait 3");
+            Assert.Equal(10003, (int)Worn(g, "weapon"));
+            Assert.Equal(1, BagNum(g, 39001));
+            Assert.Equal(800, (int)g.Server.Player["user"]["gold"]);
+            Assert.Contains("Name Text \"Steel Sword\"", g.Dump(Forge + "ButtomPanel"));
+        }
+
+        [Fact]
+        public void SmeltTurnsTheChosenBagEquipmentIntoSmeltingPointsAndAutoSmeltingIsSet()
+        {
+            using var g = new GameSession();
+            ((JArray)g.Server.Player["bag"]["bagInfo"]).Add(JObject.Parse("{\"userItemId\":9,\"itemId\":10001,\"level\":0,\"num\":1,\"et\":0,\"gem\":[0,0],\"reforge\":0}"));
+            g.EnterMainScreen();
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
+            g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Smelting"); g.Do("wait 2");
+            const string Slots = "M6Main/Canvas/SceneLayer/SmeltView/SmeltMartialPanel/";
+            // both bag equipments fill the furnace; one taken out and chosen again from the bag's weapon list
+            g.Do("click " + Slots + "SmeltMartialDetail(Clone)"); g.Do("wait 1");
+            g.Do("click " + Slots + "SmeltMartialDetail(Clone)"); g.Do("wait 1");
+            string list = g.Dump(Dialogs + "/WeaponListView");
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(list, "WeaponName Text"));
+            g.Do("click " + WeaponList + "WeaponDetail(Clone)/Detail/chooseBtn"); g.Do("wait 1");
+
+            g.Do("click M6Main/Canvas/SceneLayer/SmeltView/SmeltButton"); g.Do("wait 2");
+            Assert.Contains("InfoLabe Text \"获得了熔炼值:2\"", g.Dump("M6Main/Canvas/SceneLayer/SmeltView/SmeltResult"));
+            Assert.Contains("SmeltNumText Text \"2\"", g.Dump("M6Main/Canvas/SceneLayer/SmeltView"));
+            Assert.Equal(2, (int)g.Server.Player["user"]["smelting"]);
+            Assert.Equal(0, BagNum(g, 10002) + BagNum(g, 10001));
+            Assert.Contains("Content Text \"主宰背包已空，请改日再来！\"", g.Dump(Dialogs + "/ConfirmDialog"));
+
+            // auto smelting of white equipment, from the settings
+            g.Do("click " + Dialogs + "/ConfirmDialog/Button"); g.Do("wait 1");
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Head"); g.Do("wait 1");
+            g.Do("click " + Dialogs + "/VIPView/OptionBtn"); g.Do("wait 1");
+            g.Do("click " + Dialogs + "/SettingDialog/SmeltOpenBtn");
+            g.Do("click " + Dialogs + "/SettingDialog/S_WhiteBtn");
+            g.Do("click " + Dialogs + "/SettingDialog/OK_Btn"); g.Do("wait 1");
+            Assert.Contains("Content Text \"设置修改成功\"", g.Dump(Dialogs + "/ConfirmDialog"));
+            Assert.Equal(1, (int)g.Server.Player["settings"]["is_auto_smelting"]);
+            Assert.Equal("0", (string)g.Server.Player["settings"]["smelting_quality"]);
+        }
+
         [Fact]
         public void BagListsItemsOpensLockedGridsUsesAndSellsItemsAndShowsTips()
         {
