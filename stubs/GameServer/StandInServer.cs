@@ -643,9 +643,10 @@ namespace GameServer
             SetPath(path, now == Math.Floor(now) && Math.Abs(now) < long.MaxValue ? (JToken)(long)now : now, ctx);
         }
 
-        /// <summary>A path whose "@field" parts are form fields ("equip.@type.level").</summary>
+        /// <summary>A path whose "@field" parts are form fields ("equip.@type.level"), also as a list index ("gem[@index]").</summary>
         private static string PathOf(string path, Ctx ctx)
         {
+            path = System.Text.RegularExpressions.Regex.Replace(path, @"\[@(\w+)\]", m => ctx.Form.TryGetValue(m.Groups[1].Value, out var i) ? "[" + i + "]" : m.Value);
             return string.Join(".", path.Split('.').Select(p => p.StartsWith("@") && ctx.Form.TryGetValue(p.Substring(1), out var v) ? v : p));
         }
 

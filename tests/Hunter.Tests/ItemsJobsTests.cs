@@ -128,6 +128,56 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void ForgeInlaysAndUnloadsAGemReforgesAndComposesGems()
+        {
+            using var g = new GameSession();
+            var bag = (JArray)g.Server.Player["bag"]["bagInfo"];
+            bag.First(e => (int)e["itemId"] == 20001)["num"] = 10;
+            bag.Add(JObject.Parse("{\"userItemId\":9,\"itemId\":40001,\"level\":0,\"num\":3,\"et\":0,\"gem\":null,\"reforge\":0}"));
+            g.EnterMainScreen();
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
+            g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Build"); g.Do("wait 2");
+
+            // inlay: the weapon chosen, a ruby into its first hole, then unloaded
+            g.Do("click " + Forge + "TopButton/Grid/Mosaic_Btn"); g.Do("wait 1");
+            ForgeChooseWeapon(g, "MosaicView(Clone)/MainItemBtn/Effect");
+            g.Do("click " + Forge + "ButtomPanel/MosaicView(Clone)/MaterialsGo/0/Effect"); g.Do("wait 1");
+            Assert.Contains("Name Text \"Ruby\"", g.Dump(Dialogs + "/GemListView"));
+            g.Do("click " + Dialogs + "/GemListView/emptyChooseGrid/GemDetail(Clone)/Detail/chooseBtn"); g.Do("wait 1");
+            Assert.Equal(40001, (int)Worn(g, "weapon", "gem[0]"));
+            Assert.Equal(2, BagNum(g, 40001));
+            g.Do("click " + Forge + "ButtomPanel/MosaicView(Clone)/MaterialsGo/0/Effect"); g.Do("wait 1");
+            g.Do("click " + Dialogs + "/GemListView/currentGem/ChooseBtn"); g.Do("wait 1");
+            Assert.Equal(0, (int)Worn(g, "weapon", "gem[0]"));
+            Assert.Equal(3, BagNum(g, 40001));
+
+            // reforge: 10 potions and 100 gold; a second time the potions are missing
+            g.Do("click " + Forge + "TopButton/Grid/Change_Btn"); g.Do("wait 1");
+            ForgeChooseWeapon(g, "Sophistication(Clone)/TopItem/Effect");
+            Assert.Contains("marterialNum Text \"<color=#57F10B>10/10</color>\"", g.Dump(Forge + "ButtomPanel"));
+            g.Do("click " + Forge + "ButtomPanel/Sophistication(Clone)/SophistBtn"); g.Do("wait 1");
+            Assert.Equal(1, (int)Worn(g, "weapon", "reforge"));
+            Assert.Equal(0, BagNum(g, 20001));
+            string reforge = g.Dump(Forge + "ButtomPanel");
+            Assert.Contains("attackNum Text \"1\"", reforge);
+            Assert.Contains("marterialNum Text \"<color=#E41401>0/10</color>\"", reforge);
+            g.Do("click " + Forge + "ButtomPanel/Sophistication(Clone)/SophistBtn"); g.Do("wait 1");
+            Assert.Contains("道具不足！", g.Dump(Dialogs));
+            Assert.Equal(1, (int)Worn(g, "weapon", "reforge"));
+
+            // compose: two rubies into a big ruby
+            g.Do("click " + Forge + "TopButton/Grid/Compound_Btn"); g.Do("wait 1");
+            g.Do("click " + Forge + "ButtomPanel/CompoundView(Clone)/ChooseCompoundGemView/ChooseItemIV/Effect"); g.Do("wait 1");
+            g.Do("click " + Dialogs + "/GemListView/emptyChooseGrid/GemDetail(Clone)/Detail/chooseBtn"); g.Do("wait 1");
+            string compose = g.Dump(Forge + "ButtomPanel");
+            Assert.Contains("NameText Text \"Big Ruby\"", compose);
+            Assert.Contains("MaterialText Text \"Ruby<color=#57F10B>（3/2）</color>\"", compose);
+            g.Do("click " + Forge + "ButtomPanel/CompoundView(Clone)/CompoundGemView/UseBtn"); g.Do("wait 3");
+            Assert.Equal(1, BagNum(g, 40002));
+            Assert.Equal(9800, (int)g.Server.Player["user"]["gold"]);
+        }
+
+        [Fact]
         public void SmeltTurnsTheChosenBagEquipmentIntoSmeltingPointsAndAutoSmeltingIsSet()
         {
             using var g = new GameSession();
