@@ -63,6 +63,14 @@ namespace Hunter.Tests
             g.Do("click " + Attr + "weapon"); g.Do("wait 1");
             g.Do("click " + Dialogs + "/PropsView/WeaponTips/btns/AttrUser/change_Btn"); g.Do("wait 1");
             Assert.Contains("Name Text \"Iron Sword\"", g.Dump(Dialogs + "/EquipmentDialog/Attr_Choose/EquipNow"));
+
+            // and its forge button opens the forge's level up of that weapon
+            g.Do("click " + Dialogs + "/EquipmentDialog/Btn_Close"); g.Do("wait 1");
+            g.Do("click " + Attr + "weapon"); g.Do("wait 1");
+            g.Do("click " + Dialogs + "/PropsView/WeaponTips/btns/AttrUser/forge_Btn"); g.Do("wait 2");
+            string forge = g.Dump(Forge + "ButtomPanel");
+            Assert.Contains("Name Text \"Iron Sword\"", forge);
+            Assert.Contains("plusAfter Text \"+1\"", forge);
         }
 
         [Fact]
@@ -175,6 +183,32 @@ namespace Hunter.Tests
             g.Do("click " + Forge + "ButtomPanel/CompoundView(Clone)/CompoundGemView/UseBtn"); g.Do("wait 3");
             Assert.Equal(1, BagNum(g, 40002));
             Assert.Equal(9800, (int)g.Server.Player["user"]["gold"]);
+        }
+
+        [Fact]
+        public void WeaponListsOfferTheEquipmentThePlayerCanUseAndTheOneWornNow()
+        {
+            using var g = new GameSession();
+            g.EnterMainScreen();
+            static Galletor.Hunter.Model.Package.PackageInfoVO Item(int uid, int id) { return new Galletor.Hunter.Model.Package.PackageInfoVO { userItemId = uid, itemId = id, num = 1 }; }
+            var bag = new[] { Item(2, 10002), Item(3, 20001), Item(9, 10003) };
+            Galletor.Hunter.Model.Package.PackageInfoVO chosen = null;
+
+            // the attribute list: equipment only, none above the player's level (the level-11 sword)
+            Galletor.Hunter.Framework.Dialog.DialogSystem.Instance.ShowAttrWeaponList(bag, c => chosen = c); g.Do("wait 1");
+            string list = g.Dump(Dialogs + "/WeaponListView");
+            Assert.Contains("WeaponName Text \"Leather Armour +0\"", list);
+            Assert.DoesNotContain("Steel Sword", list);
+            Assert.DoesNotContain("Healing Potion", list);
+            g.Do("click " + WeaponList + "WeaponDetail(Clone)/Detail/chooseBtn"); g.Do("wait 1");
+            Assert.Equal(10002, chosen.itemId);
+
+            // with the one worn now above the list
+            Galletor.Hunter.Framework.Dialog.DialogSystem.Instance.ShowAttrHasWeaponList(bag, Item(1, 10001), c => chosen = c); g.Do("wait 1");
+            list = g.Dump(Dialogs + "/WeaponListView/WeaponTips/Attr_Choose");
+            Assert.Contains("WeaponName Text \"Iron Sword +0\"", list);
+            Assert.Contains("BattleNum Text \"1020\"", list);
+            Assert.Contains("WeaponName Text \"Leather Armour +0\"", list);
         }
 
         [Fact]
