@@ -381,14 +381,18 @@ namespace GameServer
                 case "unwear": // {"part": p}: what is worn there back into the bag
                     Unwear(Render(arg["part"], ctx).ToString(), ctx, true);
                     break;
-                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n}: out of the bag
+                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n} or {"items": "itemId_num;..."}: out of the bag
                     {
-                        if (arg["item"] != null)
+                        if (arg["item"] != null || arg["items"] != null)
                         {
-                            string itemId = Render(arg["item"], ctx).ToString();
-                            var entry = Player["bag"]["bagInfo"].FirstOrDefault(e => e["itemId"].ToString() == itemId);
-                            if (entry == null) { throw new Refusal(Refused, "no item " + itemId + " in the bag"); }
-                            TakeItem((int)entry["userItemId"], (int)Num(Render(arg["num"] ?? 1, ctx)), false, ctx);
+                            var wanted = arg["item"] != null ? new[] { new[] { Render(arg["item"], ctx).ToString(), Render(arg["num"] ?? 1, ctx).ToString() } }
+                                : Render(arg["items"], ctx).ToString().Split(';', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Split('_')).ToArray();
+                            foreach (var w in wanted)
+                            {
+                                var entry = Player["bag"]["bagInfo"].FirstOrDefault(e => e["itemId"].ToString() == w[0]);
+                                if (entry == null) { throw new Refusal(Refused, "no item " + w[0] + " in the bag"); }
+                                TakeItem((int)entry["userItemId"], w.Length > 1 ? (int)Num(w[1]) : 1, false, ctx);
+                            }
                             break;
                         }
                         var uids = Render(arg["uid"], ctx).ToString().Split(new[] { ',', '_', ';', '|' }, StringSplitOptions.RemoveEmptyEntries);

@@ -101,6 +101,12 @@ namespace Hunter.Tests
             show = g.Dump(Forge + "ButtomPanel");
             Assert.Contains("Plus Text \"+1\"", show);
             Assert.Contains("priceText Text \"<color=#FF7800>4500</color>\"", show);
+            g.Do("click " + Forge + "ButtomPanel/ShowEquip(Clone)/UseBtn"); g.Do("wait 1"); // +2 wants 6 stones
+            Assert.Contains("IFNum InputField \"6\"", g.Dump(Dialogs + "/AttriBuyItemView"));
+            g.Do("click " + Dialogs + "/AttriBuyItemView/BuyBtn"); g.Do("wait 1");
+            g.Do("click " + Forge + "ButtomPanel/ShowEquip(Clone)/UseBtn"); g.Do("wait 3");
+            Assert.Equal(2, (int)Worn(g, "weapon", "level"));
+            Assert.Equal(4000, (int)g.Server.Player["user"]["gold"]);
 
             // advance: the player's level is under the equipment's level + 10
             g.Do("click " + Forge + "TopButton/Grid/Advance_Btn"); g.Do("wait 1");
@@ -182,6 +188,7 @@ namespace Hunter.Tests
             Assert.Contains("MaterialText Text \"Ruby<color=#57F10B>（3/2）</color>\"", compose);
             g.Do("click " + Forge + "ButtomPanel/CompoundView(Clone)/CompoundGemView/UseBtn"); g.Do("wait 3");
             Assert.Equal(1, BagNum(g, 40002));
+            Assert.Equal(1, BagNum(g, 40001));
             Assert.Equal(9800, (int)g.Server.Player["user"]["gold"]);
         }
 
