@@ -189,6 +189,11 @@ namespace Hunter.Tests
             g.Do("click " + Forge + "ButtomPanel/CompoundView(Clone)/CompoundGemView/UseBtn"); g.Do("wait 3");
             Assert.Equal(1, BagNum(g, 40002));
             Assert.Equal(1, BagNum(g, 40001));
+            // one ruby left (shown red): the server refuses, its message shown on top
+            Assert.Contains("MaterialText Text \"Ruby<color=#E41401>（1/2）</color>\"", g.Dump(Forge + "ButtomPanel"));
+            g.Do("click " + Forge + "ButtomPanel/CompoundView(Clone)/CompoundGemView/UseBtn"); g.Do("wait 1");
+            Assert.Contains("TopMsg Text \"not enough items\"", g.Dump("M6Main/Canvas/TopMsgLayer"));
+            Assert.Equal(1, BagNum(g, 40002));
             Assert.Equal(9800, (int)g.Server.Player["user"]["gold"]);
         }
 
