@@ -98,7 +98,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Payment always answers unpaid; only a test's own call marks an order paid: its diamonds then go to the
+        /// Payment always answers unpaid (Pay.getOrder: failed); only a test's own call marks an order paid: its diamonds then go to the
         /// player (user.diamond and user.recharge). Returns false for an unknown or already paid order.
         /// </summary>
         public bool SetOrderPaid(string orderId)
@@ -438,8 +438,8 @@ namespace GameServer
                         orders[id] = new JObject { ["id"] = Render(arg["id"], ctx), ["diamond"] = Render(arg["diamond"], ctx) };
                     }
                     break;
-                case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 0 (waiting)
-                    ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 0;
+                case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 2 (failed: the billing stand-in answered unpaid, no channel will pay it)
+                    ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 2;
                     break;
                 case "conf": // StaticData.getConf: {"dtype": table}
                     {

@@ -45,5 +45,59 @@ namespace Hunter.Tests
             Assert.Null(game.Server.Player["claimed"]["firstGift"]);
             Assert.Equal(10000, (long)game.Server.Player["user"]["gold"]);
         }
+
+        [Fact]
+        public void AnUnpaidOrderShowsAsAFailedPaymentAndAPaidOneAsDone()
+        {
+            using var game = new GameSession(channel: true); // the channel SDK pays (the account screen's platform has none)
+            game.Do("click " + GameSession.Login + "/Panel/Button"); game.Do("wait 1");
+            game.Do("click " + GameSession.Login + "/Panel/Button"); game.Do("wait 1");
+            game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create"); game.Player.Command("wait 5");
+            string pack = "M6Main/Canvas/SceneLayer/RechargeView/Grid/RechargeDetail(Clone)";
+            string dialogs = "M6Main/Canvas/DialogLayer";
+            game.Do("click " + Hud + "/Btn_Recharge"); game.Do("wait 1");
+            game.Do("click " + pack); game.Do("wait 5");
+            Assert.Contains("Content Text \"充值失败\"", game.Dump(dialogs));
+            Assert.Equal(1000, (long)game.Server.Player["user"]["diamond"]);
+            game.Do("click " + dialogs + "/ConfirmDialog/Button"); game.Do("wait 1");
+
+            // only the test's own calls pay: the SDK answers paid and the server marks the order paid
+            allSdk.AllSdkPlatform.SetPaidForTest(true);
+            try
+            {
+                game.Do("click " + pack); game.Do("frames 2");
+                var orders = (JObject)game.Server.Data["orders"];
+                Assert.True(game.Server.SetOrderPaid(orders.Properties().Last().Name));
+                game.Do("wait 5");
+            }
+            finally { allSdk.AllSdkPlatform.SetPaidForTest(false); }
+            Assert.Contains("Content Text \"充值成功\"", game.Dump(dialogs));
+            Assert.Equal(1010, (long)game.Server.Player["user"]["diamond"]);
+            Assert.Contains("Txt_Diamond Text \"1010\"", game.Dump(Hud));
+        }
+
+        [Fact]
+        public void VipViewShowsTheNextLevelsNeedAndEachLevelsGifts()
+        {
+            using var game = new GameSession();
+            game.EnterMainScreen();
+            game.Do("click " + Hud + "/Btn_Head"); game.Do("wait 1");
+            string vip = "M6Main/Canvas/DialogLayer/VIPView";
+            string shown = game.Dump(vip);
+            Assert.Contains("VipLvText Text \"VIP0\"", shown);
+            Assert.Contains("DiamondNumText Text \"20\"", shown);
+            Assert.Contains("Text Text \"0/20\"", shown);
+            Assert.Contains("Text Text \"Healing Potion\"", shown); // VIP0's gift
+            Assert.DoesNotContain("LeftButton", shown); // no level below 0
+
+            game.Do("click " + vip + "/RightButton"); game.Do("wait 1");
+            shown = game.Dump(vip);
+            Assert.Contains("Text Text \"Forge Stone\"", shown); // VIP1's gift
+            Assert.Contains("LeftButton Button", shown);
+
+            game.Do("click " + vip + "/RechargeBtn"); game.Do("wait 1");
+            Assert.DoesNotContain("VIPView", game.Dump("M6Main/Canvas/DialogLayer"));
+            Assert.Contains("diamondText2 Text \"Vip - next recharge2VIP1\"", game.Dump("M6Main/Canvas/SceneLayer/RechargeView"));
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Galletor.Hunter.Controller.Shop;
 using Galletor.Hunter.Util;
 using Xunit;
@@ -106,6 +107,40 @@ namespace Hunter.Tests
             game.Do("click " + panel + "/RightTenBtn"); game.Do("wait 1");
             Assert.Equal(820, User(game, "diamond"));
             Assert.Equal(5, Count(game, 20002));
+        }
+
+        [Fact]
+        public void MonthCardAndGrowthFundGiveTheirDiamondsOnceAndABuyIsAnOrder()
+        {
+            using var game = new GameSession();
+            game.EnterMainScreen();
+            // a player who bought the growth fund (no payment can be made here) with 200 diamonds to receive
+            game.Server.Player["growth"]["user_growth_money"] = 158;
+            game.Server.Player["growth"]["diamond"] = 200;
+            game.Do("click " + Hud + "/Btn_Store"); game.Do("wait 1");
+
+            game.Do("click " + Shop + "/MonthCardBtn"); game.Do("wait 1");
+            string cards = Shop + "/ButtonPanel/MonthCardPanel(Clone)";
+            // the 88 card is held: its button receives the day's diamonds, then greys out
+            game.Do("click " + cards + "/RightCard/ButtonInfo/BuyBtn"); game.Do("wait 1");
+            Assert.Equal(1300, User(game, "diamond"));
+            Assert.Equal(2, (int)game.Server.Player["recharge"]["monthAward"][1]["status"]);
+            game.Do("click " + Dialogs + "/ConfirmDialog/Button"); game.Do("wait 1");
+            Assert.Contains("BuyBtn Button (disabled)", game.Dump(cards + "/RightCard"));
+            // the 28 card isn't: its button orders it (type 0 of the recharge table), unpaid
+            game.Do("click " + cards + "/LeftCard/ButtonInfo/BuyBtn"); game.Do("wait 1");
+            var order = ((Newtonsoft.Json.Linq.JObject)game.Server.Data["orders"]).PropertyValues().Single();
+            Assert.Equal(4, (int)order["id"]);
+            Assert.Equal(1300, User(game, "diamond"));
+
+            game.Do("click " + Shop + "/GrowthBtn"); game.Do("wait 1");
+            string growth = Shop + "/ButtonPanel/GrowthPanel(Clone)";
+            Assert.Contains("GetImg", game.Dump(growth));
+            game.Do("click " + growth + "/BuyBtn"); game.Do("wait 1");
+            Assert.Equal(1500, User(game, "diamond"));
+            Assert.Equal(0, (long)game.Server.Player["growth"]["diamond"]);
+            game.Do("click " + Dialogs + "/ConfirmDialog/Button"); game.Do("wait 1");
+            Assert.Contains("BuyBtn Button (disabled)", game.Dump(growth));
         }
     }
 }
