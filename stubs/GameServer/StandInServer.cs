@@ -381,14 +381,15 @@ namespace GameServer
                 case "unwear": // {"part": p}: what is worn there back into the bag
                     Unwear(Render(arg["part"], ctx).ToString(), ctx, true);
                     break;
-                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n}: out of the bag
+                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n or [factors]}: out of the bag
                     {
                         if (arg["item"] != null)
                         {
                             string itemId = Render(arg["item"], ctx).ToString();
                             var entry = Player["bag"]["bagInfo"].FirstOrDefault(e => e["itemId"].ToString() == itemId);
                             if (entry == null) { throw new Refusal(Refused, "no item " + itemId + " in the bag"); }
-                            TakeItem((int)entry["userItemId"], (int)Num(Render(arg["num"] ?? 1, ctx)), false, ctx);
+                            var n = Render(arg["num"] ?? 1, ctx); // a number, or [factors] as "add" takes them
+                            TakeItem((int)entry["userItemId"], (int)(n is JArray f ? f.Aggregate(1.0, (x, y) => x * Num(y)) : Num(n)), false, ctx);
                             break;
                         }
                         var uids = Render(arg["uid"], ctx).ToString().Split(new[] { ',', '_', ';', '|' }, StringSplitOptions.RemoveEmptyEntries);

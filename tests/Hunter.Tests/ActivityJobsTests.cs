@@ -78,5 +78,72 @@ namespace Hunter.Tests
             Assert.DoesNotContain("seven_gift", shown);
             Assert.Contains("login_gift", shown);
         }
+
+        const string Activity = "M6Main/Canvas/SceneLayer/ActivityView";
+
+        static GameSession OpenActivity(string tab, System.Action<GameSession> before = null)
+        {
+            var game = new GameSession();
+            before?.Invoke(game);
+            game.EnterMainScreen();
+            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Activity"); game.Do("wait 1");
+            game.Do("click " + Activity + "/" + tab); game.Do("wait 1");
+            return game;
+        }
+
+        [Fact]
+        public void ArtifactReturnGivesTheAwardOfTheArtifactsLevelOnce()
+        {
+            using var game = OpenActivity("ArtifactReturnBtn");
+            string detail = Activity + "/ArtifactReturnView/Grid/ArtifactReturnDetail(Clone)";
+            Assert.Contains("AdvanceText Text \"artifact - artifact name1 activity - advance to\"", game.Dump(detail));
+            game.Do("click " + detail + "/AwardBtn"); game.Do("wait 1");
+            Assert.Contains("GetItemIcon(Clone)", game.Dump(Dialogs + "/GetItemDialog"));
+            Assert.Contains(game.Server.Player["bag"]["bagInfo"], e => (int)e["itemId"] == 20002);
+            game.Do("click " + Dialogs + "/GetItemDialog/OKBtn"); game.Do("wait 1");
+            Assert.Contains("AwardBtn Button (disabled)", game.Dump(detail));
+            Assert.Equal(1, (int)game.Server.Player["artifactLv"]["list"][0]["status"]);
+        }
+
+        [Fact]
+        public void DestinyChestTakesTwoCoinsADrawAndRefusesWithoutThem()
+        {
+            // two destiny coins (item 30301) in the bag: one draw
+            using var game = OpenActivity("DestinyChestBtn", g => ((Newtonsoft.Json.Linq.JArray)g.Server.Player["bag"]["bagInfo"]).Add(
+                Newtonsoft.Json.Linq.JObject.Parse("{\"userItemId\":90,\"itemId\":30301,\"level\":0,\"num\":2,\"et\":0,\"gem\":null,\"reforge\":0}")));
+            string view = Activity + "/DestinyChestView";
+            Assert.Equal(7, System.Text.RegularExpressions.Regex.Matches(game.Dump(view + "/Grid"), "ItemIcon\\(Clone\\)").Count);
+            game.Do("click " + view + "/UseTenBtn"); game.Do("wait 1");
+            Assert.Contains("DestinyChestView - not_enough_coin", game.Dump(Dialogs));
+            Assert.Contains(game.Server.Player["bag"]["bagInfo"], e => (int)e["itemId"] == 30301);
+            game.Do("click " + Dialogs + "/ConfirmDialog/Button"); game.Do("wait 1");
+
+            game.Do("click " + view + "/UseOneBtn"); game.Do("wait 1");
+            Assert.DoesNotContain(game.Server.Player["bag"]["bagInfo"], e => (int)e["itemId"] == 30301);
+            Assert.Contains("ShopChestAwardDialog", game.Dump(Dialogs));
+            Assert.Single(game.Server.Player["destiny"]["logList"]);
+        }
+
+        [Fact]
+        public void RedBagsShowTheSavedDiamondsAndARobbedBagPays()
+        {
+            using var game = OpenActivity("RedBagBtn");
+            string panel = game.Dump(Activity + "/RedBagPanel/TopGrid");
+            Assert.Contains("DiamondNum Text \"10common - diamond\"", panel);
+            Assert.Contains("DiamondNum Text \"50common - diamond\"", panel);
+
+            // the chat server announces the red bags: their dialog opens; robbing one pays its diamonds
+            game.Server.Chat.Broadcast("chat_world", (int)T2PChat.Data.ChatMessageType.RedBagStart, string.Empty);
+            game.Do("wait 2");
+            string dialog = Dialogs + "/RedPackctDlg";
+            Assert.Contains("土豪玩家<color=#57F10B>Grey Fang</color>发了个大红包！", game.Dump(dialog));
+            Assert.Contains("RedBagButton", game.Dump("M6Main/Canvas/HUDLayer/HUDLayer"));
+            game.Do("click " + dialog + "/PackctGrid/PacketDetail(Clone)/RobRedPackctButton"); game.Do("frames 3");
+            Assert.Contains("抢到 10 钻", game.Dump("M6Main/Canvas/TopMsgLayer"));
+            Assert.Equal(1010, (long)game.Server.Player["user"]["diamond"]);
+            Assert.Empty(game.Server.Player["redbag"]["redbagList"]);
+            game.Do("click " + dialog + "/CloseMask"); game.Do("wait 1"); // the dialog stops asking for the bags
+            Assert.DoesNotContain("RedPackctDlg", game.Dump(Dialogs));
+        }
     }
 }

@@ -36,6 +36,8 @@ namespace Hunter.Tests
             typeof(Galletor.Hunter.Platform.MpassportController).GetField("controller",
                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo = null; // and no one is signed in yet
+            typeof(Galletor.Hunter.Controller.Activity.ActivityController).GetField("_index", // the activity screen opens on its first tab
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Galletor.Hunter.Controller.Activity.ActivityController.Instance, 0);
             mDataPath = Path.Combine(Path.GetTempPath(), "hunter-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(mDataPath);
             Player = new Player(typeof(Galletor.Hunter.M6Main), mDataPath);
