@@ -145,5 +145,46 @@ namespace Hunter.Tests
             game.Do("click " + dialog + "/CloseMask"); game.Do("wait 1"); // the dialog stops asking for the bags
             Assert.DoesNotContain("RedPackctDlg", game.Dump(Dialogs));
         }
+
+        [Fact]
+        public void RebatesShowTheirTiersAndGiveAReachedOneOnce()
+        {
+            // 10 diamonds recharged: the first single-recharge tier is reached
+            using var game = OpenActivity("SingleRebateBtn", g =>
+            {
+                g.Server.Player["user"]["recharge"] = 10;
+                g.Server.Player["recharge"]["rechargeList"][0]["status"] = 1;
+            });
+            string grid = Activity + "/SingleRebateView/Grid";
+            Assert.Contains("RewardBtn Button\n", game.Dump(grid + "/SingleRebateDetail(Clone)").Replace("\r", ""));
+            int potions = 0;
+            foreach (var e in game.Server.Player["bag"]["bagInfo"]) { if ((int)e["itemId"] == 20001) potions += (int)e["num"]; }
+            game.Do("click " + grid + "/SingleRebateDetail(Clone)/RewardBtn"); game.Do("wait 1");
+            int now = 0;
+            foreach (var e in game.Server.Player["bag"]["bagInfo"]) { if ((int)e["itemId"] == 20001) now += (int)e["num"]; }
+            Assert.Equal(potions + 1, now);
+            game.Do("click " + Dialogs + "/GetItemDialog/OKBtn"); game.Do("wait 1");
+            Assert.DoesNotContain("RewardBtn Button\n", game.Dump(grid).Replace("\r", "")); // received: both tiers disabled
+            Assert.Equal(2, (int)game.Server.Player["recharge"]["rechargeList"][0]["status"]);
+
+            // the consume rebate's tier (100 diamonds spent) isn't reached: shown, not to receive
+            game.Do("click " + Activity + "/ConsumeRebateBtn"); game.Do("wait 1");
+            string consume = game.Dump(Activity + "/ConsumeRebateView/Grid");
+            Assert.Contains("RebateDetail(Clone)", consume);
+            Assert.Contains("Button (disabled)", consume);
+        }
+
+        [Fact]
+        public void RankActivityShowsTheRunningRaceAndItsAwards()
+        {
+            using var game = new GameSession();
+            game.EnterMainScreen();
+            // its button is on the combat screen, which needs the combat scene (not shipped): opened as that button does
+            Galletor.Hunter.Framework.Dialog.DialogSystem.Instance.ShowRankActiviDlg(); game.Do("wait 1");
+            string dialog = game.Dump(Dialogs + "/RankActiviDlg");
+            Assert.Contains("TitleText Text \"RankActiveDialog - level_activity\"", dialog); // activity type 1: levels
+            Assert.Contains("NumText Text \"×2\"", dialog); // the second places' two forge stones
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(dialog, "ItemIcon\\(Clone\\)").Count);
+        }
     }
 }
