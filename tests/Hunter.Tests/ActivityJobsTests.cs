@@ -186,5 +186,27 @@ namespace Hunter.Tests
             Assert.Contains("NumText Text \"×2\"", dialog); // the second places' two forge stones
             Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(dialog, "ItemIcon\\(Clone\\)").Count);
         }
+
+        [Fact]
+        public void GuildSignInDialogSignsTheDay()
+        {
+            using var game = new GameSession();
+            var user = game.Server.Player["user"];
+            user["lv"] = 30; user["viplv"] = 1; user["gold"] = 3000000; user["sign"] = 1; // may found a guild; today's sign-in open
+            game.EnterMainScreen();
+            string society = "M6Main/Canvas/SceneLayer/SocietyView/";
+            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Society"); game.Do("wait 2");
+            game.Do("click " + society + "SocietyBtns/CreateSocietyBtns/CreateBtn"); game.Do("wait 1");
+            game.Do("type " + society + "CreateSociety/Input Hawks");
+            game.Do("click " + society + "CreateSociety/CreateBtn"); game.Do("wait 1");
+            game.Do("click " + Dialogs + "/ConfirmDialog/Button"); game.Do("wait 2");
+            string sign = Dialogs + "/SocietySignDialog";
+            Assert.Contains("已连续签到", game.Dump(sign));
+            long contribution = (long)user["contribution"];
+            game.Do("click " + sign + "/SignBtn"); game.Do("wait 1");
+            Assert.Equal(contribution + 10, (long)user["contribution"]);
+            Assert.Contains("SocietyMemberView - sign_success", game.Dump(Dialogs));
+            Assert.DoesNotContain("SocietySignDialog", game.Dump(Dialogs));
+        }
     }
 }
