@@ -125,7 +125,7 @@ namespace Hunter.Tests
         }
 
         [Fact]
-        public void RedBagsShowTheSavedDiamondsAndARobbedBagPays()
+        public void RedBagsSaveDiamondsGivenAtTheEndOnceAndARobbedBagPays()
         {
             using var game = OpenActivity("RedBagBtn");
             string panel = game.Dump(Activity + "/RedBagPanel/TopGrid");
@@ -144,6 +144,16 @@ namespace Hunter.Tests
             Assert.Empty(game.Server.Player["redbag"]["redbagList"]);
             game.Do("click " + dialog + "/CloseMask"); game.Do("wait 1"); // the dialog stops asking for the bags
             Assert.DoesNotContain("RedPackctDlg", game.Dump(Dialogs));
+
+            // the saving days are over: the panel gives what was saved, once
+            game.Server.Player["redbag"]["lastTime"] = 0;
+            game.Do("click " + Activity + "/RedBagBtn"); game.Do("wait 1");
+            game.Do("click " + Activity + "/RedBagPanel/GetDiamondBtn"); game.Do("wait 1");
+            Assert.Equal(1090, (long)game.Server.Player["user"]["diamond"]); // 10 + 20 + 50
+            Assert.Contains("Content Text \"GiftItem - received\"", game.Dump(Dialogs));
+            game.Do("click " + Dialogs + "/ConfirmDialog/Button"); game.Do("wait 1");
+            game.Do("click " + Activity + "/RedBagPanel/GetDiamondBtn"); game.Do("wait 1"); // greyed: asks nothing
+            Assert.Equal(1090, (long)game.Server.Player["user"]["diamond"]);
         }
 
         [Fact]
