@@ -116,6 +116,20 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void ArtifactTabShowsItsSkill()
+        {
+            using (var game = new GameSession())
+            {
+                OpenAttributes(game);
+                game.Do("click " + Attr + "/Top/SB_TopBar/ArtifactBtn");
+                game.Do("click " + Attr + "/SkillBtn"); // artifact 1's skill 101, then its next level
+                game.Do("wait 1");
+                Assert.Contains("TipsText Text \"<color=#E30BFD>Slash</color>  <color=#57F10B>Lv 1</color>\\n技能说明：Hits one foe for 120% attack\\n下级效果：Hits one foe for 140% attack\"",
+                    game.Dump("M6Main/Canvas/DialogLayer/TipsDialog"));
+            }
+        }
+
+        [Fact]
         public void ArtifactAdvancesByItemsBoughtInTheBuyDialog()
         {
             using (var game = new GameSession())
