@@ -20,6 +20,25 @@ namespace Hunter.Tests
             return game.Dump(Attr);
         }
 
+        /// <summary>
+        /// A click on a button of the newest dialog of that name (the world boss's start, 12:00, 18:00 and 21:00 for half
+        /// an hour, opens an AffirmDialog of its own at the sign-in).
+        /// </summary>
+        static void ClickInLastDialog(GameSession game, string dialog, string path)
+        {
+            var layer = GameObject.Find("M6Main/Canvas/DialogLayer").transform;
+            for (int i = layer.childCount - 1; i >= 0; i--)
+            {
+                if (layer.GetChild(i).name == dialog)
+                {
+                    layer.GetChild(i).Find(path).GetComponent<Button>().onClick.Invoke();
+                    game.Do("frames 1");
+                    return;
+                }
+            }
+            Assert.Fail("no " + dialog);
+        }
+
         /// <summary>A click on the n-th of the title dialog's rows (all of one name).</summary>
         static void ClickTitle(int n)
         {
@@ -79,7 +98,7 @@ namespace Hunter.Tests
                 int diamonds = (int)game.Server.Player["user"]["diamond"];
                 game.Do("click " + Art + "/Btn_DiamondAdvance");
                 game.Do("wait 1");
-                game.Do("click M6Main/Canvas/DialogLayer/AffirmDialog/ItemTips/btns/useItem/ok_btn");
+                ClickInLastDialog(game, "AffirmDialog", "ItemTips/btns/useItem/ok_btn");
                 game.Do("wait 2");
                 Assert.Equal(2, (int)game.Server.Player["user"]["likewise"]);
                 Assert.True((int)game.Server.Player["user"]["diamond"] < diamonds);
@@ -283,7 +302,7 @@ namespace Hunter.Tests
                 Assert.Contains("消耗技能点:<color=red>2</color>", game.Dump(Martial));
                 game.Do("click " + Martial + "/martialState/martialUpBtn");
                 game.Do("wait 1");
-                game.Do("click M6Main/Canvas/DialogLayer/AffirmDialog/ItemTips/btns/useItem/ok_btn"); // 20 diamonds a missing point
+                ClickInLastDialog(game, "AffirmDialog", "ItemTips/btns/useItem/ok_btn"); // 20 diamonds a missing point
                 game.Do("wait 3");
                 Assert.Equal("[102]", ListAt(game, "user.skills"));
                 Assert.Equal(980, (int)game.Server.Player["user"]["diamond"]);
@@ -338,7 +357,7 @@ namespace Hunter.Tests
                 OpenRegulating(game);
                 game.Do("click " + Regulating + "/LevelUpBtn");
                 game.Do("wait 2");
-                Assert.Contains("主宰，咱钱不够了，去点石成金吧！", game.Dump("M6Main/Canvas/DialogLayer/AffirmDialog"));
+                Assert.Contains("主宰，咱钱不够了，去点石成金吧！", game.Dump("M6Main/Canvas/DialogLayer"));
                 Assert.Equal("[]", ListAt(game, "acupoint.sids"));
             }
         }
