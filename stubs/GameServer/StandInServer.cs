@@ -158,9 +158,10 @@ namespace GameServer
                 }
                 else
                 {
-                    string session = mSession;
-                    answer = Handle(act, form, ctx.Request.Cookies["HSID"]?.Value);
+                    string session = mSession, cookie = ctx.Request.Cookies["HSID"]?.Value;
+                    answer = Handle(act, form, cookie);
                     if (mSession != null && mSession != session) { ctx.Response.AppendHeader("Set-Cookie", "HSID=" + mSession + "; path=/"); }
+                    else if (cookie == null) { ctx.Response.AppendHeader("Set-Cookie", "HSID=v" + (++mSessions) + "; path=/"); } // a visitor's session, opened at the first request
                 }
                 string text = answer.ToString(Formatting.None);
                 if (Log != null) { Log.WriteLine(act + " " + JsonConvert.SerializeObject(form) + " -> " + (text.Length > 300 ? text.Substring(0, 300) + "..." : text)); }
@@ -230,7 +231,7 @@ namespace GameServer
                 bool spp = spec != null && (bool?)spec["spp"] == true;
                 var answer = new JObject { ["code"] = 0, ["msg"] = string.Empty };
                 if (!spp) { answer["ct"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
-                var ctx = new Ctx { Form = form, Answer = answer, Act = act };
+                var ctx = new Ctx { Form = form, Answer = answer, Act = act, Session = session };
                 var before = (JObject)mData.DeepClone(); // a refused act changes nothing
                 bool loggedIn = mLoggedIn;
                 string lastSession = mSession;
@@ -297,6 +298,7 @@ namespace GameServer
         {
             public string Act;
             public IDictionary<string, string> Form;
+            public string Session;
             public JObject Answer;
             public Dictionary<string, JToken> Vars = new Dictionary<string, JToken>();
             public readonly List<JToken> Added = new List<JToken>(), Updated = new List<JToken>(), Deleted = new List<JToken>();
@@ -507,9 +509,13 @@ namespace GameServer
             }
             else if (ctx.Act == "Index.loginByPlatUid")
             {
-                // A channel sign-in: the channel's user id, whichever field the platform branch sends it in.
-                string plat = new[] { "platUid", "channeluserid", "username", "openid", "userID", "player_id", "uid", "id" }
-                    .Select(f => ctx.Form.TryGetValue(f, out var x) ? x : null).FirstOrDefault(x => !string.IsNullOrEmpty(x));
+                // A channel sign-in: the channel's user id, whichever field the platform branch sends it in; else the user
+                // of the channel's token (the SDK stand-ins' tokens are "local-token-" + user id); else the session the
+                // channel signed in (a branch that hands the SDK the account service's session sends no user field).
+                string plat = new[] { "platUid", "channeluserid", "username", "openid", "userID", "userId", "player_id", "uid", "Uin", "playId", "ssoid", "id" }
+                    .Select(f => ctx.Form.TryGetValue(f, out var x) ? x : null).FirstOrDefault(x => !string.IsNullOrEmpty(x))
+                    ?? ctx.Form.Values.Where(x => x != null && x.StartsWith("local-token-")).Select(x => x.Substring(12)).FirstOrDefault()
+                    ?? ctx.Session;
                 if (plat == null) { throw new Refusal(Refused, "no channel user"); }
                 name = (ctx.Form.TryGetValue("plat", out var channel) ? channel + ":" : string.Empty) + plat;
                 ctx.Vars["platUid"] = plat;

@@ -18,19 +18,21 @@ namespace Hunter.Tests
         public readonly Player Player;
         private readonly string mDataPath;
 
-        private static readonly string ConfiguredPlatform;
+        private static readonly string ConfiguredPlatform, ConfiguredSdkLabel;
 
-        static GameSession() { ConfiguredPlatform = UpgradeConfig.PlatForm; } // read before any session sets it
+        static GameSession() { ConfiguredPlatform = UpgradeConfig.PlatForm; ConfiguredSdkLabel = UpgradeConfig.PlatFormSdkLabel; } // read before any session sets them
 
         /// <param name="channel">keep the configured platform (channel SDK sign-in) instead of the account screen</param>
-        public GameSession(bool channel = false)
+        /// <param name="platform">or build for this platform (UpgradeConfig.PlatForm and PlatFormSdkLabel, e.g. ANDROID_TENGXUN)</param>
+        public GameSession(bool channel = false, string platform = null)
         {
             Server = StandInServer.StartForClient();
             string root = Server.BaseUrl;
             Galletor.Hunter.Framework.Config.Config.HTTPROOT = root;
             Galletor.Hunter.Framework.Config.Config.CHATHOST = "127.0.0.1";
             Galletor.Hunter.Framework.Config.Config.CHATPORT = Server.ChatPort;
-            UpgradeConfig.PlatForm = channel ? ConfiguredPlatform : "DEFAULT"; // else the account and password screen (no channel SDK)
+            UpgradeConfig.PlatForm = platform ?? (channel ? ConfiguredPlatform : "DEFAULT"); // else the account and password screen (no channel SDK)
+            UpgradeConfig.PlatFormSdkLabel = platform ?? ConfiguredSdkLabel;
             // A start is a new process: the platform controller is chosen anew from PlatForm (an earlier start in
             // this process may have made it for the channel SDK).
             typeof(Galletor.Hunter.Platform.MpassportController).GetField("controller",

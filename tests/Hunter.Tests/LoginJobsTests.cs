@@ -165,5 +165,69 @@ namespace Hunter.Tests
                 Assert.DoesNotContain("NoticeDialog", game.Dump(Dialogs));
             }
         }
+
+        [Fact]
+        public void TencentQqAndWeChatButtonsSignInAndEnterTheGame()
+        {
+            using (var game = new GameSession(platform: "ANDROID_TENGXUN"))
+            {
+                // The Tencent build hides the account panel: QQ and WeChat are the way in.
+                string login = game.Dump(Login);
+                Assert.Contains("QQButton Button", login);
+                Assert.Contains("WXButton Button", login);
+                Assert.DoesNotContain("NameInput", login);
+                game.Do("click " + Login + "/QQButton"); // SDK sign-in (QQ), loginByPlatUid, then the chosen server
+                game.Do("wait 1");
+                Assert.Equal((string)game.Server.Data["accounts"]["ANDROID_TENGXUN:10001"]["puid"],
+                    Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo.puid.ToString());
+                game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                game.Player.Command("wait 5");
+                Assert.Contains("Txt_PlayerName Text \"" + (string)game.Server.Player["user"]["name"] + "\"", game.Dump(Hud));
+            }
+            using (var game = new GameSession(platform: "ANDROID_TENGXUN"))
+            {
+                game.Do("click " + Login + "/WXButton"); // WeChat signs in as the Tencent passport channel
+                game.Do("wait 1");
+                Assert.NotNull(game.Server.Data["accounts"]["ANDROID_TENGXUN_PASSPORT:10001"]);
+                Assert.Contains("CreateNickView", game.Dump("M6Main/Canvas/SceneLayer"));
+            }
+        }
+
+        [Fact]
+        public void EachChannelBranchSignsInItsLocalUser()
+        {
+            // build label (UpgradeConfig.PlatForm/PlatFormSdkLabel) -> name shown after the SDK sign-in, account of the channel
+            var branches = new Dictionary<string, string[]>
+            {
+                ["ANDROID_QIHOO"] = new[] { "360用户", "PLATFORM_360CHENGLONG:10001" },
+                ["ANDROID_456"] = new[] { "456用户local", "ANDROID_MoHe:10001" },
+                ["ANDROID_HUAWEI"] = new[] { "local", "ANDROID_HUAWEI:10001" },
+                ["ANDROID_LENOVO"] = new[] { "联想用户", "ANDROID_LENOVO:10001" },
+                ["ANDROID_BAIDUGAME"] = new[] { "百度用户10001", "ANDROID_BAIDU:10001" },
+                ["ANDROID_AMIGO"] = new[] { "金立用户", "ANDROID_AMIGO:10001" },
+                ["ANDROID_DM"] = new[] { "DM用户local", "ANDROID_DM:local" },
+                ["ANDROID_VIVO"] = new[] { "local", "ANDROID_VIVO:10001" },
+                ["ANDROID_UCGAME"] = new[] { "UC用户", "ANDROID_UCGAME:10001" },
+                ["ANDROID_OPPO"] = new[] { "local", "ANDROID_OPPO:10001" },
+                ["ANDROID_QIANBAO"] = new[] { "10001", "SPP:v1" }, // the SDK is handed the account service's session
+                ["ANDROID_THARN"] = new[] { "local", "ANDROID_THARN:10001" },
+                ["ANDROID_XIAOMI"] = new[] { "local", "ANDROID_XIAOMI:10001" },
+            };
+            foreach (var branch in branches)
+            {
+                using (var game = new GameSession(platform: branch.Key))
+                {
+                    Assert.DoesNotContain("PwdInput", game.Dump(Login + "/Panel"));
+                    game.Do("click " + Login + "/Panel/Button");
+                    game.Do("wait 1");
+                    Assert.Contains("NameInput InputField \"" + branch.Value[0] + "\"", game.Dump(Login + "/Panel"));
+                    Assert.Equal((string)game.Server.Data["accounts"][branch.Value[1]]["puid"],
+                        Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo.puid.ToString());
+                    game.Do("click " + Login + "/Panel/Button");
+                    game.Do("wait 1");
+                    Assert.Contains("btn_create Button", game.Dump("M6Main/Canvas/SceneLayer/CreateNickView"));
+                }
+            }
+        }
     }
 }

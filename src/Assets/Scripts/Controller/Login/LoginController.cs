@@ -15,6 +15,7 @@ using Galletor.Hunter.Model.VO;
 using Galletor.Hunter.Model.VO.User;
 using Galletor.Hunter.Controller.Spp;
 using Galletor.Hunter.Platform;
+using Galletor.Hunter.Platform.VO;
 using Galletor.Hunter.View.Login;
 using Object = UnityEngine.Object;
 
@@ -196,6 +197,10 @@ namespace Galletor.Hunter.Controller.Login
                     return;
                 }
                 LoginModel.Instance.Puinfo = res.data["puinfo"].GetType<SppPuinfo>();
+                if (IsViewAlive && UpgradeConfig.PlatForm.Equals(PlatFormMode.ANDROID_TENGXUN.ToString()))
+                {
+                    onLoginBtn(); // 腾讯：登录面板隐藏，QQ/微信按钮登录后直接进入游戏
+                }
             });
         }
 
