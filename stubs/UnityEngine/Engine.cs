@@ -57,7 +57,7 @@ namespace UnityEngine
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); web.Clear();
-            Time.scaledTime = Time.unscaled = 0; Time.frames = 0; Time.timeScale = 1f;
+            Time.scaledTime = Time.unscaled = 0; Time.frames = 0; Time.timeScale = 1f; Input.clickUpFrame = -1;
         }
 
         // ---- reflection ----

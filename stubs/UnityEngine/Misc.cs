@@ -79,7 +79,9 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
+        /// <summary>"Fire1" (the left button / a touch) is released in the frame after the player's click.</summary>
+        public static bool GetButtonUp(string buttonName) { return buttonName == "Fire1" && Time.frameCount == clickUpFrame; }
+        internal static int clickUpFrame = -1;
         public static float GetAxis(string axisName) { return 0f; }
     }
 }

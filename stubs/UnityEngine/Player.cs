@@ -129,6 +129,7 @@ namespace UnityEngine
             if (!g.activeInHierarchy) return "error: inactive: " + path;
             var b = (Selectable)g.FindComponent(typeof(Selectable));
             if (b != null && !b.IsInteractable()) return "error: not interactable: " + path;
+            Input.clickUpFrame = Time.frameCount + 1;
             var data = new PointerEventData(EventSystem.current) { pointerPress = g, clickCount = 1 };
             bool any = Dispatch<IPointerDownHandler>(g, h => h.OnPointerDown(data));
             any |= Dispatch<IPointerUpHandler>(g, h => h.OnPointerUp(data));

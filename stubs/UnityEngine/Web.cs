@@ -81,7 +81,9 @@ namespace UnityEngine
         internal void Wait(int ms) { try { task.Wait(Math.Max(0, ms)); } catch (AggregateException) { } }
 
         public string url { get; private set; }
-        public bool isDone { get { return done; } }
+        readonly int startFrame = Time.frameCount;
+        /// <summary>As Unity's: never done in the frame the request was made, however fast the answer came.</summary>
+        public bool isDone { get { return done && Time.frameCount > startFrame; } }
         public string error { get { return done ? err : null; } }
         public byte[] bytes { get { return done ? body : new byte[0]; } }
         public string text { get { return done ? Encoding.UTF8.GetString(body) : ""; } }

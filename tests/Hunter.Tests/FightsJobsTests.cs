@@ -16,7 +16,7 @@ namespace Hunter.Tests
         {
             var game = new GameSession();
             game.LogIn("test", "test");
-            game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create"); game.Player.Command("wait 5");
+            game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create"); game.SkipOpening(); game.Player.Command("wait 5");
             // a fight of an earlier session stopped where the combat scene was needed: the controller is one per process
             CombatUIController.Instance.CurCombatType = CombatType.Normal;
             return game;

@@ -71,7 +71,15 @@ namespace Hunter.Tests
         {
             LogIn(account, password);
             Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+            SkipOpening();
             Player.Command("wait 5");
+        }
+
+        /// <summary>A new player's opening story (after the nickname): one click shows all its text, a second ends it.</summary>
+        public void SkipOpening()
+        {
+            Do("click M6Main/Canvas/DialogLayer/Mask");
+            Do("click M6Main/Canvas/DialogLayer/Mask");
         }
 
         public void Dispose()

@@ -61,7 +61,7 @@ namespace Hunter.Tests
         }
 
         [Fact]
-        public void NewAccountCreatesItsNickname()
+        public void NewAccountCreatesItsNicknameThenSeesTheOpeningStory()
         {
             using (var game = new GameSession())
             {
@@ -70,6 +70,16 @@ namespace Hunter.Tests
                 Assert.Contains("btn_create Button", game.Dump("M6Main/Canvas/SceneLayer/CreateNickView"));
                 game.Do("type M6Main/Canvas/SceneLayer/CreateNickView/input_name Hunter7");
                 game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                // The opening story types itself out (16 s) before the game starts; a click shows all of it at once.
+                game.Do("wait 5");
+                string opening = game.Dump(Dialogs + "/OpeningDialog");
+                Assert.Contains("Text_Words Text \"来自烈焰地狱的大魔王", opening);
+                Assert.DoesNotContain("这一时刻终将来临……", opening);
+                Assert.DoesNotContain("Btn_Package", game.Dump("M6Main/Canvas/HUDLayer"));
+                game.Do("click " + Dialogs + "/Mask");
+                Assert.Contains("这一时刻终将来临……\"", game.Dump(Dialogs + "/OpeningDialog"));
+                game.Do("wait 4"); // shown 3 s more, then it fades out and the game starts
+                Assert.DoesNotContain("OpeningDialog", game.Dump(Dialogs));
                 game.Player.Command("wait 5");
                 Assert.Contains("Txt_PlayerName Text \"Hunter7\"", game.Dump(Hud));
                 Assert.Equal("Hunter7", (string)game.Server.Player["user"]["name"]);
@@ -145,6 +155,7 @@ namespace Hunter.Tests
                 game.Do("click " + Login + "/Panel/Button"); // signed in: enter the server
                 game.Do("wait 1");
                 game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                game.SkipOpening();
                 game.Player.Command("wait 5");
                 Assert.Contains("Txt_PlayerName Text \"" + (string)game.Server.Player["user"]["name"] + "\"", game.Dump(Hud));
             }
@@ -181,6 +192,7 @@ namespace Hunter.Tests
                 Assert.Equal((string)game.Server.Data["accounts"]["ANDROID_TENGXUN:10001"]["puid"],
                     Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo.puid.ToString());
                 game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                game.SkipOpening();
                 game.Player.Command("wait 5");
                 Assert.Contains("Txt_PlayerName Text \"" + (string)game.Server.Player["user"]["name"] + "\"", game.Dump(Hud));
             }

@@ -83,7 +83,7 @@ namespace Galletor.Hunter.Controller.Login
                 Singleton<UserModel>.Instance.SetUserVO(ret.data["user"].GetType<UserVO>());
                 MpassportController.Instance().SetGameStatus(GameStatusMode.CreateRoleSuccess, name, Singleton<UserModel>.Instance.Uid);
                 Close();
-                LoginController.Instance.StartGame();
+                DialogSystem.Instance.ShowOpeningDialog(LoginController.Instance.StartGame); // 新玩家：开场剧情后进入游戏
             });
         }
     }
