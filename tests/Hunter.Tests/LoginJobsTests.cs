@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using Galletor.Hunter.Model.Systemsetting;
 using Xunit;
 
@@ -6,8 +8,9 @@ namespace Hunter.Tests
 {
     /// <summary>
     /// Login, loading and account jobs (issue 7), each from M6Main through the player's commands against the
-    /// stand-in servers: server list and login screen, account login to the main screen, a new player's nickname,
-    /// log out and the status handlers.
+    /// stand-in servers: server list and login screen, account login to the main screen, a new player's nickname and
+    /// opening story, log out and the status handlers, channel sign-in (the configured one, Tencent's QQ/WeChat buttons,
+    /// the other Plat_ANDROID_* branches), the notice, and the month calendar's re-sign dialog (LoginAddDialog).
     /// </summary>
     [Collection("Player")]
     public class LoginJobsTests
@@ -239,6 +242,47 @@ namespace Hunter.Tests
                     game.Do("wait 1");
                     Assert.Contains("btn_create Button", game.Dump("M6Main/Canvas/SceneLayer/CreateNickView"));
                 }
+            }
+        }
+
+        [Fact]
+        public void MissedDayOfTheMonthAsksLoginAddDialogToSignItLater()
+        {
+            using (var game = new GameSession())
+            {
+                // This month's login calendar on the stand-in server: day 1 missed (status 3), day 2 to take, one re-sign left.
+                var gifts = new JArray();
+                var conf = (JArray)game.Server.Data["conf"]["login"];
+                for (int day = 1; day <= DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month); day++)
+                {
+                    gifts.Add(new JObject { ["date"] = day, ["status"] = day == 1 ? 3 : day == 2 ? 1 : 0 });
+                    conf.Add(new JObject { ["sid"] = 7 + day, ["type"] = 2, ["date"] = day, ["item"] = day == 1 ? "20001_1" : "", ["gold"] = 100, ["diamond"] = 0, ["exp"] = 10, ["desc"] = "day " + day, ["status"] = 0 });
+                }
+                game.Server.Data["player"]["gifts"]["2"] = gifts;
+                game.Server.Data["acts"]["User.showGift"]["data"]["resignNum"] = 1;
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "/Btn_Activity");
+                game.Do("click M6Main/Canvas/SceneLayer/ActivityView/MonthLoginBtn");
+                const string day1 = "M6Main/Canvas/SceneLayer/ActivityView/MonthDateLoginView/WeekIconGrid/1";
+                const string buttons = Dialogs + "/LoginAddDialog/ItemTips/btns/useItem/";
+
+                game.Do("click " + day1); // the missed day: the re-sign dialog shows what it gives
+                string items = game.Dump(Dialogs + "/LoginAddDialog/ItemTips/ItemList");
+                Assert.Contains("Text Text \"×100\"", items);
+                Assert.Contains("Text Text \"×10\"", items);
+                Assert.Contains("Text Text \"X1\"", items);
+                game.Do("click " + buttons + "cancel_btn"); // cancel: closed, nothing taken
+                Assert.DoesNotContain("LoginAddDialog", game.Dump(Dialogs));
+                Assert.Null(game.Server.Player["claimed"]?["gift"]?["2"]);
+
+                game.Do("click " + day1);
+                game.Do("click " + buttons + "ok_btn"); // sign it: the award is taken, the day shows taken
+                game.Do("wait 1");
+                Assert.DoesNotContain("LoginAddDialog", game.Dump(Dialogs));
+                Assert.Contains("TopNameText Text \"领取成功\"", game.Dump(Dialogs + "/GetItemDialog"));
+                Assert.Equal(1, (int)game.Server.Player["claimed"]["gift"]["2"][0]);
+                Assert.Contains("1 Button (disabled)", game.Dump(day1));
+                Assert.Contains("HasGet", game.Dump(day1));
             }
         }
     }
