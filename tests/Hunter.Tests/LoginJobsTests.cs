@@ -283,6 +283,8 @@ namespace Hunter.Tests
                 Assert.Equal(1, (int)game.Server.Player["claimed"]["gift"]["2"][0]);
                 Assert.Contains("1 Button (disabled)", game.Dump(day1));
                 Assert.Contains("HasGet", game.Dump(day1));
+                // the activity controller is one per process: back to the first tab, which a new start shows
+                game.Do("click M6Main/Canvas/SceneLayer/ActivityView/SevenLoginBtn");
             }
         }
     }
