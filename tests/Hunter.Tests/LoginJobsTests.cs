@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using Galletor.Hunter.Model.Systemsetting;
 using Xunit;
@@ -253,6 +254,7 @@ namespace Hunter.Tests
                 // This month's login calendar on the stand-in server: day 1 missed (status 3), day 2 to take, one re-sign left.
                 var gifts = new JArray();
                 var conf = (JArray)game.Server.Data["conf"]["login"];
+                foreach (var row in conf.Where(r => (int)r["type"] == 2).ToList()) { row.Remove(); }
                 for (int day = 1; day <= DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month); day++)
                 {
                     gifts.Add(new JObject { ["date"] = day, ["status"] = day == 1 ? 3 : day == 2 ? 1 : 0 });
