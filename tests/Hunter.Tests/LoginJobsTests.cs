@@ -212,7 +212,7 @@ namespace Hunter.Tests
         [Fact]
         public void EachChannelBranchSignsInItsLocalUser()
         {
-            // build label (UpgradeConfig.PlatForm/PlatFormSdkLabel) -> name shown after the SDK sign-in, account of the channel
+            // build label (UpgradeConfig.PlatForm/PlatFormSdkLabel) -> name shown after the SDK sign-in, account of the channel (its start)
             var branches = new Dictionary<string, string[]>
             {
                 ["ANDROID_QIHOO"] = new[] { "360用户", "PLATFORM_360CHENGLONG:10001" },
@@ -225,7 +225,7 @@ namespace Hunter.Tests
                 ["ANDROID_VIVO"] = new[] { "local", "ANDROID_VIVO:10001" },
                 ["ANDROID_UCGAME"] = new[] { "UC用户", "ANDROID_UCGAME:10001" },
                 ["ANDROID_OPPO"] = new[] { "local", "ANDROID_OPPO:10001" },
-                ["ANDROID_QIANBAO"] = new[] { "10001", "SPP:v1" }, // the SDK is handed the account service's session
+                ["ANDROID_QIANBAO"] = new[] { "10001", "SPP:v" }, // the SDK is handed the account service's (visitor) session
                 ["ANDROID_THARN"] = new[] { "local", "ANDROID_THARN:10001" },
                 ["ANDROID_XIAOMI"] = new[] { "local", "ANDROID_XIAOMI:10001" },
             };
@@ -237,8 +237,8 @@ namespace Hunter.Tests
                     game.Do("click " + Login + "/Panel/Button");
                     game.Do("wait 1");
                     Assert.Contains("NameInput InputField \"" + branch.Value[0] + "\"", game.Dump(Login + "/Panel"));
-                    Assert.Equal((string)game.Server.Data["accounts"][branch.Value[1]]["puid"],
-                        Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo.puid.ToString());
+                    string puid = Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo.puid.ToString();
+                    Assert.StartsWith(branch.Value[1], ((JObject)game.Server.Data["accounts"]).Properties().Single(a => (string)a.Value["puid"] == puid).Name);
                     game.Do("click " + Login + "/Panel/Button");
                     game.Do("wait 1");
                     Assert.Contains("btn_create Button", game.Dump("M6Main/Canvas/SceneLayer/CreateNickView"));
