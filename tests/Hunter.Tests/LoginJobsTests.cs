@@ -249,25 +249,10 @@ namespace Hunter.Tests
         [Fact]
         public void MissedDayOfTheMonthAsksLoginAddDialogToSignItLater()
         {
-            using (var game = new GameSession())
+            const string day1 = "M6Main/Canvas/SceneLayer/ActivityView/MonthDateLoginView/WeekIconGrid/1";
+            const string buttons = Dialogs + "/LoginAddDialog/ItemTips/btns/useItem/";
+            using (var game = OpenMonthCalendar(bagFull: false))
             {
-                // This month's login calendar on the stand-in server: day 1 missed (status 3), day 2 to take, one re-sign left.
-                var gifts = new JArray();
-                var conf = (JArray)game.Server.Data["conf"]["login"];
-                foreach (var row in conf.Where(r => (int)r["type"] == 2).ToList()) { row.Remove(); }
-                for (int day = 1; day <= DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month); day++)
-                {
-                    gifts.Add(new JObject { ["date"] = day, ["status"] = day == 1 ? 3 : day == 2 ? 1 : 0 });
-                    conf.Add(new JObject { ["sid"] = 7 + day, ["type"] = 2, ["date"] = day, ["item"] = day == 1 ? "20001_1" : "", ["gold"] = 100, ["diamond"] = 0, ["exp"] = 10, ["desc"] = "day " + day, ["status"] = 0 });
-                }
-                game.Server.Data["player"]["gifts"]["2"] = gifts;
-                game.Server.Data["acts"]["User.showGift"]["data"]["resignNum"] = 1;
-                game.EnterMainScreen();
-                game.Do("click " + Hud + "/Btn_Activity");
-                game.Do("click M6Main/Canvas/SceneLayer/ActivityView/MonthLoginBtn");
-                const string day1 = "M6Main/Canvas/SceneLayer/ActivityView/MonthDateLoginView/WeekIconGrid/1";
-                const string buttons = Dialogs + "/LoginAddDialog/ItemTips/btns/useItem/";
-
                 game.Do("click " + day1); // the missed day: the re-sign dialog shows what it gives
                 string items = game.Dump(Dialogs + "/LoginAddDialog/ItemTips/ItemList");
                 Assert.Contains("Text Text \"×100\"", items);
@@ -285,9 +270,38 @@ namespace Hunter.Tests
                 Assert.Equal(1, (int)game.Server.Player["claimed"]["gift"]["2"][0]);
                 Assert.Contains("1 Button (disabled)", game.Dump(day1));
                 Assert.Contains("HasGet", game.Dump(day1));
-                // the activity controller is one per process: back to the first tab, which a new start shows
+                game.Do("click M6Main/Canvas/SceneLayer/ActivityView/SevenLoginBtn"); // the controller is one per process: back to the first tab
+            }
+            using (var game = OpenMonthCalendar(bagFull: true))
+            {
+                // no room in the bag for the day's item: asked to make room, nothing sent
+                game.Do("click " + day1);
+                game.Do("click " + buttons + "ok_btn");
+                Assert.Contains("Content Text \"common - bag full\"", game.Dump(Dialogs + "/ConfirmDialog"));
+                Assert.Null(game.Server.Player["claimed"]?["gift"]?["2"]);
                 game.Do("click M6Main/Canvas/SceneLayer/ActivityView/SevenLoginBtn");
             }
+        }
+
+        /// <summary>This month's login calendar on the stand-in server (day 1 missed, day 2 to take, one re-sign left), opened from the HUD.</summary>
+        private static GameSession OpenMonthCalendar(bool bagFull)
+        {
+            var game = new GameSession();
+            var gifts = new JArray();
+            var conf = (JArray)game.Server.Data["conf"]["login"];
+            foreach (var row in conf.Where(r => (int)r["type"] == 2).ToList()) { row.Remove(); }
+            for (int day = 1; day <= DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month); day++)
+            {
+                gifts.Add(new JObject { ["date"] = day, ["status"] = day == 1 ? 3 : day == 2 ? 1 : 0 });
+                conf.Add(new JObject { ["sid"] = 7 + day, ["type"] = 2, ["date"] = day, ["item"] = day == 1 ? "20001_1" : "", ["gold"] = 100, ["diamond"] = 0, ["exp"] = 10, ["desc"] = "day " + day, ["status"] = 0 });
+            }
+            game.Server.Data["player"]["gifts"]["2"] = gifts;
+            game.Server.Data["acts"]["User.showGift"]["data"]["resignNum"] = 1;
+            if (bagFull) { game.Server.Data["player"]["bag"]["slot"] = 0; }
+            game.EnterMainScreen();
+            game.Do("click " + Hud + "/Btn_Activity");
+            game.Do("click M6Main/Canvas/SceneLayer/ActivityView/MonthLoginBtn");
+            return game;
         }
     }
 }
