@@ -98,7 +98,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Payment always answers unpaid; only a test's own call marks an order paid: its diamonds then go to the
+        /// Payment always answers unpaid (Pay.getOrder: failed); only a test's own call marks an order paid: its diamonds then go to the
         /// player (user.diamond and user.recharge). Returns false for an unknown or already paid order.
         /// </summary>
         public bool SetOrderPaid(string orderId)
@@ -383,11 +383,12 @@ namespace GameServer
                 case "unwear": // {"part": p}: what is worn there back into the bag
                     Unwear(Render(arg["part"], ctx).ToString(), ctx, true);
                     break;
-                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n} or {"items": "itemId_num;..."}: out of the bag
+                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n or [factors]} or {"items": "itemId_num;..."}: out of the bag
                     {
                         if (arg["item"] != null || arg["items"] != null)
                         {
-                            var wanted = arg["item"] != null ? new[] { new[] { Render(arg["item"], ctx).ToString(), Render(arg["num"] ?? 1, ctx).ToString() } }
+                            var n = Render(arg["num"] ?? 1, ctx); // a number, or [factors] as "add" takes them
+                            var wanted = arg["item"] != null ? new[] { new[] { Render(arg["item"], ctx).ToString(), (n is JArray f ? f.Aggregate(1.0, (x, y) => x * Num(y)) : Num(n)).ToString() } }
                                 : Render(arg["items"], ctx).ToString().Split(';', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Split('_')).ToArray();
                             foreach (var w in wanted)
                             {
@@ -444,8 +445,8 @@ namespace GameServer
                         orders[id] = new JObject { ["id"] = Render(arg["id"], ctx), ["diamond"] = Render(arg["diamond"], ctx) };
                     }
                     break;
-                case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 0 (waiting)
-                    ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 0;
+                case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 2 (failed: the billing stand-in answered unpaid, no channel will pay it)
+                    ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 2;
                     break;
                 case "conf": // StaticData.getConf: {"dtype": table}
                     {
@@ -719,7 +720,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A template of the data file: "$path" a copy of the state at path, "@field" a form field ("@field:int" a number),
+        /// A template of the data file: "$path" a copy of the state at path, "@field" a form field ("@field:int" a number, "$list:sum" a total),
         /// "%var" a value of this act, "#now" the time, "#http"/"#chatHost"/"#chatPort" where this server listens; others as they are.
         /// </summary>
         private JToken Render(JToken t, Ctx ctx)
@@ -795,6 +796,7 @@ namespace GameServer
                 case "int": return (long)Strict(v);
                 case "neg": return -(long)Strict(v);
                 case "str": return v.Type == JTokenType.Null ? string.Empty : v.ToString();
+                case "sum": return (long)(v is JArray list ? list.Sum(x => Num(x)) : Num(v)); // a list's total
                 default: return v;
             }
         }
