@@ -52,7 +52,7 @@ namespace Hunter.Tests
             // day 1 was missed: one re-sign left, asked first, then given with its item
             game.Do("click " + days + "/1"); game.Do("wait 1");
             Assert.Contains("Text Text \"×50\"", game.Dump(Dialogs + "/LoginAddDialog"));
-            game.Do("click " + Dialogs + "/LoginAddDialog/OKBtn"); game.Do("wait 1");
+            game.Do("click " + Dialogs + "/LoginAddDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 1");
             Assert.Equal(10150, (long)user["gold"]);
             Assert.Equal(2, (int)game.Server.Player["gifts"]["2"][0]["status"]);
             Assert.Contains("1 Button (disabled)", game.Dump(days));

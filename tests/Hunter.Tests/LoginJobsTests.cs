@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -247,56 +246,39 @@ namespace Hunter.Tests
         }
 
         [Fact]
-        public void MissedDayOfTheMonthAsksLoginAddDialogToSignItLater()
+        public void LoginAddDialogCancelTakesNothingAndAFullBagIsAskedForRoom()
         {
+            // The month calendar's missed day 1 (one re-sign left) asks LoginAddDialog first (its OK: ActivityJobsTests).
             const string day1 = "M6Main/Canvas/SceneLayer/ActivityView/MonthDateLoginView/WeekIconGrid/1";
             const string buttons = Dialogs + "/LoginAddDialog/ItemTips/btns/useItem/";
             using (var game = OpenMonthCalendar(bagFull: false))
             {
-                game.Do("click " + day1); // the missed day: the re-sign dialog shows what it gives
-                string items = game.Dump(Dialogs + "/LoginAddDialog/ItemTips/ItemList");
-                Assert.Contains("Text Text \"×100\"", items);
-                Assert.Contains("Text Text \"×10\"", items);
-                Assert.Contains("Text Text \"X1\"", items);
-                game.Do("click " + buttons + "cancel_btn"); // cancel: closed, nothing taken
-                Assert.DoesNotContain("LoginAddDialog", game.Dump(Dialogs));
-                Assert.Null(game.Server.Player["claimed"]?["gift"]?["2"]);
-
                 game.Do("click " + day1);
-                game.Do("click " + buttons + "ok_btn"); // sign it: the award is taken, the day shows taken
-                game.Do("wait 1");
+                string items = game.Dump(Dialogs + "/LoginAddDialog/ItemTips/ItemList"); // what the day gives
+                Assert.Contains("Text Text \"×50\"", items);
+                Assert.Contains("Text Text \"×5\"", items);
+                Assert.Contains("Text Text \"X1\"", items);
+                game.Do("click " + buttons + "cancel_btn"); // cancel: closed, nothing taken, the day still to re-sign
                 Assert.DoesNotContain("LoginAddDialog", game.Dump(Dialogs));
-                Assert.Contains("TopNameText Text \"领取成功\"", game.Dump(Dialogs + "/GetItemDialog"));
-                Assert.Equal(1, (int)game.Server.Player["claimed"]["gift"]["2"][0]);
-                Assert.Contains("1 Button (disabled)", game.Dump(day1));
-                Assert.Contains("HasGet", game.Dump(day1));
-                game.Do("click M6Main/Canvas/SceneLayer/ActivityView/SevenLoginBtn"); // the controller is one per process: back to the first tab
+                Assert.Equal(3, (int)game.Server.Player["gifts"]["2"][0]["status"]);
+                Assert.Equal(10000, (long)game.Server.Player["user"]["gold"]);
+                game.Do("click " + day1);
+                Assert.Contains("ok_btn Button", game.Dump(Dialogs + "/LoginAddDialog"));
             }
             using (var game = OpenMonthCalendar(bagFull: true))
             {
-                // no room in the bag for the day's item: asked to make room, nothing sent
+                // no room in the bag for the day's item: OK asks for room and sends nothing
                 game.Do("click " + day1);
                 game.Do("click " + buttons + "ok_btn");
                 Assert.Contains("Content Text \"common - bag full\"", game.Dump(Dialogs + "/ConfirmDialog"));
-                Assert.Null(game.Server.Player["claimed"]?["gift"]?["2"]);
-                game.Do("click M6Main/Canvas/SceneLayer/ActivityView/SevenLoginBtn");
+                Assert.DoesNotContain("LoginAddDialog", game.Dump(Dialogs));
+                Assert.Equal(3, (int)game.Server.Player["gifts"]["2"][0]["status"]);
             }
         }
 
-        /// <summary>This month's login calendar on the stand-in server (day 1 missed, day 2 to take, one re-sign left), opened from the HUD.</summary>
         private static GameSession OpenMonthCalendar(bool bagFull)
         {
             var game = new GameSession();
-            var gifts = new JArray();
-            var conf = (JArray)game.Server.Data["conf"]["login"];
-            foreach (var row in conf.Where(r => (int)r["type"] == 2).ToList()) { row.Remove(); }
-            for (int day = 1; day <= DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month); day++)
-            {
-                gifts.Add(new JObject { ["date"] = day, ["status"] = day == 1 ? 3 : day == 2 ? 1 : 0 });
-                conf.Add(new JObject { ["sid"] = 7 + day, ["type"] = 2, ["date"] = day, ["item"] = day == 1 ? "20001_1" : "", ["gold"] = 100, ["diamond"] = 0, ["exp"] = 10, ["desc"] = "day " + day, ["status"] = 0 });
-            }
-            game.Server.Data["player"]["gifts"]["2"] = gifts;
-            game.Server.Data["acts"]["User.showGift"]["data"]["resignNum"] = 1;
             if (bagFull) { game.Server.Data["player"]["bag"]["slot"] = 0; }
             game.EnterMainScreen();
             game.Do("click " + Hud + "/Btn_Activity");

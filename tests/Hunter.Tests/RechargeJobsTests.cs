@@ -52,7 +52,7 @@ namespace Hunter.Tests
             using var game = new GameSession(channel: true); // the channel SDK pays (the account screen's platform has none)
             game.Do("click " + GameSession.Login + "/Panel/Button"); game.Do("wait 1");
             game.Do("click " + GameSession.Login + "/Panel/Button"); game.Do("wait 1");
-            game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create"); game.Player.Command("wait 5");
+            game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create"); game.SkipOpening(); game.Player.Command("wait 5");
             string pack = "M6Main/Canvas/SceneLayer/RechargeView/Grid/RechargeDetail(Clone)";
             string dialogs = "M6Main/Canvas/DialogLayer";
             game.Do("click " + Hud + "/Btn_Recharge"); game.Do("wait 1");
