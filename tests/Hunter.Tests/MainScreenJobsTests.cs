@@ -61,5 +61,29 @@ namespace Hunter.Tests
                 Assert.Equal("false", UnityEngine.PlayerPrefs.GetString("isOpenMusic", "true").ToLowerInvariant());
             });
         }
+
+        [Fact]
+        public void ActivityScreenOpensAndAGiftCodeGivesItsItemsOnce()
+        {
+            const string Gift = "M6Main/Canvas/SceneLayer/ActivityView/ExchangeGiftView/";
+            string log = Run(game =>
+            {
+                var bag = game.Server.Player["bag"]["bagInfo"];
+                Func<int> count = () => { int n = 0; foreach (var e in bag) { if ((int)e["itemId"] == 39001) n += (int)e["num"]; } return n; };
+                int before = count();
+                game.Do("click " + Hud + "Btn_Activity"); game.Do("wait 1");
+                game.Do("click M6Main/Canvas/SceneLayer/ActivityView/ExchangeGiftBtn"); game.Do("wait 1");
+                game.Do("type " + Gift + "Input HUNT-ER20-26GI-FT01");
+                game.Do("click " + Gift + "GetGiftBtn"); game.Do("wait 1");
+                Assert.Contains("TopNameText Text \"领取成功\"", game.Dump("M6Main/Canvas/DialogLayer"));
+                Assert.Equal(before + 2, count());
+
+                game.Do("click " + Gift + "GetGiftBtn"); game.Do("frames 2"); // a code gives once
+                Assert.Contains("TopMsg Text \"already received\"", game.Dump("M6Main/Canvas/TopMsgLayer"));
+                Assert.Equal(before + 2, count());
+                game.Do("click M6Main/Canvas/SceneLayer/ActivityView/SevenLoginBtn"); // the controller keeps its tab for the next start in this process
+            });
+            Assert.DoesNotContain("at Galletor.Hunter.View.Activity.MonthDateLoginView", log); // the month login panel wakes without an exception
+        }
     }
 }
