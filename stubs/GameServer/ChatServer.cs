@@ -129,7 +129,7 @@ namespace GameServer
                     {
                         string channel = (string)m["ChannelName"];
                         if (string.IsNullOrEmpty(channel)) { s.Send(new JObject { ["type"] = "JoinChannelFailedResponse", ["ChannelName"] = channel }); break; }
-                        s.Channels.Add(channel);
+                        if (!s.Channels.Add(channel)) { break; } // already in: nothing new (no second history)
                         s.Send(new JObject { ["type"] = "JoinChannelSucceedResponse", ["ChannelName"] = channel });
                         break;
                     }

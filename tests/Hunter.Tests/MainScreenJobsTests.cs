@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Hunter.Tests
@@ -84,6 +86,87 @@ namespace Hunter.Tests
                 game.Do("click M6Main/Canvas/SceneLayer/ActivityView/SevenLoginBtn"); // the controller keeps its tab for the next start in this process
             });
             Assert.DoesNotContain("at Galletor.Hunter.View.Activity.MonthDateLoginView", log); // the month login panel wakes without an exception
+        }
+
+        [Fact]
+        public void LoginGiftFromTheHudThenLevelAndVipUpDialogs()
+        {
+            const string Dialogs = "M6Main/Canvas/DialogLayer/";
+            Run(game =>
+            {
+                var user = game.Server.Player["user"];
+                Assert.Contains("GO_Gift Button", game.Dump(Hud + "GO_Gift")); // a seven-day login gift waits: the gift icon waves
+                game.Do("click " + Dialogs + "offLineFightDialog/CloseBtn"); game.Do("wait 1");
+                string gift = Dialogs + "GiftInfoDialog/GiftItemGrid/GiftItemInfo(Clone)/";
+                Assert.Contains("NumText Text \"×100\"", game.Dump(gift + "ItemGrid"));
+
+                // the stand-in has no level rules: as if a fight and a recharge had raised them, the next answer carries them
+                user["lv"] = 10; user["viplv"] = 1;
+                int gold = (int)user["gold"];
+                game.Do("click " + gift + "AwardButton"); game.Do("wait 3");
+                Assert.Equal(gold + 100, (int)user["gold"]);
+                Assert.Empty(game.Server.Player["quickGift"]["1"]);
+                string hud = game.Dump(Hud.TrimEnd('/'));
+                Assert.Contains("Txt_Level Text \"Lv10\"", hud);
+                Assert.DoesNotContain("GO_Gift", hud);
+                string shown = game.Dump(Dialogs.TrimEnd('/'));
+                Assert.Contains("GetItemDialog", shown);
+                Assert.Contains("VIPLvUpDialog", shown);
+                Assert.Contains("FunctionText Text \"dialog - unlock system\"", shown); // a module opens at level 10 ...
+
+                game.Do("click " + Dialogs + "LvUpDialog/BackClick"); game.Do("wait 2");
+                Assert.Contains("FunctionText Text \"dialog - unlock skill\"", game.Dump(Dialogs + "LvUpDialog")); // ... then skill 1 (unlock 10)
+                game.Do("click " + Dialogs + "VIPLvUpDialog/CheckBtn"); game.Do("wait 1");
+                Assert.Contains("VIPView", game.Dump(Dialogs.TrimEnd('/')));
+            });
+        }
+
+        [Fact]
+        public void ChatFromAFriendsWhisperButton_WhisperWorldAndThePrivateList()
+        {
+            const string View = "M6Main/Canvas/SceneLayer/MainInterFaceView/";
+            Run(game =>
+            {
+                game.Server.Player["friends"] = JArray.Parse("[{'uid':20002,'name':'Luna','lv':8,'viplv':0,'fightVal':1500,'loginct':1700000000}]");
+                // Luna, a friend, is online: another client of the chat server (one JSON object a line)
+                using var luna = new System.Net.Sockets.TcpClient("127.0.0.1", game.Server.ChatPort) { ReceiveTimeout = 5000 };
+                var toLuna = new StreamWriter(luna.GetStream()) { AutoFlush = true };
+                var fromLuna = new StreamReader(luna.GetStream());
+                toLuna.WriteLine(new JObject { ["type"] = "LoginRequest", ["UserId"] = "20002", ["Nickname"] = "Luna" }.ToString(Formatting.None));
+
+                game.Do("click " + Hud + "Btn_Friends"); game.Do("wait 2");
+                game.Do("click M6Main/Canvas/SceneLayer/SocialView/BottomGO/FriendsView(Clone)/FriendGrid/FriendDetail(Clone)/PrivateChatButton"); game.Do("wait 1");
+                Assert.Contains("Txt_ChatTitle Text \"Luna\"", game.Dump(View + "Txt_ChatTitle"));
+                game.Do("type " + View + "Input_Chat hi Luna");
+                game.Do("click " + View + "Btn_Send"); game.Do("wait 1");
+                string line;
+                do { line = fromLuna.ReadLine(); } while (!line.Contains("WhisperMessageResponse"));
+                Assert.Contains("hi Luna", line);
+                var reply = new JObject { ["UID"] = "20002", ["UName"] = "Luna", ["Content"] = "hello hunter" }; // as the client writes it (MsgJsonData)
+                toLuna.WriteLine(new JObject { ["type"] = "WhisperMessageRequest", ["ToUserId"] = (string)game.Server.Player["user"]["uid"], ["Content"] = reply.ToString(Formatting.None) }.ToString(Formatting.None));
+                game.Do("wait 1");
+                string whisper = game.Dump(View + "Txt_Content");
+                Assert.Contains("Txt_Content Text \"hi Luna\"", whisper);
+                Assert.Contains("Txt_Name Text \"Luna\"", whisper);
+                Assert.Contains("Txt_Content Text \"hello hunter\"", whisper);
+
+                game.Do("click " + View + "Btn_World"); game.Do("wait 1");
+                game.Do("type " + View + "Input_Chat hello all");
+                game.Do("click " + View + "Btn_Send"); game.Do("wait 1");
+                string world = game.Dump(View + "Txt_Content");
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(world, "Txt_Content Text \"hello all\""));
+                Assert.DoesNotContain("hello hunter", world);
+
+                game.Do("click " + View + "Btn_Whisper"); game.Do("wait 1");
+                Assert.Contains("Text Text \"Luna\"", game.Dump(View + "Go_PrivateList/1"));
+                game.Do("click " + View + "Go_PrivateList/1"); game.Do("wait 1");
+                Assert.Contains("Txt_Content Text \"hello hunter\"", game.Dump(View + "Txt_Content"));
+
+                game.Do("click " + View + "Btn_League"); game.Do("wait 1"); // no guild yet: nothing is sent
+                game.Do("type " + View + "Input_Chat anyone?");
+                game.Do("click " + View + "Btn_Send"); game.Do("frames 2");
+                Assert.Contains("TopMsg Text \"还没有加入公会\"", game.Dump("M6Main/Canvas/TopMsgLayer"));
+            });
         }
     }
 }
