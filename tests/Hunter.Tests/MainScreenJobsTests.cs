@@ -13,7 +13,7 @@ namespace Hunter.Tests
         private const string Hud = "M6Main/Canvas/HUDLayer/HUDLayer/";
 
         /// <summary>Runs the job with the engine's printed output captured (exceptions are printed there).</summary>
-        private static string Run(Action<GameSession> job)
+        private static string Run(Action<GameSession> job, Action<GameSession> before = null)
         {
             var log = new StringWriter();
             var old = Console.Out;
@@ -21,6 +21,7 @@ namespace Hunter.Tests
             try
             {
                 using var game = new GameSession();
+                before?.Invoke(game);
                 game.EnterMainScreen();
                 job(game);
             }
@@ -167,6 +168,29 @@ namespace Hunter.Tests
                 game.Do("click " + View + "Btn_Send"); game.Do("frames 2");
                 Assert.Contains("TopMsg Text \"还没有加入公会\"", game.Dump("M6Main/Canvas/TopMsgLayer"));
             });
+        }
+
+        [Fact]
+        public void NewPlayerGuideStartsAtItsFirstStepAndCanBeSkipped()
+        {
+            const string Guide = "M6Main/Canvas/NewHandLayer/NewHandLayer";
+            Run(game =>
+            {
+                var user = game.Server.Player["user"];
+                game.Do("wait 1");
+                Assert.Contains("TipsText Text \"new hand - step1\"", game.Dump(Guide));
+                Assert.DoesNotContain("offLineFightDialog", game.Dump("M6Main/Canvas/DialogLayer")); // no offline award during the guide
+
+                game.Do("click " + Guide + "/BG1"); game.Do("wait 1");
+                string step = game.Dump(Guide);
+                Assert.Contains("TipsText Text \"new hand - step3\"", step); // the guide table's step 2 is the view's Step3
+                Assert.Contains("NewHandPoint(Clone)", step);
+                Assert.Equal(2, (int)user["newHand"]);
+
+                game.Do("click " + Guide + "/SkipBtn"); game.Do("wait 1");
+                Assert.Equal("NewHandLayer", game.Dump("M6Main/Canvas/NewHandLayer").Trim()); // the guide is gone
+                Assert.Equal(0, (int)user["newHand"]);
+            }, game => game.Server.Player["user"]["newHand"] = 1); // a new player: the server starts the guide at step 1
         }
     }
 }
