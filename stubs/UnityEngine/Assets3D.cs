@@ -226,7 +226,8 @@ namespace UnityEngine
     }
     public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 
-    // IMGUI: OnGUI is never called by the player; these hold no state
+    // IMGUI: the player runs each active behaviour's OnGUI for a dump (each window, button and label a line, under "GUI")
+    // and for "click GUI/WINDOW/BUTTON" (that button, or "GUI/BUTTON" outside a window, answers true once); nothing is drawn
     public sealed class GUIContent { public string text; public GUIContent() { } public GUIContent(string text) { this.text = text; } }
     public sealed class GUIStyle
     {
@@ -238,17 +239,35 @@ namespace UnityEngine
     public static class GUI
     {
         public delegate void WindowFunction(int id);
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
+        internal static System.Text.StringBuilder output;
+        internal static int depth;
+        internal static string window, click;
+        internal static bool clicked;
+        internal static void Line(string text) { if (output != null) output.Append(' ', depth * 2).Append(text).Append('\n'); }
+        internal static bool Pressed(string text)
+        {
+            Line(text + " Button");
+            if (click == null || click != (window == null ? text : window + "/" + text)) return false;
+            click = null; clicked = true;
+            return true;
+        }
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
+        {
+            Line(text);
+            var outer = window; window = text; depth++;
+            try { func(id); } finally { depth--; window = outer; }
+            return clientRect;
+        }
         public static void DragWindow(Rect position) { }
         public static void EndScrollView() { }
-        public static bool Button(Rect position, string text) { return false; }
+        public static bool Button(Rect position, string text) { return Pressed(text); }
     }
     public static class GUILayout
     {
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
+        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Line("Label \"" + (content.text ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\"") + "\""); }
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }

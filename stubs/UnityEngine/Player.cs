@@ -4,6 +4,8 @@
 // PATH: object names from a scene root (the root's own name first) joined with '/'.
 // dump prints the active hierarchy, one object a line, indented two spaces a level:
 //   name [Text "..."] [InputField "..."] [Toggle on|off] [Slider 0.5] [Button | Button (disabled)]
+// then, under "GUI" (also "dump GUI"), what the behaviours' OnGUI draws (IMGUI windows, buttons, labels);
+// "click GUI/WINDOW/BUTTON" presses such a button.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -87,8 +89,10 @@ namespace UnityEngine
                     return "";
                 case "dump":
                     var sb = new StringBuilder();
+                    if (arg == "GUI") return ("GUI\n" + Gui(null)).TrimEnd('\n');
                     if (arg.Length > 0) { var g = Resolve(arg); if (g == null) return "error: not found: " + arg; Dump(g, 0, sb); }
                     else foreach (var r in Engine.SceneObjects().Where(o => o.transform.parent == null)) Dump(r, 0, sb);
+                    if (arg.Length == 0) { var gui = Gui(null); if (gui.Length > 0) sb.Append("GUI\n").Append(gui); }
                     return sb.ToString().TrimEnd('\n');
                 case "click": return Click(arg);
                 case "toggle":
@@ -124,6 +128,7 @@ namespace UnityEngine
 
         string Click(string path)
         {
+            if (path.StartsWith("GUI/")) { Gui(path.Substring(4)); return GUI.clicked ? "" : "error: nothing to click at " + path; }
             var g = Resolve(path);
             if (g == null) return "error: not found: " + path;
             if (!g.activeInHierarchy) return "error: inactive: " + path;
@@ -162,6 +167,20 @@ namespace UnityEngine
                 inactive = inactive ?? t.gameObject;
             }
             return inactive;
+        }
+
+        // IMGUI: each active behaviour's OnGUI once, its windows, buttons and labels written as lines; "click" names a button to press
+        static string Gui(string click)
+        {
+            GUI.output = new StringBuilder(); GUI.depth = 1; GUI.click = click; GUI.clicked = false;
+            try
+            {
+                foreach (var g in Engine.SceneObjects().Where(o => o.activeInHierarchy))
+                    foreach (var c in g.components.ToArray())
+                        if (c is MonoBehaviour mb && mb.enabledState && !mb.destroyed && Engine.Method(mb.GetType(), "OnGUI") != null) Engine.Call(mb, "OnGUI");
+                return GUI.output.ToString();
+            }
+            finally { GUI.output = null; GUI.click = null; }
         }
 
         static void Dump(GameObject g, int depth, StringBuilder sb)

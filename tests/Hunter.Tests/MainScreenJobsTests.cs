@@ -192,5 +192,35 @@ namespace Hunter.Tests
                 Assert.Equal(0, (int)user["newHand"]);
             }, game => game.Server.Player["user"]["newHand"] = 1); // a new player: the server starts the guide at step 1
         }
+
+        [Fact]
+        public void LogWindowShowsTheLogLinesInTheirColoursAndTheXClosesIt()
+        {
+            // The log window has no entry in the game: only the test scene's TestLog logs into it, so it is the root here.
+            var testLog = typeof(Galletor.Hunter.M6Main).Assembly.GetType("Galletor.Test.TestLog.TestLog");
+            var logs = Galletor.Framework.Log.MLogger.Logs;
+            var old = Console.Out;
+            Console.SetOut(new StringWriter());
+            try
+            {
+                var player = new UnityEngine.Player(testLog);
+                player.Settle();
+                player.Command("click GUI/info");
+                player.Command("click GUI/error");
+                string window = player.Command("dump GUI");
+                Assert.Contains("  UnityWindowLog\n    - Button\n    + Button\n    x Button\n", window);
+                Assert.Contains("Label \"<color=white>info</color>\\n<color=red>error</color>\\n<color=red>error2</color>\\n\"", window);
+
+                Assert.Equal("", player.Command("click GUI/UnityWindowLog/x"));
+                Assert.DoesNotContain("UnityWindowLog", player.Command("dump GUI"));
+                Assert.DoesNotContain(Galletor.Framework.Log.MLogger.Logs, l => l.GetType().Name == "UnityWindowLog"); // the console log stays
+                Assert.Single(Galletor.Framework.Log.MLogger.Logs);
+            }
+            finally
+            {
+                Console.SetOut(old);
+                Galletor.Framework.Log.MLogger.Logs = logs;
+            }
+        }
     }
 }
