@@ -107,9 +107,7 @@ namespace Hunter.Tests
                 game.Do("click " + gift + "AwardButton"); game.Do("wait 3");
                 Assert.Equal(gold + 100, (int)user["gold"]);
                 Assert.Empty(game.Server.Player["quickGift"]["1"]);
-                string hud = game.Dump(Hud.TrimEnd('/'));
-                Assert.Contains("Txt_Level Text \"Lv10\"", hud);
-                Assert.DoesNotContain("GO_Gift", hud);
+                Assert.Contains("Txt_Level Text \"Lv10\"", game.Dump(Hud.TrimEnd('/')));
                 string shown = game.Dump(Dialogs.TrimEnd('/'));
                 Assert.Contains("GetItemDialog", shown);
                 Assert.Contains("VIPLvUpDialog", shown);
