@@ -220,5 +220,17 @@ namespace Hunter.Tests
                 Galletor.Framework.Log.MLogger.Logs = logs;
             }
         }
+
+        [Fact]
+        public void GuildButtonRecordsItsFirstVisitGuideOnTheServer()
+        {
+            Run(game =>
+            {
+                var guide = game.Server.Player["init"]["guide"];
+                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                Assert.Contains("SocietyView", game.Dump("M6Main/Canvas/SceneLayer"));
+                Assert.Equal(1, (int)guide["sociaty_guide"]); // User.updateGuide: seen
+            }, game => game.Server.Player["init"]["guide"]["sociaty_guide"] = 0); // the guild's guide not seen yet
+        }
     }
 }
