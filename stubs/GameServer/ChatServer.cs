@@ -135,8 +135,8 @@ namespace GameServer
                     }
                 case "QueryHistoryMessageRequest":
                     {
-                        List<JObject> history;
-                        if (mHistory.TryGetValue((string)m["ChannelName"] ?? string.Empty, out history))
+                        List<JObject> history; // a channel's history goes to its members only
+                        if (s.Channels.Contains((string)m["ChannelName"] ?? string.Empty) && mHistory.TryGetValue((string)m["ChannelName"], out history))
                         {
                             foreach (var h in history) { s.Send(h); }
                         }

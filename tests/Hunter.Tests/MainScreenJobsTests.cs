@@ -154,6 +154,7 @@ namespace Hunter.Tests
                 game.Do("click " + View + "Btn_Send"); game.Do("wait 1");
                 string world = game.Dump(View + "Txt_Content");
                 Assert.Single(System.Text.RegularExpressions.Regex.Matches(world, "Txt_Content Text \"hello all\""));
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(world, "Txt_Content Text \"welcome, hunters\"")); // the channel's history, once
                 Assert.DoesNotContain("hello hunter", world);
 
                 game.Do("click " + View + "Btn_Whisper"); game.Do("wait 1");
@@ -165,7 +166,7 @@ namespace Hunter.Tests
                 game.Do("type " + View + "Input_Chat anyone?");
                 game.Do("click " + View + "Btn_Send"); game.Do("frames 2");
                 Assert.Contains("TopMsg Text \"还没有加入公会\"", game.Dump("M6Main/Canvas/TopMsgLayer"));
-            });
+            }, game => game.Server.Chat.Broadcast("chat_world", 101, "{\"UID\":\"20001\",\"UName\":\"Grey Fang\",\"Content\":\"welcome, hunters\"}", "20001", "Grey Fang"));
         }
 
         [Fact]
