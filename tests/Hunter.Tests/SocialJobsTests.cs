@@ -105,5 +105,72 @@ namespace Hunter.Tests
                 Assert.Equal(diamond - 100, (int)user["diamond"]);
             }
         }
+            [Fact]
+        public void Leaderboard_ChallengeTabThenTotalList_OutbreakCostsDiamonds()
+        {
+            using (var game = new GameSession())
+            {
+                game.EnterMainScreen();
+                string board = Scene + "LeaderboardView/Center/";
+                game.Do("click " + Hud + "Btn_Leaderboard"); game.Do("wait 2");
+                string challenge = game.Dump(board + "Content");
+                Assert.Contains("RankText Text \"当前排名：<color=\\\"#57f10b\\\">第3名</color>", challenge);
+                Assert.Contains("TimeText Text \"今日剩余挑战次数: <color=\\\"#57f10b\\\">5/5</color>\"", challenge);
+                Assert.Contains("Name Text \"Grey Fang\"", challenge);
+                Assert.Contains("Level Text \"LV.8\"", challenge);
+                Assert.Contains("Btn_Challenge Button", challenge);
+
+                var user = game.Server.Player["user"];
+                int diamond = (int)user["diamond"];
+                game.Do("click " + board + "Content/Challenge/Btns/OutburstBtn"); game.Do("wait 1");
+                Assert.Contains("OutbreakText Text \"X1\"", game.Dump(board + "Content/Challenge/Info"));
+                Assert.Equal(diamond - 10, (int)user["diamond"]);
+                Assert.Equal(1, (int)game.Server.Player["arena"]["outBreak"]);
+
+                game.Do("click " + board + "SelectBar/TotalListBtn"); game.Do("wait 1");
+                string total = game.Dump(board + "Content");
+                Assert.DoesNotContain("RankText", total); // the challenge tab is hidden
+                Assert.DoesNotContain("Btn_Challenge", total);
+                Assert.Contains("Name Text \"Luna\"", total);
+                Assert.Contains("Page Text \"1\"", total);
+            }
+        }
+
+        [Fact]
+        public void Worship_ARankedPlayerOnce_TenADayAtMost()
+        {
+            using (var game = new GameSession())
+            {
+                game.EnterMainScreen();
+                string worship = Scene + "SocialView/BottomGO/WorshipView(Clone)/";
+                game.Do("click " + Hud + "Btn_Friends"); game.Do("wait 2");
+                game.Do("click " + Scene + "SocialView/WorshipBtn"); game.Do("wait 2");
+                string list = game.Dump(worship + "RankListGrid");
+                Assert.Contains("UserInfo Text \"<color=#57F10B>LV12</color> Grey Fang\"", list);
+                Assert.Contains("RankInfo Text \"<color=#57F10B>公会</color> <color=#E30BFD>Silver Moon</color>\"", list);
+
+                int gold = (int)game.Server.Player["user"]["gold"];
+                game.Do("click " + worship + "RankListGrid/WorshipRankDetail(Clone)/WorshipBtn"); game.Do("wait 1");
+                string after = game.Dump(worship.TrimEnd('/'));
+                Assert.Contains("Worship Text \"<color=#F8C888>被膜拜:</color><color=#57F10B>4次</color>\"", after);
+                Assert.Contains("WorshipBtn Button (disabled)", after);
+                Assert.Contains("WorshipTime Text \"今日膜拜次数：<color=#57F10B>1/10</color>\"", after);
+                Assert.Equal(20001, (int)game.Server.Player["ranking"]["worship"].Single());
+                Assert.Equal(gold + 100, (int)game.Server.Player["user"]["gold"]);
+            }
+            using (var game = new GameSession())
+            {
+                var done = (Newtonsoft.Json.Linq.JArray)game.Server.Player["ranking"]["worship"];
+                for (int uid = 30001; uid <= 30010; uid++) done.Add(uid); // ten worships today already
+                game.EnterMainScreen();
+                string worship = Scene + "SocialView/BottomGO/WorshipView(Clone)/";
+                game.Do("click " + Hud + "Btn_Friends"); game.Do("wait 2");
+                game.Do("click " + Scene + "SocialView/WorshipBtn"); game.Do("wait 2");
+                Assert.Contains("WorshipTime Text \"今日膜拜次数：<color=#E41401>10/10</color>\"", game.Dump(worship + "WorshipTime"));
+                game.Do("click " + worship + "RankListGrid/WorshipRankDetail(Clone)/WorshipBtn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"今日膜拜次数已用完\"", game.Dump(Dialogs + "ConfirmDialog"));
+                Assert.Equal(10, game.Server.Player["ranking"]["worship"].Count());
+            }
+        }
     }
 }

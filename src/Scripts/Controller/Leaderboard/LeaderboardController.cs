@@ -41,6 +41,7 @@ namespace Galletor.Hunter.Controller.Leaderboard
             if (!View.SBar.IsInited)
             {
                 View.SBar.Init();
+                View.SBar.SelectedChanged += () => ShowTab((LeaderboardType)View.SBar.SelectedIndex); // before the view's Start binds it, as the first tab is chosen now
             }
             View.SBar.SetSelectIndex((int)type);
         }
@@ -48,7 +49,6 @@ namespace Galletor.Hunter.Controller.Leaderboard
         protected override void OnBind(LeaderboardView view)
         {
             base.OnBind(view);
-            view.SBar.SelectedChanged += () => ShowTab((LeaderboardType)view.SBar.SelectedIndex);
             view.Btn_Refresh.onClick.AddListener(() => _model.RequestChallenge(true, View.UpdateChallengeView));
             view.Btn_Outbreak.onClick.AddListener(() => _model.RequestOutbreak(View.UpdateOutbreak));
             view.Btn_OutBreakImg.onClick.AddListener(View.ShowOutBreakTips);
