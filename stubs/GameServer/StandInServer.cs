@@ -365,6 +365,12 @@ namespace GameServer
                         ctx.Vars[arg["as"].ToString()] = new JArray(list.Where(e => (KeyOf(e, arg["key"]) ?? string.Empty).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).Select(e => e.DeepClone()));
                     }
                     break;
+                case "when": // {"field": f, "is": v, "do": [steps]}: the steps only when the form field f is v (e.g. a contribution's type)
+                    if ((ctx.Form.TryGetValue(arg["field"].ToString(), out var field) ? field : string.Empty) == Render(arg["is"], ctx).ToString())
+                    {
+                        foreach (JObject step in (JArray)arg["do"]) { Do(step, ctx); }
+                    }
+                    break;
                 case "give": // {"item": id, "num": n}: into the bag
                     ctx.Vars["given"] = GiveItem((int)Num(Render(arg["item"], ctx)), (int)Num(Render(arg["num"] ?? 1, ctx)), ctx);
                     break;

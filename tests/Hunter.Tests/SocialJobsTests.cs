@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Hunter.Tests
@@ -14,6 +15,19 @@ namespace Hunter.Tests
         private static int bagNum(GameSession game, int itemId)
         {
             return game.Server.Player["bag"]["bagInfo"].Where(i => (int)i["itemId"] == itemId).Sum(i => (int)i["num"]);
+        }
+
+        /// <summary>The player leads the guild "Hawks" (Luna a member, two applicants waiting) before signing in.</summary>
+        private static JObject leadAGuild(GameSession game)
+        {
+            var guilds = (JArray)game.Server.Player["sociaties"];
+            var hawks = (JObject)guilds[1].DeepClone(); // Silver Moon's row: Luna a member, applications needed
+            hawks["sociatyId"] = 3; hawks["name"] = "Hawks"; hawks["leader"] = 10001; hawks["memberNum"] = 2;
+            guilds.Add(hawks);
+            var user = game.Server.Player["user"];
+            user["sociatyId"] = 3; user["sociatyName"] = "Hawks"; user["gold"] = 3000000;
+            ((JArray)game.Server.Player["applyInfos"]).Add(new JObject { ["uid"] = "20004", ["name"] = "Drifter", ["lv"] = 5, ["career"] = 1, ["viplv"] = 0, ["sex"] = 1 });
+            return hawks;
         }
 
         [Fact]
@@ -170,6 +184,131 @@ namespace Hunter.Tests
                 game.Do("click " + worship + "RankListGrid/WorshipRankDetail(Clone)/WorshipBtn"); game.Do("wait 1");
                 Assert.Contains("Content Text \"今日膜拜次数已用完\"", game.Dump(Dialogs + "ConfirmDialog"));
                 Assert.Equal(10, game.Server.Player["ranking"]["worship"].Count());
+            }
+        }
+            [Fact]
+        public void Guild_SignContributeAndLevelUp_TooLittleGoldIsRefused()
+        {
+            using (var game = new GameSession())
+            {
+                var hawks = leadAGuild(game);
+                var user = game.Server.Player["user"];
+                user["sign"] = 1; // the guild's sign dialog opens while UserModel.canSign is false
+                game.EnterMainScreen();
+                string info = Scene + "SocietyView/SocietyInfo/";
+                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                Assert.Contains("签到后可获得", game.Dump(Dialogs + "SocietySignDialog/TipsText"));
+                game.Do("click " + Dialogs + "SocietySignDialog/SignBtn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"签到成功\"", game.Dump(Dialogs + "ConfirmDialog"));
+                game.Do("click " + Dialogs + "ConfirmDialog/Button");
+                Assert.Equal(3, (int)game.Server.Player["claimed"]["sociatySign"].Single());
+                Assert.Equal(510, (int)user["contribution"]);
+
+                game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/ManageBtn"); game.Do("wait 1");
+                game.Do("click " + info + "Btn_GoldContribute"); game.Do("wait 1"); // 20w gold
+                game.Do("click " + info + "Btn_ItemContribute"); game.Do("wait 1"); // one guild token
+                string panel = game.Dump(info.TrimEnd('/'));
+                Assert.Contains("SingleNowContri Text \"512\"", panel);
+                Assert.Contains("Num Text \"Forge Stone <color=#57F10B>×2</color>\"", panel);
+                Assert.Equal(2800000, (int)user["gold"]);
+                Assert.Equal(2, bagNum(game, 39001));
+                Assert.Equal(200000, (int)hawks["contribution_gold"]);
+                Assert.Equal(102, (int)hawks["contribution"]);
+
+                game.Do("click " + info + "Btn_SocietyLvUp"); game.Do("wait 1");
+                string lvUp = game.Dump(Dialogs + "SocietyLvUpDlg");
+                Assert.Contains("ContributeText Text \"<color=#57F10B>102/10</color>\"", lvUp);
+                Assert.Contains("Item2Text Text \"<color=#E30BFD>Guild Token II</color> <color=#E41401>0/10</color>\"", lvUp);
+                game.Do("click " + Dialogs + "SocietyLvUpDlg/LvupBtn"); game.Do("wait 1");
+                Assert.Contains("LvUpDscText Text \"gulid 2\"", game.Dump(info + "LvUpDscText"));
+                Assert.Equal(2, (int)hawks["level"]);
+
+                user["gold"] = 10000;
+                game.Do("click " + info + "Btn_GoldContribute"); game.Do("frames 5");
+                Assert.Contains("TopMsg Text \"not enough gold\"", game.Dump("M6Main/Canvas/TopMsgLayer"));
+                Assert.Equal(10000, (int)user["gold"]);
+                Assert.Equal(200000 - 100, (int)hawks["contribution_gold"]);
+            }
+        }
+
+        [Fact]
+        public void Guild_ApplicantsAgreedAndRefused_RecruitAndApplicationsOff()
+        {
+            using (var game = new GameSession())
+            {
+                var hawks = leadAGuild(game);
+                game.EnterMainScreen();
+                string apply = Dialogs + "ApplyListView/";
+                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/ManageBtn"); game.Do("wait 1");
+                game.Do("click " + Scene + "SocietyView/SocietyInfo/Btn_ApplySociety"); game.Do("wait 1");
+                string list = game.Dump(apply + "Grid");
+                Assert.Contains("NameText Text \"Newcomer\"", list);
+                Assert.Contains("NameText Text \"Drifter\"", list);
+
+                game.Do("click " + apply + "Grid/ApplyDetail(Clone)/AgreeBtn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"Newcomer 加入了公会\"", game.Dump(Dialogs + "ConfirmDialog"));
+                game.Do("click " + Dialogs + "ConfirmDialog/Button");
+                game.Do("click " + apply + "Grid/ApplyDetail(Clone)/RejectBtn"); game.Do("wait 1");
+                Assert.DoesNotContain("ApplyDetail", game.Dump(apply + "Grid"));
+                Assert.Empty(game.Server.Player["applyInfos"]);
+                Assert.Equal(new[] { "20002", "20003" }, hawks["members"].Select(m => (string)m["uid"]));
+                Assert.Equal(3, (int)hawks["memberNum"]);
+
+                game.Do("click " + apply + "ApplyOpenBtn"); game.Do("wait 1");
+                Assert.Equal(0, (int)hawks["needApply"]);
+
+                game.Do("click " + apply + "RecruitBtn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"Lv.1 公会【Hawks】招募成员，欢迎加入！\"", game.Dump(Dialogs + "InputDialog"));
+                game.Do("click " + Dialogs + "InputDialog/Info/btns/useItem/ok_btn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"招募信息已发送\"", game.Dump(Dialogs + "ConfirmDialog"));
+            }
+        }
+
+        [Fact]
+        public void Guild_MembersNoticeOfficeKickAndQuit()
+        {
+            using (var game = new GameSession())
+            {
+                var hawks = leadAGuild(game);
+                game.EnterMainScreen();
+                string members = Scene + "SocietyView/SocietyMember/";
+                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + members + "MiddlePanel/column/5"); // by office, reversed: Luna first
+                string list = game.Dump(members + "Info_MiddleGrid");
+                Assert.Contains("Post Text \"会长\"", list);
+                Assert.True(list.IndexOf("Name Text \"Luna\"") < list.IndexOf("Post Text \"会长\""));
+                Assert.Contains("Info_NoticeText Text \"暂无公告\"", game.Dump(members + "Info_NoticeText"));
+
+                game.Do("click " + members + "Info_AlterBtn"); game.Do("wait 1");
+                game.Do("type " + Dialogs + "InputDialog/Info/Input Hawks hunt at dawn");
+                game.Do("click " + Dialogs + "InputDialog/Info/btns/useItem/ok_btn"); game.Do("wait 1");
+                game.Do("click " + Dialogs + "ConfirmDialog/Button");
+                Assert.Contains("Info_NoticeText Text \"Hawks hunt at dawn\"", game.Dump(members + "Info_NoticeText"));
+                Assert.Equal("Hawks hunt at dawn", (string)hawks["notice"]);
+
+                game.Do("click " + members + "Info_MiddleGrid/MemberDetail(Clone)"); game.Do("wait 1");
+                game.Do("click " + Dialogs + "MemberBtnList/UpPostBtn"); game.Do("wait 1");
+                Assert.Contains("OfficeAfterTxt Text \"精英\"", game.Dump(Dialogs + "SocietyOfficeDlg"));
+                game.Do("click " + Dialogs + "SocietyOfficeDlg/OKbtn"); game.Do("wait 1");
+                Assert.Contains("Post Text \"精英\"", game.Dump(members + "Info_MiddleGrid"));
+                Assert.Equal(20002, (int)hawks["elite"].Single());
+
+                game.Do("click " + members + "Info_MiddleGrid/MemberDetail(Clone)"); game.Do("wait 1");
+                game.Do("click " + Dialogs + "MemberBtnList/KickBtn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"确定将 Luna 踢出公会吗？\"", game.Dump(Dialogs + "AffirmDialog"));
+                game.Do("click " + Dialogs + "AffirmDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"Luna 已被踢出公会\"", game.Dump(Dialogs + "ConfirmDialog"));
+                game.Do("click " + Dialogs + "ConfirmDialog/Button"); game.Do("wait 1");
+                Assert.Empty(hawks["members"]);
+                Assert.Equal(1, (int)hawks["memberNum"]);
+
+                game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/ManageBtn"); game.Do("wait 1");
+                game.Do("click " + Scene + "SocietyView/SocietyInfo/Btn_ExitSociety"); game.Do("wait 1");
+                Assert.Contains("Content Text \"确定要退出公会吗？\"", game.Dump(Dialogs + "AffirmDialog"));
+                game.Do("click " + Dialogs + "AffirmDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 2");
+                Assert.Contains("CreateSocietyBtns", game.Dump(Scene + "SocietyView/SocietyBtns"));
+                Assert.Equal(0, (int)game.Server.Player["user"]["sociatyId"]);
             }
         }
     }
