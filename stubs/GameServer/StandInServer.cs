@@ -365,8 +365,9 @@ namespace GameServer
                         ctx.Vars[arg["as"].ToString()] = new JArray(list.Where(e => (KeyOf(e, arg["key"]) ?? string.Empty).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).Select(e => e.DeepClone()));
                     }
                     break;
-                case "when": // {"field": f, "is": v, "do": [steps]}: the steps only when the form field f is v (e.g. a contribution's type)
-                    if ((ctx.Form.TryGetValue(arg["field"].ToString(), out var field) ? field : string.Empty) == Render(arg["is"], ctx).ToString())
+                case "when": // {"field": f or "path": p, "is": v, "do": [steps]}: the steps only when the form field f (the state at p) is v
+                    if ((arg["path"] != null ? GetPath(PathOf(arg["path"].ToString(), ctx), ctx)?.ToString() ?? string.Empty
+                        : ctx.Form.TryGetValue(arg["field"].ToString(), out var field) ? field : string.Empty) == Render(arg["is"], ctx).ToString())
                     {
                         foreach (JObject step in (JArray)arg["do"]) { Do(step, ctx); }
                     }

@@ -187,6 +187,42 @@ namespace Hunter.Tests
             }
         }
             [Fact]
+        public void Guild_ApplyToOneThatAsksForApplications_JoinOneThatDoesNot()
+        {
+            using (var game = new GameSession())
+            {
+                var user = game.Server.Player["user"]; user["lv"] = 30; // guilds take hunters from level 30
+                game.EnterMainScreen();
+                string society = Scene + "SocietyView/";
+                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + society + "SocietyBtns/CreateSocietyBtns/SearchBtn"); game.Do("wait 1");
+                game.Do("type " + society + "SearchSociety/Input Silver");
+                game.Do("click " + society + "SearchSociety/SearchBtn"); game.Do("wait 1");
+                Assert.Contains("needApplyText Text \"需要申请\"", game.Dump(society + "SearchSociety/List"));
+                game.Do("click " + society + "SearchSociety/List/SocietyDetail(Clone)/ApplyBtn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"确定申请加入公会【Silver Moon】吗？\"", game.Dump(Dialogs + "AffirmDialog"));
+                game.Do("click " + Dialogs + "AffirmDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"申请已发送\"", game.Dump(Dialogs + "ConfirmDialog"));
+                game.Do("click " + Dialogs + "ConfirmDialog/Button");
+                string applied = game.Dump(society + "SearchSociety/List");
+                Assert.Contains("hasApplyBtn", applied);
+                Assert.DoesNotContain("ApplyBtn Button", applied);
+                Assert.Equal(1, (int)game.Server.Player["sociaties"][1]["isApply"]);
+                Assert.Equal(0, (int)user["sociatyId"]); // not a member until the guild agrees
+
+                game.Do("click " + society + "SocietyBtns/CreateSocietyBtns/ListBtn"); game.Do("wait 1");
+                Assert.Contains("SocietyName Text \"[Iron Wolves]\"", game.Dump(society + "SocietyList/List"));
+                game.Do("click " + society + "SocietyList/List/SocietyDetail(Clone)/AddBtn"); game.Do("wait 1"); // Iron Wolves: no application needed
+                game.Do("click " + Dialogs + "AffirmDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 2");
+                string info = game.Dump(society + "SocietyMember");
+                Assert.Contains("SocietyNameText Text \"Iron Wolves\"", info);
+                Assert.Contains("Info_NoticeText Text \"Hunt together.\"", info);
+                Assert.Contains("Name Text \"Grey Fang\"", info);
+                Assert.Equal(1, (int)user["sociatyId"]);
+            }
+        }
+
+        [Fact]
         public void Guild_SignContributeAndLevelUp_TooLittleGoldIsRefused()
         {
             using (var game = new GameSession())
