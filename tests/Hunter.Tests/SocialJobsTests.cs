@@ -347,5 +347,97 @@ namespace Hunter.Tests
                 Assert.Equal(0, (int)game.Server.Player["user"]["sociatyId"]);
             }
         }
+            [Fact]
+        public void GuildDungeon_FloorsWithTheirFirstClearAndRewards_AHigherFloorNeedsAHigherGuild()
+        {
+            using (var game = new GameSession())
+            {
+                leadAGuild(game);
+                game.EnterMainScreen();
+                string sence = Scene + "SocietyView/SocietySence/";
+                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/DupBtn"); game.Do("wait 1");
+                string floor = game.Dump(sence.TrimEnd('/'));
+                Assert.Contains("TitleText Text \"第1层\"", floor);
+                Assert.Contains("PassNameText Text \"Grey Fang\"", floor);
+                Assert.Contains("NumText Text \"×100\"", floor);
+                Assert.Contains("BattleBtn Button\n", floor);
+
+                game.Do("click " + sence + "RightBtn"); game.Do("wait 1");
+                floor = game.Dump(sence.TrimEnd('/'));
+                Assert.Contains("TitleText Text \"第2层\"", floor);
+                Assert.Contains("BattleBtn Button (disabled)", floor); // floor 2 needs a level 2 guild
+                Assert.Contains("NumText Text \"×200\"", floor);
+            }
+        }
+
+        [Fact]
+        public void Manor_TheHoldersTakeItsRewardOnce_RanksAndTeamScores()
+        {
+            using (var game = new GameSession())
+            {
+                var user = game.Server.Player["user"]; user["lv"] = 30; user["sociatyId"] = 1; user["sociatyName"] = "Iron Wolves";
+                game.EnterMainScreen();
+                string manor = Scene + "SocietyView/SocietyManor/", detail = Dialogs + "ManorDetailDialog/";
+                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/ManorBtn"); game.Do("wait 1");
+                Assert.Contains("HoldText Text \"<color=#E30BFD>[Iron Wolves]</color>\"", game.Dump(manor + "ScrollGO"));
+                game.Do("click " + manor + "ScrollGO/SocietyManorItem(Clone)"); game.Do("wait 1");
+                string info = game.Dump(detail.TrimEnd('/'));
+                Assert.Contains("SocietyName Text \"[Iron Wolves]\"", info);
+                Assert.Contains("HoldTime Text \"2026-12-01\"", info);
+                Assert.Contains("SocietyNameText Text \"Lv.1 [Silver Moon]\"", info);
+
+                game.Do("click " + detail + "SocietyGrid/ManorDlgRankDetail(Clone)/DetailBtn"); game.Do("wait 1");
+                Assert.Contains("LeaderText Text \"<color=#57F10B>LV12</color> Grey Fang", game.Dump(Dialogs + "ManorScoreDlg/Grid"));
+
+                int gold = (int)user["gold"];
+                game.Do("click " + detail + "UseBtn"); game.Do("wait 1");
+                Assert.Contains("Text Text \"×100\"", game.Dump(Dialogs + "GetItemDialog"));
+                Assert.Equal(gold + 100, (int)user["gold"]);
+                Assert.Equal(1, (int)game.Server.Player["claimed"]["manor"].Single());
+
+                game.Do("click " + manor + "ScrollGO/SocietyManorItem(Clone)"); game.Do("wait 1");
+                game.Do("click " + detail + "UseBtn"); game.Do("frames 5");
+                Assert.Contains("TopMsg Text \"already received\"", game.Dump("M6Main/Canvas/TopMsgLayer"));
+                Assert.Equal(gold + 100, (int)user["gold"]);
+            }
+        }
+
+        [Fact]
+        public void Manor_WhileTheFightIsOn_JoinATeamLeaveItAndCreateOne()
+        {
+            using (var game = new GameSession())
+            {
+                var user = game.Server.Player["user"]; user["lv"] = 30; user["sociatyId"] = 1; user["sociatyName"] = "Iron Wolves";
+                game.Server.Player["init"]["gulidFight"] = new JObject { ["startTime"] = 0, ["endTime"] = 2000000000 }; // the fight is on
+                game.EnterMainScreen();
+                string manor = Scene + "SocietyView/SocietyManor/";
+                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/ManorBtn"); game.Do("wait 1");
+                game.Do("click " + manor + "ScrollGO/SocietyManorItem(Clone)"); game.Do("wait 1");
+                game.Do("click " + Dialogs + "ManorDetailDialog/UseBtn"); game.Do("wait 1"); // to the battle: the teams of this manor
+                Assert.Contains("Txt_Name Text \"<color=#57F10B>Lv.12</color> Grey Fang\"", game.Dump(manor + "TeamListGO/TeamGrid"));
+
+                game.Do("click " + manor + "TeamListGO/TeamGrid/ManorTeamItem(Clone)"); game.Do("wait 1");
+                string team = game.Dump(manor + "MyTeamGO");
+                Assert.Contains("NameText Text \"Grey Fang\"", team);
+                Assert.Contains("NameText Text \"" + (string)user["name"] + "\"", team);
+                Assert.DoesNotContain("StartBattleBtn", team); // only the leader starts the match
+                Assert.Equal(new[] { 20001, 10001 }, game.Server.Player["manor"]["teams"][0]["members"].Select(m => (int)m));
+
+                game.Do("click " + manor + "MyTeamGO/ExitTeamBtn"); game.Do("wait 1");
+                Assert.Contains("CreateTeamBtn", game.Dump(manor + "TeamListGO"));
+                game.Do("click " + manor + "TeamListGO/CreateTeamBtn"); game.Do("wait 1");
+                game.Do("type " + Dialogs + "AbattoirTeamCreateDialog/Input_Power 1000");
+                game.Do("click " + Dialogs + "AbattoirTeamCreateDialog/Btn_Create"); game.Do("wait 1");
+                team = game.Dump(manor + "MyTeamGO");
+                Assert.Contains("StartBattleBtn Button", team);
+                Assert.Contains("SociatyInfoText Text \"[Iron Wolves]会长\"", team);
+                var mine = game.Server.Player["manor"]["teamInfo"];
+                Assert.Equal(1000, (int)mine["fightVal"]);
+                Assert.Equal(10001, (int)mine["teamLeader"]);
+            }
+        }
     }
 }
