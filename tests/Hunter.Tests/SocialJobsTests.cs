@@ -151,6 +151,27 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void Leaderboard_AChallengeInItsCooldownAsksToClearItForDiamonds()
+        {
+            using (var game = new GameSession())
+            {
+                var arena = game.Server.Player["arena"]; arena["cd"] = 600; // ten minutes before the next challenge
+                var user = game.Server.Player["user"]; user["diamond"] = 5; // fewer than the 10 the clearing costs
+                game.EnterMainScreen();
+                string board = Scene + "LeaderboardView/Center/Content/Challenge/";
+                game.Do("click " + Hud + "Btn_Leaderboard"); game.Do("wait 2");
+                Assert.Contains("CDText Text \"挑战冷却时间：<color=red>", game.Dump(board + "Info/CDText"));
+
+                game.Do("click " + board + "List/ItemList/ChallengeItem(Clone)/Btn_Challenge"); game.Do("wait 1");
+                Assert.Contains("Content Text \"清除CD将消耗10钻石\"", game.Dump(Dialogs + "AffirmDialog"));
+                game.Do("click " + Dialogs + "AffirmDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 1");
+                Assert.Contains("Content Text \"您的钻石不足，是否需要进行充值？\"", game.Dump(Dialogs + "AffirmDialog"));
+                Assert.Equal(600, (int)arena["cd"]);
+                Assert.Equal(5, (int)user["diamond"]);
+            }
+        }
+
+        [Fact]
         public void Worship_ARankedPlayerOnce_TenADayAtMost()
         {
             using (var game = new GameSession())
