@@ -215,7 +215,7 @@ namespace Hunter.Tests
             long contribution = (long)user["contribution"];
             game.Do("click " + sign + "/SignBtn"); game.Do("wait 1");
             Assert.Equal(contribution + 10, (long)user["contribution"]);
-            Assert.Contains("SocietyMemberView - sign_success", game.Dump(Dialogs));
+            Assert.Contains("签到成功", game.Dump(Dialogs));
             Assert.DoesNotContain("SocietySignDialog", game.Dump(Dialogs));
         }
     }
