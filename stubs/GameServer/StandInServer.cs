@@ -48,6 +48,9 @@ namespace GameServer
         /// <summary>The player's state (user, equip, bag ...) as the acts change it.</summary>
         public JObject Player { get { return (JObject)mData["player"]; } }
         public JObject Data { get { return mData; } }
+        /// <summary>How far this server's clock ("ct", "#now") stands from the real time: a test sets it to play at a chosen hour.</summary>
+        public TimeSpan ClockOffset { get; set; }
+        private int Now { get { return (int)(DateTimeOffset.UtcNow + ClockOffset).ToUnixTimeSeconds(); } }
         public ChatServer Chat { get { return mChat; } }
 
         /// <summary>Starts the HTTP server on 127.0.0.1:port and the chat server on 127.0.0.1:chatPort (0: a free port). Returns BaseUrl.</summary>
@@ -98,7 +101,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Payment always answers unpaid; only a test's own call marks an order paid: its diamonds then go to the
+        /// Payment always answers unpaid (Pay.getOrder: failed); only a test's own call marks an order paid: its diamonds then go to the
         /// player (user.diamond and user.recharge). Returns false for an unknown or already paid order.
         /// </summary>
         public bool SetOrderPaid(string orderId)
@@ -229,7 +232,7 @@ namespace GameServer
                 var spec = mData["acts"]?[act] as JObject;
                 bool spp = spec != null && (bool?)spec["spp"] == true;
                 var answer = new JObject { ["code"] = 0, ["msg"] = string.Empty };
-                if (!spp) { answer["ct"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+                if (!spp) { answer["ct"] = Now; }
                 var ctx = new Ctx { Form = form, Answer = answer, Act = act };
                 var before = (JObject)mData.DeepClone(); // a refused act changes nothing
                 bool loggedIn = mLoggedIn;
@@ -365,6 +368,13 @@ namespace GameServer
                         ctx.Vars[arg["as"].ToString()] = new JArray(list.Where(e => (KeyOf(e, arg["key"]) ?? string.Empty).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).Select(e => e.DeepClone()));
                     }
                     break;
+                case "when": // {"field": f or "path": p, "is": v, "do": [steps]}: the steps only when the form field f (the state at p) is v
+                    if ((arg["path"] != null ? GetPath(PathOf(arg["path"].ToString(), ctx), ctx)?.ToString() ?? string.Empty
+                        : ctx.Form.TryGetValue(arg["field"].ToString(), out var field) ? field : string.Empty) == Render(arg["is"], ctx).ToString())
+                    {
+                        foreach (JObject step in (JArray)arg["do"]) { Do(step, ctx); }
+                    }
+                    break;
                 case "give": // {"item": id, "num": n}: into the bag
                     ctx.Vars["given"] = GiveItem((int)Num(Render(arg["item"], ctx)), (int)Num(Render(arg["num"] ?? 1, ctx)), ctx);
                     break;
@@ -381,11 +391,12 @@ namespace GameServer
                 case "unwear": // {"part": p}: what is worn there back into the bag
                     Unwear(Render(arg["part"], ctx).ToString(), ctx, true);
                     break;
-                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n} or {"items": "itemId_num;..."}: out of the bag
+                case "take": // {"uid": userItemId or "id,id,...", "num": n, "sell": true} or {"item": itemId, "num": n or [factors]} or {"items": "itemId_num;..."}: out of the bag
                     {
                         if (arg["item"] != null || arg["items"] != null)
                         {
-                            var wanted = arg["item"] != null ? new[] { new[] { Render(arg["item"], ctx).ToString(), Render(arg["num"] ?? 1, ctx).ToString() } }
+                            var n = Render(arg["num"] ?? 1, ctx); // a number, or [factors] as "add" takes them
+                            var wanted = arg["item"] != null ? new[] { new[] { Render(arg["item"], ctx).ToString(), (n is JArray f ? f.Aggregate(1.0, (x, y) => x * Num(y)) : Num(n)).ToString() } }
                                 : Render(arg["items"], ctx).ToString().Split(';', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Split('_')).ToArray();
                             foreach (var w in wanted)
                             {
@@ -442,8 +453,8 @@ namespace GameServer
                         orders[id] = new JObject { ["id"] = Render(arg["id"], ctx), ["diamond"] = Render(arg["diamond"], ctx) };
                     }
                     break;
-                case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 0 (waiting)
-                    ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 0;
+                case "orderStatus": // Pay.getOrder: 1 only when a test marked it paid, else 2 (failed: the billing stand-in answered unpaid, no channel will pay it)
+                    ctx.Vars["status"] = mPaidOrders.Contains(ctx.Form.TryGetValue("orderId", out var o) ? o : string.Empty) ? 1 : 2;
                     break;
                 case "conf": // StaticData.getConf: {"dtype": table}
                     {
@@ -713,7 +724,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A template of the data file: "$path" a copy of the state at path, "@field" a form field ("@field:int" a number),
+        /// A template of the data file: "$path" a copy of the state at path, "@field" a form field ("@field:int" a number, "$list:sum" a total),
         /// "%var" a value of this act, "#now" the time, "#http"/"#chatHost"/"#chatPort" where this server listens; others as they are.
         /// </summary>
         private JToken Render(JToken t, Ctx ctx)
@@ -770,7 +781,7 @@ namespace GameServer
                 case '#':
                     switch (s)
                     {
-                        case "#now": return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                        case "#now": return Now;
                         case "#id": // a new id (guild, team, order ...)
                             {
                                 long id = (long)(mData["nextId"] ?? 100) + 1;
@@ -789,6 +800,7 @@ namespace GameServer
                 case "int": return (long)Strict(v);
                 case "neg": return -(long)Strict(v);
                 case "str": return v.Type == JTokenType.Null ? string.Empty : v.ToString();
+                case "sum": return (long)(v is JArray list ? list.Sum(x => Num(x)) : Num(v)); // a list's total
                 default: return v;
             }
         }

@@ -26,6 +26,7 @@ namespace Hunter.Tests
         public GameSession(bool channel = false)
         {
             Server = StandInServer.StartForClient();
+            Server.ClockOffset = DateTime.Today.AddHours(10) - DateTime.Now; // 10 o'clock: no world boss opens while a test plays
             string root = Server.BaseUrl;
             Galletor.Hunter.Framework.Config.Config.HTTPROOT = root;
             Galletor.Hunter.Framework.Config.Config.CHATHOST = "127.0.0.1";
@@ -36,6 +37,8 @@ namespace Hunter.Tests
             typeof(Galletor.Hunter.Platform.MpassportController).GetField("controller",
                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo = null; // and no one is signed in yet
+            typeof(Galletor.Hunter.Controller.Activity.ActivityController).GetField("_index", // the activity screen opens on its first tab
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Galletor.Hunter.Controller.Activity.ActivityController.Instance, 0);
             mDataPath = Path.Combine(Path.GetTempPath(), "hunter-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(mDataPath);
             Player = new Player(typeof(Galletor.Hunter.M6Main), mDataPath);
