@@ -233,5 +233,18 @@ namespace Hunter.Tests
                 Assert.Equal(1, (int)guide["sociaty_guide"]); // User.updateGuide: seen
             }, game => game.Server.Player["init"]["guide"]["sociaty_guide"] = 0); // the guild's guide not seen yet
         }
+
+        [Fact]
+        public void TipsDialogExplainsTheLeaderboardsOutbreakWithTheServersCount()
+        {
+            Run(game =>
+            {
+                game.Do("click " + Hud + "Btn_Leaderboard"); game.Do("wait 2");
+                game.Do("click M6Main/Canvas/SceneLayer/LeaderboardView/Center/Content/Challenge/Info/OutbreakImg"); game.Do("wait 1");
+                string tips = game.Dump("M6Main/Canvas/DialogLayer/TipsDialog");
+                Assert.Contains("潜力爆发</color> <color=#57F10B>120%</color>", tips);
+                Assert.Contains("当前爆发次数：<color=#57F10B>2次</color>", tips);
+            }, game => game.Server.Player["arena"]["outBreak"] = 2);
+        }
     }
 }
