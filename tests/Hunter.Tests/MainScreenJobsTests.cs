@@ -84,7 +84,6 @@ namespace Hunter.Tests
                 game.Do("click " + Gift + "GetGiftBtn"); game.Do("frames 2"); // a code gives once
                 Assert.Contains("TopMsg Text \"already received\"", game.Dump("M6Main/Canvas/TopMsgLayer"));
                 Assert.Equal(before + 2, count());
-                game.Do("click M6Main/Canvas/SceneLayer/ActivityView/SevenLoginBtn"); // the controller keeps its tab for the next start in this process
             });
             Assert.DoesNotContain("at Galletor.Hunter.View.Activity.MonthDateLoginView", log); // the month login panel wakes without an exception
         }
