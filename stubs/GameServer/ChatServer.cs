@@ -129,14 +129,14 @@ namespace GameServer
                     {
                         string channel = (string)m["ChannelName"];
                         if (string.IsNullOrEmpty(channel)) { s.Send(new JObject { ["type"] = "JoinChannelFailedResponse", ["ChannelName"] = channel }); break; }
-                        s.Channels.Add(channel);
+                        if (!s.Channels.Add(channel)) { break; } // already in: nothing new (no second history)
                         s.Send(new JObject { ["type"] = "JoinChannelSucceedResponse", ["ChannelName"] = channel });
                         break;
                     }
                 case "QueryHistoryMessageRequest":
                     {
-                        List<JObject> history;
-                        if (mHistory.TryGetValue((string)m["ChannelName"] ?? string.Empty, out history))
+                        List<JObject> history; // a channel's history goes to its members only
+                        if (s.Channels.Contains((string)m["ChannelName"] ?? string.Empty) && mHistory.TryGetValue((string)m["ChannelName"], out history))
                         {
                             foreach (var h in history) { s.Send(h); }
                         }

@@ -48,6 +48,9 @@ namespace GameServer
         /// <summary>The player's state (user, equip, bag ...) as the acts change it.</summary>
         public JObject Player { get { return (JObject)mData["player"]; } }
         public JObject Data { get { return mData; } }
+        /// <summary>How far this server's clock ("ct", "#now") stands from the real time: a test sets it to play at a chosen hour.</summary>
+        public TimeSpan ClockOffset { get; set; }
+        private int Now { get { return (int)(DateTimeOffset.UtcNow + ClockOffset).ToUnixTimeSeconds(); } }
         public ChatServer Chat { get { return mChat; } }
 
         /// <summary>Starts the HTTP server on 127.0.0.1:port and the chat server on 127.0.0.1:chatPort (0: a free port). Returns BaseUrl.</summary>
@@ -230,7 +233,7 @@ namespace GameServer
                 var spec = mData["acts"]?[act] as JObject;
                 bool spp = spec != null && (bool?)spec["spp"] == true;
                 var answer = new JObject { ["code"] = 0, ["msg"] = string.Empty };
-                if (!spp) { answer["ct"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+                if (!spp) { answer["ct"] = Now; }
                 var ctx = new Ctx { Form = form, Answer = answer, Act = act, Session = session };
                 var before = (JObject)mData.DeepClone(); // a refused act changes nothing
                 bool loggedIn = mLoggedIn;
@@ -365,6 +368,13 @@ namespace GameServer
                         string text = Render(arg["contains"], ctx).ToString();
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         ctx.Vars[arg["as"].ToString()] = new JArray(list.Where(e => (KeyOf(e, arg["key"]) ?? string.Empty).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).Select(e => e.DeepClone()));
+                    }
+                    break;
+                case "when": // {"field": f or "path": p, "is": v, "do": [steps]}: the steps only when the form field f (the state at p) is v
+                    if ((arg["path"] != null ? GetPath(PathOf(arg["path"].ToString(), ctx), ctx)?.ToString() ?? string.Empty
+                        : ctx.Form.TryGetValue(arg["field"].ToString(), out var field) ? field : string.Empty) == Render(arg["is"], ctx).ToString())
+                    {
+                        foreach (JObject step in (JArray)arg["do"]) { Do(step, ctx); }
                     }
                     break;
                 case "give": // {"item": id, "num": n}: into the bag
@@ -777,7 +787,7 @@ namespace GameServer
                 case '#':
                     switch (s)
                     {
-                        case "#now": return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                        case "#now": return Now;
                         case "#id": // a new id (guild, team, order ...)
                             {
                                 long id = (long)(mData["nextId"] ?? 100) + 1;

@@ -27,6 +27,7 @@ namespace Hunter.Tests
         public GameSession(bool channel = false, string platform = null)
         {
             Server = StandInServer.StartForClient();
+            Server.ClockOffset = DateTime.Today.AddHours(10) - DateTime.Now; // 10 o'clock: no world boss opens while a test plays
             string root = Server.BaseUrl;
             Galletor.Hunter.Framework.Config.Config.HTTPROOT = root;
             Galletor.Hunter.Framework.Config.Config.CHATHOST = "127.0.0.1";
