@@ -48,6 +48,9 @@ namespace GameServer
         /// <summary>The player's state (user, equip, bag ...) as the acts change it.</summary>
         public JObject Player { get { return (JObject)mData["player"]; } }
         public JObject Data { get { return mData; } }
+        /// <summary>How far this server's clock ("ct", "#now") stands from the real time: a test sets it to play at a chosen hour.</summary>
+        public TimeSpan ClockOffset { get; set; }
+        private int Now { get { return (int)(DateTimeOffset.UtcNow + ClockOffset).ToUnixTimeSeconds(); } }
         public ChatServer Chat { get { return mChat; } }
 
         /// <summary>Starts the HTTP server on 127.0.0.1:port and the chat server on 127.0.0.1:chatPort (0: a free port). Returns BaseUrl.</summary>
@@ -158,9 +161,10 @@ namespace GameServer
                 }
                 else
                 {
-                    string session = mSession;
-                    answer = Handle(act, form, ctx.Request.Cookies["HSID"]?.Value);
+                    string session = mSession, cookie = ctx.Request.Cookies["HSID"]?.Value;
+                    answer = Handle(act, form, cookie);
                     if (mSession != null && mSession != session) { ctx.Response.AppendHeader("Set-Cookie", "HSID=" + mSession + "; path=/"); }
+                    else if (cookie == null) { ctx.Response.AppendHeader("Set-Cookie", "HSID=v" + (++mSessions) + "; path=/"); } // a visitor's session, opened at the first request
                 }
                 string text = answer.ToString(Formatting.None);
                 if (Log != null) { Log.WriteLine(act + " " + JsonConvert.SerializeObject(form) + " -> " + (text.Length > 300 ? text.Substring(0, 300) + "..." : text)); }
@@ -229,8 +233,8 @@ namespace GameServer
                 var spec = mData["acts"]?[act] as JObject;
                 bool spp = spec != null && (bool?)spec["spp"] == true;
                 var answer = new JObject { ["code"] = 0, ["msg"] = string.Empty };
-                if (!spp) { answer["ct"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
-                var ctx = new Ctx { Form = form, Answer = answer, Act = act };
+                if (!spp) { answer["ct"] = Now; }
+                var ctx = new Ctx { Form = form, Answer = answer, Act = act, Session = session };
                 var before = (JObject)mData.DeepClone(); // a refused act changes nothing
                 bool loggedIn = mLoggedIn;
                 string lastSession = mSession;
@@ -297,6 +301,7 @@ namespace GameServer
         {
             public string Act;
             public IDictionary<string, string> Form;
+            public string Session;
             public JObject Answer;
             public Dictionary<string, JToken> Vars = new Dictionary<string, JToken>();
             public readonly List<JToken> Added = new List<JToken>(), Updated = new List<JToken>(), Deleted = new List<JToken>();
@@ -363,6 +368,14 @@ namespace GameServer
                         string text = Render(arg["contains"], ctx).ToString();
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         ctx.Vars[arg["as"].ToString()] = new JArray(list.Where(e => (KeyOf(e, arg["key"]) ?? string.Empty).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).Select(e => e.DeepClone()));
+                    }
+                    break;
+                case "when": // {"field": f or "path": p, "is": v or "min": n, "do": [steps], "else": [steps]}: the steps of "do" when the form field f (the state at p) is v (a number at least n), else those of "else"
+                    {
+                        bool yes = arg["min"] != null ? Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) >= Num(Render(arg["min"], ctx))
+                            : (arg["path"] != null ? GetPath(PathOf(arg["path"].ToString(), ctx), ctx)?.ToString() ?? string.Empty
+                                : ctx.Form.TryGetValue(arg["field"].ToString(), out var field) ? field : string.Empty) == Render(arg["is"], ctx).ToString();
+                        foreach (JObject step in (yes ? arg["do"] : arg["else"]) as JArray ?? new JArray()) { Do(step, ctx); }
                     }
                     break;
                 case "give": // {"item": id, "num": n}: into the bag
@@ -432,12 +445,6 @@ namespace GameServer
                         var list = ListAt(PathOf(arg["path"].ToString(), ctx), ctx);
                         string old = Render(arg["old"], ctx).ToString();
                         for (int i = 0; i < list.Count; i++) { if (list[i].ToString() == old) { list[i] = Render(arg["new"], ctx); } }
-                    }
-                    break;
-                case "when": // {"path": p, "min": n, "do": [steps], "else": [steps]}: the steps of "do" when the number at p is at least n, else those of "else"
-                    foreach (JObject step in (Num(GetPath(PathOf(arg["path"].ToString(), ctx), ctx)) >= Num(Render(arg["min"], ctx)) ? arg["do"] : arg["else"]) as JArray ?? new JArray())
-                    {
-                        Do(step, ctx);
                     }
                     break;
                 case "push": // {"path": p, "v": value, "max": n}
@@ -548,9 +555,13 @@ namespace GameServer
             }
             else if (ctx.Act == "Index.loginByPlatUid")
             {
-                // A channel sign-in: the channel's user id, whichever field the platform branch sends it in.
-                string plat = new[] { "platUid", "channeluserid", "username", "openid", "userID", "player_id", "uid", "id" }
-                    .Select(f => ctx.Form.TryGetValue(f, out var x) ? x : null).FirstOrDefault(x => !string.IsNullOrEmpty(x));
+                // A channel sign-in: the channel's user id, whichever field the platform branch sends it in; else the user
+                // of the channel's token (the SDK stand-ins' tokens are "local-token-" + user id); else the session the
+                // channel signed in (a branch that hands the SDK the account service's session sends no user field).
+                string plat = new[] { "platUid", "channeluserid", "username", "openid", "userID", "userId", "player_id", "uid", "Uin", "playId", "ssoid", "id" }
+                    .Select(f => ctx.Form.TryGetValue(f, out var x) ? x : null).FirstOrDefault(x => !string.IsNullOrEmpty(x))
+                    ?? ctx.Form.Values.Where(x => x != null && x.StartsWith("local-token-")).Select(x => x.Substring(12)).FirstOrDefault()
+                    ?? ctx.Session;
                 if (plat == null) { throw new Refusal(Refused, "no channel user"); }
                 name = (ctx.Form.TryGetValue("plat", out var channel) ? channel + ":" : string.Empty) + plat;
                 ctx.Vars["platUid"] = plat;
@@ -812,7 +823,7 @@ namespace GameServer
                 case '#':
                     switch (s)
                     {
-                        case "#now": return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                        case "#now": return Now;
                         case "#id": // a new id (guild, team, order ...)
                             {
                                 long id = (long)(mData["nextId"] ?? 100) + 1;

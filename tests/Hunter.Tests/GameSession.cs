@@ -18,19 +18,22 @@ namespace Hunter.Tests
         public readonly Player Player;
         private readonly string mDataPath;
 
-        private static readonly string ConfiguredPlatform;
+        private static readonly string ConfiguredPlatform, ConfiguredSdkLabel;
 
-        static GameSession() { ConfiguredPlatform = UpgradeConfig.PlatForm; } // read before any session sets it
+        static GameSession() { ConfiguredPlatform = UpgradeConfig.PlatForm; ConfiguredSdkLabel = UpgradeConfig.PlatFormSdkLabel; } // read before any session sets them
 
         /// <param name="channel">keep the configured platform (channel SDK sign-in) instead of the account screen</param>
-        public GameSession(bool channel = false)
+        /// <param name="platform">or build for this platform (UpgradeConfig.PlatForm and PlatFormSdkLabel, e.g. ANDROID_TENGXUN)</param>
+        public GameSession(bool channel = false, string platform = null)
         {
             Server = StandInServer.StartForClient();
+            Server.ClockOffset = DateTime.Today.AddHours(10) - DateTime.Now; // 10 o'clock: no world boss opens while a test plays
             string root = Server.BaseUrl;
             Galletor.Hunter.Framework.Config.Config.HTTPROOT = root;
             Galletor.Hunter.Framework.Config.Config.CHATHOST = "127.0.0.1";
             Galletor.Hunter.Framework.Config.Config.CHATPORT = Server.ChatPort;
-            UpgradeConfig.PlatForm = channel ? ConfiguredPlatform : "DEFAULT"; // else the account and password screen (no channel SDK)
+            UpgradeConfig.PlatForm = platform ?? (channel ? ConfiguredPlatform : "DEFAULT"); // else the account and password screen (no channel SDK)
+            UpgradeConfig.PlatFormSdkLabel = platform ?? ConfiguredSdkLabel;
             // A start is a new process: the platform controller is chosen anew from PlatForm (an earlier start in
             // this process may have made it for the channel SDK).
             typeof(Galletor.Hunter.Platform.MpassportController).GetField("controller",
@@ -71,7 +74,15 @@ namespace Hunter.Tests
         {
             LogIn(account, password);
             Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+            SkipOpening();
             Player.Command("wait 5");
+        }
+
+        /// <summary>A new player's opening story (after the nickname): one click shows all its text, a second ends it.</summary>
+        public void SkipOpening()
+        {
+            Do("click M6Main/Canvas/DialogLayer/Mask");
+            Do("click M6Main/Canvas/DialogLayer/Mask");
         }
 
         public void Dispose()

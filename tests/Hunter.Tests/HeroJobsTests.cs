@@ -249,25 +249,25 @@ namespace Hunter.Tests
 
                 game.Do("click " + Martial + "/martialState/martialUpBtn");
                 game.Do("wait 3");
-                Assert.Equal("[102]", ListAt(game, "user.skills"));
+                Assert.Equal("[102,301]", ListAt(game, "user.skills"));
                 Assert.Equal(8, (int)game.Server.Player["user"]["spoints"]);
                 Assert.Equal(9900, (int)game.Server.Player["user"]["gold"]);
                 screen = game.Dump(Martial);
                 Assert.Contains("PriceNum Text \"300\"", screen); // level 3 next, at hero level 30
                 Assert.Contains("需要等级:<color=red>30级</color>", screen);
 
-                ClickChild(Martial + "/BringSkillList", 1); // the empty slot: the skills not worn
+                ClickChild(Martial + "/BringSkillList", 2); // the first empty slot (Thunder, worn second, opens at level 10): the skills not worn
                 game.Do("wait 1");
                 Assert.Contains("Name Text \"Whirlwind\"", game.Dump(Martial + "/NoEquipSkillGrid"));
                 ClickChild(Martial + "/NoEquipSkillGrid", 0);
                 game.Do("wait 2");
-                Assert.Equal("[102,201]", ListAt(game, "user.skills"));
+                Assert.Equal("[102,301,201]", ListAt(game, "user.skills"));
                 Assert.Equal("[]", ListAt(game, "skill.skills"));
 
                 game.Do("click " + Martial + "/Btn_Exchange"); // the chosen slot's skill: take it off
                 game.Do("click " + Martial + "/Btn_Unload");
                 game.Do("wait 2");
-                Assert.Equal("[102]", ListAt(game, "user.skills"));
+                Assert.Equal("[102,301]", ListAt(game, "user.skills"));
                 Assert.Equal("[201]", ListAt(game, "skill.skills"));
             }
         }
@@ -284,7 +284,7 @@ namespace Hunter.Tests
                 game.Do("click " + Martial + "/martialState/martialUpBtn");
                 game.Do("wait 2");
                 Assert.Contains("主宰没钱不好办事啊！", game.Dump("M6Main/Canvas/DialogLayer/ConfirmDialog"));
-                Assert.Equal("[101]", ListAt(game, "user.skills"));
+                Assert.Equal("[101,301]", ListAt(game, "user.skills"));
                 Assert.Equal(50, (int)game.Server.Player["user"]["gold"]);
             }
         }
@@ -304,7 +304,7 @@ namespace Hunter.Tests
                 game.Do("wait 1");
                 ClickInLastDialog(game, "AffirmDialog", "ItemTips/btns/useItem/ok_btn"); // 20 diamonds a missing point
                 game.Do("wait 3");
-                Assert.Equal("[102]", ListAt(game, "user.skills"));
+                Assert.Equal("[102,301]", ListAt(game, "user.skills"));
                 Assert.Equal(980, (int)game.Server.Player["user"]["diamond"]);
                 Assert.Equal(0, (int)game.Server.Player["user"]["spoints"]);
                 Assert.Contains("PriceNum Text \"300\"", game.Dump(Martial));

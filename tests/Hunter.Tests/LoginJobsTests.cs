@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using Galletor.Hunter.Model.Systemsetting;
 using Xunit;
 
@@ -6,8 +8,9 @@ namespace Hunter.Tests
 {
     /// <summary>
     /// Login, loading and account jobs (issue 7), each from M6Main through the player's commands against the
-    /// stand-in servers: server list and login screen, account login to the main screen, a new player's nickname,
-    /// log out and the status handlers.
+    /// stand-in servers: server list and login screen, account login to the main screen, a new player's nickname and
+    /// opening story, log out and the status handlers, channel sign-in (the configured one, Tencent's QQ/WeChat buttons,
+    /// the other Plat_ANDROID_* branches), the notice, and the month calendar's re-sign dialog (LoginAddDialog).
     /// </summary>
     [Collection("Player")]
     public class LoginJobsTests
@@ -61,7 +64,7 @@ namespace Hunter.Tests
         }
 
         [Fact]
-        public void NewAccountCreatesItsNickname()
+        public void NewAccountCreatesItsNicknameThenSeesTheOpeningStory()
         {
             using (var game = new GameSession())
             {
@@ -70,6 +73,16 @@ namespace Hunter.Tests
                 Assert.Contains("btn_create Button", game.Dump("M6Main/Canvas/SceneLayer/CreateNickView"));
                 game.Do("type M6Main/Canvas/SceneLayer/CreateNickView/input_name Hunter7");
                 game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                // The opening story types itself out (16 s) before the game starts; a click shows all of it at once.
+                game.Do("wait 5");
+                string opening = game.Dump(Dialogs + "/OpeningDialog");
+                Assert.Contains("Text_Words Text \"来自烈焰地狱的大魔王", opening);
+                Assert.DoesNotContain("这一时刻终将来临……", opening);
+                Assert.DoesNotContain("Btn_Package", game.Dump("M6Main/Canvas/HUDLayer"));
+                game.Do("click " + Dialogs + "/Mask");
+                Assert.Contains("这一时刻终将来临……\"", game.Dump(Dialogs + "/OpeningDialog"));
+                game.Do("wait 4"); // shown 3 s more, then it fades out and the game starts
+                Assert.DoesNotContain("OpeningDialog", game.Dump(Dialogs));
                 game.Player.Command("wait 5");
                 Assert.Contains("Txt_PlayerName Text \"Hunter7\"", game.Dump(Hud));
                 Assert.Equal("Hunter7", (string)game.Server.Player["user"]["name"]);
@@ -145,6 +158,7 @@ namespace Hunter.Tests
                 game.Do("click " + Login + "/Panel/Button"); // signed in: enter the server
                 game.Do("wait 1");
                 game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                game.SkipOpening();
                 game.Player.Command("wait 5");
                 Assert.Contains("Txt_PlayerName Text \"" + (string)game.Server.Player["user"]["name"] + "\"", game.Dump(Hud));
             }
@@ -164,6 +178,112 @@ namespace Hunter.Tests
                 game.Do("click " + Dialogs + "/NoticeDialog/BG/CloseBtn");
                 Assert.DoesNotContain("NoticeDialog", game.Dump(Dialogs));
             }
+        }
+
+        [Fact]
+        public void TencentQqAndWeChatButtonsSignInAndEnterTheGame()
+        {
+            using (var game = new GameSession(platform: "ANDROID_TENGXUN"))
+            {
+                // The Tencent build hides the account panel: QQ and WeChat are the way in.
+                string login = game.Dump(Login);
+                Assert.Contains("QQButton Button", login);
+                Assert.Contains("WXButton Button", login);
+                Assert.DoesNotContain("NameInput", login);
+                game.Do("click " + Login + "/QQButton"); // SDK sign-in (QQ), loginByPlatUid, then the chosen server
+                game.Do("wait 1");
+                Assert.Equal((string)game.Server.Data["accounts"]["ANDROID_TENGXUN:10001"]["puid"],
+                    Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo.puid.ToString());
+                game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                game.SkipOpening();
+                game.Player.Command("wait 5");
+                Assert.Contains("Txt_PlayerName Text \"" + (string)game.Server.Player["user"]["name"] + "\"", game.Dump(Hud));
+            }
+            using (var game = new GameSession(platform: "ANDROID_TENGXUN"))
+            {
+                game.Do("click " + Login + "/WXButton"); // WeChat signs in as the Tencent passport channel
+                game.Do("wait 1");
+                Assert.NotNull(game.Server.Data["accounts"]["ANDROID_TENGXUN_PASSPORT:10001"]);
+                Assert.Contains("CreateNickView", game.Dump("M6Main/Canvas/SceneLayer"));
+            }
+        }
+
+        [Fact]
+        public void EachChannelBranchSignsInItsLocalUser()
+        {
+            // build label (UpgradeConfig.PlatForm/PlatFormSdkLabel) -> name shown after the SDK sign-in, account of the channel (its start)
+            var branches = new Dictionary<string, string[]>
+            {
+                ["ANDROID_QIHOO"] = new[] { "360用户", "PLATFORM_360CHENGLONG:10001" },
+                ["ANDROID_456"] = new[] { "456用户local", "ANDROID_MoHe:10001" },
+                ["ANDROID_HUAWEI"] = new[] { "local", "ANDROID_HUAWEI:10001" },
+                ["ANDROID_LENOVO"] = new[] { "联想用户", "ANDROID_LENOVO:10001" },
+                ["ANDROID_BAIDUGAME"] = new[] { "百度用户10001", "ANDROID_BAIDU:10001" },
+                ["ANDROID_AMIGO"] = new[] { "金立用户", "ANDROID_AMIGO:10001" },
+                ["ANDROID_DM"] = new[] { "DM用户local", "ANDROID_DM:local" },
+                ["ANDROID_VIVO"] = new[] { "local", "ANDROID_VIVO:10001" },
+                ["ANDROID_UCGAME"] = new[] { "UC用户", "ANDROID_UCGAME:10001" },
+                ["ANDROID_OPPO"] = new[] { "local", "ANDROID_OPPO:10001" },
+                ["ANDROID_QIANBAO"] = new[] { "10001", "SPP:v" }, // the SDK is handed the account service's (visitor) session
+                ["ANDROID_THARN"] = new[] { "local", "ANDROID_THARN:10001" },
+                ["ANDROID_XIAOMI"] = new[] { "local", "ANDROID_XIAOMI:10001" },
+            };
+            foreach (var branch in branches)
+            {
+                using (var game = new GameSession(platform: branch.Key))
+                {
+                    Assert.DoesNotContain("PwdInput", game.Dump(Login + "/Panel"));
+                    game.Do("click " + Login + "/Panel/Button");
+                    game.Do("wait 1");
+                    Assert.Contains("NameInput InputField \"" + branch.Value[0] + "\"", game.Dump(Login + "/Panel"));
+                    string puid = Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo.puid.ToString();
+                    Assert.StartsWith(branch.Value[1], ((JObject)game.Server.Data["accounts"]).Properties().Single(a => (string)a.Value["puid"] == puid).Name);
+                    game.Do("click " + Login + "/Panel/Button");
+                    game.Do("wait 1");
+                    Assert.Contains("btn_create Button", game.Dump("M6Main/Canvas/SceneLayer/CreateNickView"));
+                }
+            }
+        }
+
+        [Fact]
+        public void LoginAddDialogCancelTakesNothingAndAFullBagIsAskedForRoom()
+        {
+            // The month calendar's missed day 1 (one re-sign left) asks LoginAddDialog first (its OK: ActivityJobsTests).
+            const string day1 = "M6Main/Canvas/SceneLayer/ActivityView/MonthDateLoginView/WeekIconGrid/1";
+            const string buttons = Dialogs + "/LoginAddDialog/ItemTips/btns/useItem/";
+            using (var game = OpenMonthCalendar(bagFull: false))
+            {
+                game.Do("click " + day1);
+                string items = game.Dump(Dialogs + "/LoginAddDialog/ItemTips/ItemList"); // what the day gives
+                Assert.Contains("Text Text \"×50\"", items);
+                Assert.Contains("Text Text \"×5\"", items);
+                Assert.Contains("Text Text \"X1\"", items);
+                game.Do("click " + buttons + "cancel_btn"); // cancel: closed, nothing taken, the day still to re-sign
+                Assert.DoesNotContain("LoginAddDialog", game.Dump(Dialogs));
+                Assert.Equal(3, (int)game.Server.Player["gifts"]["2"][0]["status"]);
+                Assert.Equal(10000, (long)game.Server.Player["user"]["gold"]);
+                game.Do("click " + day1);
+                Assert.Contains("ok_btn Button", game.Dump(Dialogs + "/LoginAddDialog"));
+            }
+            using (var game = OpenMonthCalendar(bagFull: true))
+            {
+                // no room in the bag for the day's item: OK asks for room and sends nothing
+                game.Do("click " + day1);
+                game.Do("click " + buttons + "ok_btn");
+                Assert.Contains("Content Text \"common - bag full\"", game.Dump(Dialogs + "/ConfirmDialog"));
+                Assert.DoesNotContain("LoginAddDialog", game.Dump(Dialogs));
+                Assert.Equal(3, (int)game.Server.Player["gifts"]["2"][0]["status"]);
+            }
+        }
+
+        private static GameSession OpenMonthCalendar(bool bagFull)
+        {
+            var game = new GameSession();
+            if (bagFull) { game.Server.Data["player"]["bag"]["slot"] = 0; }
+            game.EnterMainScreen();
+            game.Do("click " + Hud + "/Btn_Activity");
+            game.Do("click M6Main/Canvas/SceneLayer/ActivityView/MonthLoginBtn");
+            return game;
         }
     }
 }
