@@ -8,13 +8,36 @@ namespace Hunter.Tests
     /// combat HUD, log player) is not shipped, so the fights' playback does not run; the adventure screens do.
     /// </summary>
     [Collection("Player")]
-    public class FightsJobsTests
+    public class FightsJobsTests : System.IDisposable
     {
+        /// <summary>
+        /// A fight or the offline award starts the combat playback, which waits for the combat scene for ever: the
+        /// controller (one per process) is left as before the fight for the tests that come next; so is the quiz.
+        /// </summary>
+        public void Dispose()
+        {
+            typeof(CombatUIController).GetField("isShowingCombat", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(CombatUIController.Instance, false);
+            // and the quiz (its views of this session are gone with the player, their handlers with them)
+            var quiz = Galletor.Hunter.Model.Adventure.Question.QuestionsModel.Instance;
+            quiz.QuestionsVO = null;
+            quiz.Init();
+            typeof(Galletor.Hunter.Model.Adventure.Question.QuestionsModel).GetField("ChangedEvent",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(quiz, null);
+        }
+
         const string Adventure = "M6Main/Canvas/SceneLayer/AdventureView";
 
-        private static GameSession enterMainScreen()
+        const string Dialogs = "M6Main/Canvas/DialogLayer";
+
+        /// <param name="player">the stand-in server's player state to set before the login (path, value)</param>
+        private static GameSession enterMainScreen(params (string path, object value)[] player)
         {
             var game = new GameSession();
+            foreach (var (path, value) in player)
+            {
+                game.Server.Player.SelectToken(path).Replace(Newtonsoft.Json.Linq.JToken.FromObject(value));
+            }
             game.LogIn("test", "test");
             game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create"); game.Player.Command("wait 5");
             // a fight of an earlier session stopped where the combat scene was needed: the controller is one per process
@@ -92,6 +115,136 @@ namespace Hunter.Tests
                 Assert.Contains("NumText Text \"×2\"", abattoir);          // award 20001_2 of Abattoir.main
                 Assert.Contains("Text Text \"Abattoir - no member\"", abattoir);
                 Assert.DoesNotContain("Btn_CreateTeam Button", abattoir);  // no start/end time given: not open
+            }
+        }
+        [Fact]
+        public void QuestionsShowTheRulesSignUpAndAnswerOnceDuringTheQuiz()
+        {
+            using (var game = enterMainScreen())
+            {
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure"); // the questions are the first tab
+                string q = Adventure + "/QuestionsView/Content";
+                string main = game.Dump(q);
+                Assert.Contains("全服答题规则", main);
+                Assert.Contains("Num Text \"×1\"", main);                 // the award of the first place
+                Assert.Contains("Txt_Name Text \"Grey Fang\"", main);      // the ranking
+                Assert.Contains("Txt_Name Text \"虚位以待\"", main);
+
+                game.Do("click " + q + "/Main/Btn_SignUp");
+                Assert.DoesNotContain("Btn_SignUp", game.Dump(q));
+                Assert.True((bool)game.Server.Player["questions"]["signUp"]);
+
+                // the quiz began two seconds ago: the current question, its answers in the server's order, a countdown
+                long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                game.Server.Player["questions"]["st"] = now - 2;
+                game.Server.Player["questions"]["et"] = now + 600;
+                game.Do("click " + Adventure + "/SBar/Tower");
+                game.Do("click " + Adventure + "/SBar/Questions");
+                string quiz = game.Dump(q);
+                Assert.Contains("Txt_Center Text \"1: Question 1?\"", quiz);
+                Assert.Contains("Txt_Time Text \"倒计时：", quiz);
+                Assert.Contains("Btn_Answer1 Button\n      Text Text \"Answer 2\"", quiz);
+
+                game.Do("click " + q + "/Answers/Btn_Answer2");
+                Assert.Contains("Mine\n      Txt_Name Text \"" + (string)game.Server.Player["user"]["name"] + "\"\n      Txt_Rank Text \"10\"", game.Dump(q));
+                Assert.Equal(10, (int)game.Server.Player["questions"]["score"]);
+                // one answer a question: the buttons take no second click
+                Assert.StartsWith("error", game.Player.Command("click " + q + "/Answers/Btn_Answer1"));
+                Assert.Equal(10, (int)game.Server.Player["questions"]["score"]);
+            }
+        }
+
+        [Fact]
+        public void SenceCopyJoinsOrCreatesATeamInvitesFightsAndMopsUp()
+        {
+            using (var game = enterMainScreen(("user.lv", 10)))
+            {
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click " + Adventure + "/SBar/SenceCopy");
+                string c = Adventure + "/SenceCopyView/Content";
+                string list = game.Dump(c);
+                Assert.Contains("Txt_Title Text \"Sence Copy 1\"", list);
+                Assert.Contains("Txt_Title Text \"<color=#777777>Sence Copy 2</color>\"", list); // level 20: greyed
+
+                game.Do("click " + c + "/Sence/Btn_MopUp");
+                game.Do("click " + Dialogs + "/AffirmDialog/ItemTips/btns/useItem/ok_btn");
+                Assert.Contains("Text Text \"×300\"", game.Dump(Dialogs + "/GetItemDialog"));
+                Assert.Equal(990, (int)game.Server.Player["user"]["diamond"]);
+                game.Do("click " + Dialogs + "/GetItemDialog/OKBtn");
+
+                game.Do("click " + c + "/Sence/List/SenceItem(Clone)");
+                string teams = game.Dump(c + "/Team");
+                Assert.Contains("Txt_TeamTitle Text \"Sence Copy 1-队伍\"", teams);
+                Assert.Contains("Txt_Name Text \"Grey Fang\"", teams);
+                Assert.Contains("Txt_Num Text \"（1/3）\"", teams);
+
+                game.Do("click " + c + "/Team/List/SenceCopyTeamItem(Clone)");
+                string members = game.Dump(c + "/Member");
+                Assert.Contains("Txt_Name Text \"Grey Fang\"\n      Txt_Power Text \"战斗力：2000\"\n      Txt_Captain Text \"队长\"", members);
+                Assert.Contains("Txt_Captain Text \"队员\"", members);
+
+                game.Do("click " + c + "/Member/Btn_Quit");
+                game.Do("click " + c + "/Team/Btn_CreateTeam");
+                Assert.Contains("Txt_5 Text \"Sence Copy 1\"", game.Dump(Dialogs + "/SenceCopyTeamCreateDialog"));
+                game.Do("type " + Dialogs + "/SenceCopyTeamCreateDialog/Content/Input_Power 1200");
+                game.Do("type " + Dialogs + "/SenceCopyTeamCreateDialog/Content/Input_Pswd 1234");
+                game.Do("click " + Dialogs + "/SenceCopyTeamCreateDialog/Content/Btn_Create");
+                Assert.Contains("Txt_Captain Text \"队长\"", game.Dump(c + "/Member"));
+                Assert.Equal(1, (int)game.Server.Player["senceCopy"]["sid"]);
+                Assert.Contains(game.Server.Player["senceCopy"]["teams"], t => (int)t["fightVal"] == 1200);
+
+                game.Do("click " + c + "/Member/Btn_Invite");
+                Assert.Contains("TopMsg Text \"邀请已发送\"", game.Dump("M6Main/Canvas/TopMsgLayer"));
+
+                game.Do("click " + c + "/Member/Btn_Fight"); // the jump dialog, then the fight
+                game.Do("wait 5");
+                Assert.Equal(1, (int)game.Server.Player["senceCopy"]["list"][0]["count"]);
+            }
+        }
+
+        [Fact]
+        public void VipSenceShowsItsDropsAsksForTheVipLevelAndFights()
+        {
+            using (var game = enterMainScreen())
+            {
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click " + Adventure + "/SBar/VipSence");
+                string item = Adventure + "/VipSenceView/SenceGrid/VipSenceItem(Clone)";
+                string vip = game.Dump(Adventure + "/VipSenceView");
+                Assert.Contains("SenceName Text \"Vip Sence 1 <color=#E41401>(0/10)</color>\"", vip);
+                Assert.Contains("SenceStatue Text \"<color=#E41401>今日未通关</color>\"", vip);
+
+                game.Do("click " + item + "/ViewDropBtn"); // drop_id 20001;39001
+                Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(game.Dump(Dialogs + "/VipSenceDropDlg"), "ItemIcon\\(Clone\\)").Count);
+                game.Do("click " + Dialogs + "/Mask");
+
+                game.Do("click " + item); // VIP 10 wanted, the player has 0
+                Assert.Contains("主宰VIP等级不够", game.Dump(Dialogs + "/ConfirmDialog"));
+                game.Do("click " + Dialogs + "/ConfirmDialog/Button");
+
+                // the server raises the VIP level; the next answer that changes the user carries it (the offline award)
+                game.Server.Player["user"]["viplv"] = 10;
+                game.Do("click " + Dialogs + "/offLineFightDialog/CloseBtn");
+                long gold = (long)game.Server.Player["user"]["gold"];
+                game.Do("click " + item);
+                Assert.Equal(gold + 150, (long)game.Server.Player["user"]["gold"]); // the stage fight's award
+            }
+        }
+
+        [Fact]
+        public void OfflineFightAtLoginShowsItsDropsAndTheDoubleAwardCostsDiamonds()
+        {
+            using (var game = enterMainScreen())
+            {
+                string offline = game.Dump(Dialogs + "/offLineFightDialog");
+                Assert.Contains("<color=white>common - whitecommon - itemx 1</color>", offline); // item 20001, quality 0
+                Assert.Contains("<color=#00ff00>common - greencommon - itemx 0</color>", offline);
+
+                game.Do("click " + Dialogs + "/offLineFightDialog/DoubleBtn");
+                Assert.DoesNotContain("offLineFightDialog", game.Dump(Dialogs));
+                Assert.Equal(990, (int)game.Server.Player["user"]["diamond"]);
+                Assert.Equal(10600, (int)game.Server.Player["user"]["gold"]);
+                Assert.Equal(6, (int)game.Server.Player["bag"]["bagInfo"][1]["num"]); // 5 + the dropped 20001
             }
         }
     }
