@@ -60,7 +60,9 @@ namespace Hunter.Tests
                 Assert.Contains("<color=#4FDD09>待定</color>", tower); // a third place nobody holds
                 Assert.Equal(1, (int)game.Server.Player["tower"]["currTowerId"]);
 
-                game.Do("click " + Adventure + "/TowerView/Btn_Challenge"); // the jump dialog counts down, then fights
+                game.Do("click " + Adventure + "/TowerView/Btn_Challenge"); // the jump dialog counts down from 3 s, then fights
+                game.Do("wait 1.2");
+                Assert.Contains("秒后跳转", game.Dump("M6Main/Canvas/DialogLayer/CombatJumpDialog")); // still counting after a second
                 game.Do("wait 10");
                 Assert.Equal(2, (int)game.Server.Player["tower"]["currTowerId"]);
             }

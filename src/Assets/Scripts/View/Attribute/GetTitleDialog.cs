@@ -51,7 +51,7 @@ namespace Galletor.Hunter.View.Attribute
             }
 
             CountDownText.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("common","jump countdown",countdownTime);
-            _alarm = new Alarm((TimeManager.NowServer + 1) * 1000, () =>
+            _alarm = new Alarm((TimeManager.NowServer + 1) * 1000L, () =>
             {
                 countdownTime--;
                 RegisterAlarm();

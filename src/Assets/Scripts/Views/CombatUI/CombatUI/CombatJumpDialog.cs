@@ -40,7 +40,7 @@ namespace Galletor.Hunter.View.CombatUI
                 return;
             }
             CountDownText.text =string.Format( "{0}秒后跳转",countdownTime);
-            _alarm = new Alarm((TimeManager.NowServer+1)*1000, () =>
+            _alarm = new Alarm((TimeManager.NowServer+1)*1000L, () =>
             {
                 countdownTime--;
                 RegisterAlarm();
