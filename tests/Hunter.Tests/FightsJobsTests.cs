@@ -97,6 +97,7 @@ namespace Hunter.Tests
                 string boss = game.Dump(Adventure + "/WorldBossView");
                 Assert.Contains("Btn_Inspire Button", boss);
                 Assert.Contains("Btn_Fight Button", boss);
+                Assert.Contains("Award3\n      AwardItem(Clone) Button\n        Item\n        Num Text \"×1\"", boss); // before its hour: the awards of the places
 
                 game.Do("click " + Adventure + "/WorldBossView/Btn_Inspire");
                 Assert.Contains("AffirmDialog", game.Dump("M6Main/Canvas/DialogLayer"));
