@@ -185,6 +185,7 @@ namespace Hunter.Tests
                 string members = game.Dump(c + "/Member");
                 Assert.Contains("Txt_Name Text \"Grey Fang\"\n      Txt_Power Text \"战斗力：2000\"\n      Txt_Captain Text \"队长\"", members);
                 Assert.Contains("Txt_Captain Text \"队员\"", members);
+                Assert.Equal(1, (int)game.Server.Player["senceCopy"]["sid"]); // a fight from here is copy 1's
 
                 game.Do("click " + c + "/Member/Btn_Quit");
                 game.Do("click " + c + "/Team/Btn_CreateTeam");
