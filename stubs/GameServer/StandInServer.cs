@@ -399,13 +399,13 @@ namespace GameServer
                         if (arg["item"] != null || arg["items"] != null)
                         {
                             var n = Render(arg["num"] ?? 1, ctx); // a number, or [factors] as "add" takes them
-                            var wanted = arg["item"] != null ? new[] { new[] { Render(arg["item"], ctx).ToString(), (n is JArray f ? f.Aggregate(1.0, (x, y) => x * Num(y)) : Num(n)).ToString() } }
-                                : Render(arg["items"], ctx).ToString().Split(';', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Split('_')).ToArray();
+                            var wanted = arg["item"] != null ? new[] { (id: Render(arg["item"], ctx).ToString(), num: n is JArray f ? f.Aggregate(1.0, (x, y) => x * Num(y)) : Num(n)) }
+                                : Render(arg["items"], ctx).ToString().Split(';', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Split('_')).Select(p => (id: p[0], num: p.Length > 1 ? Num(p[1]) : 1)).ToArray();
                             foreach (var w in wanted)
                             {
-                                var entry = Player["bag"]["bagInfo"].FirstOrDefault(e => e["itemId"].ToString() == w[0]);
-                                if (entry == null) { throw new Refusal(Refused, "no item " + w[0] + " in the bag"); }
-                                TakeItem((int)entry["userItemId"], w.Length > 1 ? (int)Num(w[1]) : 1, false, ctx);
+                                var entry = Player["bag"]["bagInfo"].FirstOrDefault(e => e["itemId"].ToString() == w.id);
+                                if (entry == null) { throw new Refusal(Refused, "no item " + w.id + " in the bag"); }
+                                TakeItem((int)entry["userItemId"], (int)w.num, false, ctx);
                             }
                             break;
                         }
