@@ -8,24 +8,8 @@ namespace Hunter.Tests
     /// combat HUD, log player) is not shipped, so the fights' playback does not run; the adventure screens do.
     /// </summary>
     [Collection("Player")]
-    public class FightsJobsTests : System.IDisposable
+    public class FightsJobsTests
     {
-        /// <summary>
-        /// A fight or the offline award starts the combat playback, which waits for the combat scene for ever: the
-        /// controller (one per process) is left as before the fight for the tests that come next; so is the quiz.
-        /// </summary>
-        public void Dispose()
-        {
-            typeof(CombatUIController).GetField("isShowingCombat", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(CombatUIController.Instance, false);
-            // and the quiz (its views of this session are gone with the player, their handlers with them)
-            var quiz = Galletor.Hunter.Model.Adventure.Question.QuestionsModel.Instance;
-            quiz.QuestionsVO = null;
-            quiz.Init();
-            typeof(Galletor.Hunter.Model.Adventure.Question.QuestionsModel).GetField("ChangedEvent",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(quiz, null);
-        }
-
         const string Adventure = "M6Main/Canvas/SceneLayer/AdventureView";
 
         const string Dialogs = "M6Main/Canvas/DialogLayer";
@@ -38,8 +22,7 @@ namespace Hunter.Tests
             {
                 game.Server.Player.SelectToken(path).Replace(Newtonsoft.Json.Linq.JToken.FromObject(value));
             }
-            game.LogIn("test", "test");
-            game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create"); game.SkipOpening(); game.Player.Command("wait 5");
+            game.EnterMainScreen();
             // a fight of an earlier session stopped where the combat scene was needed: the controller is one per process
             CombatUIController.Instance.CurCombatType = CombatType.Normal;
             return game;

@@ -41,6 +41,15 @@ namespace Hunter.Tests
             Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo = null; // and no one is signed in yet
             typeof(Galletor.Hunter.Controller.Activity.ActivityController).GetField("_index", // the activity screen opens on its first tab
                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Galletor.Hunter.Controller.Activity.ActivityController.Instance, 0);
+            // a fight or the offline award of an earlier start waits for the combat scene for ever (not shipped): no combat is showing
+            typeof(Galletor.Hunter.Controller.CombatUI.CombatUIController).GetField("isShowingCombat",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Galletor.Hunter.Controller.CombatUI.CombatUIController.Instance, false);
+            // and no quiz (the views of an earlier start are gone with its player, their handlers with them)
+            var quiz = Galletor.Hunter.Model.Adventure.Question.QuestionsModel.Instance;
+            quiz.QuestionsVO = null;
+            quiz.Init();
+            typeof(Galletor.Hunter.Model.Adventure.Question.QuestionsModel).GetField("ChangedEvent",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(quiz, null);
             mDataPath = Path.Combine(Path.GetTempPath(), "hunter-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(mDataPath);
             Player = new Player(typeof(Galletor.Hunter.M6Main), mDataPath);
