@@ -38,7 +38,7 @@ namespace Hunter.Tests
             string days = view + "/WeekIconGrid";
             game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Activity"); game.Do("wait 1");
             game.Do("click M6Main/Canvas/SceneLayer/ActivityView/MonthLoginBtn"); game.Do("wait 1");
-            Assert.Contains("0 Text \"activity - data1\"", game.Dump(view + "/TopWeekText"));
+            Assert.Contains("0 Text \"日\"", game.Dump(view + "/TopWeekText"));
             Assert.Contains("Choose", game.Dump(days + "/2")); // today, to receive
             var user = game.Server.Player["user"];
 
@@ -66,8 +66,8 @@ namespace Hunter.Tests
             game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/GO_Gift"); game.Do("wait 1");
             string grid = Dialogs + "/GiftInfoDialog/GiftItemGrid";
             string shown = game.Dump(grid);
-            Assert.Contains("TitleText Text \"GiftItem - seven_gift\"", shown);
-            Assert.Contains("TitleText Text \"GiftItem - login_gift\"", shown);
+            Assert.Contains("TitleText Text \"七日登录 第1天\"", shown);
+            Assert.Contains($"TitleText Text \"每日签到 {System.DateTime.Now.Month}月2日\"", shown);
 
             // the first (seven-day login, day 1): received, it leaves the list, the month's stays
             game.Do("click " + grid + "/GiftItemInfo(Clone)/AwardButton"); game.Do("wait 1");
@@ -75,8 +75,8 @@ namespace Hunter.Tests
             Assert.Equal(1010, (long)game.Server.Player["user"]["diamond"]);
             Assert.Empty(game.Server.Player["quickGift"]["1"]);
             shown = game.Dump(grid);
-            Assert.DoesNotContain("seven_gift", shown);
-            Assert.Contains("login_gift", shown);
+            Assert.DoesNotContain("七日登录", shown);
+            Assert.Contains("每日签到", shown);
         }
 
         const string Activity = "M6Main/Canvas/SceneLayer/ActivityView";
@@ -96,7 +96,7 @@ namespace Hunter.Tests
         {
             using var game = OpenActivity("ArtifactReturnBtn");
             string detail = Activity + "/ArtifactReturnView/Grid/ArtifactReturnDetail(Clone)";
-            Assert.Contains("AdvanceText Text \"artifact - artifact name1 activity - advance to\"", game.Dump(detail));
+            Assert.Contains("AdvanceText Text \"坐骑 进阶至\"", game.Dump(detail));
             game.Do("click " + detail + "/AwardBtn"); game.Do("wait 1");
             Assert.Contains("GetItemIcon(Clone)", game.Dump(Dialogs + "/GetItemDialog"));
             Assert.Contains(game.Server.Player["bag"]["bagInfo"], e => (int)e["itemId"] == 20002);
@@ -114,7 +114,7 @@ namespace Hunter.Tests
             string view = Activity + "/DestinyChestView";
             Assert.Equal(7, System.Text.RegularExpressions.Regex.Matches(game.Dump(view + "/Grid"), "ItemIcon\\(Clone\\)").Count);
             game.Do("click " + view + "/UseTenBtn"); game.Do("wait 1");
-            Assert.Contains("DestinyChestView - not_enough_coin", game.Dump(Dialogs));
+            Assert.Contains("命运币不足", game.Dump(Dialogs));
             Assert.Contains(game.Server.Player["bag"]["bagInfo"], e => (int)e["itemId"] == 30301);
             game.Do("click " + Dialogs + "/ConfirmDialog/Button"); game.Do("wait 1");
 
@@ -129,8 +129,8 @@ namespace Hunter.Tests
         {
             using var game = OpenActivity("RedBagBtn");
             string panel = game.Dump(Activity + "/RedBagPanel/TopGrid");
-            Assert.Contains("DiamondNum Text \"10common - diamond\"", panel);
-            Assert.Contains("DiamondNum Text \"50common - diamond\"", panel);
+            Assert.Contains("DiamondNum Text \"10钻石\"", panel);
+            Assert.Contains("DiamondNum Text \"50钻石\"", panel);
 
             // the chat server announces the red bags: their dialog opens; robbing one pays its diamonds
             game.Server.Chat.Broadcast("chat_world", (int)T2PChat.Data.ChatMessageType.RedBagStart, string.Empty);
@@ -150,7 +150,7 @@ namespace Hunter.Tests
             game.Do("click " + Activity + "/RedBagBtn"); game.Do("wait 1");
             game.Do("click " + Activity + "/RedBagPanel/GetDiamondBtn"); game.Do("wait 1");
             Assert.Equal(1090, (long)game.Server.Player["user"]["diamond"]); // 10 + 20 + 50
-            Assert.Contains("Content Text \"GiftItem - received\"", game.Dump(Dialogs));
+            Assert.Contains("Content Text \"领取成功\"", game.Dump(Dialogs));
             game.Do("click " + Dialogs + "/ConfirmDialog/Button"); game.Do("wait 1");
             game.Do("click " + Activity + "/RedBagPanel/GetDiamondBtn"); game.Do("wait 1"); // greyed: asks nothing
             Assert.Equal(1090, (long)game.Server.Player["user"]["diamond"]);
@@ -192,7 +192,7 @@ namespace Hunter.Tests
             // its button is on the combat screen, which needs the combat scene (not shipped): opened as that button does
             Galletor.Hunter.Framework.Dialog.DialogSystem.Instance.ShowRankActiviDlg(); game.Do("wait 1");
             string dialog = game.Dump(Dialogs + "/RankActiviDlg");
-            Assert.Contains("TitleText Text \"RankActiveDialog - level_activity\"", dialog); // activity type 1: levels
+            Assert.Contains("TitleText Text \"冲级排行\"", dialog); // activity type 1: levels
             Assert.Contains("NumText Text \"×2\"", dialog); // the second places' two forge stones
             Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(dialog, "ItemIcon\\(Clone\\)").Count);
         }

@@ -34,7 +34,7 @@ namespace Hunter.Tests
             using (var game = enterMainScreen())
             {
                 game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
-                Assert.Contains("Adventure - Tower", game.Dump(Adventure + "/SBar"));
+                Assert.Contains("龙穴", game.Dump(Adventure + "/SBar"));
 
                 game.Do("click " + Adventure + "/SBar/Tower");
                 string tower = game.Dump(Adventure + "/TowerView");
@@ -99,7 +99,7 @@ namespace Hunter.Tests
                 game.Do("click " + Adventure + "/SBar/Abattoir");
                 string abattoir = game.Dump(Adventure + "/AbattoirView");
                 Assert.Contains("NumText Text \"×2\"", abattoir);          // award 20001_2 of Abattoir.main
-                Assert.Contains("Text Text \"Abattoir - no member\"", abattoir);
+                Assert.Contains("Text Text \"邀请队员\"", abattoir);
                 Assert.DoesNotContain("Btn_CreateTeam Button", abattoir);  // no start/end time given: not open
             }
         }
@@ -224,8 +224,8 @@ namespace Hunter.Tests
             using (var game = enterMainScreen())
             {
                 string offline = game.Dump(Dialogs + "/offLineFightDialog");
-                Assert.Contains("<color=white>common - whitecommon - itemx 1</color>", offline); // item 20001, quality 0
-                Assert.Contains("<color=#00ff00>common - greencommon - itemx 0</color>", offline);
+                Assert.Contains("<color=white>白色物品x 1</color>", offline); // item 20001, quality 0
+                Assert.Contains("<color=#00ff00>绿色物品x 0</color>", offline);
 
                 game.Do("click " + Dialogs + "/offLineFightDialog/DoubleBtn");
                 Assert.DoesNotContain("offLineFightDialog", game.Dump(Dialogs));

@@ -301,7 +301,7 @@ namespace Hunter.Tests
 
             // the bag's Build button opens the forge, asking for an equipment to choose
             g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Build"); g.Do("wait 2");
-            Assert.Contains("IntroduceTxt Text \"forge - streng tips1\"", g.Dump("M6Main/Canvas/SceneLayer/ForgeView"));
+            Assert.Contains("IntroduceTxt Text \"请选择要强化的装备\"", g.Dump("M6Main/Canvas/SceneLayer/ForgeView"));
         }
     }
 }

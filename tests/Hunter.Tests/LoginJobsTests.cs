@@ -270,7 +270,7 @@ namespace Hunter.Tests
                 // no room in the bag for the day's item: OK asks for room and sends nothing
                 game.Do("click " + day1);
                 game.Do("click " + buttons + "ok_btn");
-                Assert.Contains("Content Text \"common - bag full\"", game.Dump(Dialogs + "/ConfirmDialog"));
+                Assert.Contains("Content Text \"背包已满，请先清理背包\"", game.Dump(Dialogs + "/ConfirmDialog"));
                 Assert.DoesNotContain("LoginAddDialog", game.Dump(Dialogs));
                 Assert.Equal(3, (int)game.Server.Player["gifts"]["2"][0]["status"]);
             }

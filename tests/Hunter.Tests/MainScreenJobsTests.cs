@@ -110,10 +110,10 @@ namespace Hunter.Tests
                 string shown = game.Dump(Dialogs.TrimEnd('/'));
                 Assert.Contains("GetItemDialog", shown);
                 Assert.Contains("VIPLvUpDialog", shown);
-                Assert.Contains("FunctionText Text \"dialog - unlock system\"", shown); // a module opens at level 10 ...
+                Assert.Contains("FunctionText Text \"开启新功能：bag\"", shown); // a module opens at level 10 ...
 
                 game.Do("click " + Dialogs + "LvUpDialog/BackClick"); game.Do("wait 2");
-                Assert.Contains("FunctionText Text \"dialog - unlock skill\"", game.Dump(Dialogs + "LvUpDialog")); // ... then skill 1 (unlock 10)
+                Assert.Contains("FunctionText Text \"解锁新技能：Thunder\"", game.Dump(Dialogs + "LvUpDialog")); // ... then skill 1 (unlock 10)
                 game.Do("click " + Dialogs + "VIPLvUpDialog/CheckBtn"); game.Do("wait 1");
                 Assert.Contains("VIPView", game.Dump(Dialogs.TrimEnd('/')));
             });
@@ -176,12 +176,12 @@ namespace Hunter.Tests
             {
                 var user = game.Server.Player["user"];
                 game.Do("wait 1");
-                Assert.Contains("TipsText Text \"new hand - step1\"", game.Dump(Guide));
+                Assert.Contains("TipsText Text \"主宰，欢迎来到这片大陆！接下来由我带您熟悉一下冒险之路吧。\"", game.Dump(Guide));
                 Assert.DoesNotContain("offLineFightDialog", game.Dump("M6Main/Canvas/DialogLayer")); // no offline award during the guide
 
                 game.Do("click " + Guide + "/BG1"); game.Do("wait 1");
                 string step = game.Dump(Guide);
-                Assert.Contains("TipsText Text \"new hand - step3\"", step); // the guide table's step 2 is the view's Step3
+                Assert.Contains("TipsText Text \"前方出现了怪物，点击开始战斗！\"", step); // the guide table's step 2 is the view's Step3
                 Assert.Contains("NewHandPoint(Clone)", step);
                 Assert.Equal(2, (int)user["newHand"]);
 

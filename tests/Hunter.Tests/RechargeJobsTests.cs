@@ -18,9 +18,9 @@ namespace Hunter.Tests
             game.Do("click " + Hud + "/Btn_Recharge"); game.Do("wait 1");
             string view = "M6Main/Canvas/SceneLayer/RechargeView";
             string shown = game.Dump(view);
-            Assert.Contains("diamondText2 Text \"Vip - next recharge2VIP1\"", shown);
+            Assert.Contains("diamondText2 Text \"钻石即可成为VIP1\"", shown);
             Assert.Contains("Text Text \"0/20\"", shown);
-            Assert.Contains("DiamondText Text \"30common - diamond\"", shown);
+            Assert.Contains("DiamondText Text \"30钻石\"", shown);
 
             game.Do("click " + view + "/Grid/RechargeDetail(Clone)"); game.Do("wait 5");
             var orders = (JObject)game.Server.Data["orders"];
@@ -97,7 +97,7 @@ namespace Hunter.Tests
 
             game.Do("click " + vip + "/RechargeBtn"); game.Do("wait 1");
             Assert.DoesNotContain("VIPView", game.Dump("M6Main/Canvas/DialogLayer"));
-            Assert.Contains("diamondText2 Text \"Vip - next recharge2VIP1\"", game.Dump("M6Main/Canvas/SceneLayer/RechargeView"));
+            Assert.Contains("diamondText2 Text \"钻石即可成为VIP1\"", game.Dump("M6Main/Canvas/SceneLayer/RechargeView"));
         }
     }
 }

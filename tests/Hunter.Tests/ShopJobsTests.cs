@@ -52,7 +52,7 @@ namespace Hunter.Tests
             game.Do("click " + item); game.Do("wait 1");
             game.Do("type " + buy + "/IFNum 99"); game.Do("wait 1");
             game.Do("click " + buy + "/BuyBtn"); game.Do("wait 1");
-            Assert.Contains("common - no diamond", game.Dump(Dialogs));
+            Assert.Contains("钻石不足", game.Dump(Dialogs));
             Assert.Equal(800, User(game, "diamond"));
 
             // the smelting shop: no smelt points, refused before asking the server
@@ -76,13 +76,13 @@ namespace Hunter.Tests
             using var game = OpenShop();
             game.Do("click " + Shop + "/BuyGoldBtn"); game.Do("wait 1");
             string panel = Shop + "/ButtonPanel/BuyGoldPanel(Clone)";
-            Assert.Contains("DiamondPriceText Text \"10common - diamond\"", game.Dump(panel));
+            Assert.Contains("DiamondPriceText Text \"10钻石\"", game.Dump(panel));
             game.Do("click " + panel + "/BuyGoldBtn"); game.Do("wait 1");
             game.Do("click " + Dialogs + "/AffirmDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 1");
             Assert.Equal(990, User(game, "diamond"));
             Assert.Equal(11000, User(game, "gold"));
-            Assert.Contains("dialog - buy success", game.Dump(Dialogs));
-            Assert.Contains("DiamondPriceText Text \"15common - diamond\"", game.Dump(panel));
+            Assert.Contains("购买成功", game.Dump(Dialogs));
+            Assert.Contains("DiamondPriceText Text \"15钻石\"", game.Dump(panel));
             Assert.Contains("Txt_Coin Text \"11000\"", game.Dump(Hud));
         }
 
@@ -101,7 +101,7 @@ namespace Hunter.Tests
 
             // ten gold draws with 4 left: "time not enough", nothing sent
             game.Do("click " + panel + "/LeftTenBtn"); game.Do("wait 1");
-            Assert.Contains("shop - time not enough", game.Dump(Dialogs));
+            Assert.Contains("剩余次数不足", game.Dump(Dialogs));
             Assert.Equal(4, (int)game.Server.Player["chest"]["remainNum"]);
 
             game.Do("click " + panel + "/RightTenBtn"); game.Do("wait 1");
