@@ -165,6 +165,37 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void ChannelLogoutAndSameIdReturnToTheLoginScreen()
+        {
+            using (var game = new GameSession(channel: true))
+            {
+                game.Do("click " + Login + "/Panel/Button"); // the SDK signs in its local user
+                game.Do("wait 1");
+                game.Do("click " + Login + "/Panel/Button");
+                game.Do("wait 1");
+                game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                game.SkipOpening();
+                game.Player.Command("wait 5");
+                game.Do("click " + Hud + "/Btn_Head");
+                game.Do("wait 1");
+                game.Do("click " + Dialogs + "/VIPView/LogoutBtn"); // the SDK's logout callback: back to login, no dialog left
+                game.Do("wait 1");
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+                Assert.Equal("DialogLayer", game.Dump(Dialogs).Trim());
+                Assert.DoesNotContain("Btn_Package", game.Dump("M6Main/Canvas/HUDLayer"));
+
+                game.Do("click " + Login + "/Panel/Button"); // signed in again by the SDK: enter (the tables load from the cache)
+                game.Do("wait 15");
+                game.Server.Handle("Index.loginByPlatUid", new Dictionary<string, string> { ["plat"] = "PLATFORM_YIJIE", ["platUid"] = "10001" });
+                game.Do("click " + Hud + "/Btn_Email");
+                game.Do("wait 1");
+                game.Do("click " + Dialogs + "/ConfirmDialog/Button"); // "您的账号已在其他设备登录"
+                game.Do("wait 1");
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+            }
+        }
+
+        [Fact]
         public void NoticeButtonShowsTheServersNoticeAndCloses()
         {
             using (var game = new GameSession())

@@ -82,6 +82,7 @@ namespace Galletor.Hunter.Controller.Spp
             }
             Singleton<UserModel>.Instance.Clear();
             UISystem.Instance.Clear();
+            DialogSystem.Instance.Clear();
         }
     }
 }
