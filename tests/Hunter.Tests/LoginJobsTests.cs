@@ -131,16 +131,21 @@ namespace Hunter.Tests
                 game.Do("click " + Dialogs + "/ConfirmDialog/Button");
                 game.Do("wait 1");
                 Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+            }
+        }
 
+        [Fact]
+        public void MaintenanceAsksThenReturnsToTheStart()
+        {
+            using (var game = new GameSession())
+            {
+                game.Server.Data["servers"][0]["status"] = 2; // 888: ServerIsUnderMaintenance asks, then back to login
                 game.LogIn("test", "test");
-                game.Do("wait 15");
-                // 888 maintenance: ServerIsUnderMaintenance takes the code and shows nothing (no dialog, no message).
-                game.Server.Data["servers"][0]["status"] = 2;
-                game.Do("click " + Hud + "/Btn_Email");
+                Assert.Contains("Content Text \"服务器正在维护，请稍后再进入游戏\"", game.Dump(Dialogs));
+                game.Do("click " + Dialogs + "/ConfirmDialog/Button");
                 game.Do("wait 1");
-                Assert.DoesNotContain("ConfirmDialog", game.Dump(Dialogs));
-                Assert.Equal("TopMsgLayer", game.Dump("M6Main/Canvas/TopMsgLayer").Trim());
-                game.Server.Data["servers"][0]["status"] = 4;
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+                Assert.Null(Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo);
             }
         }
 
