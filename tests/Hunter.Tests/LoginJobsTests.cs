@@ -201,6 +201,20 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void AnySdkSignInEntersTheGame()
+        {
+            using (var game = new GameSession(platform: "ANDROID_ANYSDK"))
+            {
+                game.Do("click " + Login + "/Panel/Button"); // AnySDK's puinfo, then Index.stat opens its session
+                game.Do("wait 1");
+                Assert.Contains("NameInput InputField \"local\"", game.Dump(Login + "/Panel"));
+                game.Do("click " + Login + "/Panel/Button");
+                game.Do("wait 1");
+                Assert.Contains("btn_create Button", game.Dump("M6Main/Canvas/SceneLayer/CreateNickView"));
+            }
+        }
+
+        [Fact]
         public void NoticeButtonShowsTheServersNoticeAndCloses()
         {
             using (var game = new GameSession())
