@@ -234,6 +234,7 @@ namespace GameServer
                 bool spp = spec != null && (bool?)spec["spp"] == true;
                 var answer = new JObject { ["code"] = 0, ["msg"] = string.Empty };
                 if (!spp) { answer["ct"] = Now; }
+                if (!spp && mData["version"] != null) { answer["system"] = new JObject { ["version"] = mData["version"] }; } // the newest client (the data file's "version"), for the client's version check
                 var ctx = new Ctx { Form = form, Answer = answer, Act = act, Session = session };
                 var before = (JObject)mData.DeepClone(); // a refused act changes nothing
                 bool loggedIn = mLoggedIn;

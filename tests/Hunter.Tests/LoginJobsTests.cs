@@ -9,8 +9,9 @@ namespace Hunter.Tests
     /// <summary>
     /// Login, loading and account jobs (issue 7), each from M6Main through the player's commands against the
     /// stand-in servers: server list and login screen, account login to the main screen, a new player's nickname and
-    /// opening story, log out and the status handlers, channel sign-in (the configured one, Tencent's QQ/WeChat buttons,
-    /// the other Plat_ANDROID_* branches), the notice, and the month calendar's re-sign dialog (LoginAddDialog).
+    /// opening story, log out and the status handlers (maintenance, a newer version), channel sign-in (the configured one,
+    /// its logout, Tencent's QQ/WeChat buttons, the other Plat_ANDROID_* branches, AnySDK), the notice, and the month
+    /// calendar's re-sign dialog (LoginAddDialog).
     /// </summary>
     [Collection("Player")]
     public class LoginJobsTests
@@ -146,6 +147,24 @@ namespace Hunter.Tests
                 game.Do("wait 1");
                 Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
                 Assert.Null(Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo);
+            }
+        }
+
+        [Fact]
+        public void ANewerVersionOfTheServerAsksForTheUpdateThenReturnsToTheStart()
+        {
+            using (var game = new GameSession())
+            {
+                game.EnterMainScreen(); // the server's version (its data file's) is the app's: nothing asked
+                Assert.DoesNotContain("ConfirmDialog", game.Dump(Dialogs));
+                game.Server.Data["version"] = "1.0.1.0"; // newer than UpgradeConfig.AppVersion 1.0.0.2
+                game.Do("click " + Hud + "/Btn_Email");
+                game.Do("wait 1");
+                Assert.Contains("Content Text \"发现新版本，请更新后再进入游戏\"", game.Dump(Dialogs));
+                game.Do("click " + Dialogs + "/ConfirmDialog/Button");
+                game.Do("wait 1");
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+                Assert.DoesNotContain("Btn_Package", game.Dump("M6Main/Canvas/HUDLayer"));
             }
         }
 

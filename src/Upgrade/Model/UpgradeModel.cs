@@ -108,7 +108,7 @@ namespace Galletor.Hunter.Model.Upgrade
             }
             DialogSystem.Instance.ShowConfirmDialog(message, () => {
                 MpassportController.Instance().SetGameStatus(GameStatusMode.LogOutSuccess, null, null);
-                SppController.Instance.InitStart(false, false);
+                SppController.Instance.InitStart(true, false);
             }, null);
         }
 
@@ -127,6 +127,17 @@ namespace Galletor.Hunter.Model.Upgrade
             set
             {
                 _currentVersion = value;
+            }
+        }
+
+        /// <summary>
+        /// 服务器版本比本地新：提示更新
+        /// </summary>
+        public void checkVersion()
+        {
+            if (!VersionCompareUtil.compare(UpgradeConfig.AppVersion, _currentVersion))
+            {
+                ShowUpdateTips();
             }
         }
 
