@@ -13,6 +13,7 @@ using System.Linq;
 using Galletor.Hunter.Framework.Resource;
 using Galletor.Hunter.Model.Attribute;
 using Galletor.Framework.Log;
+using Galletor.Hunter.Controller.Login;
 
 namespace Galletor.Hunter.Model.Upgrade.Utils
 {
@@ -126,6 +127,7 @@ namespace Galletor.Hunter.Model.Upgrade.Utils
                 {
                     _successnum++;
                     progress = (float)_successnum / (float)_totalTask;
+                    LoginLoadingController.Instance.SetProgress(progress);
                 }
                 yield return new WaitForSeconds(0.1f);
                 if (loadflag)
@@ -192,6 +194,7 @@ namespace Galletor.Hunter.Model.Upgrade.Utils
         private void loadDataSuccess(string key, string save, string version)
         {
             progress = (float)_successnum / (float)_totalTask;
+            LoginLoadingController.Instance.SetProgress(progress);
             SFile.file_write_contents(DATAPRE + key.ToUpper() + "_" + version, save);
             initLocalJsonData(key, save);
         }

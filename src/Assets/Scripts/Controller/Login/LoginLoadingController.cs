@@ -22,6 +22,17 @@ namespace Galletor.Hunter.Controller.Login
         }
 
         /// <summary>
+        /// 配置更新进度（0~1）
+        /// </summary>
+        public void SetProgress(float progress)
+        {
+            if (IsViewAlive)
+            {
+                View.SetProgress((int)(progress * 100));
+            }
+        }
+
+        /// <summary>
         /// 加载完成：关闭加载界面后回调
         /// </summary>
         public void Close(Action callback)
