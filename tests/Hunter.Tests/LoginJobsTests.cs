@@ -9,8 +9,9 @@ namespace Hunter.Tests
     /// <summary>
     /// Login, loading and account jobs (issue 7), each from M6Main through the player's commands against the
     /// stand-in servers: server list and login screen, account login to the main screen, a new player's nickname and
-    /// opening story, log out and the status handlers, channel sign-in (the configured one, Tencent's QQ/WeChat buttons,
-    /// the other Plat_ANDROID_* branches), the notice, and the month calendar's re-sign dialog (LoginAddDialog).
+    /// opening story, log out and the status handlers (maintenance, a newer version), channel sign-in (the configured one,
+    /// its logout, Tencent's QQ/WeChat buttons, the other Plat_ANDROID_* branches, AnySDK), the notice, and the month
+    /// calendar's re-sign dialog (LoginAddDialog).
     /// </summary>
     [Collection("Player")]
     public class LoginJobsTests
@@ -131,16 +132,39 @@ namespace Hunter.Tests
                 game.Do("click " + Dialogs + "/ConfirmDialog/Button");
                 game.Do("wait 1");
                 Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+            }
+        }
 
+        [Fact]
+        public void MaintenanceAsksThenReturnsToTheStart()
+        {
+            using (var game = new GameSession())
+            {
+                game.Server.Data["servers"][0]["status"] = 2; // 888: ServerIsUnderMaintenance asks, then back to login
                 game.LogIn("test", "test");
-                game.Do("wait 15");
-                // 888 maintenance: ServerIsUnderMaintenance takes the code and shows nothing (no dialog, no message).
-                game.Server.Data["servers"][0]["status"] = 2;
+                Assert.Contains("Content Text \"服务器正在维护，请稍后再进入游戏\"", game.Dump(Dialogs));
+                game.Do("click " + Dialogs + "/ConfirmDialog/Button");
+                game.Do("wait 1");
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+                Assert.Null(Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo);
+            }
+        }
+
+        [Fact]
+        public void ANewerVersionOfTheServerAsksForTheUpdateThenReturnsToTheStart()
+        {
+            using (var game = new GameSession())
+            {
+                game.EnterMainScreen(); // the server's version (its data file's) is the app's: nothing asked
+                Assert.DoesNotContain("ConfirmDialog", game.Dump(Dialogs));
+                game.Server.Data["version"] = "1.0.1.0"; // newer than UpgradeConfig.AppVersion 1.0.0.2
                 game.Do("click " + Hud + "/Btn_Email");
                 game.Do("wait 1");
-                Assert.DoesNotContain("ConfirmDialog", game.Dump(Dialogs));
-                Assert.Equal("TopMsgLayer", game.Dump("M6Main/Canvas/TopMsgLayer").Trim());
-                game.Server.Data["servers"][0]["status"] = 4;
+                Assert.Contains("Content Text \"发现新版本，请更新后再进入游戏\"", game.Dump(Dialogs));
+                game.Do("click " + Dialogs + "/ConfirmDialog/Button");
+                game.Do("wait 1");
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+                Assert.DoesNotContain("Btn_Package", game.Dump("M6Main/Canvas/HUDLayer"));
             }
         }
 
@@ -161,6 +185,51 @@ namespace Hunter.Tests
                 game.SkipOpening();
                 game.Player.Command("wait 5");
                 Assert.Contains("Txt_PlayerName Text \"" + (string)game.Server.Player["user"]["name"] + "\"", game.Dump(Hud));
+            }
+        }
+
+        [Fact]
+        public void ChannelLogoutAndSameIdReturnToTheLoginScreen()
+        {
+            using (var game = new GameSession(channel: true))
+            {
+                game.Do("click " + Login + "/Panel/Button"); // the SDK signs in its local user
+                game.Do("wait 1");
+                game.Do("click " + Login + "/Panel/Button");
+                game.Do("wait 1");
+                game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
+                game.SkipOpening();
+                game.Player.Command("wait 5");
+                game.Do("click " + Hud + "/Btn_Head");
+                game.Do("wait 1");
+                game.Do("click " + Dialogs + "/VIPView/LogoutBtn"); // the SDK's logout callback: back to login, no dialog left
+                game.Do("wait 1");
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+                Assert.Equal("DialogLayer", game.Dump(Dialogs).Trim());
+                Assert.DoesNotContain("Btn_Package", game.Dump("M6Main/Canvas/HUDLayer"));
+
+                game.Do("click " + Login + "/Panel/Button"); // signed in again by the SDK: enter (the tables load from the cache)
+                game.Do("wait 15");
+                game.Server.Handle("Index.loginByPlatUid", new Dictionary<string, string> { ["plat"] = "PLATFORM_YIJIE", ["platUid"] = "10001" });
+                game.Do("click " + Hud + "/Btn_Email");
+                game.Do("wait 1");
+                game.Do("click " + Dialogs + "/ConfirmDialog/Button"); // "您的账号已在其他设备登录"
+                game.Do("wait 1");
+                Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
+            }
+        }
+
+        [Fact]
+        public void AnySdkSignInEntersTheGame()
+        {
+            using (var game = new GameSession(platform: "ANDROID_ANYSDK"))
+            {
+                game.Do("click " + Login + "/Panel/Button"); // AnySDK's puinfo, then Index.stat opens its session
+                game.Do("wait 1");
+                Assert.Contains("NameInput InputField \"local\"", game.Dump(Login + "/Panel"));
+                game.Do("click " + Login + "/Panel/Button");
+                game.Do("wait 1");
+                Assert.Contains("btn_create Button", game.Dump("M6Main/Canvas/SceneLayer/CreateNickView"));
             }
         }
 
