@@ -1,8 +1,9 @@
 // Stand-in of the Unity engine (UnityEngine): the player, the host's part of the engine. It makes the root object
 // with the given MonoBehaviour, runs frames on the one clock and reads typed commands, one a line:
 //   click PATH | type PATH TEXT | toggle PATH | frames N | wait SECONDS | dump [PATH] | quit
-// PATH: object names from a scene root (the root's own name first) joined with '/'.
-// dump prints the active hierarchy, one object a line, indented two spaces a level:
+// PATH: object names from a scene root (the root's own name first) joined with '/'; NAME#N is the N-th of the
+// siblings so named (the plain name the first).
+// dump prints the active hierarchy, one object a line, indented two spaces a level (NAME#N past the first of a name):
 //   name [Text "..."] [InputField "..."] [Toggle on|off] [Slider 0.5] [Button | Button (disabled)]
 // then, under "GUI" (also "dump GUI"), what the behaviours' OnGUI draws (IMGUI windows, buttons, labels);
 // "click GUI/WINDOW/BUTTON" presses such a button.
@@ -91,7 +92,7 @@ namespace UnityEngine
                     var sb = new StringBuilder();
                     if (arg == "GUI") return ("GUI\n" + Gui(null)).TrimEnd('\n');
                     if (arg.Length > 0) { var g = Resolve(arg); if (g == null) return "error: not found: " + arg; Dump(g, 0, sb); }
-                    else foreach (var r in Engine.SceneObjects().Where(o => o.transform.parent == null)) Dump(r, 0, sb);
+                    else { var seen = new Dictionary<string, int>(); foreach (var r in Engine.SceneObjects().Where(o => o.transform.parent == null)) Dump(r, 0, sb, seen); }
                     if (arg.Length == 0) { var gui = Gui(null); if (gui.Length > 0) sb.Append("GUI\n").Append(gui); }
                     return sb.ToString().TrimEnd('\n');
                 case "click": return Click(arg);
@@ -160,14 +161,33 @@ namespace UnityEngine
             var first = path.Split('/')[0];
             var rest = path.Substring(first.Length).TrimStart('/');
             GameObject inactive = null;
-            foreach (var r in Engine.SceneObjects().Where(o => o.name == first).OrderBy(o => o.transform.parent == null ? 0 : 1))
+            IEnumerable<GameObject> roots = Engine.SceneObjects().Where(o => o.name == first).OrderBy(o => o.transform.parent == null ? 0 : 1);
+            var n = Nth(ref first);
+            if (n > 0) roots = Engine.SceneObjects().Where(o => o.name == first && o.transform.parent == null).Skip(n - 1).Take(1);
+            foreach (var r in roots)
             {
-                var t = rest.Length == 0 ? r.transform : r.transform.FindPlain(rest);
+                var t = r.transform;
+                foreach (var seg in rest.Split('/'))
+                {
+                    if (seg.Length == 0 || t == null) continue;
+                    var name = seg;
+                    var i = Math.Max(Nth(ref name), 1);
+                    t = t.children.Where(c => c.gameObject.name == name && !c.destroyed).Skip(i - 1).FirstOrDefault();
+                }
                 if (t == null) continue;
                 if (t.gameObject.activeInHierarchy) return t.gameObject;
                 inactive = inactive ?? t.gameObject;
             }
             return inactive;
+        }
+
+        // NAME#N: N, the name left without "#N"; else 0
+        static int Nth(ref string seg)
+        {
+            var h = seg.LastIndexOf('#');
+            if (h < 0 || !int.TryParse(seg.Substring(h + 1), out var n) || n < 1) return 0;
+            seg = seg.Substring(0, h);
+            return n;
         }
 
         // IMGUI: each active behaviour's OnGUI once, its windows, buttons and labels written as lines; "click" names a button to press
@@ -184,10 +204,13 @@ namespace UnityEngine
             finally { GUI.output = null; GUI.click = null; }
         }
 
-        static void Dump(GameObject g, int depth, StringBuilder sb)
+        static void Dump(GameObject g, int depth, StringBuilder sb, Dictionary<string, int> seen = null)
         {
+            int n = 1;
+            if (seen != null) seen[g.name] = n = seen.TryGetValue(g.name, out var k) ? k + 1 : 1; // its number among the same-named siblings
             if (!g.activeInHierarchy || (g.hideFlags & HideFlags.HideInHierarchy) != 0) return;
             sb.Append(' ', depth * 2).Append(g.name);
+            if (n > 1) sb.Append('#').Append(n);
             foreach (var c in g.components)
             {
                 switch (c)
@@ -200,7 +223,8 @@ namespace UnityEngine
                 }
             }
             sb.Append('\n');
-            foreach (var ch in g.transform.children.ToArray()) Dump(ch.gameObject, depth + 1, sb);
+            var names = new Dictionary<string, int>();
+            foreach (var ch in g.transform.children.ToArray()) if (!ch.destroyed) Dump(ch.gameObject, depth + 1, sb, names);
         }
         static string Esc(string s) { return (s ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\""); }
     }

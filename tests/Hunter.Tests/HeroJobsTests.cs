@@ -39,12 +39,6 @@ namespace Hunter.Tests
             Assert.Fail("no " + dialog);
         }
 
-        /// <summary>A click on the n-th of the title dialog's rows (all of one name).</summary>
-        static void ClickTitle(int n)
-        {
-            GameObject.Find(Titles + "/TitleGrid").transform.GetChild(n).GetComponent<Button>().onClick.Invoke();
-        }
-
         [Fact]
         public void AttributesShowTheHerosStatsPowerAndEquipmentSlots()
         {
@@ -70,11 +64,11 @@ namespace Hunter.Tests
                 game.Do("wait 2");
                 Assert.Contains("EquipButton Button (disabled)", game.Dump(Titles)); // nothing chosen yet
 
-                ClickTitle(2); // title 2: not owned (player.titles holds 1 only), the button stays off
+                game.Do("click " + Titles + "/TitleGrid/TitleDetail(Clone)#3"); // after "no title", title 1: title 2: not owned (player.titles holds 1 only), the button stays off
                 Assert.Contains("GetWayText Text \"title 2\"", game.Dump(Titles));
                 Assert.StartsWith("error: not interactable", game.Player.Command("click " + Titles + "/EquipButton"));
 
-                ClickTitle(1); // title 1: owned
+                game.Do("click " + Titles + "/TitleGrid/TitleDetail(Clone)#2"); // title 1: owned
                 Assert.Contains("GetWayText Text \"title 1\"", game.Dump(Titles));
                 game.Do("click " + Titles + "/EquipButton");
                 game.Do("wait 2");
@@ -222,11 +216,6 @@ namespace Hunter.Tests
 
         const string Martial = "M6Main/Canvas/SceneLayer/MartialView/bottom/MartialDetail";
 
-        static void ClickChild(string path, int n)
-        {
-            GameObject.Find(path).transform.GetChild(n).GetComponent<Button>().onClick.Invoke();
-        }
-
         static string ListAt(GameSession game, string list)
         {
             var parts = list.Split('.');
@@ -245,7 +234,7 @@ namespace Hunter.Tests
                 Assert.Contains("martialName Text \"Slash\"", screen);
                 Assert.Contains("PriceNum Text \"200\"", screen);
                 Assert.Contains("消耗技能点:<color=lime>2</color>", screen);
-                Assert.Contains("LastPointText Text \"10(点数已满)\"", screen);
+                Assert.Contains("LastPointText#2 Text \"10(点数已满)\"", screen); // the field's own, beside the object that holds its caption
 
                 game.Do("click " + Martial + "/martialState/martialUpBtn");
                 game.Do("wait 3");
@@ -256,10 +245,10 @@ namespace Hunter.Tests
                 Assert.Contains("PriceNum Text \"300\"", screen); // level 3 next, at hero level 30
                 Assert.Contains("需要等级:<color=red>30级</color>", screen);
 
-                ClickChild(Martial + "/BringSkillList", 2); // the first empty slot (Thunder, worn second, opens at level 10): the skills not worn
+                game.Do("click " + Martial + "/BringSkillList/MartialItem(Clone)#3"); // the first empty slot (Thunder, worn second, opens at level 10): the skills not worn
                 game.Do("wait 1");
                 Assert.Contains("Name Text \"Whirlwind\"", game.Dump(Martial + "/NoEquipSkillGrid"));
-                ClickChild(Martial + "/NoEquipSkillGrid", 0);
+                game.Do("click " + Martial + "/NoEquipSkillGrid/MartialItem(Clone)");
                 game.Do("wait 2");
                 Assert.Equal("[102,301,201]", ListAt(game, "user.skills"));
                 Assert.Equal("[]", ListAt(game, "skill.skills"));

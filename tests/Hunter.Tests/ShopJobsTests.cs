@@ -48,12 +48,20 @@ namespace Hunter.Tests
             Assert.Contains("Txt_Diamond Text \"800\"", game.Dump(Hud));
             Assert.DoesNotContain("ShopBuyItemView", game.Dump(Dialogs));
 
+            // the second good: a forge stone for 200
+            int stones = Count(game, 39001);
+            game.Do("click " + item + "#2"); game.Do("wait 1");
+            game.Do("type " + buy + "/IFNum 1"); game.Do("wait 1");
+            game.Do("click " + buy + "/BuyBtn"); game.Do("wait 1");
+            Assert.Equal(600, User(game, "diamond"));
+            Assert.Equal(stones + 1, Count(game, 39001));
+
             // 99 potions cost 9900 diamonds: the dialog answers "no diamond" and sends nothing
             game.Do("click " + item); game.Do("wait 1");
             game.Do("type " + buy + "/IFNum 99"); game.Do("wait 1");
             game.Do("click " + buy + "/BuyBtn"); game.Do("wait 1");
             Assert.Contains("common - no diamond", game.Dump(Dialogs));
-            Assert.Equal(800, User(game, "diamond"));
+            Assert.Equal(600, User(game, "diamond"));
 
             // the smelting shop: no smelt points, refused before asking the server
             ShopController.Instance.InitShop(ShopController.ShopType.Smelt); game.Do("wait 1");
