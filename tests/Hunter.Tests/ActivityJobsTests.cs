@@ -14,7 +14,7 @@ namespace Hunter.Tests
         {
             using var game = new GameSession();
             game.EnterMainScreen();
-            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Activity"); game.Do("wait 1");
+            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/ActivityBtn"); game.Do("wait 1");
             Assert.Contains("ItemIntro Text \"login 1\"", game.Dump(Seven));
             game.Do("click " + Seven + "/GetItemBtn"); game.Do("wait 1");
             var user = game.Server.Player["user"];
@@ -36,7 +36,7 @@ namespace Hunter.Tests
             game.EnterMainScreen();
             string view = "M6Main/Canvas/SceneLayer/ActivityView/MonthDateLoginView";
             string days = view + "/WeekIconGrid";
-            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Activity"); game.Do("wait 1");
+            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/ActivityBtn"); game.Do("wait 1");
             game.Do("click M6Main/Canvas/SceneLayer/ActivityView/MonthLoginBtn"); game.Do("wait 1");
             Assert.Contains("0 Text \"activity - data1\"", game.Dump(view + "/TopWeekText"));
             Assert.Contains("Choose", game.Dump(days + "/2")); // today, to receive
@@ -86,7 +86,7 @@ namespace Hunter.Tests
             var game = new GameSession();
             before?.Invoke(game);
             game.EnterMainScreen();
-            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Activity"); game.Do("wait 1");
+            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/ActivityBtn"); game.Do("wait 1");
             game.Do("click " + Activity + "/" + tab); game.Do("wait 1");
             return game;
         }
@@ -205,7 +205,7 @@ namespace Hunter.Tests
             user["lv"] = 30; user["viplv"] = 1; user["gold"] = 3000000; user["sign"] = 1; // may found a guild; today's sign-in open
             game.EnterMainScreen();
             string society = "M6Main/Canvas/SceneLayer/SocietyView/";
-            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Society"); game.Do("wait 2");
+            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
             game.Do("click " + society + "SocietyBtns/CreateSocietyBtns/CreateBtn"); game.Do("wait 1");
             game.Do("type " + society + "CreateSociety/Input Hawks");
             game.Do("click " + society + "CreateSociety/CreateBtn"); game.Do("wait 1");

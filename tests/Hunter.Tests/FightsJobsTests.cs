@@ -33,7 +33,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 Assert.Contains("Adventure - Tower", game.Dump(Adventure + "/SBar"));
 
                 game.Do("click " + Adventure + "/SBar/Tower");
@@ -56,7 +56,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/Endless");
                 string endless = game.Dump(Adventure + "/EndlessView");
                 Assert.Contains("Monster3", endless);          // the floor's monster
@@ -75,7 +75,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/WorldBoss");
                 string boss = game.Dump(Adventure + "/WorldBossView");
                 Assert.Contains("Btn_Inspire Button", boss);
@@ -95,7 +95,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/Abattoir");
                 string abattoir = game.Dump(Adventure + "/AbattoirView");
                 Assert.Contains("NumText Text \"×2\"", abattoir);          // award 20001_2 of Abattoir.main
@@ -108,7 +108,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure"); // the questions are the first tab
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn"); // the questions are the first tab
                 string q = Adventure + "/QuestionsView/Content";
                 string main = game.Dump(q);
                 Assert.Contains("全服答题规则", main);
@@ -145,7 +145,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen(("user.lv", 10)))
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/SenceCopy");
                 string c = Adventure + "/SenceCopyView/Content";
                 string list = game.Dump(c);
@@ -194,7 +194,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/VipSence");
                 string item = Adventure + "/VipSenceView/SenceGrid/VipSenceItem(Clone)";
                 string vip = game.Dump(Adventure + "/VipSenceView");

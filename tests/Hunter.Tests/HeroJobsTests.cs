@@ -15,7 +15,7 @@ namespace Hunter.Tests
         static string OpenAttributes(GameSession game)
         {
             game.EnterMainScreen();
-            game.Do("click " + Hud + "Btn_Attribut");
+            game.Do("click " + Hud + "Bottom/AttributBtn");
             game.Do("wait 2");
             return game.Dump(Attr);
         }
@@ -228,7 +228,7 @@ namespace Hunter.Tests
             using (var game = new GameSession())
             {
                 game.EnterMainScreen();
-                game.Do("click " + Hud + "Btn_Martial");
+                game.Do("click " + Hud + "Bottom/MartialBtn");
                 game.Do("wait 2");
                 string screen = game.Dump(Martial); // the first worn skill chosen: its next level's price and points
                 Assert.Contains("martialName Text \"Slash\"", screen);
@@ -268,7 +268,7 @@ namespace Hunter.Tests
             {
                 game.Server.Player["user"]["gold"] = 50; // the level costs 100
                 game.EnterMainScreen();
-                game.Do("click " + Hud + "Btn_Martial");
+                game.Do("click " + Hud + "Bottom/MartialBtn");
                 game.Do("wait 2");
                 game.Do("click " + Martial + "/martialState/martialUpBtn");
                 game.Do("wait 2");
@@ -286,7 +286,7 @@ namespace Hunter.Tests
                 game.Server.Player["user"]["spoints"] = 1; // the level wants 2, the next point comes later
                 game.Server.Player["user"]["spoints_ct"] = 2000000000;
                 game.EnterMainScreen();
-                game.Do("click " + Hud + "Btn_Martial");
+                game.Do("click " + Hud + "Bottom/MartialBtn");
                 game.Do("wait 2");
                 Assert.Contains("消耗技能点:<color=red>2</color>", game.Dump(Martial));
                 game.Do("click " + Martial + "/martialState/martialUpBtn");
@@ -305,7 +305,7 @@ namespace Hunter.Tests
         static void OpenRegulating(GameSession game)
         {
             game.EnterMainScreen();
-            game.Do("click " + Hud + "Btn_Martial");
+            game.Do("click " + Hud + "Bottom/MartialBtn");
             game.Do("wait 2");
             game.Do("click M6Main/Canvas/SceneLayer/MartialView/RegulatingBtn");
             game.Do("wait 2");
@@ -368,7 +368,7 @@ namespace Hunter.Tests
                 const string Dialog = "M6Main/Canvas/DialogLayer/GodSacrifactDialog";
                 GiveBeforeSignIn(game, 90, 30201, 2); // sacrifice jade
                 game.EnterMainScreen();
-                game.Do("click " + Hud + "Btn_Martial");
+                game.Do("click " + Hud + "Bottom/MartialBtn");
                 game.Do("wait 2");
                 game.Do("click M6Main/Canvas/SceneLayer/MartialView/UnderstandBtn");
                 game.Do("wait 2");

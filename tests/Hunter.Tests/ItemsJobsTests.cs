@@ -39,7 +39,7 @@ namespace Hunter.Tests
         {
             using var g = new GameSession();
             g.EnterMainScreen();
-            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Attribut"); g.Do("wait 2");
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Bottom/AttributBtn"); g.Do("wait 2");
 
             // the empty clothe part: the bag's armour offered, chosen, worn
             g.Do("click " + Attr + "clothe"); g.Do("wait 1");
@@ -78,7 +78,7 @@ namespace Hunter.Tests
         {
             using var g = new GameSession();
             g.EnterMainScreen();
-            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Bottom/PakageBtn"); g.Do("wait 2");
             g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Build"); g.Do("wait 2");
             ForgeChooseWeapon(g);
             string show = g.Dump(Forge + "ButtomPanel");
@@ -123,7 +123,7 @@ namespace Hunter.Tests
             g.Server.Player["user"]["gold"] = 1000;
             g.Server.Player["user"]["lv"] = 11;
             g.EnterMainScreen();
-            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Bottom/PakageBtn"); g.Do("wait 2");
             g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Build"); g.Do("wait 2");
             ForgeChooseWeapon(g);
             g.Do("click " + Forge + "ButtomPanel/ShowEquip(Clone)/UseBtn"); g.Do("wait 1");
@@ -149,7 +149,7 @@ namespace Hunter.Tests
             bag.First(e => (int)e["itemId"] == 20001)["num"] = 10;
             bag.Add(JObject.Parse("{\"userItemId\":9,\"itemId\":40001,\"level\":0,\"num\":3,\"et\":0,\"gem\":null,\"reforge\":0}"));
             g.EnterMainScreen();
-            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Bottom/PakageBtn"); g.Do("wait 2");
             g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Build"); g.Do("wait 2");
 
             // inlay: the weapon chosen, a ruby into its first hole, then unloaded
@@ -229,7 +229,7 @@ namespace Hunter.Tests
             using var g = new GameSession();
             ((JArray)g.Server.Player["bag"]["bagInfo"]).Add(JObject.Parse("{\"userItemId\":9,\"itemId\":10001,\"level\":0,\"num\":1,\"et\":0,\"gem\":[0,0],\"reforge\":0}"));
             g.EnterMainScreen();
-            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Bottom/PakageBtn"); g.Do("wait 2");
             g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Smelting"); g.Do("wait 2");
             const string Slots = "M6Main/Canvas/SceneLayer/SmeltView/SmeltMartialPanel/";
             // both bag equipments fill the furnace; one taken out and chosen again from the bag's weapon list
@@ -263,7 +263,7 @@ namespace Hunter.Tests
         {
             using var g = new GameSession();
             g.EnterMainScreen();
-            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
+            g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Bottom/PakageBtn"); g.Do("wait 2");
             string bag = g.Dump("M6Main/Canvas/SceneLayer/PackageView");
             Assert.Contains("Count Text \"3/6\"", bag);
             Assert.Contains("Num Text \"Lv.1\"", bag); // equipment first, then material ×3, props ×5

@@ -54,7 +54,7 @@ namespace Hunter.Tests
 
                 game.EnterMainScreen();
                 string hud = game.Dump(Hud);
-                Assert.Contains("Btn_Package Button", hud);
+                Assert.Contains("PakageBtn Button", hud);
                 Assert.Contains("Txt_Coin Text \"10000\"", hud);
                 Assert.Contains("Txt_PlayerName Text \"" + (string)game.Server.Player["user"]["name"] + "\"", hud);
                 Assert.Equal(1, (int)game.Server.Data["lastLoginServerId"]);
@@ -78,7 +78,7 @@ namespace Hunter.Tests
                 string opening = game.Dump(Dialogs + "/OpeningDialog");
                 Assert.Contains("Text_Words Text \"来自烈焰地狱的大魔王", opening);
                 Assert.DoesNotContain("这一时刻终将来临……", opening);
-                Assert.DoesNotContain("Btn_Package", game.Dump("M6Main/Canvas/HUDLayer"));
+                Assert.DoesNotContain("PakageBtn", game.Dump("M6Main/Canvas/HUDLayer"));
                 game.Do("click " + Dialogs + "/Mask");
                 Assert.Contains("这一时刻终将来临……\"", game.Dump(Dialogs + "/OpeningDialog"));
                 game.Do("wait 4"); // shown 3 s more, then it fades out and the game starts
@@ -100,7 +100,7 @@ namespace Hunter.Tests
                 game.Do("click " + Dialogs + "/VIPView/LogoutBtn");
                 game.Do("wait 1");
                 Assert.Contains("LoginView", game.Dump("M6Main/Canvas/SceneLayer"));
-                Assert.DoesNotContain("Btn_Package", game.Dump("M6Main/Canvas/HUDLayer"));
+                Assert.DoesNotContain("PakageBtn", game.Dump("M6Main/Canvas/HUDLayer"));
                 Assert.Equal(1, (int)game.Server.Handle("Package.getBag", new Dictionary<string, string>())["code"]); // session ended
             }
         }
@@ -114,7 +114,7 @@ namespace Hunter.Tests
 
                 // 2 the same account signed in elsewhere: SameIdLogin asks, then back to login.
                 game.Server.Handle("Index.login", new Dictionary<string, string> { ["pname"] = "test", ["password"] = "test", ["ServerId"] = "1" });
-                game.Do("click " + Hud + "/Btn_Email");
+                game.Do("click " + Hud + "/HUDTopBtns/TopGrid/EmailBtn");
                 game.Do("wait 1");
                 Assert.Contains("Content Text \"您的账号已在其他设备登录\"", game.Dump(Dialogs));
                 game.Do("click " + Dialogs + "/ConfirmDialog/Button");
@@ -125,7 +125,7 @@ namespace Hunter.Tests
                 game.LogIn("test", "test");
                 game.Do("wait 15");
                 game.Server.Handle("Index.logout", new Dictionary<string, string>());
-                game.Do("click " + Hud + "/Btn_Email");
+                game.Do("click " + Hud + "/HUDTopBtns/TopGrid/EmailBtn");
                 game.Do("wait 1");
                 Assert.Contains("Content Text \"登录已失效，请重新登录\"", game.Dump(Dialogs));
                 game.Do("click " + Dialogs + "/ConfirmDialog/Button");
@@ -136,7 +136,7 @@ namespace Hunter.Tests
                 game.Do("wait 15");
                 // 888 maintenance: ServerIsUnderMaintenance takes the code and shows nothing (no dialog, no message).
                 game.Server.Data["servers"][0]["status"] = 2;
-                game.Do("click " + Hud + "/Btn_Email");
+                game.Do("click " + Hud + "/HUDTopBtns/TopGrid/EmailBtn");
                 game.Do("wait 1");
                 Assert.DoesNotContain("ConfirmDialog", game.Dump(Dialogs));
                 Assert.Equal("TopMsgLayer", game.Dump("M6Main/Canvas/TopMsgLayer").Trim());
@@ -281,7 +281,7 @@ namespace Hunter.Tests
             var game = new GameSession();
             if (bagFull) { game.Server.Data["player"]["bag"]["slot"] = 0; }
             game.EnterMainScreen();
-            game.Do("click " + Hud + "/Btn_Activity");
+            game.Do("click " + Hud + "/HUDTopBtns/TopGrid/ActivityBtn");
             game.Do("click M6Main/Canvas/SceneLayer/ActivityView/MonthLoginBtn");
             return game;
         }

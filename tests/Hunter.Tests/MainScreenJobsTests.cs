@@ -44,9 +44,9 @@ namespace Hunter.Tests
                 Assert.Contains("Txt_Coin Text \"" + user["gold"] + "\"", bar);
                 Assert.Contains("Txt_Diamond Text \"" + user["diamond"] + "\"", bar);
 
-                game.Do("click " + Hud + "Btn_Email"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/EmailBtn"); game.Do("wait 2");
                 Assert.Contains("MailName Text \"Welcome, hunter\"", game.Dump("M6Main/Canvas/SceneLayer"));
-                game.Do("click " + Hud + "Btn_Package"); game.Do("wait 2");
+                game.Do("click " + Hud + "Bottom/PakageBtn"); game.Do("wait 2");
                 Assert.Contains("PackageView", game.Dump("M6Main/Canvas/SceneLayer"));
             });
             Assert.DoesNotContain("at Galletor.Hunter.View.HUD.HUDView", log); // the HUD shows and binds its buttons without an exception
@@ -74,7 +74,7 @@ namespace Hunter.Tests
                 var bag = game.Server.Player["bag"]["bagInfo"];
                 Func<int> count = () => { int n = 0; foreach (var e in bag) { if ((int)e["itemId"] == 39001) n += (int)e["num"]; } return n; };
                 int before = count();
-                game.Do("click " + Hud + "Btn_Activity"); game.Do("wait 1");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/ActivityBtn"); game.Do("wait 1");
                 game.Do("click M6Main/Canvas/SceneLayer/ActivityView/ExchangeGiftBtn"); game.Do("wait 1");
                 game.Do("type " + Gift + "Input HUNT-ER20-26GI-FT01");
                 game.Do("click " + Gift + "GetGiftBtn"); game.Do("wait 1");
@@ -132,7 +132,7 @@ namespace Hunter.Tests
                 var fromLuna = new StreamReader(luna.GetStream());
                 toLuna.WriteLine(new JObject { ["type"] = "LoginRequest", ["UserId"] = "20002", ["Nickname"] = "Luna" }.ToString(Formatting.None));
 
-                game.Do("click " + Hud + "Btn_Friends"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FriendsBtn"); game.Do("wait 2");
                 game.Do("click M6Main/Canvas/SceneLayer/SocialView/BottomGO/FriendsView(Clone)/FriendGrid/FriendDetail(Clone)/PrivateChatButton"); game.Do("wait 1");
                 Assert.Contains("Txt_ChatTitle Text \"Luna\"", game.Dump(View + "Txt_ChatTitle"));
                 game.Do("type " + View + "Input_Chat hi Luna");
@@ -227,7 +227,7 @@ namespace Hunter.Tests
             Run(game =>
             {
                 var guide = game.Server.Player["init"]["guide"];
-                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
                 Assert.Contains("SocietyView", game.Dump("M6Main/Canvas/SceneLayer"));
                 Assert.Equal(1, (int)guide["sociaty_guide"]); // User.updateGuide: seen
             }, game => game.Server.Player["init"]["guide"]["sociaty_guide"] = 0); // the guild's guide not seen yet
@@ -238,7 +238,7 @@ namespace Hunter.Tests
         {
             Run(game =>
             {
-                game.Do("click " + Hud + "Btn_Leaderboard"); game.Do("wait 2");
+                game.Do("click " + Hud + "Bottom/LeaderboardBtn"); game.Do("wait 2");
                 game.Do("click M6Main/Canvas/SceneLayer/LeaderboardView/Center/Content/Challenge/Info/OutbreakImg"); game.Do("wait 1");
                 string tips = game.Dump("M6Main/Canvas/DialogLayer/TipsDialog");
                 Assert.Contains("潜力爆发</color> <color=#57F10B>120%</color>", tips);

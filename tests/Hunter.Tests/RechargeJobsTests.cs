@@ -15,7 +15,7 @@ namespace Hunter.Tests
         {
             using var game = new GameSession();
             game.EnterMainScreen();
-            game.Do("click " + Hud + "/Btn_Recharge"); game.Do("wait 1");
+            game.Do("click " + Hud + "/HUDTopBtns/TopGrid/RechargeBtn"); game.Do("wait 1");
             string view = "M6Main/Canvas/SceneLayer/RechargeView";
             string shown = game.Dump(view);
             Assert.Contains("diamondText2 Text \"Vip - next recharge2VIP1\"", shown);
@@ -55,7 +55,7 @@ namespace Hunter.Tests
             game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create"); game.SkipOpening(); game.Player.Command("wait 5");
             string pack = "M6Main/Canvas/SceneLayer/RechargeView/Grid/RechargeDetail(Clone)";
             string dialogs = "M6Main/Canvas/DialogLayer";
-            game.Do("click " + Hud + "/Btn_Recharge"); game.Do("wait 1");
+            game.Do("click " + Hud + "/HUDTopBtns/TopGrid/RechargeBtn"); game.Do("wait 1");
             game.Do("click " + pack); game.Do("wait 5");
             Assert.Contains("Content Text \"充值失败\"", game.Dump(dialogs));
             Assert.Equal(1000, (long)game.Server.Player["user"]["diamond"]);

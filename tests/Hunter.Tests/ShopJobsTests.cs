@@ -27,7 +27,7 @@ namespace Hunter.Tests
         {
             var game = new GameSession();
             game.EnterMainScreen();
-            game.Do("click " + Hud + "/Btn_Store"); game.Do("wait 1");
+            game.Do("click " + Hud + "/Bottom/StoreBtn"); game.Do("wait 1");
             return game;
         }
 
@@ -125,7 +125,7 @@ namespace Hunter.Tests
             // a player who bought the growth fund (no payment can be made here) with 200 diamonds to receive
             game.Server.Player["growth"]["user_growth_money"] = 158;
             game.Server.Player["growth"]["diamond"] = 200;
-            game.Do("click " + Hud + "/Btn_Store"); game.Do("wait 1");
+            game.Do("click " + Hud + "/Bottom/StoreBtn"); game.Do("wait 1");
 
             game.Do("click " + Shop + "/MonthCardBtn"); game.Do("wait 1");
             string cards = Shop + "/ButtonPanel/MonthCardPanel(Clone)";

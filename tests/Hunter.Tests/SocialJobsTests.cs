@@ -36,7 +36,7 @@ namespace Hunter.Tests
             using (var game = new GameSession())
             {
                 game.EnterMainScreen();
-                game.Do("click " + Hud + "Btn_Email"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/EmailBtn"); game.Do("wait 2");
                 string list = game.Dump(Scene + "MailView");
                 Assert.Contains("MailName Text \"Welcome, hunter\"", list);
                 Assert.Contains("MailName Text \"Arena reward\"", list);
@@ -65,7 +65,7 @@ namespace Hunter.Tests
             using (var game = new GameSession())
             {
                 game.EnterMainScreen();
-                game.Do("click " + Hud + "Btn_Friends"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FriendsBtn"); game.Do("wait 2");
                 Assert.Contains("FriendNumText Text \"好友列表：<color=#57F10B>0/50</color>\"", game.Dump(Scene + "SocialView"));
                 game.Do("click " + Scene + "SocialView/BottomGO/FriendsView(Clone)/SearchFriendBtn"); game.Do("wait 1");
                 string search = Dialogs + "SearchUserDialog/";
@@ -92,7 +92,7 @@ namespace Hunter.Tests
                 var user = game.Server.Player["user"]; user["lv"] = 30; user["viplv"] = 1; user["gold"] = 3000000; // the creation's conditions
                 game.EnterMainScreen();
                 string society = Scene + "SocietyView/";
-                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
 
                 game.Do("click " + society + "SocietyBtns/CreateSocietyBtns/SearchBtn"); game.Do("wait 1");
                 game.Do("type " + society + "SearchSociety/Input Wolves");
@@ -126,7 +126,7 @@ namespace Hunter.Tests
             {
                 game.EnterMainScreen();
                 string board = Scene + "LeaderboardView/Center/";
-                game.Do("click " + Hud + "Btn_Leaderboard"); game.Do("wait 2");
+                game.Do("click " + Hud + "Bottom/LeaderboardBtn"); game.Do("wait 2");
                 string challenge = game.Dump(board + "Content");
                 Assert.Contains("RankText Text \"当前排名：<color=\\\"#57f10b\\\">第3名</color>", challenge);
                 Assert.Contains("TimeText Text \"今日剩余挑战次数: <color=\\\"#57f10b\\\">5/5</color>\"", challenge);
@@ -159,7 +159,7 @@ namespace Hunter.Tests
                 var user = game.Server.Player["user"]; user["diamond"] = 5; // fewer than the 10 the clearing costs
                 game.EnterMainScreen();
                 string board = Scene + "LeaderboardView/Center/Content/Challenge/";
-                game.Do("click " + Hud + "Btn_Leaderboard"); game.Do("wait 2");
+                game.Do("click " + Hud + "Bottom/LeaderboardBtn"); game.Do("wait 2");
                 Assert.Contains("CDText Text \"挑战冷却时间：<color=red>", game.Dump(board + "Info/CDText"));
 
                 game.Do("click " + board + "List/ItemList/ChallengeItem(Clone)/Btn_Challenge"); game.Do("wait 1");
@@ -178,7 +178,7 @@ namespace Hunter.Tests
             {
                 game.EnterMainScreen();
                 string worship = Scene + "SocialView/BottomGO/WorshipView(Clone)/";
-                game.Do("click " + Hud + "Btn_Friends"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FriendsBtn"); game.Do("wait 2");
                 game.Do("click " + Scene + "SocialView/WorshipBtn"); game.Do("wait 2");
                 string list = game.Dump(worship + "RankListGrid");
                 Assert.Contains("UserInfo Text \"<color=#57F10B>LV12</color> Grey Fang\"", list);
@@ -199,7 +199,7 @@ namespace Hunter.Tests
                 for (int uid = 30001; uid <= 30010; uid++) done.Add(uid); // ten worships today already
                 game.EnterMainScreen();
                 string worship = Scene + "SocialView/BottomGO/WorshipView(Clone)/";
-                game.Do("click " + Hud + "Btn_Friends"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FriendsBtn"); game.Do("wait 2");
                 game.Do("click " + Scene + "SocialView/WorshipBtn"); game.Do("wait 2");
                 Assert.Contains("WorshipTime Text \"今日膜拜次数：<color=#E41401>10/10</color>\"", game.Dump(worship + "WorshipTime"));
                 game.Do("click " + worship + "RankListGrid/WorshipRankDetail(Clone)/WorshipBtn"); game.Do("wait 1");
@@ -215,7 +215,7 @@ namespace Hunter.Tests
                 var user = game.Server.Player["user"]; user["lv"] = 30; // guilds take hunters from level 30
                 game.EnterMainScreen();
                 string society = Scene + "SocietyView/";
-                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
                 game.Do("click " + society + "SocietyBtns/CreateSocietyBtns/SearchBtn"); game.Do("wait 1");
                 game.Do("type " + society + "SearchSociety/Input Silver");
                 game.Do("click " + society + "SearchSociety/SearchBtn"); game.Do("wait 1");
@@ -253,7 +253,7 @@ namespace Hunter.Tests
                 user["sign"] = 1; // the guild's sign dialog opens while UserModel.canSign is false
                 game.EnterMainScreen();
                 string info = Scene + "SocietyView/SocietyInfo/";
-                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
                 Assert.Contains("签到后可获得", game.Dump(Dialogs + "SocietySignDialog/TipsText"));
                 game.Do("click " + Dialogs + "SocietySignDialog/SignBtn"); game.Do("wait 1");
                 Assert.Contains("Content Text \"签到成功\"", game.Dump(Dialogs + "ConfirmDialog"));
@@ -296,7 +296,7 @@ namespace Hunter.Tests
                 var hawks = leadAGuild(game);
                 game.EnterMainScreen();
                 string apply = Dialogs + "ApplyListView/";
-                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
                 game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/ManageBtn"); game.Do("wait 1");
                 game.Do("click " + Scene + "SocietyView/SocietyInfo/Btn_ApplySociety"); game.Do("wait 1");
                 string list = game.Dump(apply + "Grid");
@@ -330,7 +330,7 @@ namespace Hunter.Tests
                 var hawks = leadAGuild(game);
                 game.EnterMainScreen();
                 string members = Scene + "SocietyView/SocietyMember/";
-                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
                 game.Do("click " + members + "MiddlePanel/column/5"); // by office, reversed: Luna first
                 string list = game.Dump(members + "Info_MiddleGrid");
                 Assert.Contains("Post Text \"会长\"", list);
@@ -376,7 +376,7 @@ namespace Hunter.Tests
                 leadAGuild(game);
                 game.EnterMainScreen();
                 string sence = Scene + "SocietyView/SocietySence/";
-                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
                 game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/DupBtn"); game.Do("wait 1");
                 string floor = game.Dump(sence.TrimEnd('/'));
                 Assert.Contains("TitleText Text \"第1层\"", floor);
@@ -400,7 +400,7 @@ namespace Hunter.Tests
                 var user = game.Server.Player["user"]; user["lv"] = 30; user["sociatyId"] = 1; user["sociatyName"] = "Iron Wolves";
                 game.EnterMainScreen();
                 string manor = Scene + "SocietyView/SocietyManor/", detail = Dialogs + "ManorDetailDialog/";
-                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
                 game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/ManorBtn"); game.Do("wait 1");
                 Assert.Contains("HoldText Text \"<color=#E30BFD>[Iron Wolves]</color>\"", game.Dump(manor + "ScrollGO"));
                 game.Do("click " + manor + "ScrollGO/SocietyManorItem(Clone)"); game.Do("wait 1");
@@ -434,7 +434,7 @@ namespace Hunter.Tests
                 game.Server.Player["init"]["gulidFight"] = new JObject { ["startTime"] = 0, ["endTime"] = 2000000000 }; // the fight is on
                 game.EnterMainScreen();
                 string manor = Scene + "SocietyView/SocietyManor/";
-                game.Do("click " + Hud + "Btn_Society"); game.Do("wait 2");
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
                 game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/ManorBtn"); game.Do("wait 1");
                 game.Do("click " + manor + "ScrollGO/SocietyManorItem(Clone)"); game.Do("wait 1");
                 game.Do("click " + Dialogs + "ManorDetailDialog/UseBtn"); game.Do("wait 1"); // to the battle: the teams of this manor
