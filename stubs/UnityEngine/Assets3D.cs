@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine (UnityEngine): 3D, audio, effects and IMGUI hold their data; nothing is drawn or heard.
 // An Animation plays a clip for its length on the one clock (stepped each frame by Engine, firing the clip's
-// AnimationEvents by SendMessage); on a placeholder/prefab object a clip it lacks is a 1-second placeholder clip.
+// AnimationEvents by SendMessage), its default clip at its first frame if playAutomatically; on a placeholder/prefab
+// object a clip it lacks is a 1-second placeholder clip.
 // A ParticleSystem is alive for its duration after Play (1 s on a placeholder).
 using System;
 using System.Collections.Generic;
@@ -91,13 +92,19 @@ namespace UnityEngine
         public AnimationState PlayQueued(string animation, QueueMode queue) { return Play(animation) ? State(animation) : null; }
         public void Stop() { foreach (var s in states.Values) { s.playing = false; s.time = 0; } }
 
+        bool started;
         void IFrameStep.Step(float dt)
         {
+            if (!started)
+            {
+                started = true;
+                if (playAutomatically && clip != null) { if (!states.ContainsKey(clip.name)) AddClip(clip, clip.name); Play(clip.name); }
+            }
             foreach (var s in states.Values.Where(x => x.playing).ToArray())
             {
                 float from = s.time, to = s.time + dt * s.speed;
                 s.time = to;
-                foreach (var e in s.clip.events.Where(e => e.time >= from && e.time < to).ToArray())
+                foreach (var e in s.clip.events.Where(e => e.time >= from && (e.time < to || to >= s.clip.length)).ToArray()) // one at the end fires too
                     gameObject.SendMessage(e.functionName, e.stringParameter, e.messageOptions);
                 var wrap = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode != WrapMode.Default ? wrapMode : s.clip.wrapMode;
                 if (s.time >= s.clip.length)

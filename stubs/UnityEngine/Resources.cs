@@ -16,7 +16,9 @@
 //   -> its field/property values. A value for a field of an Object type is a path of the object below the prefab
 //   root ("" for the root itself): the GameObject, or the field type's component on it. A value for a UnityEvent field
 //   (onClick) is a list of persistent listeners "PATH:Type.method" (Type: the short or full name of a component on
-//   the object at PATH). A field of an array type takes a list of paths. Other values are plain JSON, converted to the field type.
+//   the object at PATH). A field of an array type takes a list of paths. A JSON object for a field of an asset type is
+//   that asset, its members so given (e.g. an Animation's "clip": { "name": "open", "length": 1, "events":
+//   [ { "time": 1, "functionName": "ShowItem" } ] }). Other values are plain JSON, converted to the field type.
 // - "children": the child objects in order; "active": false makes an inactive object (default true).
 //
 // Placeholder rules, on an object that came from a placeholder or a prefab file (the flag is inherited by children):
@@ -208,7 +210,7 @@ namespace UnityEngine
             }
             return null;
         }
-        static void Set(Component c, string member, JsonElement v, Transform root, List<Component> added)
+        static void Set(object c, string member, JsonElement v, Transform root, List<Component> added)
         {
             var f = c.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             var p = f == null ? c.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
@@ -235,6 +237,11 @@ namespace UnityEngine
                 var array = Array.CreateInstance(type.GetElementType(), items.Length);
                 Array.Copy(items, array, items.Length);
                 value = array;
+            }
+            else if (typeof(Object).IsAssignableFrom(type) && v.ValueKind == JsonValueKind.Object)
+            {
+                value = Activator.CreateInstance(type, true);
+                foreach (var m in v.EnumerateObject()) Set(value, m.Name, m.Value, root, added);
             }
             else if (typeof(Object).IsAssignableFrom(type)) value = Target(At(root, v.GetString()), type, added);
             else value = v.Deserialize(type, new JsonSerializerOptions { IncludeFields = true });

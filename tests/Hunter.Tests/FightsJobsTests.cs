@@ -232,6 +232,13 @@ namespace Hunter.Tests
                 Assert.Equal(990, (int)game.Server.Player["user"]["diamond"]);
                 Assert.Equal(10600, (int)game.Server.Player["user"]["gold"]);
                 Assert.Equal(6, (int)game.Server.Player["bag"]["bagInfo"][1]["num"]); // 5 + the dropped 20001
+
+                // then the gifts to receive; a click closes them ("RankActiveDialog - closeTips") and the first-recharge gift follows
+                Assert.Contains("TipsText Text \"RankActiveDialog - closeTips\"", game.Dump(Dialogs + "/GiftInfoDialog"));
+                game.Do("click " + Dialogs + "/Mask");
+                string shown = game.Dump(Dialogs);
+                Assert.DoesNotContain("GiftInfoDialog", shown);
+                Assert.Contains("WeaponItemName Text \"+1 Iron Sword\"", shown);
             }
         }
     }

@@ -105,7 +105,12 @@ namespace Hunter.Tests
             game.Do("click " + panel + "/LeftOneBtn"); game.Do("wait 1");
             Assert.Equal(9000, User(game, "gold"));
             Assert.Equal(potions + 1, Count(game, 20001));
-            Assert.Contains("ShopChestAwardDialog", game.Dump(Dialogs));
+            // the chest opens (its animation's end shows the items one by one), then the award button closes the dialog
+            game.Do("wait 2");
+            string award = Dialogs + "/ShopChestAwardDialog";
+            Assert.Contains("Name Text \"Healing Potion\"", game.Dump(award + "/ItemGrid/AwardItem(Clone)"));
+            game.Do("click " + award + "/AwardPanel/Button"); game.Do("wait 1");
+            Assert.DoesNotContain("ShopChestAwardDialog", game.Dump(Dialogs));
 
             // ten gold draws with 4 left: "time not enough", nothing sent
             game.Do("click " + panel + "/LeftTenBtn"); game.Do("wait 1");
