@@ -78,14 +78,21 @@ namespace Hunter.Tests
                 game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/WorldBoss");
                 string boss = game.Dump(Adventure + "/WorldBossView");
-                Assert.Contains("Btn_Inspire Button", boss);
-                Assert.Contains("Btn_Fight Button", boss);
-                Assert.Contains("Award3\n      AwardItem(Clone) Button\n        Item\n        Num Text \"×1\"", boss); // before its hour: the awards of the places
+                Assert.DoesNotContain("Btn_Inspire", boss); // before its hour: no fight, the awards of the places
+                Assert.DoesNotContain("Btn_Fight", boss);
+                Assert.Contains("Award3\n      AwardItem(Clone) Button\n        Item\n        Num Text \"×1\"", boss);
 
-                game.Do("click " + Adventure + "/WorldBossView/Btn_Inspire");
-                Assert.Contains("AffirmDialog", game.Dump("M6Main/Canvas/DialogLayer"));
+                game.Server.ClockOffset = System.DateTime.Today.AddHours(12).AddMinutes(10) - System.DateTime.Now; // 12:10, in its half hour
+                game.Do("click " + Adventure + "/SBar/Tower");
+                game.Do("click " + Adventure + "/SBar/WorldBoss");
+                boss = game.Dump(Adventure + "/WorldBossView");
+                Assert.Contains("Btn_Fight Button", boss);
+                Assert.DoesNotContain("Go_FightOver", boss);
+                game.Do("click " + Adventure + "/WorldBossView/Fighting/Btn_Inspire");
+                // over the boss's start notice (its hour came while the screen was open), the inspire's confirmation
+                Assert.Contains("AffirmDialog#2\n    ItemTips\n      TopName Text \"WorldBossView - inspire\"", game.Dump(Dialogs));
                 Assert.Equal(0, (int)game.Server.Player["worldBoss"]["inspire_succ_count"]);
-                game.Do("click M6Main/Canvas/DialogLayer/AffirmDialog/ItemTips/btns/useItem/ok_btn");
+                game.Do("click " + Dialogs + "/AffirmDialog#2/ItemTips/btns/useItem/ok_btn");
                 Assert.Equal(1, (int)game.Server.Player["worldBoss"]["inspire_succ_count"]);
             }
         }
