@@ -33,7 +33,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 Assert.Contains("龙穴", game.Dump(Adventure + "/SBar"));
 
                 game.Do("click " + Adventure + "/SBar/Tower");
@@ -56,7 +56,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/Endless");
                 string endless = game.Dump(Adventure + "/EndlessView");
                 Assert.Contains("Monster3", endless);          // the floor's monster
@@ -75,17 +75,24 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/WorldBoss");
                 string boss = game.Dump(Adventure + "/WorldBossView");
-                Assert.Contains("Btn_Inspire Button", boss);
-                Assert.Contains("Btn_Fight Button", boss);
-                Assert.Contains("Award3\n      AwardItem(Clone) Button\n        Item\n        Num Text \"×1\"", boss); // before its hour: the awards of the places
+                Assert.DoesNotContain("Btn_Inspire", boss); // before its hour: no fight, the awards of the places
+                Assert.DoesNotContain("Btn_Fight", boss);
+                Assert.Contains("Award3\n      AwardItem(Clone) Button\n        Item\n        Num Text \"×1\"", boss);
 
-                game.Do("click " + Adventure + "/WorldBossView/Btn_Inspire");
-                Assert.Contains("AffirmDialog", game.Dump("M6Main/Canvas/DialogLayer"));
+                game.Server.ClockOffset = System.DateTime.Today.AddHours(12).AddMinutes(10) - System.DateTime.Now; // 12:10, in its half hour
+                game.Do("click " + Adventure + "/SBar/Tower");
+                game.Do("click " + Adventure + "/SBar/WorldBoss");
+                boss = game.Dump(Adventure + "/WorldBossView");
+                Assert.Contains("Btn_Fight Button", boss);
+                Assert.DoesNotContain("Go_FightOver", boss);
+                game.Do("click " + Adventure + "/WorldBossView/Fighting/Btn_Inspire");
+                // over the boss's start notice (its hour came while the screen was open), the inspire's confirmation
+                Assert.Contains("AffirmDialog#2\n    ItemTips\n      TopName Text \"鼓舞\"", game.Dump(Dialogs));
                 Assert.Equal(0, (int)game.Server.Player["worldBoss"]["inspire_succ_count"]);
-                game.Do("click M6Main/Canvas/DialogLayer/AffirmDialog/ItemTips/btns/useItem/ok_btn");
+                game.Do("click " + Dialogs + "/AffirmDialog#2/ItemTips/btns/useItem/ok_btn");
                 Assert.Equal(1, (int)game.Server.Player["worldBoss"]["inspire_succ_count"]);
             }
         }
@@ -95,7 +102,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/Abattoir");
                 string abattoir = game.Dump(Adventure + "/AbattoirView");
                 Assert.Contains("NumText Text \"×2\"", abattoir);          // award 20001_2 of Abattoir.main
@@ -108,7 +115,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure"); // the questions are the first tab
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn"); // the questions are the first tab
                 string q = Adventure + "/QuestionsView/Content";
                 string main = game.Dump(q);
                 Assert.Contains("全服答题规则", main);
@@ -145,7 +152,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen(("user.lv", 10)))
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/SenceCopy");
                 string c = Adventure + "/SenceCopyView/Content";
                 string list = game.Dump(c);
@@ -194,7 +201,7 @@ namespace Hunter.Tests
         {
             using (var game = enterMainScreen())
             {
-                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
                 game.Do("click " + Adventure + "/SBar/VipSence");
                 string item = Adventure + "/VipSenceView/SenceGrid/VipSenceItem(Clone)";
                 string vip = game.Dump(Adventure + "/VipSenceView");
@@ -232,6 +239,13 @@ namespace Hunter.Tests
                 Assert.Equal(990, (int)game.Server.Player["user"]["diamond"]);
                 Assert.Equal(10600, (int)game.Server.Player["user"]["gold"]);
                 Assert.Equal(6, (int)game.Server.Player["bag"]["bagInfo"][1]["num"]); // 5 + the dropped 20001
+
+                // then the gifts to receive; a click closes them ("点击任意位置关闭") and the first-recharge gift follows
+                Assert.Contains("TipsText Text \"点击任意位置关闭\"", game.Dump(Dialogs + "/GiftInfoDialog"));
+                game.Do("click " + Dialogs + "/Mask");
+                string shown = game.Dump(Dialogs);
+                Assert.DoesNotContain("GiftInfoDialog", shown);
+                Assert.Contains("WeaponItemName Text \"+1 Iron Sword\"", shown);
             }
         }
     }

@@ -27,7 +27,7 @@ namespace Hunter.Tests
         {
             var game = new GameSession();
             game.EnterMainScreen();
-            game.Do("click " + Hud + "/Btn_Store"); game.Do("wait 1");
+            game.Do("click " + Hud + "/Bottom/StoreBtn"); game.Do("wait 1");
             return game;
         }
 
@@ -48,12 +48,20 @@ namespace Hunter.Tests
             Assert.Contains("Txt_Diamond Text \"800\"", game.Dump(Hud));
             Assert.DoesNotContain("ShopBuyItemView", game.Dump(Dialogs));
 
+            // the second good: a forge stone for 200
+            int stones = Count(game, 39001);
+            game.Do("click " + item + "#2"); game.Do("wait 1");
+            game.Do("type " + buy + "/IFNum 1"); game.Do("wait 1");
+            game.Do("click " + buy + "/BuyBtn"); game.Do("wait 1");
+            Assert.Equal(600, User(game, "diamond"));
+            Assert.Equal(stones + 1, Count(game, 39001));
+
             // 99 potions cost 9900 diamonds: the dialog answers "no diamond" and sends nothing
             game.Do("click " + item); game.Do("wait 1");
             game.Do("type " + buy + "/IFNum 99"); game.Do("wait 1");
             game.Do("click " + buy + "/BuyBtn"); game.Do("wait 1");
             Assert.Contains("钻石不足", game.Dump(Dialogs));
-            Assert.Equal(800, User(game, "diamond"));
+            Assert.Equal(600, User(game, "diamond"));
 
             // the smelting shop: no smelt points, refused before asking the server
             ShopController.Instance.InitShop(ShopController.ShopType.Smelt); game.Do("wait 1");
@@ -97,7 +105,12 @@ namespace Hunter.Tests
             game.Do("click " + panel + "/LeftOneBtn"); game.Do("wait 1");
             Assert.Equal(9000, User(game, "gold"));
             Assert.Equal(potions + 1, Count(game, 20001));
-            Assert.Contains("ShopChestAwardDialog", game.Dump(Dialogs));
+            // the chest opens (its animation's end shows the items one by one), then the award button closes the dialog
+            game.Do("wait 2");
+            string award = Dialogs + "/ShopChestAwardDialog";
+            Assert.Contains("Name Text \"Healing Potion\"", game.Dump(award + "/ItemGrid/AwardItem(Clone)"));
+            game.Do("click " + award + "/AwardPanel/Button"); game.Do("wait 1");
+            Assert.DoesNotContain("ShopChestAwardDialog", game.Dump(Dialogs));
 
             // ten gold draws with 4 left: "time not enough", nothing sent
             game.Do("click " + panel + "/LeftTenBtn"); game.Do("wait 1");
@@ -117,7 +130,7 @@ namespace Hunter.Tests
             // a player who bought the growth fund (no payment can be made here) with 200 diamonds to receive
             game.Server.Player["growth"]["user_growth_money"] = 158;
             game.Server.Player["growth"]["diamond"] = 200;
-            game.Do("click " + Hud + "/Btn_Store"); game.Do("wait 1");
+            game.Do("click " + Hud + "/Bottom/StoreBtn"); game.Do("wait 1");
 
             game.Do("click " + Shop + "/MonthCardBtn"); game.Do("wait 1");
             string cards = Shop + "/ButtonPanel/MonthCardPanel(Clone)";
