@@ -4,6 +4,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Galletor.Framework;
 using Galletor.Framework.Log;
 using Galletor.Hunter.Controller.NewHand;
 using Galletor.Hunter.Controller.Props;

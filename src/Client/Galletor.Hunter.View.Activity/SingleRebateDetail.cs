@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Galletor.Framework;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Framework.Config;

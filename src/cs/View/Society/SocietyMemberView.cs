@@ -204,7 +204,7 @@ namespace Galletor.Hunter.View.Society
 
         private void SignBtn()
         {
-            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.sign", null, ret =>
+            HTTP.json(Config.HTTPROOT + "?act=Sociaty.sign", null, ret =>
             {
                 DialogSystem.Instance.ShowConfirmDialog(LanguageSystem.Instance.getText("SocietyMemberView", "sign_success"));
                 UserVO tempUser = _societyUsers.Find((vo) => {
@@ -221,7 +221,7 @@ namespace Galletor.Hunter.View.Society
         {
             WWWForm form = new WWWForm();
             form.AddField("notice", Notice);
-            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.updateNotice", form, ret =>
+            HTTP.json(Config.HTTPROOT + "?act=Sociaty.updateNotice", form, ret =>
             {
                 DialogSystem.Instance.ShowConfirmDialog(LanguageSystem.Instance.getText("SocietyMemberView", "modify_success"), () =>
                 {

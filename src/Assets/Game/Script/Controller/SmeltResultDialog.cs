@@ -74,7 +74,7 @@ namespace Galletor.Hunter.Controller.Smelt
         private void CreateItem(PackageInfoVO info)
         {
             GameObject GObj = DisplayUtils.CreateUiToParent("GUI/Activity/RebateActivity/ItemIcon", TopMsgController.Instance.container);
-            GObj.GetComponent<View.Activity.ItemIconView>().Init(info, null);
+            GObj.GetComponent<View.Activity.ItemIconView>().Init(info);
             int flag = Num % 2 == 0 ? -1 : 1;
             GObj.transform.localPosition = new Vector3(flag * Num * 30, 0);
             GObj.transform.localScale = Vector3.one;

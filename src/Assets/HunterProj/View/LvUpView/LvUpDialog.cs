@@ -5,6 +5,7 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Model.VO.Common;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework;
+using Galletor.Hunter.Model;
 using Galletor.Hunter.Framework.Event;
 using DG.Tweening;
 using System;

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using System.Collections;
+using Galletor.Framework;
 using Galletor.Framework.Log;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

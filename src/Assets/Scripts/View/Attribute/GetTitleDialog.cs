@@ -30,7 +30,7 @@ namespace Galletor.Hunter.View.Attribute
 
                 Image titleTex = new GameObject().AddComponent<Image>();
                 titleTex.sprite = Resources.Load<Sprite>(titlePath);
-                DisplayUtils.SetParentTo(titleTex.transform, TitleNameGrid.transform);
+                titleTex.transform.SetParentTo(TitleNameGrid.transform);
             }
 
             countdownTime = 3;

@@ -55,7 +55,7 @@ namespace Galletor.Hunter.View.Attribute {
 
 			go.AddComponent<RoleRotate>();
 
-			DisplayUtils.SetGameObjectLayer(go, 9);
+			go.SetGameObjectLayer(9);
 			_curGodhead = go;
 
 			if (showTween != 0) {

@@ -64,7 +64,7 @@ namespace Galletor.Hunter.View.Attribute {
             collider.height = 4.44f;
 
             role.AddComponent<RoleRotate>();
-            DisplayUtils.SetGameObjectLayer(role, 9);
+            role.SetGameObjectLayer(9);
 
             return role;
         }

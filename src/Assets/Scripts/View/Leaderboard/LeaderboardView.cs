@@ -61,15 +61,15 @@ namespace Galletor.Hunter.View.Leaderboard
             {
                 case 1:
                     rankColor = "#b81313";
-                    DisplayUtils.ActiveAllChild(GO_Badge[0], false, new[] { GO_Badge[1] });
+                    DisplayUtils.ActiveAllChild(GO_Badge[0], false, GO_Badge[1]);
                     break;
                 case 2:
                     rankColor = "#ff7800";
-                    DisplayUtils.ActiveAllChild(GO_Badge[0], false, new[] { GO_Badge[2] });
+                    DisplayUtils.ActiveAllChild(GO_Badge[0], false, GO_Badge[2]);
                     break;
                 case 3:
                     rankColor = "#57f10b";
-                    DisplayUtils.ActiveAllChild(GO_Badge[0], false, new[] { GO_Badge[3] });
+                    DisplayUtils.ActiveAllChild(GO_Badge[0], false, GO_Badge[3]);
                     break;
                 default:
                     DisplayUtils.ActiveAllChild(GO_Badge[0], false, null);

@@ -106,7 +106,7 @@ namespace Galletor.Hunter.View.Attribute
         {
             var ifEvent = new InputField.OnChangeEvent();
             ifEvent.AddListener(RefreshAllPrice);
-            IFNum.onValueChanged = ifEvent;
+            IFNum.onValueChange = ifEvent;
             ReduceBtn.onClick.RemoveAllListeners();
             ReduceBtn.onClick.AddListener(ReduceBtnClick);
             AddBtn.onClick.RemoveAllListeners();

@@ -277,7 +277,7 @@ namespace Galletor.Hunter.View.Adventure
         {
             GameObject obj = Resources.Load<GameObject>("GUI/Adventure/EndlessResetSuccesView");
             GameObject instance = Instantiate(obj) as GameObject;
-            DisplayUtils.SetParentTo(instance.transform, transform);
+            instance.transform.SetParentTo(transform);
             M6Main.Instance.StartCoroutine(DelayRemove(instance.transform));
 
             FirstGetEndlessInfo();

@@ -88,7 +88,7 @@ namespace Galletor.Hunter.Controller.Society
 
         public void RefreshSocietyInfo()
         {
-            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
+            HTTP.json(Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
             {
                 SocietyInfo = ret.data["sociatyInfo"].GetType<SocietyVO>();
                 SocietyUsers = ret.data["memberInfos"].GetType<UserVO[]>().ToList();
@@ -159,7 +159,7 @@ namespace Galletor.Hunter.Controller.Society
             }
             WWWForm wwwForm = new WWWForm();
             wwwForm.AddField("name", societyName);
-            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.create", wwwForm, ret=>
+            HTTP.json(Config.HTTPROOT + "?act=Sociaty.create", wwwForm, ret=>
             {
                 DialogSystem.Instance.ShowConfirmDialog("创建成功",
                     () =>
@@ -282,7 +282,7 @@ namespace Galletor.Hunter.Controller.Society
                 CurrentBtn.transform.FindChild("Choose").gameObject.SetActive(false);
             CurrentBtn = View.Btn_Info;
             CurrentBtn.transform.FindChild("Choose").gameObject.SetActive(true);
-            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
+            HTTP.json(Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
             {
                 SocietyInfo = ret.data["sociatyInfo"].GetType<SocietyVO>();
                 SocietyUsers = ret.data["memberInfos"].GetType<UserVO[]>().ToList();
