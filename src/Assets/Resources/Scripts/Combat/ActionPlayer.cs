@@ -75,45 +75,30 @@ namespace Galletor.Hunter.Combat
 		/// </summary>
 		public IEnumerator Approach(Unit fromUnit, Unit toUnit)
 		{
-			if (fromUnit == null || toUnit == null || fromUnit == toUnit)
-			{
-				yield break;
-			}
 			fromUnit.Movement.StopDistance = ApproachDistance;
 			fromUnit.Movement.Follow(toUnit, true);
-			var timeout = Time.time + ApproachTimeout;
-			while (fromUnit != null && fromUnit.Movement.IsMoving && Time.time < timeout)
+			while (fromUnit.Movement.IsMoving)
 			{
 				yield return null;
 			}
 		}
 
 		/// <summary>
-		/// 等待角色动画发出信号（动画播完或超时也结束）。
+		/// 等待角色动画发出信号。
 		/// </summary>
 		public IEnumerator WaitForSignal(UnitAnimation animation, string signal)
 		{
-			if (animation == null || animation.Signal == null)
-			{
-				yield break;
-			}
 			var signaled = false;
 			System.Action callback = () => signaled = true;
 			animation.Signal.AddListener(signal, callback);
-			var timeout = Time.time + SignalTimeout;
-			while (!signaled && Time.time < timeout && animation != null && animation.Root != null && animation.Root.isPlaying)
+			while (!signaled)
 			{
 				yield return null;
 			}
-			if (animation != null && animation.Signal != null)
-			{
-				animation.Signal.RemoveListener(signal, callback);
-			}
+			animation.Signal.RemoveListener(signal, callback);
 		}
 
 		const float ApproachDistance = 1.5f;
-		const float ApproachTimeout = 3f;
-		const float SignalTimeout = 3f;
 
 		private CombatLogPlayer mCombatLogPlayer;
 	}
