@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine (UnityEngine): 3D, audio, effects and IMGUI hold their data; nothing is drawn or heard.
+// Stand-in of the Unity engine (UnityEngine): 3D, audio, effects and IMGUI hold their data; nothing is drawn or heard (a Microphone records silence).
 // An Animation plays a clip for its length on the one clock (stepped each frame by Engine, firing the clip's
 // AnimationEvents by SendMessage); on a placeholder/prefab object a clip it lacks is a 1-second placeholder clip.
 // A ParticleSystem is alive for its duration after Play (1 s on a placeholder).
@@ -134,6 +134,19 @@ namespace UnityEngine
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip) { }
+    }
+    // No microphone here: the one device records silence (a clip of the length asked, its samples zero).
+    public static class Microphone
+    {
+        static bool recording;
+        public static string[] devices { get { return new[] { "silence" }; } }
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
+        {
+            recording = true;
+            return AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
+        }
+        public static void End(string deviceName) { recording = false; }
+        public static bool IsRecording(string deviceName) { return recording; }
     }
 
     public struct Ray

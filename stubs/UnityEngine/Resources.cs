@@ -76,7 +76,17 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
     }
     public class Font : Object { }
-    public class AudioClip : Object { public float length { get; set; } }
+    public class AudioClip : Object
+    {
+        float[] data = new float[0];
+        public float length { get; set; }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, data = new float[lengthSamples * channels], length = (float)lengthSamples / frequency };
+        }
+        public bool GetData(float[] data, int offsetSamples) { Array.Copy(this.data, offsetSamples, data, 0, Math.Min(data.Length, this.data.Length - offsetSamples)); return true; }
+        public bool SetData(float[] data, int offsetSamples) { Array.Copy(data, 0, this.data, offsetSamples, Math.Min(data.Length, this.data.Length - offsetSamples)); return true; }
+    }
 
     public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 

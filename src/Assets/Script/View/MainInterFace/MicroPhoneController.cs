@@ -1,8 +1,7 @@
-// Stand-in of the device microphone used by the chat voice button: there is no microphone here,
-// so a recording holds nothing (silence); its length and name are kept and sent as a voice message.
-using System.Collections.Generic;
+using System;
 using UnityEngine;
 using Galletor.Hunter.Framework.Common;
+using Galletor.Hunter.Framework.Util;
 using Galletor.Hunter.Managers;
 using Galletor.Hunter.Model.User;
 using T2PChat.SimpleChat;
@@ -19,16 +18,22 @@ namespace Galletor.Hunter.Controller.MainInterface
         }
 
         /// <summary>
-        /// 已保存的录音：文件名 -> 秒数
+        /// 录音最长秒数与采样率
         /// </summary>
-        private readonly Dictionary<string, int> _clips = new Dictionary<string, int>();
+        private const int MaxRecordTime = 30;
+        private const int Frequency = 8000;
 
-        public bool isRecording { get; private set; }
+        public bool isRecording
+        {
+            get { return Microphone.IsRecording(null); }
+        }
 
+        /// <summary>
+        /// 有麦克风才能录音
+        /// </summary>
         public bool Initilize()
         {
-            isRecording = false;
-            return true;
+            return Microphone.devices.Length > 0;
         }
 
         public bool StartRecord(AudioSource audioSource)
@@ -37,8 +42,7 @@ namespace Galletor.Hunter.Controller.MainInterface
             {
                 return false;
             }
-            audioSource.clip = null;
-            isRecording = true;
+            audioSource.clip = Microphone.Start(null, false, MaxRecordTime, Frequency);
             return true;
         }
 
@@ -48,13 +52,20 @@ namespace Galletor.Hunter.Controller.MainInterface
             {
                 return false;
             }
-            isRecording = false;
+            Microphone.End(null);
             return true;
         }
 
+        /// <summary>
+        /// 保存录音的前len秒到 voice/文件名
+        /// </summary>
         public void SaveClipData(AudioSource audioSource, string fileName, int len)
         {
-            _clips[fileName] = len;
+            var samples = new float[len * Frequency];
+            audioSource.clip.GetData(samples, 0);
+            var bytes = new byte[samples.Length * sizeof(float)];
+            Buffer.BlockCopy(samples, 0, bytes, 0, bytes.Length);
+            SFile.file_write_contents("voice/" + fileName, bytes);
         }
 
         /// <summary>
@@ -77,7 +88,7 @@ namespace Galletor.Hunter.Controller.MainInterface
         }
 
         /// <summary>
-        /// 播放语音（录音为空，播放的是静音）
+        /// 播放语音：读出保存的录音
         /// </summary>
         public void PlayVoice(AudioSource audioSource, string url, string fileName)
         {
@@ -85,7 +96,15 @@ namespace Galletor.Hunter.Controller.MainInterface
             {
                 return;
             }
-            audioSource.clip = null;
+            var bytes = SFile.file_get_contents_byte(url);
+            if (bytes == null)
+            {
+                return;
+            }
+            var samples = new float[bytes.Length / sizeof(float)];
+            Buffer.BlockCopy(bytes, 0, samples, 0, bytes.Length);
+            audioSource.clip = AudioClip.Create(fileName, samples.Length, 1, Frequency, false);
+            audioSource.clip.SetData(samples, 0);
             audioSource.Play();
         }
     }
