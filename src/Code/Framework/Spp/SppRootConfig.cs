@@ -9,7 +9,7 @@ namespace Galletor.Hunter.Platform
         {
             get
             {
-                string local = System.Environment.GetEnvironmentVariable("HUNTER_SPP_ROOT"); // the stand-in servers on this machine (stubs/GameServer)
+                string local = System.Environment.GetEnvironmentVariable("HUNTER_SPP_ROOT"); // 本机上的替身服务器（stubs/GameServer）
                 if (!string.IsNullOrEmpty(local)) { return local; }
                 if (SPPROOT != null)
                 {

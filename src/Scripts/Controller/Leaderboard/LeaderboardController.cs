@@ -41,7 +41,7 @@ namespace Galletor.Hunter.Controller.Leaderboard
             if (!View.SBar.IsInited)
             {
                 View.SBar.Init();
-                View.SBar.SelectedChanged += () => ShowTab((LeaderboardType)View.SBar.SelectedIndex); // before the view's Start binds it, as the first tab is chosen now
+                View.SBar.SelectedChanged += () => ShowTab((LeaderboardType)View.SBar.SelectedIndex); // 现在就要选中第一页，所以在界面的Start绑定之前先挂上
             }
             View.SBar.SetSelectIndex((int)type);
         }

@@ -18,7 +18,7 @@ using Galletor.Hunter.Model.VO.User;
 
 namespace Galletor.Hunter.View.Society
 {
-    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT: the class, not the namespace Galletor.Hunter.Config
+    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT 取的是这个类，不是命名空间 Galletor.Hunter.Config
     public class SocietyMemberView : MonoBehaviour
     {
         public Text Info_NoticeText;

@@ -22,7 +22,7 @@ using UnityEngine.UI;
 
 namespace Galletor.Hunter.Controller.Society
 {
-    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT: the class, not the namespace Galletor.Hunter.Config
+    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT 取的是这个类，不是命名空间 Galletor.Hunter.Config
     public class SocietyController : BasicSceneController<SocietyView>
     {
         private static readonly SocietyController mInstance = new SocietyController();
