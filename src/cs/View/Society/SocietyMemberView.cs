@@ -18,7 +18,7 @@ using Galletor.Hunter.Model.VO.User;
 
 namespace Galletor.Hunter.View.Society
 {
-    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT: the class, not the namespace Galletor.Hunter.Config
+    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT 取的是这个类，不是命名空间 Galletor.Hunter.Config
     public class SocietyMemberView : MonoBehaviour
     {
         public Text Info_NoticeText;
@@ -204,7 +204,7 @@ namespace Galletor.Hunter.View.Society
 
         private void SignBtn()
         {
-            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.sign", null, ret =>
+            HTTP.json(Config.HTTPROOT + "?act=Sociaty.sign", null, ret =>
             {
                 DialogSystem.Instance.ShowConfirmDialog(LanguageSystem.Instance.getText("SocietyMemberView", "sign_success"));
                 UserVO tempUser = _societyUsers.Find((vo) => {
@@ -221,7 +221,7 @@ namespace Galletor.Hunter.View.Society
         {
             WWWForm form = new WWWForm();
             form.AddField("notice", Notice);
-            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.updateNotice", form, ret =>
+            HTTP.json(Config.HTTPROOT + "?act=Sociaty.updateNotice", form, ret =>
             {
                 DialogSystem.Instance.ShowConfirmDialog(LanguageSystem.Instance.getText("SocietyMemberView", "modify_success"), () =>
                 {

@@ -22,7 +22,7 @@ using UnityEngine.UI;
 
 namespace Galletor.Hunter.Controller.Society
 {
-    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT: the class, not the namespace Galletor.Hunter.Config
+    using Config = Galletor.Hunter.Framework.Config.Config; // Config.HTTPROOT 取的是这个类，不是命名空间 Galletor.Hunter.Config
     public class SocietyController : BasicSceneController<SocietyView>
     {
         private static readonly SocietyController mInstance = new SocietyController();
@@ -88,7 +88,7 @@ namespace Galletor.Hunter.Controller.Society
 
         public void RefreshSocietyInfo()
         {
-            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
+            HTTP.json(Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
             {
                 SocietyInfo = ret.data["sociatyInfo"].GetType<SocietyVO>();
                 SocietyUsers = ret.data["memberInfos"].GetType<UserVO[]>().ToList();
@@ -159,7 +159,7 @@ namespace Galletor.Hunter.Controller.Society
             }
             WWWForm wwwForm = new WWWForm();
             wwwForm.AddField("name", societyName);
-            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.create", wwwForm, ret=>
+            HTTP.json(Config.HTTPROOT + "?act=Sociaty.create", wwwForm, ret=>
             {
                 DialogSystem.Instance.ShowConfirmDialog("创建成功",
                     () =>
@@ -282,7 +282,7 @@ namespace Galletor.Hunter.Controller.Society
                 CurrentBtn.transform.FindChild("Choose").gameObject.SetActive(false);
             CurrentBtn = View.Btn_Info;
             CurrentBtn.transform.FindChild("Choose").gameObject.SetActive(true);
-            HTTP.json(global::Galletor.Hunter.Framework.Config.Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
+            HTTP.json(Config.HTTPROOT + "?act=Sociaty.getSociaty", null, ret =>
             {
                 SocietyInfo = ret.data["sociatyInfo"].GetType<SocietyVO>();
                 SocietyUsers = ret.data["memberInfos"].GetType<UserVO[]>().ToList();
