@@ -1,15 +1,40 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework.Config;
+using Object = UnityEngine.Object;
+using Galletor.Hunter.View.Dialog;
+using Galletor.Hunter.View.Adventure;
+using Galletor.Hunter.Model.Adventure;
+using Galletor.Hunter.Model.Society;
+using Galletor.Hunter.Model.VO.Common;
+using Galletor.Hunter.View.Attribute;
+using Galletor.Hunter.Model.Package;
+using Galletor.Hunter.Controller.Equipment;
+using Galletor.Hunter.View.CombatUI;
+using Galletor.Hunter.Model.VO.User;
+using LitJson;
+using Galletor.Hunter.View.Forge;
+using Galletor.Hunter.View.HUD;
+using Galletor.Hunter.Model.Attribute;
+using Galletor.Hunter.View.Martial;
+using Galletor.Hunter.View.LvUpView;
+using Galletor.Hunter.Model.Mail;
+using Galletor.Hunter.Controller.Props;
+using Galletor.Hunter.View.Mail;
+using Galletor.Hunter.View.Society;
+using Galletor.Hunter.View.Props;
+using Galletor.Hunter.View.Shop;
+using Galletor.Hunter.Controller.WeaponList;
 
 namespace Galletor.Hunter.Framework.Dialog
 {
     /// <summary>
     /// 弹框系统：弹框放在弹框层（DialogLayer），后开的在上；每个弹框下有一层遮罩（Mask），
-    /// 弹框的 isClickMaskClose 为真时点遮罩即关闭。各 Show... 方法见 DialogSystem.*.cs
+    /// 弹框的 isClickMaskClose 为真时点遮罩即关闭。各弹框的 Show... 方法在后面
     /// </summary>
-    public partial class DialogSystem
+    public class DialogSystem
     {
         private static readonly DialogSystem mInstance = new DialogSystem();
 
@@ -111,6 +136,393 @@ namespace Galletor.Hunter.Framework.Dialog
             T dialog = MonoView.Create<T>().View;
             Show(dialog);
             return dialog;
+        }
+
+        // AbattoirBattleDlg (_Dialogs/Adventure/AbattoirBattleDialog.cs)
+        public void ShowAbattoirBattleDlg(global::Galletor.Hunter.Combat.Data.UnitInfo[] unitData, AbattoirMatchDialog.MathDlgType type, Action callback)
+        {
+            var dialog = Open<AbattoirBattleDlg>();
+            dialog.Init(unitData, type, callback);
+        }
+
+        // AbattoirInviteDialog (_Dialogs/Adventure/AbattoirInviteDialog.cs)
+        public void ShowAbattoirInviteDlg(int teamId, string content)
+        {
+            var dialog = Open<AbattoirInviteDialog>();
+            dialog.Init(teamId, content);
+        }
+
+        // AbattoirMatchDialog (_Dialogs/Adventure/AbattoirMatchDialog.cs)
+        public void ShowAbattoirMatchDlg(AbattoirMatchDialog.MathDlgType type)
+        {
+            var dialog = Open<AbattoirMatchDialog>();
+            dialog.Init(type);
+        }
+
+        // AbattoirRankDlg (GunFire_orin/Script/View/Adventure/AbattoirRankDlg.cs)
+        public void ShowAbattoirRankDlg(AbattoirMemberVO userInfo)
+        {
+            var dialog = Open<AbattoirRankDlg>();
+            dialog.Init(userInfo);
+        }
+
+        // AffirmDialog (View/Dialog/AffirmDialog.cs)
+        public void ShowAffirmDialog(string content, string topname, Action okFunc, Action cancelFunc = null, bool CancelToUse = false)
+        {
+            var dialog = Open<AffirmDialog>();
+            dialog.init(content, topname, okFunc, cancelFunc, CancelToUse);
+        }
+
+        // ArtifactAdvanceDialog (M6Main/Assets/Galletor/Hunter/Scripts/View/Attribute/ArtifactAdvanceDialog.cs)
+        public void ShowArtifactAdvanceDialog(int artifactId)
+        {
+            var dialog = Open<ArtifactAdvanceDialog>();
+            dialog.Init(artifactId);
+        }
+
+        // AttrBuyItemView (Lib/Galletor.Hunter/View/Attribute/AttrBuyItemView.cs)
+        public void ShowAttrBuyItemDialog(int itemId, int defaultValue, Action callback = null)
+        {
+            var dialog = Open<AttrBuyItemView>();
+            dialog.Init(itemId, defaultValue, callback);
+        }
+
+        // AttriAdditionDialog (TigerHunter/Assets/Scripts/View/Attribute/AttriAdditionDialog.cs)
+        public void ShowAttrAdditionDialog(int type, int level1, int level2)
+        {
+            var dialog = Open<AttriAdditionDialog>();
+            dialog.Init(type, level1, level2);
+        }
+
+        // BattleFailDialog (Assets/Scripts/View/CombatUI/BattleFailDialog.cs)
+        public void ShowBattleFailDialog()
+        {
+            var dialog = Open<BattleFailDialog>();
+            dialog.Init();
+        }
+
+        // BossListDialog (Assets/Scripts/Views/CombatUI/BossList/BossListDialog.cs)
+        public void ShowBossList()
+        {
+            var dialog = Open<BossListDialog>();
+            dialog.Init();
+        }
+
+        // CombatExpDialog (Assets/Scripts/Views/CombatUI/CombatUI/CombatExpDialog.cs)
+        public void ShowCombatExpDialog()
+        {
+            var dialog = Open<CombatExpDialog>();
+            dialog.Init();
+        }
+
+        // CombatJumpDialog (Assets/Scripts/Views/CombatUI/CombatUI/CombatJumpDialog.cs)
+        public void CombatJumpDialog(string name, Action callback)
+        {
+            var dialog = Open<CombatJumpDialog>();
+            dialog.Init(name, callback);
+        }
+
+        // ConfirmDialog (View/Dialog/ConfirmDialog.cs)
+        public void ShowConfirmDialog(string content, Action okFunc = null, Action cancelFunc = null)
+        {
+            var dialog = Open<ConfirmDialog>();
+            dialog.init(content, okFunc, cancelFunc);
+        }
+
+        // FormTeamDialog (Assets/Scripts/Views/CombatUI/FormTeam/FormTeamDialog.cs)
+        public void ShowTeamList(JsonData teamInfo, string expInfo)
+        {
+            var dialog = Open<FormTeamDialog>();
+            dialog.Init(teamInfo, expInfo);
+        }
+
+        // GameSettingDialog (Assets/Scripts/View/Dialog/SettingDialog.cs)
+        public void ShowSettingDialog()
+        {
+            var dialog = Open<GameSettingDialog>();
+            dialog.Init();
+        }
+
+        // GemListView (Assets/Scripts/PackagenetScript/PackageScript/ActivityManager/Forge/GemListView.cs)
+        public void ShowGemListDialog(ItemVO current, bool hasSkillGem, Action<PackageInfoVO> callback, bool compose = false)
+        {
+            var dialog = Open<GemListView>();
+            dialog.Init(current, hasSkillGem, callback, compose);
+        }
+
+        // GetItemDialog (View/Dialog/GetItemDialog.cs)
+        public void ShowGetItemDialog(JsonData award, string topText, string showText, Action callback = null, bool isGetItem = false)
+        {
+            var dialog = Open<GetItemDialog>();
+            if (isGetItem) dialog.InitGetItem(award, topText, showText, callback);
+            else dialog.Init(award, topText, showText, callback);
+        }
+
+        // GetTitleDialog (Assets/Scripts/View/Attribute/GetTitleDialog.cs)
+        public void ShowGetTitleDialog(int[] titleId)
+        {
+            var dialog = Open<GetTitleDialog>();
+            dialog.Init(titleId);
+        }
+
+        // GiftInfoDialog (PROJECT/Assets/Scripts/HUGAME/View/HUD/GiftInfoDialog.cs)
+        public void QuickGiftDialog(Action callback)
+        {
+            var dialog = Open<GiftInfoDialog>();
+            dialog.Init(callback);
+        }
+
+        // GodSacrificeDialog (Assets/Script/View/Martial/GodSacrificeDialog.cs)
+        public void ShowGodSacrificeDialog(int sacriId, int exp, Action<GodSacrificeVO, int> callback)
+        {
+            var dialog = Open<GodSacrificeDialog>();
+            dialog.Init(sacriId, exp, callback);
+        }
+
+        // InputDialog (View/Dialog/InputDialog.cs)
+        public void ShowInputDialog(string content, string topname, int limitNum, Action<string> okFunc, Action cancelFunc = null)
+        {
+            var dialog = Open<InputDialog>();
+            dialog.init(content, topname, limitNum, okFunc, cancelFunc);
+        }
+
+        // LogScrollDialog (View/Dialog/LogScrollDialog.cs)
+        public void ShowLogScrollDialog(string showInfo, string topName, Action callback = null)
+        {
+            var dialog = Open<LogScrollDialog>();
+            dialog.Init(showInfo, topName, callback);
+        }
+
+        // LoginAddDialog (Assets/HunterProj/View/Dialog/LoginAddDialog.cs)
+        public void ShowLoginAddDialog(LoginAwardVO loginInfo, Action callback)
+        {
+            var dialog = Open<LoginAddDialog>();
+            dialog.Init(loginInfo, callback);
+        }
+
+        // LvUpDialog (Assets/HunterProj/View/LvUpView/LvUpDialog.cs)
+        public void ShowLVUpDilog(int level, UnlockSystemVO function, Action callback)
+        {
+            var dialog = Open<LvUpDialog>();
+            dialog.Init(level, function, callback);
+        }
+
+        public void ShowLVSkillDilog(int level, SkillVO skill, Action callback = null)
+        {
+            var dialog = Open<LvUpDialog>();
+            dialog.InitSkill(level, skill, callback);
+        }
+
+        // MailDetailDialog (Mail/MailDetailDialog.cs)
+        public void ShowMailDetailDialog(MailVo info)
+        {
+            var dialog = Open<MailDetailDialog>();
+            dialog.Init(info);
+        }
+
+        // ManorDetailDialog (PROJECT/Assets/Resources/Logic/Scripts/View/Society/ManorDetailDialog.cs)
+        public void ShowManorDetailDlg(JsonData manorInfo, SocietyManorVO SMInfo, List<JsonData> RankList)
+        {
+            var dialog = Open<ManorDetailDialog>();
+            dialog.Init(manorInfo, SMInfo, RankList);
+        }
+
+        // ManorScoreDlg (PROJECT/Assets/Scripts/View/Society/ManorScoreDlg.cs)
+        public void ShowManorScoreDetail(int sid, int sociatyId, string societyName, int maxteam)
+        {
+            var dialog = Open<ManorScoreDlg>();
+            dialog.Init(sid, sociatyId, societyName, maxteam);
+        }
+
+        // MemberBtnListDialog (Scripts/View/Dialog/MemberBtnListDialog.cs)
+        public void ShowSocietyMemberBtnList(Vector3 pos, bool[] canUse, Action<MemberBtnListDialog.ButtonName> callBack, bool[] showBtns = null)
+        {
+            var dialog = Open<MemberBtnListDialog>();
+            dialog.Init(pos, canUse, callBack, showBtns);
+        }
+
+        // MonthCardDialog (Assets/Game/Scripts/View/Dialog/MonthCardDialog.cs)
+        public void ShowBuyMonthCardDialog(Action callback)
+        {
+            var dialog = Open<MonthCardDialog>();
+            dialog.Init(callback);
+        }
+
+        // NoticeViewDialog (UI/Notice/NoticeViewDialog.cs)
+        public void ShowNoticeDialog()
+        {
+            Open<NoticeViewDialog>().Init();
+        }
+
+        // OpeningDialog (Assets/HunterProj/View/Dialog/OpeningDialog.cs)
+        public void ShowOpeningDialog(Action callback)
+        {
+            Open<OpeningDialog>().Init(callback);
+        }
+
+        // PropsView (Assets/Scripts/View/Props/PropsView.cs)
+        public void ShowItemTipsDialog(PackageInfoVO item, Action<GameObject> onclick = null, PropsController.PropsButton button = PropsController.PropsButton.NullBtn, bool[] BtnCanUse = null, int extraNum = 0, string icon = null)
+        {
+            var dialog = Open<PropsView>();
+            dialog.Init(item); dialog.SetButton(onclick, button, BtnCanUse, extraNum, icon);
+        }
+
+        // QuickFightDlg (Assets/Scripts/View/Game/CombatUI/QuickFightDlg.cs)
+        public void ShowQuickFightDlg(Action callback)
+        {
+            var dialog = Open<QuickFightDlg>();
+            dialog.Init(callback);
+        }
+
+        // RankActiveDialog (Scripts/GUI/Dialog/RankActiveDialog.cs)
+        public void ShowRankActiviDlg()
+        {
+            var dialog = Open<RankActiveDialog>();
+            dialog.Init();
+        }
+
+        // RechargeDialog (Assets/Game/Scripts/View/Recharge/RechargeDialog.cs)
+        public void ShowFirstRechargeDialog()
+        {
+            var dialog = Open<RechargeDialog>();
+            dialog.Init();
+        }
+
+        // RedPackctDialog (Assets/Scripts/View/Dialog/RedPackctDialog.cs)
+        public void ShowRedBagDialog()
+        {
+            var dialog = Open<RedPackctDialog>();
+            dialog.Init();
+        }
+
+        // SearchUserDlg (Assets/Game/Script/View/Dialog/UISocialDialogView/SearchUserDialog.cs)
+        public void ShowSearchFriendDialog(Action closeCallBack)
+        {
+            var dialog = Open<SearchUserDlg>();
+            dialog.Init(closeCallBack);
+        }
+
+        // SenceCopyEndDlg (Source/Galletor.Project/View/Adventure/SenceCopyEndDlg.cs)
+        public void ShowSenceCopyEndDlg(string mapName, int exp, int gold)
+        {
+            var dialog = Open<SenceCopyEndDlg>();
+            dialog.Init(mapName, exp, gold);
+        }
+
+        // ShopBuyItemDlg (Scripts/GUI/Shop/ShopBuyItem.cs)
+        public void ShowShopBuyItemDialog(int itemId, int defaultValue, Action callback)
+        {
+            var dialog = Open<ShopBuyItemDlg>();
+            dialog.Init(itemId, defaultValue, callback);
+        }
+
+        // SignDialog (View/Dialog/SignDialog.cs)
+        public void ShowSocietySignDlg(Action callback)
+        {
+            var dialog = Open<SignDialog>();
+            dialog.Init(callback);
+        }
+
+        // SocietyDialog (Assets/Scripts/Galletor.Hunter/View/Dialog/SocietyDialog.cs)
+        public void ShowSocietyApplyList(UserVO[] list, bool isApplyOpen, Action recruit, Action<long, string> agree, Action<long> reject)
+        {
+            var dialog = Open<SocietyDialog>();
+            dialog.Init(list, isApplyOpen, recruit, agree, reject);
+        }
+
+        // SocietyListDlg (Assets/Scripts/Scripts/View/Dialogs/Society/SocietyListDlg.cs)
+        public void ShowSocietyListDlg()
+        {
+            var dialog = Open<SocietyListDlg>();
+            dialog.Init();
+        }
+
+        // SocietyLvUpDlg (Assets/Scripts/Scripts/View/Dialogs/Society/SocietyLvUpDlg.cs)
+        public void SocietyLvUpDialog(SocietyVO societyInfo)
+        {
+            var dialog = Open<SocietyLvUpDlg>();
+            dialog.Init(societyInfo);
+        }
+
+        // SocietyOfficeDialog (Assets/Scripts/View/Dialog/SocietyOfficeDialog/SocietyOfficeDialog.cs)
+        public void ShowSocietyOffice(string name, string before, string after, Action callback)
+        {
+            var dialog = Open<SocietyOfficeDialog>();
+            dialog.SetSocietyOfficeDlg(name, before, after, callback);
+        }
+
+        // TipsDialog (Assets/HunterProj/View/Dialog/TipsDialog.cs)
+        public void ShowTipsDialog(string showText, int width = 500, Action callback = null)
+        {
+            var dialog = Open<TipsDialog>();
+            dialog.Init(showText, width, callback);
+        }
+
+        // TitleDialogView (Assembly-CSharp/M6/GUI/View/Attribute/TitleDialogView.cs)
+        public void ShowTitleDialog(Action<int> callback)
+        {
+            var dialog = Open<TitleDialogView>();
+            dialog.Init(callback);
+        }
+
+        // TreasureAwardDialog (_1.Game/Script/Shop/TreasureAwardDialog.cs)
+        public void ShowChestAward(PackageInfoVO[] awards)
+        {
+            var dialog = Open<TreasureAwardDialog>();
+            dialog.Init(awards);
+        }
+
+        // VIPLvUpdialog (Assets/HunterProj/View/Dialog/VIPLvUpdialog.cs)
+        public void ShowVIPLvUpdialog(int lv)
+        {
+            var dialog = Open<VIPLvUpdialog>();
+            dialog.Init(lv);
+        }
+
+        // VipDialogView (Assets/Scripts/View/Dialog/VipDialogView.cs)
+        public void ShowVipDialog()
+        {
+            var dialog = Open<VipDialogView>();
+            dialog.Init();
+        }
+
+        // VipDropDlg (3DScript/Scripts/_UI/GUI/Adventure/VipDropDlg.cs)
+        public void ShowVipDropDlg(string items)
+        {
+            var dialog = Open<VipDropDlg>();
+            dialog.Init(items);
+        }
+
+        // WeaponListView (GameClient/WeaponList/WeaponListView.cs)
+        public void ShowAllWeaponList(AttrUserInfoVO user, Action<EquipmentPart, PackageInfoVO> onChoose)
+        {
+            var dialog = Open<WeaponListView>();
+            dialog.InitAllWeaponList(user, onChoose);
+        }
+
+        public void ShowAttrWeaponList(PackageInfoVO[] items, Action<PackageInfoVO> onChoose)
+        {
+            var dialog = Open<WeaponListView>();
+            dialog.InitWeaponList(items, onChoose);
+        }
+
+        public void ShowAttrHasWeaponList(PackageInfoVO[] items, PackageInfoVO equipNow, Action<PackageInfoVO> onChoose)
+        {
+            var dialog = Open<WeaponListView>();
+            dialog.InitHasWeaponList(items, equipNow, onChoose);
+        }
+
+        public void ShowBagWeaponList(List<PackageInfoVO> infos, Action<PackageInfoVO> onChoose)
+        {
+            var dialog = Open<WeaponListView>();
+            dialog.InitEquipInBagList(infos, onChoose);
+        }
+
+        // offLineFightDialog (Assets/Scripts/View/Game/CombatUI/offLineFightDialog.cs)
+        public void ShowOffLineFight()
+        {
+            var dialog = Open<offLineFightDialog>();
+            dialog.Init();
         }
     }
 }
