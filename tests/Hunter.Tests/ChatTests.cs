@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Threading;
 using GameServer;
 using T2PChat;
-using T2PChat.Data;
 using T2PChat.Data.Configs;
 using T2PChat.Data.Messages;
 using UnityEngine;
@@ -13,9 +12,9 @@ using Xunit;
 namespace Hunter.Tests
 {
     /// <summary>
-    /// The client's chat library (T2PChat.ChatClient) against the stand-in chat server: sign-in, channels, whispers,
-    /// messages handed to the listeners in the player's frames. The engine stand-in's player is one per process: tests
-    /// that run it share the "Player" collection, so that they don't run at the same time.
+    /// The client's chat library (T2PChat.ChatClient) against the stand-in chat server: what the chat job's test
+    /// (MainScreenJobsTests) can't see, that received messages are handed to the listeners in the player's frames.
+    /// The engine stand-in's player is one per process: tests that run it share the "Player" collection.
     /// </summary>
     [Collection("Player")]
     public class ChatTests
@@ -31,11 +30,8 @@ namespace Hunter.Tests
 
             protected override void OnInitialize()
             {
-                AddListener<LoginResponse>(m => { see("login"); Send(new JoinChannelRequest { ChannelName = "chat_world" }); });
-                AddListener<JoinChannelSucceedResponse>(m => see("joined " + m.ChannelName));
-                AddListener<ChannelMessageResponse>(m => see(m.FromUserName + "@" + m.ToUserName + ": " + m.Content));
+                AddListener<LoginResponse>(m => see("login"));
                 AddListener<WhisperMessageResponse>(m => see(m.FromUserName + ">" + m.ToUserName + ": " + m.Content));
-                AddListener<ChatErrorResponse>(m => see("error " + m.ErrorCode));
             }
 
             private void see(string text)
@@ -64,7 +60,7 @@ namespace Hunter.Tests
         }
 
         [Fact]
-        public void ChannelAndWhisperMessagesReachTheOthers()
+        public void MessagesReachTheListenersInThePlayersFrames()
         {
             var server = new StandInServer();
             server.Start();
@@ -73,25 +69,13 @@ namespace Hunter.Tests
                 var player = new Player(typeof(Root));
                 Chat ann = connect(server, "1", "Ann");
                 Chat bob = connect(server, "2", "Bob");
-                frames(player, () => ann.Seen.Contains("joined chat_world") && bob.Seen.Contains("joined chat_world"));
+                frames(player, () => ann.Seen.Contains("login") && bob.Seen.Contains("login"));
 
-                ann.Send(new ChannelMessageRequest { ChannelName = "chat_world", Content = "hello", MessageType = ChatMessageType.Channel });
                 bob.Send(new WhisperMessageRequest { ToUserId = "1", Content = "psst" });
-                bob.Send(new WhisperMessageRequest { ToUserId = "9", Content = "anyone?" });
-                frames(player, () => bob.Seen.Contains("error TargetOffLine") && ann.Seen.Contains("Bob>Ann: psst")
-                    && bob.Seen.Contains("Ann@chat_world: hello") && ann.Seen.Contains("Ann@chat_world: hello"));
+                frames(player, () => ann.Seen.Contains("Bob>Ann: psst"));
 
-                Assert.Contains("Ann@chat_world: hello", bob.Seen);
-                Assert.Contains("Ann@chat_world: hello", ann.Seen);
                 Assert.Contains("Bob>Ann: psst", ann.Seen);
-                Assert.Contains("error TargetOffLine", bob.Seen);
-                Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId }, ann.Threads);
-
-                // A third client of Ann: the older connection is told, the newer one is in.
-                Chat ann2 = connect(server, "1", "Ann");
-                frames(player, () => ann.Seen.Contains("error LoginDuplicated") && ann2.Seen.Contains("joined chat_world"));
-                Assert.Contains("error LoginDuplicated", ann.Seen);
-                Assert.Contains("login", ann2.Seen);
+                Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId }, ann.Threads); // the main thread's, not the reader's
             }
             finally
             {

@@ -169,26 +169,6 @@ namespace Hunter.Tests
         }
 
         [Fact]
-        public void ChannelSignInThroughTheConfiguredPlatformReachesTheMainScreen()
-        {
-            using (var game = new GameSession(channel: true))
-            {
-                game.Do("click " + Login + "/Panel/Button"); // the SDK signs in its local user, then loginByPlatUid
-                game.Do("wait 1");
-                // the name shown is the channel id and its user id
-                var uid = (string)game.Server.Data["accounts"]["PLATFORM_YIJIE:10001"]["puid"];
-                Assert.Contains("NameInput InputField \"local10001\"", game.Dump(Login + "/Panel"));
-                Assert.Equal(uid, Galletor.Hunter.Model.Login.LoginModel.Instance.Puinfo.puid.ToString());
-                game.Do("click " + Login + "/Panel/Button"); // signed in: enter the server
-                game.Do("wait 1");
-                game.Do("click M6Main/Canvas/SceneLayer/CreateNickView/btn_create");
-                game.SkipOpening();
-                game.Player.Command("wait 5");
-                Assert.Contains("Txt_PlayerName Text \"" + (string)game.Server.Player["user"]["name"] + "\"", game.Dump(Hud));
-            }
-        }
-
-        [Fact]
         public void ChannelLogoutAndSameIdReturnToTheLoginScreen()
         {
             using (var game = new GameSession(channel: true))
@@ -283,6 +263,7 @@ namespace Hunter.Tests
             // build label (UpgradeConfig.PlatForm/PlatFormSdkLabel) -> name shown after the SDK sign-in, account of the channel (its start)
             var branches = new Dictionary<string, string[]>
             {
+                ["ANDROID_YIJIE"] = new[] { "local10001", "PLATFORM_YIJIE:10001" }, // the configured one
                 ["ANDROID_QIHOO"] = new[] { "360用户", "PLATFORM_360CHENGLONG:10001" },
                 ["ANDROID_456"] = new[] { "456用户local", "ANDROID_MoHe:10001" },
                 ["ANDROID_HUAWEI"] = new[] { "local", "ANDROID_HUAWEI:10001" },
