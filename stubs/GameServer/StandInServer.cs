@@ -766,7 +766,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A template of the data file: "$path" a copy of the state at path, "@field" a form field ("@field:int" a number, "$list:sum" a total),
+        /// A template of the data file: "$path" a copy of the state at path, "@field" a form field ("@field:int" a number, "$list:sum" a total, "$time:left" the seconds until then),
         /// "%var" a value of this act, "#now" the time, "#http"/"#chatHost"/"#chatPort" where this server listens; others as they are.
         /// </summary>
         private JToken Render(JToken t, Ctx ctx)
@@ -843,6 +843,7 @@ namespace GameServer
                 case "neg": return -(long)Strict(v);
                 case "str": return v.Type == JTokenType.Null ? string.Empty : v.ToString();
                 case "sum": return (long)(v is JArray list ? list.Sum(x => Num(x)) : Num(v)); // a list's total
+                case "left": return Math.Max(0, (long)Num(v) - Now); // the seconds until that time
                 default: return v;
             }
         }

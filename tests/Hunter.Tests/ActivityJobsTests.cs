@@ -108,9 +108,8 @@ namespace Hunter.Tests
         [Fact]
         public void DestinyChestTakesTwoCoinsADrawAndRefusesWithoutThem()
         {
-            // two destiny coins (item 30301) in the bag: one draw
-            using var game = OpenActivity("DestinyChestBtn", g => ((Newtonsoft.Json.Linq.JArray)g.Server.Player["bag"]["bagInfo"]).Add(
-                Newtonsoft.Json.Linq.JObject.Parse("{\"userItemId\":90,\"itemId\":30301,\"level\":0,\"num\":2,\"et\":0,\"gem\":null,\"reforge\":0}")));
+            // the new player's two destiny coins (item 30301): one draw
+            using var game = OpenActivity("DestinyChestBtn");
             string view = Activity + "/DestinyChestView";
             Assert.Equal(7, System.Text.RegularExpressions.Regex.Matches(game.Dump(view + "/Grid"), "ItemIcon\\(Clone\\)").Count);
             game.Do("click " + view + "/UseTenBtn"); game.Do("wait 1");
@@ -202,7 +201,7 @@ namespace Hunter.Tests
         {
             using var game = new GameSession();
             var user = game.Server.Player["user"];
-            user["lv"] = 30; user["viplv"] = 1; user["gold"] = 3000000; user["sign"] = 1; // may found a guild; today's sign-in open
+            user["lv"] = 30; user["viplv"] = 1; user["gold"] = 3000000; // may found a guild (a new member may sign the day)
             game.EnterMainScreen();
             string society = "M6Main/Canvas/SceneLayer/SocietyView/";
             game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Society"); game.Do("wait 2");
@@ -214,7 +213,7 @@ namespace Hunter.Tests
             Assert.Contains("已连续签到", game.Dump(sign));
             long contribution = (long)user["contribution"];
             game.Do("click " + sign + "/SignBtn"); game.Do("wait 1");
-            Assert.Equal(contribution + 10, (long)user["contribution"]);
+            Assert.Equal(contribution + 100, (long)user["contribution"]);
             Assert.Contains("签到成功", game.Dump(Dialogs));
             Assert.DoesNotContain("SocietySignDialog", game.Dump(Dialogs));
         }

@@ -54,7 +54,7 @@ namespace Hunter.Tests
         [Fact]
         public void EndlessShowsTheCurrentFloorsMonsterAndAFightGoesUpAFloor()
         {
-            using (var game = enterMainScreen())
+            using (var game = enterMainScreen(("unlimited.remainNum", 0)))
             {
                 game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
                 game.Do("click " + Adventure + "/SBar/Endless");
@@ -63,6 +63,14 @@ namespace Hunter.Tests
                 Assert.DoesNotContain("Monster1", endless);    // floor 1: no floors below it to show
                 Assert.Contains("Txt_Title Text", endless);
                 Assert.Equal(1, (int)game.Server.Player["unlimited"]["currFloor"]);
+
+                game.Do("click " + Adventure + "/EndlessView/Btn_MobUp"); // nothing cleared yet: refused, no sweep dialog
+                Assert.Contains("TopMsg Text \"no floor cleared to sweep\"", game.Dump("M6Main/Canvas/TopMsgLayer"));
+                Assert.DoesNotContain("TowerWinDialog", game.Dump(Dialogs));
+
+                game.Do("click " + Adventure + "/EndlessView/Btn_Reset"); // no free reset left: offered for the resetDiamond 20
+                game.Do("click " + Dialogs + "/AffirmDialog/ItemTips/btns/useItem/ok_btn");
+                Assert.Equal(980, (int)game.Server.Player["user"]["diamond"]);
 
                 game.Do("click " + Adventure + "/EndlessView/Btn_Fight"); // the jump dialog counts down, then fights
                 game.Do("wait 10");
@@ -87,6 +95,8 @@ namespace Hunter.Tests
                 Assert.Equal(0, (int)game.Server.Player["worldBoss"]["inspire_succ_count"]);
                 game.Do("click M6Main/Canvas/DialogLayer/AffirmDialog/ItemTips/btns/useItem/ok_btn");
                 Assert.Equal(1, (int)game.Server.Player["worldBoss"]["inspire_succ_count"]);
+                Assert.Equal(9990, (int)game.Server.Player["user"]["gold"]); // inspire_type 1: the 10 are gold, as the dialog says
+                Assert.Equal(1000, (int)game.Server.Player["user"]["diamond"]);
             }
         }
 
@@ -215,11 +225,14 @@ namespace Hunter.Tests
                 long gold = (long)game.Server.Player["user"]["gold"];
                 game.Do("click " + item);
                 Assert.Equal(gold + 150, (long)game.Server.Player["user"]["gold"]); // the stage fight's award
+                game.Do("click " + Adventure + "/SBar/Tower");
+                game.Do("click " + Adventure + "/SBar/VipSence"); // the day's runs as the server counts them
+                Assert.Contains("SenceName Text \"Vip Sence 1 <color=#E41401>(1/10)</color>\"", game.Dump(Adventure + "/VipSenceView"));
             }
         }
 
         [Fact]
-        public void OfflineFightAtLoginShowsItsDropsAndTheDoubleAwardCostsDiamonds()
+        public void OfflineFightAtLoginShowsItsDropsAndTheDoubleAwardCostsDiamondsForTwiceTheAward()
         {
             using (var game = enterMainScreen())
             {
@@ -230,8 +243,9 @@ namespace Hunter.Tests
                 game.Do("click " + Dialogs + "/offLineFightDialog/DoubleBtn");
                 Assert.DoesNotContain("offLineFightDialog", game.Dump(Dialogs));
                 Assert.Equal(990, (int)game.Server.Player["user"]["diamond"]);
-                Assert.Equal(10600, (int)game.Server.Player["user"]["gold"]);
-                Assert.Equal(6, (int)game.Server.Player["bag"]["bagInfo"][1]["num"]); // 5 + the dropped 20001
+                Assert.Equal(11200, (int)game.Server.Player["user"]["gold"]); // twice the 600 of the award
+                Assert.Contains("Txt_Coin Text \"11200\"", game.Dump("M6Main/Canvas/HUDLayer/HUDLayer"));
+                Assert.Equal(7, (int)game.Server.Player["bag"]["bagInfo"][1]["num"]); // 5 + twice the dropped 20001
             }
         }
     }

@@ -377,7 +377,6 @@ namespace Hunter.Tests
             using (var game = new GameSession())
             {
                 const string Dialog = "M6Main/Canvas/DialogLayer/GodSacrifactDialog";
-                GiveBeforeSignIn(game, 90, 30201, 2); // sacrifice jade
                 game.EnterMainScreen();
                 game.Do("click " + Hud + "Btn_Martial");
                 game.Do("wait 2");
@@ -491,11 +490,28 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void GodHeadStarUpThatCompletesAStarShowsItsAttack()
+        {
+            using (var game = new GameSession())
+            {
+                GiveBeforeSignIn(game, 92, 30101, 2); // one star-up's stones
+                game.Server.Player["godhoods"][0]["godHood"]["exp"] = 10; // half the first star
+                OpenGodHeads(game);
+                game.Do("click " + GodHead + "/UseGO/Advance");
+                game.Do("wait 2");
+                Assert.Contains("Txt_Fighting Text \"10\"", game.Dump(GodHeadView));
+                game.Do("click " + GodHeadView + "/Btn_StarUp"); // the star's need reached: the godhead redrawn with its new attack
+                game.Do("wait 2");
+                Assert.Equal(1, (int)game.Server.Player["godhoods"][0]["godHood"]["star"]);
+                Assert.Contains("Txt_Fighting Text \"12\"", game.Dump(GodHeadView));
+            }
+        }
+
+        [Fact]
         public void GodHeadFitsUpAWeaponFromTheBag()
         {
             using (var game = new GameSession())
             {
-                GiveBeforeSignIn(game, 93, 50001, 1); // a godhead blade
                 OpenGodHeads(game);
                 game.Do("click " + GodHead + "/UseGO/weapon/Effect");
                 game.Do("wait 1");

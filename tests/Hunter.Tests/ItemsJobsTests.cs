@@ -147,7 +147,6 @@ namespace Hunter.Tests
             using var g = new GameSession();
             var bag = (JArray)g.Server.Player["bag"]["bagInfo"];
             bag.First(e => (int)e["itemId"] == 20001)["num"] = 10;
-            bag.Add(JObject.Parse("{\"userItemId\":9,\"itemId\":40001,\"level\":0,\"num\":3,\"et\":0,\"gem\":null,\"reforge\":0}"));
             g.EnterMainScreen();
             g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
             g.Do("click M6Main/Canvas/SceneLayer/PackageView/Bottom/Build"); g.Do("wait 2");
@@ -265,20 +264,20 @@ namespace Hunter.Tests
             g.EnterMainScreen();
             g.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Package"); g.Do("wait 2");
             string bag = g.Dump("M6Main/Canvas/SceneLayer/PackageView");
-            Assert.Contains("Count Text \"3/6\"", bag);
-            Assert.Contains("Num Text \"Lv.1\"", bag); // equipment first, then material ×3, props ×5
-            Assert.True(bag.IndexOf("\"×3\"") < bag.IndexOf("\"×5\""));
+            Assert.Contains("Count Text \"7/10\"", bag);
+            Assert.Contains("Num Text \"Lv.1\"", bag); // the better quality first: jade, blade, equipment, material ×3, gems ×3, coins, props ×5
+            Assert.True(bag.IndexOf("Num Text \"Lv.1\"") < bag.IndexOf("\"×3\"") && bag.IndexOf("\"×3\"") < bag.IndexOf("\"×5\""));
 
-            // a locked grid: the diamonds of grids 6 and 7 (20 + 30), then paid
-            g.Do("click " + Grid + "7"); g.Do("wait 1");
+            // a locked grid: the diamonds of grids 10 and 11 (20 + 30), then paid
+            g.Do("click " + Grid + "11"); g.Do("wait 1");
             Assert.Contains("Num Text \"50\"", g.Dump(Dialogs + "/PackageDialog"));
             g.Do("click " + Dialogs + "/PackageDialog/Ok"); g.Do("wait 1");
-            Assert.Contains("Count Text \"3/8\"", g.Dump("M6Main/Canvas/SceneLayer/PackageView"));
-            Assert.Equal(8, (int)g.Server.Player["bag"]["slot"]);
+            Assert.Contains("Count Text \"7/12\"", g.Dump("M6Main/Canvas/SceneLayer/PackageView"));
+            Assert.Equal(12, (int)g.Server.Player["bag"]["slot"]);
             Assert.Equal(950, (int)g.Server.Player["user"]["diamond"]);
 
             // tips of the props item, used
-            g.Do("click " + Grid + "2"); g.Do("wait 1");
+            g.Do("click " + Grid + "6"); g.Do("wait 1");
             string tips = g.Dump(Dialogs + "/PropsView");
             Assert.Contains("name Text \"Healing Potion\"", tips);
             Assert.Contains("ItemNum Text \"5\"", tips);
@@ -287,14 +286,14 @@ namespace Hunter.Tests
             Assert.Equal(4, BagNum(g, 20001));
 
             // the material sold: 3 forge stones at 40
-            g.Do("click " + Grid + "1"); g.Do("wait 1");
+            g.Do("click " + Grid + "3"); g.Do("wait 1");
             g.Do("click " + Dialogs + "/PropsView/ItemTips/btns/material/sell_btn"); g.Do("wait 1");
             Assert.Contains("Content Text \"您本次出售获得120金币\"", g.Dump(Dialogs + "/ConfirmDialog"));
             Assert.Equal(0, BagNum(g, 39001));
             Assert.Equal(10120, (int)g.Server.Player["user"]["gold"]);
 
             // the equipment's tips: one gem slot a quality level
-            g.Do("click " + Grid + "0"); g.Do("wait 1");
+            g.Do("click " + Grid + "2"); g.Do("wait 1");
             tips = g.Dump(Dialogs + "/PropsView");
             Assert.Contains("name Text \"Leather Armour\"", tips);
             Assert.Contains("equip_Btn Button", tips);

@@ -84,6 +84,9 @@ namespace Hunter.Tests
             Assert.Contains("dialog - buy success", game.Dump(Dialogs));
             Assert.Contains("DiamondPriceText Text \"15common - diamond\"", game.Dump(panel));
             Assert.Contains("Txt_Coin Text \"11000\"", game.Dump(Hud));
+            game.Do("click " + panel + "/BuyGoldBtn"); game.Do("wait 1"); // the second buy: the 15 shown
+            game.Do("click " + Dialogs + "/AffirmDialog/ItemTips/btns/useItem/ok_btn"); game.Do("wait 1");
+            Assert.Equal(975, User(game, "diamond"));
         }
 
         [Fact]
@@ -104,9 +107,17 @@ namespace Hunter.Tests
             Assert.Contains("shop - time not enough", game.Dump(Dialogs));
             Assert.Equal(4, (int)game.Server.Player["chest"]["remainNum"]);
 
+            // the one diamond draw is free, then counts down to the next free one and costs its 20
+            Assert.Contains("RightOneText Text \"shop - free draw\"", game.Dump(panel));
+            game.Do("click " + panel + "/RightOneBtn"); game.Do("wait 1");
+            Assert.Equal(1000, User(game, "diamond"));
+            Assert.Contains("RightOneText Text \"20\"", game.Dump(panel));
+            game.Do("click " + panel + "/RightOneBtn"); game.Do("wait 1");
+            Assert.Equal(980, User(game, "diamond"));
+
             game.Do("click " + panel + "/RightTenBtn"); game.Do("wait 1");
-            Assert.Equal(820, User(game, "diamond"));
-            Assert.Equal(5, Count(game, 20002));
+            Assert.Equal(800, User(game, "diamond"));
+            Assert.Equal(7, Count(game, 20002));
         }
 
         [Fact]

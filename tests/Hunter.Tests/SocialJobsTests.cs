@@ -147,6 +147,8 @@ namespace Hunter.Tests
                 Assert.DoesNotContain("Btn_Challenge", total);
                 Assert.Contains("Name Text \"Luna\"", total);
                 Assert.Contains("Page Text \"1\"", total);
+                game.Do("click " + board + "Content/TotalList/NextBtn"); game.Do("wait 1"); // the second page is empty: the first stays
+                Assert.Contains("Page Text \"1\"", game.Dump(board + "Content"));
             }
         }
 
@@ -258,14 +260,14 @@ namespace Hunter.Tests
                 game.Do("click " + Dialogs + "SocietySignDialog/SignBtn"); game.Do("wait 1");
                 Assert.Contains("Content Text \"签到成功\"", game.Dump(Dialogs + "ConfirmDialog"));
                 game.Do("click " + Dialogs + "ConfirmDialog/Button");
-                Assert.Equal(3, (int)game.Server.Player["claimed"]["sociatySign"].Single());
-                Assert.Equal(510, (int)user["contribution"]);
+                Assert.Equal(0, (int)user["sign"]); // signed for the day
+                Assert.Equal(600, (int)user["contribution"]);
 
                 game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/ManageBtn"); game.Do("wait 1");
                 game.Do("click " + info + "Btn_GoldContribute"); game.Do("wait 1"); // 20w gold
                 game.Do("click " + info + "Btn_ItemContribute"); game.Do("wait 1"); // one guild token
                 string panel = game.Dump(info.TrimEnd('/'));
-                Assert.Contains("SingleNowContri Text \"512\"", panel);
+                Assert.Contains("SingleNowContri Text \"602\"", panel);
                 Assert.Contains("Num Text \"Forge Stone <color=#57F10B>×2</color>\"", panel);
                 Assert.Equal(2800000, (int)user["gold"]);
                 Assert.Equal(2, bagNum(game, 39001));
@@ -449,6 +451,7 @@ namespace Hunter.Tests
 
                 game.Do("click " + manor + "MyTeamGO/ExitTeamBtn"); game.Do("wait 1");
                 Assert.Contains("CreateTeamBtn", game.Dump(manor + "TeamListGO"));
+                Assert.Equal(new[] { 20001 }, game.Server.Player["manor"]["teams"][0]["members"].Select(m => (int)m)); // out of the team
                 game.Do("click " + manor + "TeamListGO/CreateTeamBtn"); game.Do("wait 1");
                 game.Do("type " + Dialogs + "AbattoirTeamCreateDialog/Input_Power 1000");
                 game.Do("click " + Dialogs + "AbattoirTeamCreateDialog/Btn_Create"); game.Do("wait 1");
