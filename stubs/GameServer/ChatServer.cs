@@ -64,6 +64,18 @@ namespace GameServer
             ToChannel(channel, Message("ChannelMessageResponse", fromId, fromName, channel, content, messageType));
         }
 
+        /// <summary>A whisper to each of the users given who is online (from the system unless a sender is given).</summary>
+        public void Whisper(IEnumerable<string> toIds, int messageType, string content, string fromId = "0", string fromName = "system")
+        {
+            lock (mLock)
+            {
+                foreach (var s in mSessions.Where(o => o.UserId != null && toIds.Contains(o.UserId)).ToList())
+                {
+                    s.Send(Message("WhisperMessageResponse", fromId, fromName, s.Name, content, messageType));
+                }
+            }
+        }
+
         private async Task AcceptLoop()
         {
             while (mListener != null)

@@ -520,11 +520,19 @@ namespace GameServer
                         ctx.Vars["fight"] = log;
                     }
                     break;
-                case "chat": // {"channel", "type", "content": text or object (sent as JSON text), "from", "fromName"}: a message to a chat channel
-                    if (mChat != null)
+                case "chat": // {"channel" or "to": users ("key": the field of their entries that holds the id), "type", "content": text or object (sent as JSON text), "from", "fromName", "after": seconds, "while": path}:
+                    if (mChat != null) // a message to a chat channel or a whisper to those users online; "after" that many seconds, if the state at "while" is not 0 then
                     {
-                        mChat.Broadcast(Render(arg["channel"], ctx).ToString(), (int)Num(Render(arg["type"], ctx)), Text(Render(arg["content"], ctx)),
-                            arg["from"] == null ? "0" : Text(Render(arg["from"], ctx)), arg["fromName"] == null ? "system" : Text(Render(arg["fromName"], ctx)));
+                        var chat = mChat;
+                        int type = (int)Num(Render(arg["type"], ctx));
+                        string content = Text(Render(arg["content"], ctx)), from = arg["from"] == null ? "0" : Text(Render(arg["from"], ctx)), fromName = arg["fromName"] == null ? "system" : Text(Render(arg["fromName"], ctx));
+                        var to = arg["to"] == null ? null : Render(arg["to"], ctx);
+                        var ids = to == null ? null : (to as JArray ?? new JArray(to)).Select(e => KeyOf(e, arg["key"])).Where(id => id != null).ToList();
+                        string channel = arg["channel"] == null ? null : Render(arg["channel"], ctx).ToString();
+                        Action send = () => { if (ids != null) { chat.Whisper(ids, type, content, from, fromName); } else { chat.Broadcast(channel, type, content, from, fromName); } };
+                        if (arg["after"] == null) { send(); break; }
+                        string still = arg["while"]?.ToString();
+                        Task.Delay(TimeSpan.FromSeconds(Num(arg["after"]))).ContinueWith(_ => { lock (mLock) { if (still == null || Num(GetPath(still)) != 0) { send(); } } });
                     }
                     break;
                 default:

@@ -114,6 +114,37 @@ namespace Hunter.Tests
             }
         }
         [Fact]
+        public void AbattoirMatchStartedOpensTheMatchDialogThenTheBattleDialog()
+        {
+            using (var game = enterMainScreen(("init.abattoir", new { startTime = 0, endTime = 2000000000 }))) // open
+            {
+                string view = Adventure + "/AbattoirView";
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/Btn_Adventure");
+                game.Do("click " + Adventure + "/SBar/Abattoir");
+                game.Do("click " + view + "/Btn_CreateTeam"); // the teams, then one of the player's own
+                game.Do("click " + view + "/AbattoirCreateBtn");
+                game.Do("click " + Dialogs + "/AbattoirTeamCreateDialog/Btn_Create");
+                game.Do("click " + view + "/Btn_StartBattle"); // the server whispers "start find" (309) to the team
+                Assert.Contains("TopName\n      name Text \"Abattoir - title\"", until(game, "AbattoirMatchDialog"));
+                System.Threading.Thread.Sleep(2500); // a match found two seconds later: the fight (311), its teams shown before the playback
+                Assert.Contains("NameText Text \"Demon King\"", until(game, "AbattoirBattleDlg"));
+            }
+        }
+
+        /// <summary>The dialogs once one named so shows (a chat message is read in a frame after it arrives).</summary>
+        private static string until(GameSession game, string dialog)
+        {
+            string dialogs = game.Dump(Dialogs);
+            for (int i = 0; i < 100 && !dialogs.Contains(dialog); i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                game.Do("frames 1");
+                dialogs = game.Dump(Dialogs);
+            }
+            return dialogs;
+        }
+
+        [Fact]
         public void QuestionsShowTheRulesSignUpAndAnswerOnceDuringTheQuiz()
         {
             using (var game = enterMainScreen())

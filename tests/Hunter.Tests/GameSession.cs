@@ -50,6 +50,8 @@ namespace Hunter.Tests
             quiz.Init();
             typeof(Galletor.Hunter.Model.Adventure.Question.QuestionsModel).GetField("ChangedEvent",
                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(quiz, null);
+            typeof(Galletor.Hunter.Model.Adventure.AbattoirModel).GetField("ChangedEvent", // nor an abattoir view's
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Galletor.Hunter.Model.Adventure.AbattoirModel.Instance, null);
             mDataPath = Path.Combine(Path.GetTempPath(), "hunter-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(mDataPath);
             Player = new Player(typeof(Galletor.Hunter.M6Main), mDataPath);
