@@ -10,7 +10,6 @@ namespace Galletor.Framework.Log
     [Flags]
     public enum LogLevel
     {
-        None = 0,
         LOG = 1,
         WARN = 2,
         ERROR = 4,

@@ -5,7 +5,6 @@ namespace Galletor.Hunter.Framework.Net
     /// </summary>
     public static class ResponseCode
     {
-        public const int OK = 0;
         public const int ServerError = -1;
     }
 }

@@ -9,12 +9,7 @@ namespace T2PChat.SimpleChat
     {
         private readonly List<ChatMessage> mMessages = new List<ChatMessage>();
 
-        public MessageCache(int capacity = 50)
-        {
-            Capacity = capacity;
-        }
-
-        public int Capacity { get; private set; }
+        private const int Capacity = 50;
 
         public List<ChatMessage> Messages
         {

@@ -5,7 +5,6 @@ namespace Galletor.Hunter.Model.Adventure
 	/// </summary>
 	public class AbattoirVO
 	{
-		public long teamId;
 		public long teamLeader;
 		public AbattoirMemberVO[] memberList;
 	}
