@@ -24,7 +24,7 @@ namespace DG.Tweening
         internal float duration, delay, elapsed, delayElapsed;
         internal Ease ease = Ease.OutQuad;
         internal bool autoKill = true, playing = true, started, complete, killed;
-        internal TweenCallback onStart, onUpdate, onComplete;
+        internal TweenCallback onUpdate, onComplete;
 
         internal abstract void Startup();
         internal abstract void Apply(float k);
@@ -43,7 +43,6 @@ namespace DG.Tweening
             if (started) return;
             started = true;
             Startup();
-            if (onStart != null) onStart();
         }
 
         /// <summary>One frame of time for this tween.</summary>
@@ -108,7 +107,6 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
     }

@@ -76,7 +76,6 @@ namespace LitJson
         public bool ContainsKey(string key) { return _object != null && _object.ContainsKey(key); }
         public bool Contains(string key) { return ContainsKey(key); }
         public void Add(string key, JsonData value) { Obj.Add(key, value); }
-        public int Add(JsonData value) { Arr.Add(value); return _array.Count - 1; }
         public bool Remove(string key) { return _object != null && _object.Remove(key); }
         public bool TryGetValue(string key, out JsonData value)
         {
@@ -194,16 +193,7 @@ namespace LitJson
 
         public static explicit operator int(JsonData d) { return (int)JsonMapper.Convert(d, typeof(int)); }
         public static explicit operator long(JsonData d) { return (long)JsonMapper.Convert(d, typeof(long)); }
-        public static explicit operator double(JsonData d) { return (double)JsonMapper.Convert(d, typeof(double)); }
-        public static explicit operator float(JsonData d) { return (float)JsonMapper.Convert(d, typeof(float)); }
         public static explicit operator bool(JsonData d) { return (bool)JsonMapper.Convert(d, typeof(bool)); }
-        public static explicit operator string(JsonData d) { return d == null ? null : d.ToString(); }
-
-        public static implicit operator JsonData(int v) { return new JsonData(v); }
-        public static implicit operator JsonData(long v) { return new JsonData(v); }
-        public static implicit operator JsonData(double v) { return new JsonData(v); }
-        public static implicit operator JsonData(bool v) { return new JsonData(v); }
-        public static implicit operator JsonData(string v) { return new JsonData(v); }
 
         public IEnumerator<KeyValuePair<string, JsonData>> GetEnumerator()
         {

@@ -1,9 +1,8 @@
 // Stand-in of LitJson (LitJson.JsonMapper): JSON text to JsonData or to the client's classes (public fields and
-// properties, arrays, lists, dictionaries, nested objects; numbers sent as strings read as numbers), and back.
-// The parsing and writing is done by Newtonsoft.Json.
+// properties, arrays, lists, dictionaries, nested objects; numbers sent as strings read as numbers).
+// The parsing is done by Newtonsoft.Json.
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -18,11 +17,6 @@ namespace LitJson
             ObjectCreationHandling = ObjectCreationHandling.Replace,
             DateParseHandling = DateParseHandling.None,
             FloatParseHandling = FloatParseHandling.Double,
-            Culture = CultureInfo.InvariantCulture,
-        };
-
-        private static readonly JsonSerializerSettings WriteSettings = new JsonSerializerSettings
-        {
             Culture = CultureInfo.InvariantCulture,
         };
 
@@ -43,13 +37,6 @@ namespace LitJson
             {
                 throw new JsonException(e.Message, e);
             }
-        }
-
-        public static string ToJson(object obj)
-        {
-            var d = obj as JsonData;
-            if (d != null) return d.ToJson();
-            return JsonConvert.SerializeObject(obj, WriteSettings);
         }
 
         /// <summary>Maps a node to the given type (JsonData.GetType&lt;T&gt; and the casts).</summary>

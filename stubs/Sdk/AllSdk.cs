@@ -37,22 +37,13 @@ namespace allSdk
     {
     }
 
-    /// <summary>Base of the Android channel bridges: keeps the parameters the branch sets, answers sign-in with the local user.</summary>
+    /// <summary>Base of the Android channel bridges: keeps the order id of the pay parameters, answers sign-in with the local user.</summary>
     public abstract class AndroidSdkBase : IPlatform
     {
-        /// <summary>Parameters last given to setInitParameter / setPayParameter / set...Parameter, as passed.</summary>
-        public object[] InitParameters { get; private set; }
-        public object[] PayParameters { get; private set; }
-        public object[] MessageParameters { get; private set; }
-        public int MessagesSent { get; private set; }
         /// <summary>The order id among the pay parameters.</summary>
-        public string OrderId { get; private set; }
+        public string OrderId { get; protected set; }
 
-        protected void Init(params object[] p) { InitParameters = p; }
-        protected void Pay(string orderId, params object[] p) { OrderId = orderId; PayParameters = p; }
-        protected void Message(params object[] p) { MessageParameters = p; }
-
-        public void sendMessageToSDK() { MessagesSent++; }
+        public void sendMessageToSDK() { }
 
         /// <summary>The fields of the sign-in message this channel sends, for the given local user.</summary>
         internal abstract Dictionary<string, string> LoginFields(string uid, string name, string token);
@@ -69,8 +60,7 @@ namespace allSdk
         private static AllSdkMain _instance;
         public static AllSdkMain instance() { return _instance ?? (_instance = new AllSdkMain()); }
 
-        public bool DebugMode { get; private set; }
-        public void setDebugMode(bool debug) { DebugMode = debug; }
+        public void setDebugMode(bool debug) { }
     }
 
     public class AllSdkPlatform
@@ -88,28 +78,22 @@ namespace allSdk
         private static AllSdkPlatform _instance;
         public static AllSdkPlatform instance() { return _instance ?? (_instance = new AllSdkPlatform()); }
 
-        private Action<string> _logout, _quit;
-        public bool Initialized { get; private set; }
-        public bool LoggedIn { get; private set; }
+        private Action<string> _logout;
 
         public void init(IPlatform vo, Action<string> logoutCallback, Action<string> initCallback, Action<string> quitCallback)
         {
             _logout = logoutCallback;
-            _quit = quitCallback;
-            Initialized = true;
             if (initCallback != null) initCallback("init success");
         }
 
         public void login(IPlatform vo, LoginSuccessCallback callback)
         {
             var sdk = vo as AndroidSdkBase;
-            LoggedIn = true;
             if (callback != null) callback(sdk != null ? sdk.LoginMessage() : "{}");
         }
 
         public void logout(IPlatform vo)
         {
-            LoggedIn = false;
             if (_logout != null) _logout("logout");
         }
 
@@ -128,7 +112,5 @@ namespace allSdk
             string orderId = sdk != null ? sdk.OrderId : null;
             if (paySuccess != null) paySuccess(orderId ?? string.Empty);
         }
-
-        internal void quit(string desc) { if (_quit != null) _quit(desc); }
     }
 }

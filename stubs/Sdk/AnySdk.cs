@@ -13,18 +13,16 @@ namespace anysdk
         private static AnySDKManager _instance;
         public static AnySDKManager Instance { get { return _instance ?? (_instance = new AnySDKManager()); } }
 
-        private Action<string> _logout, _quit, _switchAccount;
+        private Action<string> _logout, _quit;
 
         /// <summary>The channel AnySDK runs under: the game's own accounts.</summary>
         public PlatformNameEnum PlatFormName { get { return PlatformNameEnum.SPP; } }
         public string PlatNameStr { get { return PlatFormName.ToString(); } }
-        public string[] LastPay { get; private set; }
 
         public void Init(Action<string> logout, Action<string> init, Action<string> quit, Action<string> switchAccount)
         {
             _logout = logout;
             _quit = quit;
-            _switchAccount = switchAccount;
             if (init != null) init("init success");
         }
 
@@ -52,11 +50,10 @@ namespace anysdk
 
         public void QuitGame(bool showDialog) { if (_quit != null) _quit("quit"); }
 
-        /// <summary>Kept, not paid: there is no channel to pay through.</summary>
+        /// <summary>Not paid: there is no channel to pay through.</summary>
         public void Pay(string productId, string productName, string price, string count, string coinName, string rate,
             string roleId, string roleName, string roleLevel, string balance, string serverId, string orderId)
         {
-            LastPay = new[] { productId, productName, price, count, coinName, rate, roleId, roleName, roleLevel, balance, serverId, orderId };
             Console.WriteLine("anysdk: payment not made (stand-in answers unpaid)");
         }
     }

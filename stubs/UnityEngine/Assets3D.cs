@@ -11,13 +11,13 @@ namespace UnityEngine
 {
     internal interface IFrameStep { void Step(float dt); }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+    public enum WrapMode { Once = 1 }
+    public enum QueueMode { PlayNow = 2 }
 
     public struct Keyframe
     {
-        public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+        public float time;
+        public Keyframe(float time, float value) { this.time = time; }
     }
     public class AnimationCurve
     {
@@ -50,16 +50,12 @@ namespace UnityEngine
         public string name { get; internal set; }
         public float speed { get; set; } = 1f;
         public float time { get; set; }
-        public float length { get { return clip.length; } }
-        public float normalizedTime { get { return clip.length > 0 ? time / clip.length : 1f; } set { time = value * clip.length; } }
-        public WrapMode wrapMode { get; set; }
     }
 
     public sealed class Animation : Behaviour, IFrameStep
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
         public AnimationClip clip { get; set; }
 
         public AnimationState this[string name] { get { return State(name); } }
@@ -74,13 +70,11 @@ namespace UnityEngine
         }
         public void AddClip(AnimationClip clip, string newName)
         {
-            states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode };
+            states[newName] = new AnimationState { name = newName, clip = clip };
             if (this.clip == null) this.clip = clip;
         }
         public AnimationClip GetClip(string name) { return State(name)?.clip; }
         public bool isPlaying { get { return states.Values.Any(s => s.playing); } }
-        public bool IsPlaying(string name) { return states.TryGetValue(name, out var s) && s.playing; }
-        public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(string animation)
         {
             var s = State(animation);
@@ -106,12 +100,7 @@ namespace UnityEngine
                 s.time = to;
                 foreach (var e in s.clip.events.Where(e => e.time >= from && (e.time < to || to >= s.clip.length)).ToArray()) // one at the end fires too
                     gameObject.SendMessage(e.functionName, e.stringParameter, e.messageOptions);
-                var wrap = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode != WrapMode.Default ? wrapMode : s.clip.wrapMode;
-                if (s.time >= s.clip.length)
-                {
-                    if (wrap == WrapMode.Loop || wrap == WrapMode.PingPong) s.time -= s.clip.length;
-                    else if (wrap != WrapMode.ClampForever) { s.playing = false; s.time = 0; }
-                }
+                if (s.time >= s.clip.length) { s.playing = false; s.time = 0; }
             }
         }
     }
@@ -119,13 +108,11 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component, IFrameStep
     {
         float age = -1f;
-        float? dur;
-        public float duration { get { return dur ?? (go.blank ? 1f : 5f); } set { dur = value; } }
+        public float duration { get { return go.blank ? 1f : 5f; } }
         public bool loop { get; set; }
         public float startSize { get; set; } = 1f;
         public bool isPlaying { get { return age >= 0 && (loop || age < duration); } }
         public void Play() { age = 0; }
-        public void Stop() { age = -1f; }
         public bool IsAlive() { return isPlaying; }
         void IFrameStep.Step(float dt) { if (age >= 0) age += dt; }
     }
@@ -136,10 +123,8 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float volume { get; set; } = 1f;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { }
     }
     // No microphone here: the one device records silence (a clip of the length asked, its samples zero).
@@ -156,11 +141,7 @@ namespace UnityEngine
         public static bool IsRecording(string deviceName) { return recording; }
     }
 
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-    }
+    public struct Ray { }
     public struct RaycastHit
     {
         public Transform transform { get; internal set; }
@@ -193,16 +174,13 @@ namespace UnityEngine
     }
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
-        public Material material { get; set; } = new Material();
         public Material[] materials { get; set; } = { new Material() };
     }
     public sealed class SkinnedMeshRenderer : Renderer { }
 
     public sealed class Camera : Behaviour
     {
-        public static Camera main { get { return FindObjectOfType<Camera>(); } }
-        public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, transform.forward); }
+        public Ray ScreenPointToRay(Vector3 position) { return new Ray(); }
         // no projection: world units are pixels, the camera's position is the screen's centre
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
@@ -214,7 +192,6 @@ namespace UnityEngine
     public sealed class LightmapData
     {
         public Texture2D lightmapFar { get; set; }
-        public Texture2D lightmapNear { get; set; }
     }
     public static class LightmapSettings
     {
@@ -224,7 +201,6 @@ namespace UnityEngine
     // asset bundles hold their assets as Resources does (prefab files, text files, placeholders)
     public class AssetBundle : Object
     {
-        public Object mainAsset { get { return Load(name); } }
         public static AssetBundle CreateFromFile(string path) { return System.IO.File.Exists(path) ? new AssetBundle { name = path } : null; }
         public Object Load(string name) { return Resources.Load(name); }
         public Object Load(string name, Type type) { return Resources.Load(name, type); }
@@ -235,8 +211,7 @@ namespace UnityEngine
     // Android bridge: there is no Java VM; a static field read gives an object of the field's name
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
-        internal string ClassName { get; }
+        public AndroidJavaObject(string className, params object[] args) { }
         public T GetStatic<T>(string fieldName)
         {
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default(T);

@@ -14,14 +14,12 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal IEnumerator Root;
-        internal string methodName;
         internal bool done;
         internal object wait;          // what it yielded last
         internal int stepFrame;        // frame of its last step
@@ -34,11 +32,8 @@ namespace UnityEngine
         internal static double scaledTime, unscaled;
         internal static int frames;
         public static float time { get { return (float)scaledTime; } }
-        public static float deltaTime { get { return Step * timeScale; } }
+        public static float deltaTime { get { return Step; } }
         public static float unscaledTime { get { return (float)unscaled; } }
-        public static float unscaledDeltaTime { get { return Step; } }
-        public static float realtimeSinceStartup { get { return (float)unscaled; } }
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return frames; } }
     }
 
@@ -57,7 +52,7 @@ namespace UnityEngine
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); web.Clear();
-            Time.scaledTime = Time.unscaled = 0; Time.frames = 0; Time.timeScale = 1f; Input.clickUpFrame = -1;
+            Time.scaledTime = Time.unscaled = 0; Time.frames = 0; Input.clickUpFrame = -1;
         }
 
         // ---- reflection ----
@@ -118,13 +113,13 @@ namespace UnityEngine
 
         internal static void Frame()
         {
-            if (Time.frames > 0) { Time.scaledTime += (double)Time.timeScale / 30; Time.unscaled = Time.frames / 30.0; }
+            if (Time.frames > 0) { Time.scaledTime += 1.0 / 30; Time.unscaled = Time.frames / 30.0; }
             Time.frames++;
             foreach (var mb in Live())
                 if (!mb.started && mb.enabledState)
                 {
                     mb.started = true;
-                    if (Call(mb, "Start") is IEnumerator e) StartCoroutine(mb, e, "Start");
+                    if (Call(mb, "Start") is IEnumerator e) StartCoroutine(mb, e);
                 }
             foreach (var mb in Live()) if (mb.started && mb.enabledState && !mb.destroyed) Call(mb, "FixedUpdate"); // fixed step = frame step
             foreach (var mb in Live()) if (mb.started && mb.enabledState && !mb.destroyed) Call(mb, "Update");
@@ -145,7 +140,7 @@ namespace UnityEngine
         internal static void Quit() { foreach (var mb in Live()) Call(mb, "OnApplicationQuit"); }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy)
@@ -153,7 +148,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, Root = routine, methodName = name };
+            var co = new Coroutine { owner = owner, Root = routine };
             coroutines.Add(co);
             Step(co);
             return co;
@@ -192,7 +187,7 @@ namespace UnityEngine
             if (!more || co.done) { co.done = true; coroutines.Remove(co); return; }
             co.stepFrame = Time.frames;
             var y = co.Root.Current;
-            if (y is IEnumerator nested) y = StartCoroutine(co.owner, nested, null) ?? (object)null;
+            if (y is IEnumerator nested) y = StartCoroutine(co.owner, nested) ?? (object)null;
             if (y is WaitForSeconds s) co.resumeAt = Time.scaledTime + s.seconds;
             if (y is WaitForEndOfFrame && inEndOfFrame) co.stepFrame = Time.frames; // next frame's end
             co.wait = y;

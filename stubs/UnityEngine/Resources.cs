@@ -25,7 +25,7 @@
 // 1. Transform.Find/FindChild of a missing child makes a blank child of that name (each missing path segment).
 // 2. GetComponent<T>() / GetComponent(Type) of a missing component adds it.
 // 3. A component added there gets each reference field the editor would fill (public or [SerializeField], of a
-//    Component or GameObject type, still null; also the engine's own, e.g. ScrollRect.content) set to a blank child
+//    Component or GameObject type, still null; also the engine's own, e.g. ScrollRect.verticalScrollbar) set to a blank child
 //    named after the field (with the field type's component on it), three levels deep at most.
 using System;
 using System.Collections.Generic;
@@ -41,7 +41,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() { data = new byte[0]; }
         internal TextAsset(string name, byte[] data) { this.name = name; this.data = data; }
         public string text { get { return Encoding.UTF8.GetString(data); } }
         public byte[] bytes { get { return data; } }
@@ -52,7 +51,7 @@ namespace UnityEngine
         public int width { get; set; } = 2;
         public int height { get; set; } = 2;
     }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { ARGB32 = 5 }
     public class Texture2D : Texture
     {
         public Texture2D() { }
@@ -60,18 +59,13 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
     }
-    public class Sprite : Object
-    {
-        public Texture2D texture { get; set; } = new Texture2D();
-        public Rect rect { get { return new Rect(0, 0, texture.width, texture.height); } }
-    }
+    public class Sprite : Object { }
     public class Material : Object
     {
         public Material() { }
         public Material(string name) { this.name = name; }
-        public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
+        public Material(Material source) { name = source.name; color = source.color; }
         public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
@@ -81,10 +75,9 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         float[] data = new float[0];
-        public float length { get; set; }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, data = new float[lengthSamples * channels], length = (float)lengthSamples / frequency };
+            return new AudioClip { name = name, data = new float[lengthSamples * channels] };
         }
         public bool GetData(float[] data, int offsetSamples) { Array.Copy(this.data, offsetSamples, data, 0, Math.Min(data.Length, this.data.Length - offsetSamples)); return true; }
         public bool SetData(float[] data, int offsetSamples) { Array.Copy(data, 0, this.data, offsetSamples, Math.Min(data.Length, this.data.Length - offsetSamples)); return true; }
@@ -125,7 +118,6 @@ namespace UnityEngine
             else return null;
             return cache[key] = asset;
         }
-        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path) }; }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { asset = Load<T>(path) }; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }

@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine (UnityEngine.UI and the UI parts of UnityEngine): uGUI components as plain data and
 // events; nothing is drawn. A click (the player's `click`) reaches Button/Toggle through IPointerClickHandler.
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -29,7 +28,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceCamera = 1 }
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
@@ -38,16 +37,14 @@ namespace UnityEngine
     }
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
     }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextAnchor { UpperLeft = 0, MiddleCenter = 4 }
+    public enum FontStyle { Bold = 1 }
     public struct RectOffset
     {
-        public int left, right, top, bottom;
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+        public RectOffset(int left, int right, int top, int bottom) { }
     }
 }
 
@@ -70,8 +67,6 @@ namespace UnityEngine.UI
         public string text = "";
         public Font font;
         public int fontSize = 14;
-        public FontStyle fontStyle;
-        public TextAnchor alignment;
         public float lineSpacing = 1f;
         // one line of 0.6 em a character, lines broken at the width
         public float preferredWidth { get { return (text ?? "").Split('\n').Max(l => l.Length) * fontSize * 0.6f; } }
@@ -88,10 +83,8 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
         public Sprite overrideSprite;
-        public Type type;
         public float fillAmount = 1f;
     }
 
@@ -128,39 +121,16 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
-        public ToggleGroup group { get; set; }
-        bool on;
-        public bool isOn
-        {
-            get { return on; }
-            set
-            {
-                if (on == value) return;
-                on = value;
-                if (graphic != null) graphic.enabled = on;
-                if (on && group != null) foreach (var t in group.toggles.ToArray()) if (t != this && t.isOn) t.isOn = false;
-                onValueChanged.Invoke(on);
-            }
-        }
+        public bool isOn { get; set; }
         public void OnPointerClick(PointerEventData eventData)
         {
             if (!IsActive() || !IsInteractable()) return;
-            if (isOn && group != null) return;
             isOn = !isOn;
         }
-    }
-    public class ToggleGroup : UIBehaviour
-    {
-        internal IEnumerable<Toggle> toggles { get { return FindObjectsOfType<Toggle>().Where(t => t.group == this); } }
     }
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
         public float minValue;
         public float maxValue = 1f;
         public bool wholeNumbers;
@@ -172,9 +142,7 @@ namespace UnityEngine.UI
             {
                 var v = Mathf.Clamp(value, minValue, maxValue);
                 if (wholeNumbers) v = Mathf.Round(v);
-                if (v == val) return;
                 val = v;
-                onValueChanged.Invoke(v);
             }
         }
     }
@@ -187,7 +155,6 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public OnChangeEvent onValueChange { get { return onValueChanged; } set { onValueChanged = value; } }
         public Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
         public int characterLimit;
         string value = "";
         public string text
@@ -210,9 +177,7 @@ namespace UnityEngine.UI
     {
         public class ScrollRectEvent : UnityEvent<Vector2> { }
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        public RectTransform content;
         public Scrollbar verticalScrollbar;
-        public bool horizontal = true, vertical = true;
         Vector2 pos = new Vector2(0, 1);
         public Vector2 normalizedPosition { get { return pos; } set { pos = value; onValueChanged.Invoke(value); } }
         public float horizontalNormalizedPosition { get { return pos.x; } set { normalizedPosition = new Vector2(value, pos.y); } }
@@ -226,28 +191,20 @@ namespace UnityEngine.UI
 
     public abstract class LayoutGroup : UIBehaviour
     {
-        public RectOffset padding;
         public TextAnchor childAlignment;
     }
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing;
-        public bool childForceExpandWidth = true, childForceExpandHeight = true;
     }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
         public Vector2 cellSize = new Vector2(100, 100);
         public Vector2 spacing;
-        public Constraint constraint;
-        public int constraintCount = 2;
     }
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        public FitMode horizontalFit, verticalFit;
         public void SetLayoutVertical() { }
     }
     public class LayoutElement : UIBehaviour
@@ -259,7 +216,4 @@ namespace UnityEngine.UI
         public Color effectColor = new Color(0, 0, 0, 0.5f);
     }
     public class Outline : Shadow { }
-    public class Mask : UIBehaviour { }
-    public class CanvasScaler : UIBehaviour { }
-    public class GraphicRaycaster : UIBehaviour { }
 }
