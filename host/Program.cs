@@ -6,7 +6,7 @@ namespace Hunter.Host
 {
     /// <summary>
     /// Starts the client as Unity's first scene would: the player makes the root object with M6Main,
-    /// then reads one command a line from standard input (click, type, toggle, frames, wait, dump, quit).
+    /// then reads one command a line from standard input (click, press, release, type, toggle, frames, wait, dump, quit).
     /// Argument: the player's data folder (PlayerPrefs, saved files); default a folder under the temp path.
     /// </summary>
     public static class Program

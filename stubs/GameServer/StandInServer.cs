@@ -3,6 +3,7 @@
 // the game server {code,msg,ct,data} (GameResponse). One player's state and the config tables come from gamedata.json
 // beside the program; each act is answered by a generic handler that the data file's "acts" section drives.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -28,6 +29,7 @@ namespace GameServer
         private int mSessions;
         private int mNextOrder = 1;
         private readonly HashSet<string> mPaidOrders = new HashSet<string>();
+        private readonly ConcurrentDictionary<string, byte[]> mFiles = new ConcurrentDictionary<string, byte[]>(); // "keep": uploads served under "public/"
 
         /// <summary>Where requests are logged (null: silent).</summary>
         public TextWriter Log;
@@ -145,10 +147,11 @@ namespace GameServer
                 string act;
                 JObject answer;
                 string file = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(mDataPath), ctx.Request.Url.AbsolutePath.TrimStart('/')));
-                if (!form.ContainsKey("act") && ctx.Request.Url.AbsolutePath.StartsWith("/public/") && file.StartsWith(Path.GetDirectoryName(mDataPath)) && File.Exists(file))
+                byte[] content = null;
+                if (!form.ContainsKey("act") && ctx.Request.Url.AbsolutePath.StartsWith("/public/") && (mFiles.TryGetValue(ctx.Request.Url.AbsolutePath.Substring(8), out content) || file.StartsWith(Path.GetDirectoryName(mDataPath)) && File.Exists(file)))
                 {
-                    // The CDN root (Config.HTTPROOT + "public/"): files of a "public" folder beside the data file, if any.
-                    byte[] content = File.ReadAllBytes(file);
+                    // The CDN root (Config.HTTPROOT + "public/"): files kept by acts, and those of a "public" folder beside the data file, if any.
+                    content = content ?? File.ReadAllBytes(file);
                     ctx.Response.ContentLength64 = content.Length;
                     ctx.Response.OutputStream.Write(content, 0, content.Length);
                     ctx.Response.Close();
@@ -513,6 +516,13 @@ namespace GameServer
                     break;
                 case "award": // {"gold","exp","diamond","items": "itemId_num;itemId_num" or [..]}: to the player; "%award" as the client shows it
                     ctx.Vars["award"] = Award((JObject)Render(arg, ctx), ctx);
+                    break;
+                case "keep": // {"as": var, "folder": d, "name": field, "field": f}: the bytes of form field f (base64) served as "public/d/NAME" (NAME the form field "name"); var its url
+                    {
+                        string name = (string)arg["folder"] + "/" + ctx.Form[(string)arg["name"]];
+                        mFiles[name] = Convert.FromBase64String(ctx.Form[(string)arg["field"]]);
+                        ctx.Vars[(string)arg["as"]] = BaseUrl + "public/" + name;
+                    }
                     break;
                 case "fight": // the combat log of the data file, by name; its award goes to the player
                     {

@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine (UnityEngine): the player, the host's part of the engine. It makes the root object
 // with the given MonoBehaviour, runs frames on the one clock and reads typed commands, one a line:
-//   click PATH | type PATH TEXT | toggle PATH | frames N | wait SECONDS | dump [PATH] | quit
+//   click PATH | press PATH | release PATH | type PATH TEXT | toggle PATH | frames N | wait SECONDS | dump [PATH] | quit
+// (press and release: the pointer-down and the pointer-up of a click, apart, for a hold)
 // PATH: object names from a scene root (the root's own name first) joined with '/'; NAME#N is the N-th of the
 // siblings so named (the plain name the first).
 // dump prints the active hierarchy, one object a line, indented two spaces a level (NAME#N past the first of a name):
@@ -95,7 +96,7 @@ namespace UnityEngine
                     else { var seen = new Dictionary<string, int>(); foreach (var r in Engine.SceneObjects().Where(o => o.transform.parent == null)) Dump(r, 0, sb, seen); }
                     if (arg.Length == 0) { var gui = Gui(null); if (gui.Length > 0) sb.Append("GUI\n").Append(gui); }
                     return sb.ToString().TrimEnd('\n');
-                case "click": return Click(arg);
+                case "click": case "press": case "release": return Click(arg, cmd);
                 case "toggle":
                 {
                     var g = Resolve(arg);
@@ -127,7 +128,7 @@ namespace UnityEngine
             }
         }
 
-        string Click(string path)
+        string Click(string path, string cmd)
         {
             if (path.StartsWith("GUI/")) { Gui(path.Substring(4)); return GUI.clicked ? "" : "error: nothing to click at " + path; }
             var g = Resolve(path);
@@ -135,11 +136,11 @@ namespace UnityEngine
             if (!g.activeInHierarchy) return "error: inactive: " + path;
             var b = (Selectable)g.FindComponent(typeof(Selectable));
             if (b != null && !b.IsInteractable()) return "error: not interactable: " + path;
-            Input.clickUpFrame = Time.frameCount + 1;
+            if (cmd != "press") Input.clickUpFrame = Time.frameCount + 1;
             var data = new PointerEventData(EventSystem.current) { pointerPress = g, clickCount = 1 };
-            bool any = Dispatch<IPointerDownHandler>(g, h => h.OnPointerDown(data));
-            any |= Dispatch<IPointerUpHandler>(g, h => h.OnPointerUp(data));
-            any |= Dispatch<IPointerClickHandler>(g, h => h.OnPointerClick(data));
+            bool any = cmd != "release" && Dispatch<IPointerDownHandler>(g, h => h.OnPointerDown(data));
+            any |= cmd != "press" && Dispatch<IPointerUpHandler>(g, h => h.OnPointerUp(data));
+            any |= cmd == "click" && Dispatch<IPointerClickHandler>(g, h => h.OnPointerClick(data));
             return any ? "" : "error: nothing to click at " + path;
         }
         // as EventSystems' ExecuteHierarchy: the nearest object up the parents that handles the event gets it

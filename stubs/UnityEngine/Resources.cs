@@ -75,10 +75,12 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         float[] data = new float[0];
+        int frequency = 1;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, data = new float[lengthSamples * channels] };
+            return new AudioClip { name = name, data = new float[lengthSamples * channels], frequency = frequency * channels };
         }
+        public float length { get { return data.Length / (float)frequency; } }
         public bool GetData(float[] data, int offsetSamples) { Array.Copy(this.data, offsetSamples, data, 0, Math.Min(data.Length, this.data.Length - offsetSamples)); return true; }
         public bool SetData(float[] data, int offsetSamples) { Array.Copy(data, 0, this.data, offsetSamples, Math.Min(data.Length, this.data.Length - offsetSamples)); return true; }
     }

@@ -24,9 +24,10 @@ namespace Hunter.Tests
 
         /// <param name="channel">keep the configured platform (channel SDK sign-in) instead of the account screen</param>
         /// <param name="platform">or build for this platform (UpgradeConfig.PlatForm and PlatFormSdkLabel, e.g. ANDROID_TENGXUN)</param>
-        public GameSession(bool channel = false, string platform = null)
+        /// <param name="server">a second client: the servers of another session</param>
+        public GameSession(bool channel = false, string platform = null, StandInServer server = null)
         {
-            Server = StandInServer.StartForClient();
+            Server = server ?? StandInServer.StartForClient();
             Server.ClockOffset = DateTime.Today.AddHours(10) - DateTime.Now; // 10 o'clock: no world boss opens while a test plays
             string root = Server.BaseUrl;
             Galletor.Hunter.Framework.Config.Config.HTTPROOT = root;
@@ -52,6 +53,7 @@ namespace Hunter.Tests
                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(quiz, null);
             typeof(Galletor.Hunter.Model.Adventure.AbattoirModel).GetField("ChangedEvent", // nor an abattoir view's
                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Galletor.Hunter.Model.Adventure.AbattoirModel.Instance, null);
+            Galletor.Hunter.Managers.ChatManager.Instance.WorldChatCache.Messages.Clear(); // nor the world chat an earlier start received
             mDataPath = Path.Combine(Path.GetTempPath(), "hunter-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(mDataPath);
             Player = new Player(typeof(Galletor.Hunter.M6Main), mDataPath);

@@ -169,6 +169,33 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void AVoiceHeldOnOneClientShowsOnAnothersWorldChatAndPlaysThere()
+        {
+            const string View = "M6Main/Canvas/SceneLayer/MainInterFaceView/";
+            Action<GameSession> worldChat = game =>
+            {
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FriendsBtn"); game.Do("wait 2");
+                game.Do("click M6Main/Canvas/SceneLayer/SocialView/BottomGO/FriendsView(Clone)/FriendGrid/FriendDetail(Clone)/PrivateChatButton"); game.Do("wait 1");
+                game.Do("click " + View + "Btn_World"); game.Do("wait 1");
+            };
+            using var first = new GameSession();
+            first.Server.Player["friends"] = JArray.Parse("[{'uid':20002,'name':'Luna','lv':8,'viplv':0,'fightVal':1500,'loginct':1700000000}]");
+            first.EnterMainScreen();
+            worldChat(first);
+            first.Do("click " + View + "ChangeToVoiceBtn");
+            first.Do("press " + View + "_microPhone"); first.Do("wait 2");
+            first.Do("release " + View + "_microPhone"); first.Do("wait 1");
+
+            using var second = new GameSession(server: first.Server); // the same player on another device: no saved voice there
+            second.LogIn("test", "test"); second.Do("wait 5");
+            worldChat(second);
+            const string Voice = View + "Txt_Content/MessageItemSelf(Clone)/Btn_Voice";
+            Assert.Contains("Text Text \"3\\\"\"", second.Dump(Voice)); // held 2 s: MicroPhoneBtn sends the seconds begun
+            second.Do("click " + Voice); second.Do("wait 1");
+            Assert.Equal(3f, Galletor.Hunter.Controller.MainInterface.MainInterfaceController.Instance.View._microPhone.AudioS.clip.length);
+        }
+
+        [Fact]
         public void NewPlayerGuideStartsAtItsFirstStepAndCanBeSkipped()
         {
             const string Guide = "M6Main/Canvas/NewHandLayer/NewHandLayer";

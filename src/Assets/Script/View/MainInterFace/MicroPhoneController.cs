@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using UnityEngine;
+using Galletor.Framework.Log;
 using Galletor.Hunter.Framework.Common;
+using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Framework.Util;
 using Galletor.Hunter.Managers;
 using Galletor.Hunter.Model.User;
@@ -69,26 +72,32 @@ namespace Galletor.Hunter.Controller.MainInterface
         }
 
         /// <summary>
-        /// 发送语音到当前聊天频道
+        /// 发送语音：录音传到服务器，把服务器给的地址发到当前聊天频道
         /// </summary>
         public void PostVoice(string fileName, int len)
         {
-            string url = "voice/" + fileName;
-            var view = MainInterfaceController.Instance.View;
-            if (view.CurChannel == ChatChannel.Whisper)
+            var form = new WWWForm();
+            form.AddField("name", fileName);
+            form.AddField("voice", Convert.ToBase64String(SFile.file_get_contents_byte("voice/" + fileName)));
+            HTTP.JsonAct("?act=Chat.uploadVoice", form, ret =>
             {
-                if (view.CurChoosePri != null)
+                string url = ret.data["url"].GetType<string>();
+                var view = MainInterfaceController.Instance.View;
+                if (view.CurChannel == ChatChannel.Whisper)
                 {
-                    ChatManager.Instance.SendPrivateVoiceMsg(view.CurChoosePri[0], url, fileName, len);
+                    if (view.CurChoosePri != null)
+                    {
+                        ChatManager.Instance.SendPrivateVoiceMsg(view.CurChoosePri[0], url, fileName, len);
+                    }
+                    return;
                 }
-                return;
-            }
-            ChatManager.Instance.SendVoiceMsg(view.CurChannel, url, fileName, len,
-                Singleton<UserModel>.Instance.SocietyId.ToString());
+                ChatManager.Instance.SendVoiceMsg(view.CurChannel, url, fileName, len,
+                    Singleton<UserModel>.Instance.SocietyId.ToString());
+            });
         }
 
         /// <summary>
-        /// 播放语音：读出保存的录音
+        /// 播放语音：本机有保存的录音就读出，否则从地址下载并以同名保存
         /// </summary>
         public void PlayVoice(AudioSource audioSource, string url, string fileName)
         {
@@ -96,9 +105,10 @@ namespace Galletor.Hunter.Controller.MainInterface
             {
                 return;
             }
-            var bytes = SFile.file_get_contents_byte(url);
+            var bytes = SFile.file_get_contents_byte("voice/" + fileName);
             if (bytes == null)
             {
+                M6Main.Instance.StartCoroutine(LoadVoice(audioSource, url, fileName));
                 return;
             }
             var samples = new float[bytes.Length / sizeof(float)];
@@ -106,6 +116,19 @@ namespace Galletor.Hunter.Controller.MainInterface
             audioSource.clip = AudioClip.Create(fileName, samples.Length, 1, Frequency, false);
             audioSource.clip.SetData(samples, 0);
             audioSource.Play();
+        }
+
+        private IEnumerator LoadVoice(AudioSource audioSource, string url, string fileName)
+        {
+            var www = new WWW(url);
+            yield return www;
+            if (www.error != null)
+            {
+                MLogger.LogError(www.error);
+                yield break;
+            }
+            SFile.file_write_contents("voice/" + fileName, www.bytes);
+            PlayVoice(audioSource, url, fileName);
         }
     }
 }
