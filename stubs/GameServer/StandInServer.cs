@@ -746,7 +746,7 @@ namespace GameServer
             return Num(t);
         }
 
-        /// <summary>"user.gold" (the player's state), "conf.item", "accounts" (the data file), "%var.field" (a value of the act).</summary>
+        /// <summary>"user.gold" (the player's state), "conf.item", "accounts" (the data file), "%var.field" (a value of the act); a filter that selects several ("conf.unlimited_boss[?(@.id < 3)].gold") their list.</summary>
         private JToken GetPath(string path, Ctx ctx = null)
         {
             if (path.StartsWith("%") && ctx != null)
@@ -754,8 +754,8 @@ namespace GameServer
                 string[] p = path.Substring(1).Split(new[] { '.' }, 2);
                 return ctx.Vars.TryGetValue(p[0], out var v) ? (p.Length > 1 ? v.SelectToken(p[1]) : v) : null;
             }
-            JToken t = Player.SelectToken(path);
-            return t ?? mData.SelectToken(path);
+            var all = mData.SelectTokens(path).ToList();
+            return Player.SelectToken(path) ?? (all.Count > 1 ? new JArray(all) : all.FirstOrDefault());
         }
 
         private void SetPath(string path, JToken value, Ctx ctx = null)

@@ -75,6 +75,13 @@ namespace Hunter.Tests
                 game.Do("click " + Adventure + "/EndlessView/Btn_Fight"); // the jump dialog counts down, then fights
                 game.Do("wait 10");
                 Assert.Equal(2, (int)game.Server.Player["unlimited"]["currFloor"]);
+
+                // the climb goes on until a loss ends it, in the combat scene (not shipped): ended here, floor 1 is swept
+                Galletor.Hunter.Model.Adventure.EndlessModel.Instance.continueEndlessFight = false;
+                long gold = (long)game.Server.Player["user"]["gold"];
+                game.Do("click " + Adventure + "/EndlessView/Btn_MobUp");
+                Assert.Contains("累积获得金钱：<color=#4FDD09>100</color>", game.Dump(Dialogs + "/TowerWinDialog")); // the gold of floors 1 to 1
+                Assert.Equal(gold + 100, (long)game.Server.Player["user"]["gold"]);
             }
         }
 

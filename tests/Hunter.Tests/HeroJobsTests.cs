@@ -242,6 +242,9 @@ namespace Hunter.Tests
                 Assert.Equal(8, (int)game.Server.Player["user"]["spoints"]);
                 Assert.Equal(9900, (int)game.Server.Player["user"]["gold"]);
                 screen = game.Dump(Martial);
+                var left = System.Text.RegularExpressions.Regex.Match(screen, "LastPointText#2 Text \"8 \\((\\d\\d):(\\d\\d)\\)\""); // the max less the 2, and the next point's countdown
+                Assert.True(left.Success, screen);
+                Assert.InRange(int.Parse(left.Groups[1].Value) * 60 + int.Parse(left.Groups[2].Value), 590, 600); // the clock started at the level-up, 3 s ago: at most skill_point_recover_time
                 Assert.Contains("PriceNum Text \"300\"", screen); // level 3 next, at hero level 30
                 Assert.Contains("需要等级:<color=red>30级</color>", screen);
 
