@@ -14,11 +14,13 @@ namespace Galletor.Hunter.Controller.Application.StatusHandlers
 {
     public class SessionExpired : IStatusHandler
     {
-        public StatusCode Code { get { return StatusCode.SessionExpired; } }
+        public virtual StatusCode Code { get { return StatusCode.SessionExpired; } }
+
+        protected virtual string MessageKey { get { return "error_999"; } }
 
         public void Handle()
         {
-            string msg = Singleton<LanguageSystem>.Instance.getText("system", "error_999");
+            string msg = Singleton<LanguageSystem>.Instance.getText("system", MessageKey);
             if (DialogSystem.Instance.CurDialog is ConfirmDialog) {
                 ConfirmDialog diag = DialogSystem.Instance.CurDialog as ConfirmDialog;
                 if (diag.txt_content.text == msg) {
