@@ -764,8 +764,10 @@ namespace GameServer
                 string[] p = path.Substring(1).Split(new[] { '.' }, 2);
                 return ctx.Vars.TryGetValue(p[0], out var v) ? (p.Length > 1 ? v.SelectToken(p[1]) : v) : null;
             }
+            JToken t = Player.SelectToken(path);
+            if (t != null) { return t; }
             var all = mData.SelectTokens(path).ToList();
-            return Player.SelectToken(path) ?? (all.Count > 1 ? new JArray(all) : all.FirstOrDefault());
+            return all.Count > 1 ? new JArray(all) : all.FirstOrDefault();
         }
 
         private void SetPath(string path, JToken value, Ctx ctx = null)
