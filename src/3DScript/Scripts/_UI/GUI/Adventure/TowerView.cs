@@ -223,7 +223,7 @@ namespace Galletor.Hunter.View.Adventure
             str += string.Format("<color=#FF7800>经验：{0}</color>\n", _towerVO.TowerConfig.exp);
             str += string.Format("<color=#FF7800>金币：{0}</color>\n", _towerVO.TowerConfig.gold);
 
-            string[] items = _towerVO.TowerConfig.item.Split('_');
+            string[] items = _towerVO.TowerConfig.item.Split(';')[0].Split('_');
             ItemVO itemData = Singleton<StaticHttpData>.Instance.GetItem(int.Parse(items[0]));
 
             if (items.Length == 3) // 随机物品
