@@ -82,6 +82,7 @@ namespace Galletor.Hunter.View.Attribute
 
 				_cuerRole.transform.localPosition = new Vector3(16f,_cuerRole.transform.localPosition.y,_cuerRole.transform.localPosition.z);
 				_cuerRole.transform.DOLocalMoveX(0f,1f).OnComplete(PlayAttack);
+				_nextShowTime = Time.unscaledTime + 5f;
 			}else
 			{
 				_nextShowTime = Time.unscaledTime + 5f;
@@ -180,7 +181,7 @@ namespace Galletor.Hunter.View.Attribute
 			var roleAni = _cuerRole.GetComponent<UnitAnimation>();
 			roleAni.PlayAttack();
 			_cuerRole.GetComponent<Unit>().Effect.Play(_curEffectId);
-			_nextShowTime += 5f;
+			_nextShowTime = Time.unscaledTime + 5f;
 		}
 		/// <summary>
 		/// 初始化翅膀和武器
