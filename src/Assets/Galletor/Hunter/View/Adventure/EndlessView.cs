@@ -152,7 +152,7 @@ namespace Galletor.Hunter.View.Adventure
             //设置下两关卡怪物
             for (int i = 0; i < 2; i++)
             {
-                EndlessConfig monsterConfig = Singleton<StaticHttpData>.Instance.GetEndless(currFloor + i);
+                EndlessConfig monsterConfig = Singleton<StaticHttpData>.Instance.GetEndless(currFloor + 1 + i);
                 if (monsterConfig == null)
                 {
                     _goMonsters[i + 3].SetActive(false);
@@ -208,6 +208,7 @@ namespace Galletor.Hunter.View.Adventure
         {
             if (!CombatUIController.Instance.CanCombatSpecial)
             {
+                _model.continueEndlessFight = false;
                 return;
             }
             Btn_Fight.transform.FindChild("start").gameObject.SetActive(false);
@@ -240,10 +241,10 @@ namespace Galletor.Hunter.View.Adventure
                     }
                     else 
                     {
+                        Singleton<EndlessModel>.Instance.continueEndlessFight = false;
+                        SetEndlessFightBtnImg();
                         if (isShowingCombat)
                         {
-                            SetEndlessFightBtnImg();
-                            Singleton<EndlessModel>.Instance.continueEndlessFight = false;
                             DialogSystem.Instance.Show(TowerLosDialog.Create(ec));
                         }
                     }
@@ -346,10 +347,13 @@ namespace Galletor.Hunter.View.Adventure
 
         private void PassCurFloor()
         {
-            EndlessConfig ec = Singleton<StaticHttpData>.Instance.GetEndless(_endlessVO.currFloor - 1);
+            EndlessConfig ec = Singleton<StaticHttpData>.Instance.GetEndless(_endlessVO.currFloor < 0 ? 100 : _endlessVO.currFloor - 1);
             _totalExp += ec.exp;
             _totalGold += ec.gold;
-            SetEndlessInfo();
+            if (_endlessVO.currFloor >= 0)
+            {
+                SetEndlessInfo();
+            }
         }
 
         private void SetEndlessInfo()
