@@ -50,6 +50,7 @@ namespace Galletor.Hunter.View.Smelt
 		public void ToShowPlus(bool toshow)
 		{
 			if (toshow) {
+				GetComponent<Button>().interactable = true;
 				if (DoTweenOn) {return;}
 				DoTweenOn = true;
 				transform.FindChild ("Image").gameObject.SetActive (true);
