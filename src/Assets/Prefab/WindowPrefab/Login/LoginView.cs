@@ -102,6 +102,11 @@ namespace Galletor.Hunter.View.Login
             this.CachedTransform.Find("Panel/Button/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
         }
 
+        private void OnDestroy()
+        {
+            this.mModel.CurrentServerChanged -= new System.Action(this.update);
+        }
+
         private void SetBtns()
         {
             if (!MpassportController.Instance().IsPlatReady)
