@@ -58,7 +58,7 @@ namespace Galletor.Hunter.Combat.ActionPlayers
 					continue;
 				}
 
-				if(toAction.val==0 && toAction.effect.Length == 1 && toAction.effect[0].action == 24 && toAction.effect[0].val == 0)
+				if(toAction.val==0 && toAction.effect != null && toAction.effect.Length == 1 && toAction.effect[0].action == 24 && toAction.effect[0].val == 0)
 				{
 					yield return StartCoroutine(Approach(fromUnit,toUnit));
 					continue;
@@ -99,7 +99,7 @@ namespace Galletor.Hunter.Combat.ActionPlayers
 
 				// 3. 播放效果。
 				int i = 0;
-				foreach (var to in action.to)
+				foreach (var to in new[] { toAction })
 				{
 					if (to.effect == null)
 						continue;
@@ -203,7 +203,7 @@ namespace Galletor.Hunter.Combat.ActionPlayers
 		{
 			string effectId;
 			// 技能者的特效。
-			if (TryGetConfig("from_fx", out effectId))
+			if (TryGetConfig("from_fx", out effectId) && fromUnit != null)
 			{
 				fromUnit.Effect.Play(effectId);
 			}
@@ -223,7 +223,7 @@ namespace Galletor.Hunter.Combat.ActionPlayers
 			bool fromWeaponEffect;
 			if (TryGetConfig("from_weapon_fx", out fromWeaponEffect) && fromWeaponEffect)
 			{
-				if (fromUnit.Equipments.Weapon != null)
+				if (fromUnit != null && fromUnit.Equipments.Weapon != null)
 				{
 					var equip = fromUnit.Equipments.Weapon.EquipmentInfo;
 					var weaponEffect = GetWeaponEffect((int)fromUnit.Properties.Sex,equip==null ? 0 : equip.WeaponQuality);
@@ -239,7 +239,7 @@ namespace Galletor.Hunter.Combat.ActionPlayers
 		{
 			var skillVO = Singleton<StaticHttpData>.Instance.GetSkill(action.action);
 
-            if (skillVO == null)
+            if (skillVO == null || unit == null)
             {
                 return;
             }
