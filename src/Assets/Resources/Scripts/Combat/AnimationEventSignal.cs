@@ -65,6 +65,7 @@ namespace Galletor.Hunter.Combat
 		/// </summary>
 		private Animation mAnimation;
 		private readonly Dictionary<string, List<Action>> mListeners = new Dictionary<string, List<Action>>();
+		private static readonly HashSet<AnimationClip> sSignalClips = new HashSet<AnimationClip>();
 
 
 		protected void Awake()
@@ -93,6 +94,10 @@ namespace Galletor.Hunter.Combat
 				if (clip == null)
 				{
 					Debug.LogWarning("Can't find clip for event signal -> " + clipEventInfo.Name);
+					continue;
+				}
+				if (!sSignalClips.Add(clip))
+				{
 					continue;
 				}
 
