@@ -99,10 +99,11 @@ namespace Galletor.Hunter.View.Martial
             }
             else
             {
-                icon.Init(_chooseList[i],
+                var chosen = _chooseList[i];
+                icon.Init(chosen,
                     (info, obj2) =>
                     {
-                        _chooseList.Remove(_chooseList[i]);
+                        _chooseList.Remove(chosen);
                         SetItemClick(obj2);
                     });
             }
