@@ -129,6 +129,10 @@ namespace Galletor.Hunter.Controller.Martial
                 }
 
             }
+            else
+            {
+                skill_point_ct = i;
+            }
         }
         /// <summary>
         /// 进入武学界面
