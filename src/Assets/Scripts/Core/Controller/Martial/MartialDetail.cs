@@ -135,6 +135,8 @@ namespace Galletor.Hunter.Controller.Martial
 			if (recoverTime <= 0) {
 				if (pointNum >= maxPoint - 1) {
 					t.Stop();
+					pointNum++;
+					MartialController.Instance.skill_point++;
 					LastPointText.text = pointNum + "(点数已满)";
 					LastPointText.color = Color.green;
 					MartialController.Instance.skill_point_ct = 0;
