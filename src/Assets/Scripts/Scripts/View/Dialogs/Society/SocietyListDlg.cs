@@ -57,6 +57,8 @@ namespace Galletor.Hunter.View.Dialog
 
             PageText.text = string.Format("{0}/{1}", _currentPage, pageCount);
 
+            DisplayUtils.DestoryAllChildren(Grid.transform);
+
             for (int i = (_currentPage - 1) * 10; i < _currentPage * 10; i++)
             {
                 if (i >= list.Length)
