@@ -69,8 +69,11 @@ public class SelectBar : MonoBehaviour {
         if (Prefab_SelectedBg != null) {
             if (_selectedBg == null)
                 _selectedBg = Instantiate(Prefab_SelectedBg) as GameObject;
-            DisplayUtils.SetParentTo(_selectedBg.transform, _items[_selectedIndex].transform);
-            _selectedBg.transform.SetAsFirstSibling();
+            _selectedBg.SetActive(_selectedIndex >= 0);
+            if (_selectedIndex >= 0) {
+                DisplayUtils.SetParentTo(_selectedBg.transform, _items[_selectedIndex].transform);
+                _selectedBg.transform.SetAsFirstSibling();
+            }
         }
     }
 
