@@ -3,6 +3,7 @@ using UnityEngine;
 public class UIEffectItem : MonoBehaviour {
 	public GameObject Prefab_Effect;
     GameObject _effect;
+    GameObject _fittedEffect;
     public bool IsStartShow = true;
 
     public void Show() {
@@ -32,6 +33,9 @@ public class UIEffectItem : MonoBehaviour {
     }
 
     void FitScale() {
+        if (_fittedEffect == _effect)
+            return;
+        _fittedEffect = _effect;
         int i = _effect.transform.childCount;
         while (i-- > 0) {
             var ps = _effect.transform.GetChild(i).GetComponent<ParticleSystem>();
