@@ -104,11 +104,12 @@ namespace Hunter.Tests
             for (int i = 0; i < 30; i++) { player.Frames(1); timer.exec(Time.time); }
             Assert.Empty(fired);   // not started
 
+            float started = Time.time;
             timer.Start();
             for (int i = 0; i < 150; i++) { player.Frames(1); timer.exec(Time.time); }
             Assert.Equal(2, fired.Count);
             Assert.Equal(2, timer.currentCount);
-            Assert.InRange(fired[0], 1f, 1f + 2 * Time.Step);
+            Assert.InRange(fired[0] - started, 1f, 1f + 2 * Time.Step);   // a second after Start, not after the constructor
             Assert.InRange(fired[1] - fired[0], 1f, 1f + 2 * Time.Step);
         }
 

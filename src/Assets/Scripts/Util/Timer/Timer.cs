@@ -28,6 +28,7 @@ public class Timer
     public void Start()
     {
         this.isStart = true;
+        this.LastTime = Time.time;
     }
 
     /// <summary>
