@@ -40,7 +40,7 @@ namespace Galletor.Hunter.View.Attribute {
             callback = ShowUserInfo;
         }
 
-        void FixedUpdate() {
+        void Update() {
             if (Input.GetMouseButtonUp(0)) {
                 Ray rayTo = camera.ScreenPointToRay(Input.mousePosition);
                 RaycastHit hitInfo;
