@@ -16,6 +16,14 @@ namespace DG.Tweening
                 k => setter((int)System.Math.Round(from + (endValue - from) * k)));
         }
 
+        /// <summary>Kills every tween of the target or id; returns how many.</summary>
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            var list = TweenManager.Of(targetOrId);
+            foreach (var t in list) t.Kill(complete);
+            return list.Count;
+        }
+
         /// <summary>Completes every tween of the target; returns how many.</summary>
         public static int Complete(object targetOrId, bool withCallbacks = false)
         {
@@ -49,7 +57,7 @@ namespace DG.Tweening
 
         internal static List<Tween> Of(object target)
         {
-            return tweens.FindAll(t => !t.killed && Equals(t.target, target));
+            return tweens.FindAll(t => !t.killed && (Equals(t.target, target) || Equals(t.id, target)));
         }
 
         internal static void Update(float dt)

@@ -160,9 +160,7 @@ namespace DG.Tweening
         /// <summary>Kills the target's tweens (completing them first if asked); returns how many.</summary>
         public static int DOKill(this Component target, bool complete = false)
         {
-            var list = TweenManager.Of(target);
-            foreach (var t in list) t.Kill(complete);
-            return list.Count;
+            return DOTween.Kill(target, complete);
         }
 
         /// <summary>Plays the target's tweens again from their start.</summary>

@@ -20,7 +20,7 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
-        internal object target;
+        internal object target, id;
         internal float duration, delay, elapsed, delayElapsed;
         internal Ease ease = Ease.OutQuad;
         internal bool autoKill = true, playing = true, started, complete, killed;
@@ -106,6 +106,7 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
+        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }

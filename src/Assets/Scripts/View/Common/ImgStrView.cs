@@ -24,9 +24,10 @@ namespace Galletor.Hunter.View.Common{
 
         public void SetValue(int ivalue, bool effect = true, PivotType type = PivotType.Left) {
             _type = type;
-            if (effect && ivalue.ToString().Length == _intValue.ToString().Length) {
+            DOTween.Kill(this);
+            if (effect && _numTran != null && ivalue.ToString().Length == _intValue.ToString().Length) {
                 _effectValue = _intValue;
-                DOTween.To(() => _effectValue, x => { _effectValue = x; SetEqualLengthIntValue(_effectValue.ToString()); }, ivalue, 1f);
+                DOTween.To(() => _effectValue, x => { _effectValue = x; SetEqualLengthIntValue(_effectValue.ToString()); }, ivalue, 1f).SetId(this);
             }
             else {
                 SetValue(ivalue.ToString(), _type);
