@@ -67,7 +67,7 @@ namespace Galletor.Hunter.View.CombatUI
             {
                 NumText.text += SkillBuffList[i]["exp"];
 
-                int lastTime = (SkillBuffList[i]["expire"].GetType<int>() - _lastTime) >= 0 ? SkillBuffList[i]["expire"].GetType<int>() - _lastTime : SkillBuffList[i]["expire"].GetType<int>();
+                int lastTime = (SkillBuffList[i]["expire"].GetType<int>() - _lastTime) >= 0 ? SkillBuffList[i]["expire"].GetType<int>() - _lastTime : 0;
                 if (lastTime > 0)
                 {
                     HasTime = true;
