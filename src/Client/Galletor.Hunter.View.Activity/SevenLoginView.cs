@@ -131,6 +131,8 @@ namespace Galletor.Hunter.View.Activity {
             else {
                 img.overrideSprite = Resources.Load("icon/" + itemVO.icon, typeof(Sprite)) as Sprite;
             }
+            ItemIcon.transform.FindChild("LevelText").gameObject.SetActive(false);
+            ItemIcon.transform.FindChild("Diamond").gameObject.SetActive(false);
             if ((Ids.Length > 2) && (int.Parse(Ids[2]) > 0)) {
                 if (int.Parse(Ids[2]) < 10) {
                     ItemIcon.transform.FindChild("LevelText").gameObject.SetActive(true);
@@ -289,7 +291,7 @@ namespace Galletor.Hunter.View.Activity {
                 string getaward = ResourceManager.GetPath(false, true, "Activity/GetAward");
                 GetItemBtn.transform.FindChild("Image").GetComponent<Image>().overrideSprite = Resources.Load<Sprite>(getaward);
                 GetItemBtn.interactable = true;
-                GetItemBtn.onClick.AddListener(() => { GetItem(); });
+                GetItemBtn.onClick.AddListener(() => { DateNow = info.date; GetItem(); });
             }
             else if (info.status == 2) {
                 string hasaward = ResourceManager.GetPath(false, true, "Activity/HasAward");
