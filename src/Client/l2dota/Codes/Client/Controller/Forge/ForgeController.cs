@@ -84,6 +84,7 @@ namespace Galletor.Hunter.Controller.Forge
         public void InitAdvanceWithOutWeapon()
         {
             if (isShowEffect) return;
+            User = UserModel.Instance.AttrUserInfoVO;
             this.View.Show();
             HUDController.Instance.SetHudState(HUDViewState.PlayerBar | HUDViewState.Bottom);
             PanelType = ForgePanelType.Advance;
@@ -212,6 +213,11 @@ namespace Galletor.Hunter.Controller.Forge
             }
 
             AdvanceVO advance = StaticHttpData.Instance.GetAdvance(ChooseEquip.itemId);
+            if (advance.next_id == 0)
+            {
+                AdvanceNoMaxView();
+                return;
+            }
 
             RemoveAllChild(this.View.ButtomPanel);
             GameObject showEquip = CreateUi("GUI/Forge/ShowEquip", this.View.ButtomPanel);
