@@ -551,7 +551,7 @@ namespace Galletor.Hunter.Controller.CombatUI
                 case CombatType.Abattoir://屠魔塔
                     View.FightBossBtn.gameObject.SetActive(false);
                     View.AccelerateBtn.gameObject.SetActive(false);
-                    combatHud.GetComponent<Galletor.Hunter.Combat.Huds.CombatHud>().TaskLog.closeTaskPanel(false);
+                    CombatHud.GetComponent<Galletor.Hunter.Combat.Huds.CombatHud>().TaskLog.closeTaskPanel(false);
                     break;
 
                 case CombatType.WorldBoss://世界Boss
@@ -560,7 +560,7 @@ namespace Galletor.Hunter.Controller.CombatUI
                     View.InviteBtn.gameObject.SetActive(false);
                     View.FightBossBtn.gameObject.SetActive(false);
                     View.AccelerateBtn.gameObject.SetActive(false);
-                    combatHud.GetComponent<Galletor.Hunter.Combat.Huds.CombatHud>().TaskLog.closeTaskPanel(false);
+                    CombatHud.GetComponent<Galletor.Hunter.Combat.Huds.CombatHud>().TaskLog.closeTaskPanel(false);
                     break;
 
                 case CombatType.SenceCopy://场景副本
@@ -577,7 +577,7 @@ namespace Galletor.Hunter.Controller.CombatUI
 
                 case CombatType.MapBoss://地图Boss
                     View.FightBossBtn.gameObject.SetActive(false);
-                    combatHud.GetComponent<Galletor.Hunter.Combat.Huds.CombatHud>().TaskLog.closeTaskPanel(false);
+                    CombatHud.GetComponent<Galletor.Hunter.Combat.Huds.CombatHud>().TaskLog.closeTaskPanel(false);
                     break;
 
                 case CombatType.Normal://其他
