@@ -43,7 +43,7 @@ namespace Galletor.Hunter.Framework.Net
             if (filter == null) { throw new ArgumentNullException("filter"); }
             if (mRequestFilters.Contains(filter)) { return; }
             int index = mRequestFilters.FindIndex(filterInList => filterInList.Priority <= filter.Priority);
-            if (index < 0) { index = 0; }
+            if (index < 0) { index = mRequestFilters.Count; }
             mRequestFilters.Insert(index, filter);
         }
 
@@ -111,6 +111,7 @@ namespace Galletor.Hunter.Framework.Net
 						{
 							MLogger.LogError("HTTP response error: " + t);
                             
+                            if (t.IndexOf("{", StringComparison.Ordinal) < 0) { throw new JsonException("Invalid json"); }
                             t = t.Substring(t.IndexOf("{", StringComparison.Ordinal));
 							response = JsonMapper.ToObject<GameResponse>(t);
 						}
