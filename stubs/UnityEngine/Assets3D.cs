@@ -123,8 +123,9 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public void Play() { }
-        public void Stop() { }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip) { }
     }
     // No microphone here: the one device records silence (a clip of the length asked, its samples zero).

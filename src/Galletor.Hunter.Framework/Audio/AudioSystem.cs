@@ -30,6 +30,10 @@ namespace Galletor.Hunter.Framework.Audio
                 {
                     BGMSource.Stop();
                 }
+                else if (BGMSource.clip != null && !BGMSource.isPlaying)
+                {
+                    BGMSource.Play();
+                }
             }
         }
 
