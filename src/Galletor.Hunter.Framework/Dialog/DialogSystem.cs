@@ -71,8 +71,13 @@ namespace Galletor.Hunter.Framework.Dialog
             GameObject layer = GameObject.FindWithTag(LayerTagNames.DialogLayer);
             if (layer != null && !mMasks.ContainsKey(dialog))
             {
-                GameObject mask = new GameObject("Mask");
-                mask.transform.SetParent(layer.transform);
+                GameObject mask = new GameObject("Mask", typeof(RectTransform));
+                RectTransform maskRect = (RectTransform)mask.transform;
+                maskRect.SetParent(layer.transform, false);
+                maskRect.anchorMin = Vector2.zero;
+                maskRect.anchorMax = Vector2.one;
+                maskRect.offsetMin = Vector2.zero;
+                maskRect.offsetMax = Vector2.zero;
                 mask.AddComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
                 mask.AddComponent<Button>().onClick.AddListener(() =>
                 {
