@@ -40,7 +40,7 @@ namespace Galletor.Hunter.Framework.GameTime
 
         public static long NowLocalMs
         {
-            get { return (long) ((_localStart + Time.unscaledTime)*1000); }
+            get { return _localStart * 1000L + (long)(Time.unscaledTime * 1000); }
         }
         public static int NowServer
         {
