@@ -255,7 +255,6 @@ namespace UnityEngine
             return clientRect;
         }
         public static void DragWindow(Rect position) { }
-        public static void EndScrollView() { }
         public static bool Button(Rect position, string text) { return Pressed(text); }
     }
     public static class GUILayout
@@ -269,5 +268,6 @@ namespace UnityEngine
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+        public static void EndScrollView() { }
     }
 }

@@ -22,7 +22,7 @@ namespace Galletor.Hunter.Framework.Log
                 // 如果不是异常 会把DEBUG。LOG那段给去掉
                 if (level != LogLevel.EXCEPTION)
                 {
-                    stackTrace = stackTrace.Substring(stackTrace.IndexOf(System.Environment.NewLine) + 2);
+                    stackTrace = stackTrace.IndexOf('\n') >= 0 ? stackTrace.Substring(stackTrace.IndexOf('\n') + 1) : string.Empty;
                 }
                 message += System.Environment.NewLine + stackTrace;
             }
@@ -104,7 +104,7 @@ namespace Galletor.Hunter.Framework.Log
 
             scrollPosition = GUILayout.BeginScrollView(scrollPosition, GUILayout.Width(windowRect.width - 4), GUILayout.Height(windowRect.height - 25));
             GUILayout.Label(logContent, guiStyle);
-            GUI.EndScrollView();
+            GUILayout.EndScrollView();
 
             GUILayout.EndVertical();
             GUI.DragWindow(new Rect(0, 0, 10000, 10000));
