@@ -14,6 +14,7 @@ namespace Galletor.Hunter.Combat
     public class PlayLogFromServer : MonoBehaviour
     {
 		CombatLogPlayer mPlayer;
+		int mSession;
 
         protected void Awake()
         {
@@ -22,6 +23,7 @@ namespace Galletor.Hunter.Combat
 
         protected void OnEnable()
         {
+			int session = ++mSession;
 			WWWForm form = new WWWForm();
 			form.AddField("pvc", UpgradeConfig.AppVersion);
 			var request = new HttpRequest(Framework.Config.Config.HTTPROOT + "?act=Fight.fight")
@@ -31,9 +33,11 @@ namespace Galletor.Hunter.Combat
 					Form = form,
 					Callback = response =>
 					{
+						if (session != mSession)
+							return;
 						if (response.Status == 1 || response.Data == null)
 						{
-							M6Main.Instance.DelayExecute(2f, OnEnable);
+							M6Main.Instance.DelayExecute(2f, () => { if (session == mSession) OnEnable(); });
 							return;
 						}
 						StartCoroutine(play(response.Data.ToJson(), OnEnable));
@@ -44,6 +48,7 @@ namespace Galletor.Hunter.Combat
 
         protected void OnDisable()
         {
+			mSession++;
 			StopAllCoroutines();
         }
 
