@@ -136,8 +136,14 @@ namespace Galletor.Hunter.Framework.Resource
                     yield return activeadWWW;
                     if (string.IsNullOrEmpty(activeadWWW.error))
                     {
-                        membursassetbundle = activeadWWW.assetBundle;
-                        ActiveCacheDictionary.Add(path, membursassetbundle);
+                        AssetBundle loadedBundle;
+                        if (ActiveCacheDictionary.TryGetValue(path, out loadedBundle) && loadedBundle != null)
+                            membursassetbundle = loadedBundle;
+                        else
+                        {
+                            membursassetbundle = activeadWWW.assetBundle;
+                            ActiveCacheDictionary[path] = membursassetbundle;
+                        }
                     }
                 }
                 if (membursassetbundle != null)
