@@ -110,12 +110,22 @@ namespace Galletor.Hunter.Framework.Resource.Tasks
 
         private void loadSync()
         {
-            var url = BaseResourceManager.GetStreamingAssetPath(false, false, true, Path).Substring(7);
-            var mainPath = Path.Split(new[] { '/' }).Last();
-            var tempAssature = AssetBundle.CreateFromFile(url);
-            ResourceSystem.Instance.NeedUnloadAssetBundles.Add(tempAssature);
+            if (mCachedAsset == null)
+            {
+                var url = BaseResourceManager.GetStreamingAssetPath(false, false, true, Path).Substring(7);
+                var mainPath = Path.Split(new[] { '/' }).Last();
+                var tempAssature = AssetBundle.CreateFromFile(url);
+                if (tempAssature != null)
+                {
+                    ResourceSystem.Instance.NeedUnloadAssetBundles.Add(tempAssature);
 
-            mCachedAsset = tempAssature.Load(mainPath);
+                    mCachedAsset = tempAssature.Load(mainPath);
+                }
+                else
+                {
+                    MLogger.LogError(string.Format("LoadUI failed:url={0}", url));
+                }
+            }
             foreach (var callback in mCallbacks)
             {
                 try
