@@ -97,7 +97,8 @@ namespace Galletor.Hunter.Framework.UI
             obj.transform.localPosition = Vector3.zero;
             if (rectTransform != null)
                 rectTransform.sizeDelta = Vector2.zero;
-            obj.name = obj.name.TrimEnd("(Clone)".ToCharArray());
+            if (obj.name.EndsWith("(Clone)"))
+                obj.name = obj.name.Substring(0, obj.name.Length - "(Clone)".Length);
 
             var result = new UILayer(obj);
             UISystem.Instance.AddLayer(result);
