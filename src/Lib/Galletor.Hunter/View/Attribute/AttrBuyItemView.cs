@@ -142,7 +142,9 @@ namespace Galletor.Hunter.View.Attribute
 
         private void RefreshAllPrice(string value)
         {
-            if (!string.IsNullOrEmpty(value) && int.Parse(value) > int.Parse(_itemInfo.max_lapnum))
+            int num;
+            int.TryParse(value, out num);
+            if (!string.IsNullOrEmpty(value) && num > int.Parse(_itemInfo.max_lapnum))
             {
                 IFNum.text = _itemInfo.max_lapnum;
                 _buyNum = int.Parse(_itemInfo.max_lapnum);
@@ -155,7 +157,7 @@ namespace Galletor.Hunter.View.Attribute
             }
             else
             {
-                _buyNum = int.Parse(value);
+                _buyNum = num;
             }
             var priceAll = _buyNum * _shopItem.price;
             ItemBuyPriceText.text = priceAll.ToString();
