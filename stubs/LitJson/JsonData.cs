@@ -27,6 +27,7 @@ namespace LitJson
 
         public bool IsObject { get { return _object != null; } }
         public bool IsArray { get { return _array != null; } }
+        public bool IsString { get { return _value is string; } }
 
         private Dictionary<string, JsonData> Obj
         {

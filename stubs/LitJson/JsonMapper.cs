@@ -76,10 +76,8 @@ namespace LitJson
                 if (s != null)
                 {
                     bool b;
-                    double n;
                     if (bool.TryParse(s.Trim(), out b)) return b;
-                    if (double.TryParse(s.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out n)) return n != 0;
-                    return s.Length > 0; // a text, as AttrMsgItem reads a voice's address: there is one
+                    return ParseNumber(s) != 0;
                 }
                 return System.Convert.ToDouble(v, CultureInfo.InvariantCulture) != 0;
             }

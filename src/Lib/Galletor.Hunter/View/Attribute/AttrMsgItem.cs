@@ -136,7 +136,8 @@ namespace Galletor.Hunter.View.Attribute
                 Btn_Voice.gameObject.SetActive(true);
 
                 JsonData jsonDataTemp = JsonParse.decode(ChatUserData.Content);
-                if (!(bool)jsonDataTemp["Address"])
+                JsonData addressData = jsonDataTemp["Address"];
+                if (addressData == null || !addressData.IsString || string.IsNullOrEmpty(addressData.GetType<string>()))
                 {
                     Destroy(gameObject);
                     return;
