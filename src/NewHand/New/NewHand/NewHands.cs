@@ -328,6 +328,7 @@ namespace Galletor.Hunter.View.NewHand
                 if (maindlg == null || !maindlg.GetComponent<DialogBase>().hasShowComplete) continue;
                 dlg = GameObject.Find("Canvas/DialogLayer/EquipmentDialog/BackGround");
                 GameObject grid = GameObject.Find("Canvas/DialogLayer/EquipmentDialog/Attr_Choose/ChooseAttr/ScrollRect/Grid");
+                if (grid == null || grid.transform.childCount == 0) continue;
                 btn = grid.transform.GetChild(0).FindChild("ChooseBtn").gameObject;
             }
             NewHandsController.Instance.SetMask(dlg);
@@ -515,7 +516,11 @@ namespace Galletor.Hunter.View.NewHand
             while (btn == null)
             {
                 yield return new WaitForSeconds(0.2f);
-                btn = GameObject.Find("Canvas/SceneLayer/ActivityView/ActivityPanel/ButtomPanel").transform.GetChild(0).FindChild("RightPanel/GetItemBtn").gameObject;
+                GameObject panel = GameObject.Find("Canvas/SceneLayer/ActivityView/ActivityPanel/ButtomPanel");
+                if (panel == null || panel.transform.childCount == 0) continue;
+                Transform getBtn = panel.transform.GetChild(0).FindChild("RightPanel/GetItemBtn");
+                if (getBtn == null) continue;
+                btn = getBtn.gameObject;
             }
             NewHandsController.Instance.SetMask(btn);
             NewHandsController.Instance.SetPointByGO(btn, false, transform);
@@ -586,7 +591,10 @@ namespace Galletor.Hunter.View.NewHand
             {
                 yield return new WaitForSeconds(0.2f);
                 GameObject Scenelayer = GameObject.FindGameObjectWithTag("SceneLayer");
-                btn = Scenelayer.transform.FindChild("ShopView/ShopPanel/ButtonPanel/TresurePanel(Clone)/RightDiamond/ButtonInfo/OpenOneBtn").gameObject;
+                if (Scenelayer == null) continue;
+                Transform openBtn = Scenelayer.transform.FindChild("ShopView/ShopPanel/ButtonPanel/TresurePanel(Clone)/RightDiamond/ButtonInfo/OpenOneBtn");
+                if (openBtn == null) continue;
+                btn = openBtn.gameObject;
             }
             NewHandsController.Instance.SetMask(btn);
             NewHandsController.Instance.SetPointByGO(btn, true, transform);
