@@ -42,7 +42,7 @@ namespace Galletor.Hunter.View.Society
                     ResPath = "icon/man_74";
                     break;
             }
-            HeadIcon.overrideSprite = Resources.Load("icon/" + ResPath, typeof(Sprite)) as Sprite;
+            HeadIcon.overrideSprite = Resources.Load(ResPath, typeof(Sprite)) as Sprite;
             LevelText.text = string.Format("Lv.{0}", UserInfo.lv);
             NameText.text = UserInfo.name;
             BattleISV.SetValue((int)UserInfo.MilitaryPower + "", Common.ImgStrView.PivotType.Left);
