@@ -33,7 +33,7 @@ namespace Galletor.Hunter.Framework.Resource
         public IEnumerator Load(string path, Type type, ResourceLoadType loadType, Action<UnityEngine.Object> callback)
         {
             string assetName = "Assets/Resources/" + path;
-            if (ResourceContent == null)
+            if (ResourceBundle == null)
             {
                 if (IsLoading)
                 {
@@ -42,7 +42,7 @@ namespace Galletor.Hunter.Framework.Resource
                     {
                         yield return null;
                     }
-                    if (ResourceContent == null)
+                    if (ResourceBundle == null)
                     {                       
                         Debug.LogError("Asset " + path + " in package " + PackageName + " package bundle is null!");
                         yield break;
@@ -74,10 +74,10 @@ namespace Galletor.Hunter.Framework.Resource
                         yield break;
                     }
                     ResourceBundle = www.assetBundle;
-                    ResourceContent = ResourceBundle.Load(assetName, type);
                     IsLoading = false;
                 }
             }
+            ResourceContent = ResourceBundle.Load(assetName, type);
             if (callback != null)
             {
                 callback(ResourceContent);
