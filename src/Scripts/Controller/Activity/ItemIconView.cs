@@ -36,7 +36,11 @@ namespace Galletor.Hunter.View.Activity
 			SetItemInfo ();
 
 			Effect.GetComponent<Button> ().onClick.RemoveAllListeners ();
-			Effect.GetComponent<Button> ().onClick.AddListener (() => click (_info, _extraData));
+			Effect.GetComponent<Button> ().onClick.AddListener (() => {
+				if (click != null) {
+					click (_info, _extraData);
+				}
+			});
 		}
 
 		public void InitAddIcon (Action<object> click)
