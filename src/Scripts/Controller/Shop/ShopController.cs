@@ -210,7 +210,7 @@ namespace Galletor.Hunter.Controller.Shop
 			if (_type == ShopType.Shop)
 				return;
 			var excPanel = excShopPanel;
-			if (excPanel.transform.FindChild ("TopInfo") == null)
+			if (excPanel == null || excPanel.transform.FindChild ("TopInfo") == null)
 				return;
 			
 			GameObject obj = _cachedShopTf.FindChild ("TopInfo").gameObject;
