@@ -197,6 +197,7 @@ namespace Galletor.Hunter.View.HUD
             UnityEngine.Object showTextPrefab = Resources.Load("GUI/HUD/HUDShowText");
             GameObject go = Instantiate(showTextPrefab) as GameObject;
 
+            go.transform.SetParent(this.transform);
             go.transform.localScale = Vector3.one;
             go.transform.localPosition = new Vector3(-30, -10);
             go.transform.localEulerAngles = Vector3.zero;
