@@ -61,6 +61,8 @@ namespace Galletor.Hunter.View.Adventure
 				return;
 			}
 			QuestionRecord record=_model.Questioning.CurQuestion;
+			if (record == null)
+				return;
 			int t = record.end - elapsedTime;
 			if (t > 0) {
 				Txt_Time.text = string.Format ("倒计时：{0}", t);
