@@ -350,7 +350,7 @@ namespace Galletor.Hunter.Controller.Common
             Func<JsonData, bool> jsonDataFunc = null;
             _showValidates.TryGetValue(name, out jsonDataFunc);
             if (jsonDataFunc != null)
-                tipIcon.Notice(jsonDataFunc(null));
+                tipIcon.Notice(jsonDataFunc(InitData));
         }
 
         /// <summary>
