@@ -160,6 +160,13 @@ namespace Galletor.Hunter.View.MainInterFace
                 return;
             }
 
+            if (message.Channel == ChatChannel.Whisper && _curChoosePri != null &&
+                message.SenderId != Singleton<UserModel>.Instance.Uid &&
+                message.SenderId != _curChoosePri[0])
+            {
+                return;
+            }
+
             AppedOneMsg(message);
         }
 
@@ -252,7 +259,7 @@ namespace Galletor.Hunter.View.MainInterFace
             }
 			OnBackMaskClick();
 
-			if (_curChannel == channel && !IsHorn)
+			if (_curChannel == channel && !IsHorn && channel != ChatChannel.Whisper)
             {
                 return;
             }
@@ -511,8 +518,9 @@ namespace Galletor.Hunter.View.MainInterFace
         /// </summary>
         private void SetPriUserList()
         {
-            DisplayUtils.DestoryAllChildren(Go_PrivateList.transform);
-            Go_PrivateList.gameObject.SetActive(true);
+            GameObject priListGo = _isVoicePanel ? Go_PrivateList2 : Go_PrivateList;
+            DisplayUtils.DestoryAllChildren(priListGo.transform);
+            priListGo.gameObject.SetActive(true);
 
             var list = MainInterfaceController.Instance.PrivateChatUserList;
 
@@ -525,7 +533,7 @@ namespace Galletor.Hunter.View.MainInterFace
             foreach (var priUser in list)
             {
                 var btnGo = DisplayUtils.CreateUiToParent("GUI/MainInterface/PrivateName",
-                                    Go_PrivateList.transform);
+                                    priListGo.transform);
                 btnGo.transform.GetChild(0).GetComponent<Text>().text = priUser[1];
 				if (priUser[2] == "1")
 				{
