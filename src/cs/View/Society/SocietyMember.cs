@@ -249,6 +249,9 @@ namespace Galletor.Hunter.View.Society
                 if (UserInfo.uid == SocietyInfo.vice_leader.ToString() && tmpOfficeChange == 2)
                 {
                     SocietyInfo.vice_leader = 0;
+                    var tmpDeacon = SocietyInfo.deacon.ToList();
+                    tmpDeacon.Add(int.Parse(UserInfo.uid));
+                    SocietyInfo.deacon = tmpDeacon.ToArray();
                 }
                 else if (SocietyInfo.deacon.Contains(int.Parse(UserInfo.uid)))
                 {
