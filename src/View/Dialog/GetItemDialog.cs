@@ -134,11 +134,11 @@ namespace Galletor.Hunter.View.Dialog
                             break;
                         case 3:
                             item_uiObject.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
-                            effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14);
+                            if (effect != null) effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14);
                             break;
                         case 4:
                             item_uiObject.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
-                            effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14);
+                            if (effect != null) effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14);
                             break;
                     }
                     item_uiObject.transform.FindChild("Text").GetComponent<Text>().color = QualityColor[ItemList[i].ItemVO.quality];

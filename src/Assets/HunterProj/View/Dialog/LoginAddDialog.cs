@@ -110,13 +110,13 @@ namespace Galletor.Hunter.View.Dialog
                         case 3:
                             {
                                     item.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
-                                    itemEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14, true, false);
+                                    if (itemEffect != null) itemEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14, true, false);
                             }
                             break;
                             case 4:
                                 {
                                     item.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
-                                    itemEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14, true, false);
+                                    if (itemEffect != null) itemEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14, true, false);
                             }
                             break;
                     }

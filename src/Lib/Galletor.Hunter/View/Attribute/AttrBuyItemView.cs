@@ -87,12 +87,12 @@ namespace Galletor.Hunter.View.Attribute
                     break;
                 case ItemQuality.Rare:
                     ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
-                    uiuvItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4
+                    if (uiuvItem != null) uiuvItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4
                     , new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true);
                     break;
                 case ItemQuality.Legend:
                     ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
-                    uiuvItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4
+                    if (uiuvItem != null) uiuvItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4
                    , new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true);
                     break;
             }

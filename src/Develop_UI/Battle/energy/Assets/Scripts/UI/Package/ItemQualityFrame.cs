@@ -44,12 +44,12 @@ namespace Galletor.Hunter.View.Package
                     break;
                 case 3:
                     frame.overrideSprite = Resources.Load<Sprite>("icon/Purple");
-                    UVItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 16,true,false);
+                    if (UVItem != null) UVItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 16,true,false);
 
                     break;
                 case 4:
                     frame.overrideSprite = Resources.Load<Sprite>("icon/Yellow");
-                    UVItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 16,true,false);
+                    if (UVItem != null) UVItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 16,true,false);
                     break;
             }
         }
