@@ -158,7 +158,9 @@ namespace Galletor.Hunter.View.Shop
         //刷新总金额
         private void RefreshAllPrice(string value)
         {
-            if (!String.IsNullOrEmpty(value) && int.Parse(value) > int.Parse(_itemInfo.max_lapnum))
+            int num;
+            int.TryParse(value, out num);
+            if (!String.IsNullOrEmpty(value) && num > int.Parse(_itemInfo.max_lapnum))
             {
                 IFNum.text = _itemInfo.max_lapnum;
                 _buyNum = int.Parse(_itemInfo.max_lapnum);
@@ -171,7 +173,7 @@ namespace Galletor.Hunter.View.Shop
             }
             else
             {
-                _buyNum = int.Parse(value);
+                _buyNum = num;
             }
 
             int n = _buyNum * _shopItem.price;
