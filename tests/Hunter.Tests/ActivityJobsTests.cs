@@ -30,6 +30,19 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void SevenDayLoginGivesTheChosenDay()
+        {
+            using var game = new GameSession();
+            game.Server.Player["gifts"]["1"][1]["status"] = 1; // day 2 reached too, day 1 still to receive
+            game.EnterMainScreen();
+            game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/ActivityBtn"); game.Do("wait 1");
+            game.Do("click " + Seven + "/BtnList/1"); game.Do("wait 1");
+            game.Do("click " + Seven + "/GetItemBtn"); game.Do("wait 1");
+            Assert.Equal(10100, (long)game.Server.Player["user"]["gold"]); // day 1's 100, not day 2's 200
+            Assert.Equal(2, (int)game.Server.Player["gifts"]["1"][0]["status"]);
+        }
+
+        [Fact]
         public void MonthlySignInGivesTodaysAwardAndReSignsAMissedDay()
         {
             using var game = new GameSession();

@@ -86,6 +86,26 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void EndlessShowsTheFloorsAroundTheCurrentOneAndARefusedFightLeavesTheSweep()
+        {
+            using (var game = enterMainScreen(("unlimited.currFloor", 2)))
+            {
+                game.Do("click M6Main/Canvas/HUDLayer/HUDLayer/HUDTopBtns/TopGrid/AdventureBtn");
+                game.Do("click " + Adventure + "/SBar/Endless");
+                string monsters = game.Dump(Adventure + "/EndlessView/Monsters");
+                Assert.Contains("Monster2", monsters);       // floor 1, below
+                Assert.Contains("Monster4", monsters);       // floor 3, the next
+                Assert.DoesNotContain("Monster5", monsters); // no floor 4
+
+                CombatUIController.Instance.CurCombatType = CombatType.SenceCopy; // another fight underway: this one is refused
+                game.Do("click " + Adventure + "/EndlessView/Btn_Fight");
+                game.Do("wait 10");
+                game.Do("click " + Adventure + "/EndlessView/Btn_MobUp"); // not held as climbing: floor 1 is swept
+                Assert.Contains("TowerWinDialog", game.Dump(Dialogs));
+            }
+        }
+
+        [Fact]
         public void WorldBossShowsItsViewAndAnInspireConfirmedIsCounted()
         {
             using (var game = enterMainScreen())

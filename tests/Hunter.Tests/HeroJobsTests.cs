@@ -265,6 +265,25 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void MartialPointsCountDownToTheNextAndFillUp()
+        {
+            using (var game = new GameSession())
+            {
+                game.Server.Player["user"]["spoints"] = 9; // one short of the 10, the next in 5 minutes
+                game.Server.Player["user"]["spoints_ct"] = (int)System.DateTimeOffset.UtcNow.Add(game.Server.ClockOffset).ToUnixTimeSeconds() + 300;
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "Bottom/MartialBtn");
+                game.Do("wait 2");
+                string screen = game.Dump(Martial);
+                var left = System.Text.RegularExpressions.Regex.Match(screen, "LastPointText#2 Text \"9 \\((\\d\\d):(\\d\\d)\\)\"");
+                Assert.True(left.Success, screen);
+                Assert.InRange(int.Parse(left.Groups[1].Value) * 60 + int.Parse(left.Groups[2].Value), 200, 300); // the seconds left, not the time the point comes
+                game.Do("wait 330"); // a tick a second and a frame
+                Assert.Contains("LastPointText#2 Text \"10(点数已满)\"", game.Dump(Martial)); // the last point counted
+            }
+        }
+
+        [Fact]
         public void MartialSkillLevelUpWithTooLittleGoldIsRefusedByTheView()
         {
             using (var game = new GameSession())

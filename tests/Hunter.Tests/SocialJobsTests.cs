@@ -291,6 +291,25 @@ namespace Hunter.Tests
         }
 
         [Fact]
+        public void Guild_ListOfGuildsShowsTenAPage()
+        {
+            using (var game = new GameSession())
+            {
+                leadAGuild(game);
+                var guilds = (JArray)game.Server.Player["sociaties"];
+                for (int id = 4; id <= 12; id++) { var row = (JObject)guilds[0].DeepClone(); row["sociatyId"] = id; row["name"] = "Guild " + id; guilds.Add(row); }
+                game.EnterMainScreen();
+                game.Do("click " + Hud + "HUDTopBtns/TopGrid/FactionBtn"); game.Do("wait 2");
+                game.Do("click " + Scene + "SocietyView/SocietyBtns/HasSocietyBtns/ManageBtn"); game.Do("wait 1");
+                game.Do("click " + Scene + "SocietyView/SocietyInfo/Btn_SocietyList"); game.Do("wait 1");
+                game.Do("click " + Dialogs + "SocietyListDialog/RightBtn");
+                string page = game.Dump(Dialogs + "SocietyListDialog");
+                Assert.Contains("PageText Text \"2/2\"", page);
+                Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(page, "Name Text").Count); // the 11th and 12th guilds only
+            }
+        }
+
+        [Fact]
         public void Guild_ApplicantsAgreedAndRefused_RecruitAndApplicationsOff()
         {
             using (var game = new GameSession())
