@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Hunter.Tests
 {
-    /// <summary>Issue 12: the seven-day login of the activity screen (Btn_Activity).</summary>
+    /// <summary>The seven-day login of the activity screen (Btn_Activity).</summary>
     [Collection("Player")]
     public class ActivityJobsTests
     {

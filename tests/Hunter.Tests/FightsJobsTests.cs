@@ -4,7 +4,7 @@ using Xunit;
 namespace Hunter.Tests
 {
     /// <summary>
-    /// Fights and adventures (issue 10), played from the main screen. The combat scene (scene 1 of the build: map,
+    /// Fights and adventures, played from the main screen. The combat scene (scene 1 of the build: map,
     /// combat HUD, log player) is not shipped, so the fights' playback does not run; the adventure screens do.
     /// </summary>
     [Collection("Player")]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Hunter.Tests
 {
-    /// <summary>Issue 11: the hero screens opened from the main screen.</summary>
+    /// <summary>The hero screens opened from the main screen.</summary>
     [Collection("Player")]
     public class HeroJobsTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Hunter.Tests
 {
-    /// <summary>Issue 9, items: the bag, equipment, forge, smelt and weapon lists, played from the main screen.</summary>
+    /// <summary>Items: the bag, equipment, forge, smelt and weapon lists, played from the main screen.</summary>
     [Collection("Player")]
     public class ItemsJobsTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace Hunter.Tests
 {
     /// <summary>
-    /// Login, loading and account jobs (issue 7), each from M6Main through the player's commands against the
+    /// Login, loading and account jobs, each from M6Main through the player's commands against the
     /// stand-in servers: server list and login screen, account login to the main screen, a new player's nickname and
     /// opening story, log out and the status handlers (maintenance, a newer version), channel sign-in (the configured one,
     /// its logout, Tencent's QQ/WeChat buttons, the other Plat_ANDROID_* branches, AnySDK), the notice, and the month

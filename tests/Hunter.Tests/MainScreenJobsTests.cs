@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Hunter.Tests
 {
-    /// <summary>Issue 8: the main screen (HUD), its chat, settings and gift code, dialogs, guide and log window.</summary>
+    /// <summary>The main screen (HUD), its chat, settings and gift code, dialogs, guide and log window.</summary>
     [Collection("Player")]
     public class MainScreenJobsTests
     {

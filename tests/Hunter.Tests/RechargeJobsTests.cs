@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Hunter.Tests
 {
-    /// <summary>Issue 12: recharge (Btn_Recharge): the list with the VIP progress; a payment is left unpaid.</summary>
+    /// <summary>Recharge (Btn_Recharge): the list with the VIP progress; a payment is left unpaid.</summary>
     [Collection("Player")]
     public class RechargeJobsTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Hunter.Tests
 {
-    /// <summary>Issue 12: the shop (Btn_Store), its exchange shops, buying gold and the treasure draws.</summary>
+    /// <summary>The shop (Btn_Store), its exchange shops, buying gold and the treasure draws.</summary>
     [Collection("Player")]
     public class ShopJobsTests
     {

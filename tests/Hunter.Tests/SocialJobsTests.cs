@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Hunter.Tests
 {
-    /// <summary>Issue 13: the social screens opened from the main screen's buttons, as a player uses them.</summary>
+    /// <summary>The social screens opened from the main screen's buttons, as a player uses them.</summary>
     [Collection("Player")]
     public class SocialJobsTests
     {
