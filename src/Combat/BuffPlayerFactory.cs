@@ -39,7 +39,7 @@ namespace Galletor.Hunter.Combat
 
 		private BuffConfigInfo getBuffConfig(int buffId)
 		{
-			var query = mConfig.BuffConfigs.Where(actionConfig => actionConfig.Id == buffId);
+			var query = mConfig.BuffConfigs.Where(buffConfig => buffConfig.Id == buffId);
 			return query.FirstOrDefault();
 		}
 

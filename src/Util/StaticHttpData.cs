@@ -128,9 +128,9 @@ namespace Galletor.Hunter.Util
 		public void InitializeLoginAward(LoginAwardVO[] loginAwardVo)
 		{
 			_LoginAward = new Dictionary<int, LoginAwardVO>(loginAwardVo.Length);
-			foreach (var shopItem in loginAwardVo)
+			foreach (var loginAward in loginAwardVo)
 			{
-				_LoginAward.Add(shopItem.sid, shopItem);
+				_LoginAward.Add(loginAward.sid, loginAward);
 			}
 		}
 		public void InitializeNotice(NoticeVO[] NoticeVo)
@@ -466,11 +466,11 @@ namespace Galletor.Hunter.Util
 		
 		public ShopItemVo GetShopItemByItemId(int itemId)
 		{
-			List<ShopItemVo> vo = _ShopItem.Keys.Select((id) => { return _ShopItem[id]; }).Where(
+			List<ShopItemVo> matches = _ShopItem.Keys.Select((id) => { return _ShopItem[id]; }).Where(
 				delegate(ShopItemVo item) { if(item.discount == 10 && item.type == 1 && item.item_id == itemId )return true; return false; }).ToList();
-			if(vo.Count != 1)
+			if(matches.Count != 1)
 				Debug.LogError("ret is error");
-			return vo[0];
+			return matches[0];
 		}
 		
 		public LoginAwardVO GetSevenLoginAward(int Date)

@@ -13,14 +13,14 @@ namespace Galletor.Hunter.Combat.Entities
         public T Add<T>(int buffId) where T : UnitBuff
         {
 
-            GameObject buff = new GameObject("Buff");
+            GameObject buffGo = new GameObject("Buff");
 
-            T property = buff.AddComponent<T>();
-            property.Duration = 3.0f;
+            T buff = buffGo.AddComponent<T>();
+            buff.Duration = 3.0f;
 
-            Add(property);
+            Add(buff);
 
-            return property;
+            return buff;
         }
     }
 

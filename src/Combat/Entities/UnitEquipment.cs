@@ -52,9 +52,9 @@ namespace Galletor.Hunter.Combat.Entities
 
             ArtifactInfo = info;
 
-            GameObject weaponModelPrefab = Resources.Load<GameObject>("VFX/wing_rank" + info.level);
+            GameObject wingModelPrefab = Resources.Load<GameObject>("VFX/wing_rank" + info.level);
 
-            mGameObject = Instantiate(weaponModelPrefab) as GameObject;
+            mGameObject = Instantiate(wingModelPrefab) as GameObject;
             mGameObject.transform.SetParent(transform, false);
             mGameObject.transform.localRotation = Quaternion.identity;
             mGameObject.transform.localScale = Vector3.one;

@@ -7,7 +7,7 @@ namespace Galletor.Hunter.Combat.Entities
 {
     public class UnitSkill : MonoBehaviour
     {
-        private long mLastCastTime2;
+        private long mLastCastTime;
 
         /// <summary>
         /// 放技能
@@ -21,7 +21,7 @@ namespace Galletor.Hunter.Combat.Entities
         {
             get
             {
-                float value = Mathf.Clamp(Info.cooldown - (TimeManager.NowLocalMs - mLastCastTime2) / 1000f,0, float.MaxValue);
+                float value = Mathf.Clamp(Info.cooldown - (TimeManager.NowLocalMs - mLastCastTime) / 1000f,0, float.MaxValue);
 
                 return value;
             }
@@ -57,7 +57,7 @@ namespace Galletor.Hunter.Combat.Entities
                 Owner.Properties.SetMp(Owner.Properties.Mp - Info.cost_mp);
             }
 
-            mLastCastTime2 = TimeManager.NowLocalMs;
+            mLastCastTime = TimeManager.NowLocalMs;
 
             if(Casted != null)
             {

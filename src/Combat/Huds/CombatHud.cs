@@ -106,10 +106,10 @@ namespace Galletor.Hunter.Combat.Huds {
             if (log == null)
                 return;
 
-            int monsterLevel = 0;
+            int playerLevel = 0;
             for (int i = 0; i < log.playerList.Length; i++) {
                 if (log.currId == log.playerList[i].pid) {
-                    monsterLevel = log.playerList[i].lv;
+                    playerLevel = log.playerList[i].lv;
                     break;
                 }
             }
@@ -122,7 +122,7 @@ namespace Galletor.Hunter.Combat.Huds {
                 log.currTaskId, 
                 log.nextTaskId, 
                 log.killMonsterNum, 
-                monsterLevel,
+                playerLevel,
                 log.taskBekilled
             );
         }

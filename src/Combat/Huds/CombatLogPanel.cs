@@ -99,8 +99,8 @@ namespace Galletor.Hunter.Combat.Huds {
                 return string.Empty;
 
             var itemName = item.name;
-            var itemQualityIDs = new string[] { "#ffffff", "#00ff00", "#0000ff", "#7700ff", "#ff7700" };
-            var hexColor = itemQualityIDs[item.quality];
+            var qualityColors = new string[] { "#ffffff", "#00ff00", "#0000ff", "#7700ff", "#ff7700" };
+            var hexColor = qualityColors[item.quality];
             return string.Format("<color={0}>{1}</color>", hexColor, itemName);
         }
 

@@ -103,7 +103,7 @@ namespace Galletor.Hunter.Combat.Huds
         {
             //若技能不为最大等级，显示下一等级的技能效果
             bool b = mSkill.Info.unlock > mSkill.Owner.Properties.Level;
-            SkillVO vov = Singleton<StaticHttpData>.Instance.GetSkill(mSkill.Info.next_id);
+            SkillVO nextSkill = Singleton<StaticHttpData>.Instance.GetSkill(mSkill.Info.next_id);
             string str = string.Empty;
             str += string.Format("<color=#E30BFD>{0}</color>", mSkill.Info.name);
             if (!b)
@@ -114,11 +114,11 @@ namespace Galletor.Hunter.Combat.Huds
                 str += "  <color=#E41401>（未解锁）</color><color=#7E7E7E>\n";
             }
             str += "技能说明：" + mSkill.Info.desc;
-            if (!b && vov != null)
+            if (!b && nextSkill != null)
             {
-                str += "\n下级效果：" + vov.desc;
+                str += "\n下级效果：" + nextSkill.desc;
                 string color;
-                if (vov.unlock > mSkill.Owner.Properties.Level)
+                if (nextSkill.unlock > mSkill.Owner.Properties.Level)
                 {
                     color = "#E41401";
                 }
@@ -126,10 +126,10 @@ namespace Galletor.Hunter.Combat.Huds
                 {
                     color = "#57F10B";
                 }
-                str += "\n需要等级：" + string.Format("<color={0}>{1}级</color>", color, vov.unlock);
+                str += "\n需要等级：" + string.Format("<color={0}>{1}级</color>", color, nextSkill.unlock);
                 str += "\n消耗技能点：" + mSkill.Info.levelup_misc;
             }
-            else if (vov != null)
+            else if (nextSkill != null)
             {
                 str += "</color>\n";
                 str += "解锁等级:" + string.Format("<color=#E41401>{0}级</color>", mSkill.Info.unlock);

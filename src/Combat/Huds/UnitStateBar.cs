@@ -192,8 +192,8 @@ namespace Galletor.Hunter.Combat.Huds
 				this.mTitle = title;
 				TitleVo titleById = Singleton<StaticHttpData>.Instance.getTitleById(title);
 				mTitleImage.gameObject.SetActive(true);
-				string title2 = ResourceManager.GetPath(false,true,"Title/"+titleById.title);
-				mTitleImage.sprite = Resources.Load<Sprite>(title2);
+				string titlePath = ResourceManager.GetPath(false,true,"Title/"+titleById.title);
+				mTitleImage.sprite = Resources.Load<Sprite>(titlePath);
 			}
 		}
 

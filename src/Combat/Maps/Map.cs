@@ -116,11 +116,11 @@ namespace Galletor.Hunter.Combat.Maps
 			//自己增加光效
 			if (unitInfo.IsPlayer && unitInfo.type2 == 1)
 			{
-				var self = DisplayUtils.CreateUiToParent ("VFX/u_rf", obj.transform);
-				self.name = "GoldEffect";
-				self.transform.localScale = new Vector3 (0.01f, 0.01f, 0.01f);
-				self.transform.localPosition = new Vector3 (0f, 3.1f, 0f);		
-				DisplayUtils.SetGameObjectLayer(self,0);
+				var goldEffect = DisplayUtils.CreateUiToParent ("VFX/u_rf", obj.transform);
+				goldEffect.name = "GoldEffect";
+				goldEffect.transform.localScale = new Vector3 (0.01f, 0.01f, 0.01f);
+				goldEffect.transform.localPosition = new Vector3 (0f, 3.1f, 0f);		
+				DisplayUtils.SetGameObjectLayer(goldEffect,0);
 			}
 
 			if (unitInfo.sex != 0) {

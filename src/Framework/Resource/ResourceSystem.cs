@@ -128,27 +128,27 @@ namespace Galletor.Hunter.Framework.Resource
             {
                 string assetName = path.Replace(global::Galletor.Hunter.Framework.Config.Config.ACTIVEROOT, "Assets/Resources/");
                 assetName = assetName.Substring(0, assetName.Length - 6);
-                AssetBundle membursassetbundle;
-                ActiveCacheDictionary.TryGetValue(path, out membursassetbundle);
-                if (membursassetbundle == null)
+                AssetBundle bundle;
+                ActiveCacheDictionary.TryGetValue(path, out bundle);
+                if (bundle == null)
                 {
-                    WWW activeadWWW = WWW.LoadFromCacheOrDownload(path, 1);
-                    yield return activeadWWW;
-                    if (string.IsNullOrEmpty(activeadWWW.error))
+                    WWW www = WWW.LoadFromCacheOrDownload(path, 1);
+                    yield return www;
+                    if (string.IsNullOrEmpty(www.error))
                     {
                         AssetBundle loadedBundle;
                         if (ActiveCacheDictionary.TryGetValue(path, out loadedBundle) && loadedBundle != null)
-                            membursassetbundle = loadedBundle;
+                            bundle = loadedBundle;
                         else
                         {
-                            membursassetbundle = activeadWWW.assetBundle;
-                            ActiveCacheDictionary[path] = membursassetbundle;
+                            bundle = www.assetBundle;
+                            ActiveCacheDictionary[path] = bundle;
                         }
                     }
                 }
-                if (membursassetbundle != null)
+                if (bundle != null)
                 {
-                    var result = membursassetbundle.Load(assetName, type);
+                    var result = bundle.Load(assetName, type);
                     if (callback != null)
                         callback(result as T);
                 }

@@ -114,12 +114,12 @@ namespace Galletor.Hunter.Framework.Resource.Tasks
             {
                 var url = BaseResourceManager.GetStreamingAssetPath(false, false, true, Path).Substring(7);
                 var mainPath = Path.Split(new[] { '/' }).Last();
-                var tempAssature = AssetBundle.CreateFromFile(url);
-                if (tempAssature != null)
+                var bundle = AssetBundle.CreateFromFile(url);
+                if (bundle != null)
                 {
-                    ResourceSystem.Instance.NeedUnloadAssetBundles.Add(tempAssature);
+                    ResourceSystem.Instance.NeedUnloadAssetBundles.Add(bundle);
 
-                    mCachedAsset = tempAssature.Load(mainPath);
+                    mCachedAsset = bundle.Load(mainPath);
                 }
                 else
                 {
