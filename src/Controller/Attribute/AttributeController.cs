@@ -179,9 +179,9 @@ namespace Galletor.Hunter.Controller.Attribute
             for (int i = 0; i < 10; i++)
             {
                 EquipmentPart part = (EquipmentPart)i;
-                EquipmentVO mEquipVoTemp = EquipmentModel.Instance.EquipmentByPart(part);
-                EquipmentVO showarrayTemp = EquipmentModel.Instance.CommendEquipmentsByPart(part);
-                if ((mEquipVoTemp == null && showarrayTemp != null) || (showarrayTemp != null && showarrayTemp.ItemId != mEquipVoTemp.ItemId))
+                EquipmentVO equipped = EquipmentModel.Instance.EquipmentByPart(part);
+                EquipmentVO commendEquip = EquipmentModel.Instance.CommendEquipmentsByPart(part);
+                if ((equipped == null && commendEquip != null) || (commendEquip != null && commendEquip.ItemId != equipped.ItemId))
                 {
                     showBestAttriBtn = true;
                     break;
@@ -205,7 +205,7 @@ namespace Galletor.Hunter.Controller.Attribute
         public bool ValidateShowEternal(JsonData jd)
         {
             int artifactId = UserModel.Instance.Eternal;
-            return ValidateShow(artifactId, ModuleEnum.Understand);
+            return ValidateShow(artifactId, ModuleEnum.Eternal);
         }
 
         public bool ValidateShow(int artifactId, ModuleEnum eEnum)

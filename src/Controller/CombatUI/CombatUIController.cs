@@ -36,7 +36,7 @@ namespace Galletor.Hunter.Controller.CombatUI
     /// </summary>
     public class CombatUIController : BasicSceneController<CombatUIView>
     {
-        private CombatType _tmpCombatType;
+        private CombatType _combatType;
 
         public int QuickFightNum;
 
@@ -48,11 +48,11 @@ namespace Galletor.Hunter.Controller.CombatUI
         {
             get
             {
-                return this._tmpCombatType;
+                return this._combatType;
             }
             set
             {
-                this._tmpCombatType = value;
+                this._combatType = value;
                 ShowBtnUse();
             }
         }
@@ -444,8 +444,8 @@ namespace Galletor.Hunter.Controller.CombatUI
         {
             HTTP.JsonAct("?act=Team.showTeamInfo", null, ret =>
             {
-                var eatAdd = ret.data["teamAddExp"].GetType<string>();
-                DialogSystem.Instance.ShowTeamList(ret.data["teamInfo"], eatAdd);
+                var teamAddExp = ret.data["teamAddExp"].GetType<string>();
+                DialogSystem.Instance.ShowTeamList(ret.data["teamInfo"], teamAddExp);
             }, true, false);
 
         }

@@ -84,7 +84,7 @@ namespace Galletor.Hunter.Controller.Common
                 //异界相关
                 Singleton<QuestionsModel>.Instance.QuestionsVO = ret.data["questions"].GetType<QuestionsVO>();
                 Singleton<QuestionsModel>.Instance.Init();
-                Singleton<WorldBossModel>.Instance.RegionAlarm();
+                Singleton<WorldBossModel>.Instance.RegisterAlarm();
                 //天问相关
                 AdventureController.Instance.Init();
                 // 竞技场

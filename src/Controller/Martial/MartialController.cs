@@ -458,8 +458,8 @@ namespace Galletor.Hunter.Controller.Martial
 
         void ShowSkill()
         {
-            Sprite bgScript = Resources.Load("icon/Skills/" + SkillInfo.icon, typeof(Sprite)) as Sprite;
-            transform.FindChild("Image").GetComponent<Image>().overrideSprite = bgScript;
+            Sprite skillIcon = Resources.Load("icon/Skills/" + SkillInfo.icon, typeof(Sprite)) as Sprite;
+            transform.FindChild("Image").GetComponent<Image>().overrideSprite = skillIcon;
             transform.FindChild("Image").GetComponent<Image>().SetNativeSize();
             transform.FindChild("Level").gameObject.SetActive(true);
             if (ItemState == 1)

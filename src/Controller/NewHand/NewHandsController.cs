@@ -375,9 +375,9 @@ namespace Galletor.Hunter.Controller.NewHand
             float width = Screen.width / M6Main.Instance.ScaleFactor;
             //top
             _bg2.position = pos[0];
-            var pid = _bgr2.anchoredPosition3D;
+            var w2 = _bgr2.anchoredPosition3D;
             _bgr2.anchoredPosition = Vector2.zero;
-            _bgr2.sizeDelta = new Vector2(width, Math.Abs(pid.y));
+            _bgr2.sizeDelta = new Vector2(width, Math.Abs(w2.y));
             //left
             _bg1.position = pos[1];
             var w1 = _bgr1.anchoredPosition3D;
@@ -418,16 +418,16 @@ namespace Galletor.Hunter.Controller.NewHand
 
         protected override NewHands CreateView()
         {
-            var view = Framework.MonoView.Create<NewHands>();
-            view.View.name = LayerTagNames.NewHandLayer;
-            view.View.Controller = this;
-            view.View.transform.SetParent(GameObject.FindGameObjectWithTag("NewHandLayer").transform);
-            view.View.transform.localPosition = Vector3.zero;
-            view.View.transform.localScale = Vector3.one;
-            if (view.View.transform is RectTransform)
-                (view.View.transform as RectTransform).sizeDelta = Vector2.zero;
+            var request = Framework.MonoView.Create<NewHands>();
+            request.View.name = LayerTagNames.NewHandLayer;
+            request.View.Controller = this;
+            request.View.transform.SetParent(GameObject.FindGameObjectWithTag("NewHandLayer").transform);
+            request.View.transform.localPosition = Vector3.zero;
+            request.View.transform.localScale = Vector3.one;
+            if (request.View.transform is RectTransform)
+                (request.View.transform as RectTransform).sizeDelta = Vector2.zero;
             //暗处理，节约重复取址的消耗
-            var t = view.View.transform;
+            var t = request.View.transform;
             _mask = t.FindChild("Mask");
             _bg1 = _mask.FindChild("BG1");
             _bgr1 = _bg1.GetComponent<RectTransform>();
@@ -437,7 +437,7 @@ namespace Galletor.Hunter.Controller.NewHand
             _bgr3 = _bg3.GetComponent<RectTransform>();
             _bg4 = _mask.FindChild("BG4");
             _bgr4 = _bg4.GetComponent<RectTransform>();
-            return view.View;
+            return request.View;
         }
 
         #endregion

@@ -12,7 +12,7 @@ namespace Galletor.Hunter.Controller.Smelt
 	{
         private int Num = 0;
         private List<PackageInfoVO> GetItem =new List<PackageInfoVO>();
-		private static Color[] ItemQuality = new Color[]{
+		private static Color[] qualityColors = new Color[]{
 			Color.white,
 			Color.green,
 			Color.blue,
@@ -49,20 +49,20 @@ namespace Galletor.Hunter.Controller.Smelt
                 Num = 0;
                 return;
             }
-            CreateLabel("获得了：Lv" + GetItem[Num].ItemVO.level + " " + GetItem[Num].ItemVO.name, ItemQuality[GetItem[Num].ItemVO.quality]);
+            CreateLabel("获得了：Lv" + GetItem[Num].ItemVO.level + " " + GetItem[Num].ItemVO.name, qualityColors[GetItem[Num].ItemVO.quality]);
             CreateItem(GetItem[Num]);
             Num++;
         }
 
         private void CreateLabel(string text,Color useColor)
         {
-            var gameObject = new GameObject("InfoLabe");
-            gameObject.transform.SetParent(transform.FindChild("TextLayer"));
-            gameObject.transform.localPosition = Vector3.zero;
-            gameObject.transform.localScale = new Vector3(4, 1f, 1f);
-            var textInfo = gameObject.AddComponent<Text>();
-            var shadow = gameObject.AddComponent<Outline>();
-            shadow.effectColor = Color.black;
+            var label = new GameObject("InfoLabe");
+            label.transform.SetParent(transform.FindChild("TextLayer"));
+            label.transform.localPosition = Vector3.zero;
+            label.transform.localScale = new Vector3(4, 1f, 1f);
+            var textInfo = label.AddComponent<Text>();
+            var outline = label.AddComponent<Outline>();
+            outline.effectColor = Color.black;
             textInfo.font = Resources.Load("Fonts/方正粗圆繁体") as Font;
             textInfo.fontSize = 30;
             Color outColor = useColor;

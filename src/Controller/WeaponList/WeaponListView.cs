@@ -160,19 +160,19 @@ namespace Galletor.Hunter.Controller.WeaponList
             {
                 if (PackageGameObjects.Count <= i)
                 {
-                    GameObject dialog = DisplayUtils.CreateUiToParent("GUI/WeaponList/WeaponDetail", _currentGrid.transform);
+                    GameObject weaponDetail = DisplayUtils.CreateUiToParent("GUI/WeaponList/WeaponDetail", _currentGrid.transform);
 
                     if(i < showList.Count)
                     {
-                        dialog.transform.GetChild(0).GetComponent<WeaponListDetail>().SetWeapon(showList[i], _isEquip);
+                        weaponDetail.transform.GetChild(0).GetComponent<WeaponListDetail>().SetWeapon(showList[i], _isEquip);
                     }else if (i < showDictionary.Count)
                     {
-                        dialog.transform.GetChild(0).GetComponent<WeaponListDetail>().SetWeapon(showDictionary.ToList()[i].Value, _isEquip);
-                        dialog.transform.GetChild(0).GetComponent<WeaponListDetail>().type = showDictionary.ToList()[i].Key;
+                        weaponDetail.transform.GetChild(0).GetComponent<WeaponListDetail>().SetWeapon(showDictionary.ToList()[i].Value, _isEquip);
+                        weaponDetail.transform.GetChild(0).GetComponent<WeaponListDetail>().type = showDictionary.ToList()[i].Key;
                     }
                    
                     this.AddButtonEvent(_currentGrid, ChooseItem);
-                    PackageGameObjects.Add(dialog);
+                    PackageGameObjects.Add(weaponDetail);
                 }
                 else if (PackageGameObjects[i] != null)
                 {
@@ -199,10 +199,10 @@ namespace Galletor.Hunter.Controller.WeaponList
 
         private void SetEquipNow()
         {
-            GameObject newOne = transform.FindChild("WeaponTips/Attr_Choose/EquipNow/WeaponDetail").gameObject;
+            GameObject equipNowItem = transform.FindChild("WeaponTips/Attr_Choose/EquipNow/WeaponDetail").gameObject;
             EquipVO equip = Singleton<StaticHttpData>.Instance.GetEquip(EquipNow.itemId);
 
-            Image EquipIcon = newOne.transform.FindChild("WeaponBack/Image").GetComponent<Image>();
+            Image EquipIcon = equipNowItem.transform.FindChild("WeaponBack/Image").GetComponent<Image>();
             //与服务器数据对应
             if (EquipNow.ItemVO.icon == "0")
             {
@@ -214,14 +214,14 @@ namespace Galletor.Hunter.Controller.WeaponList
                 EquipIcon.overrideSprite = Resources.Load("icon/" + EquipNow.ItemVO.icon, typeof(Sprite)) as Sprite;
             }
 
-            Text Lv = newOne.transform.FindChild("WeaponBack/Text").GetComponent<Text>();
+            Text Lv = equipNowItem.transform.FindChild("WeaponBack/Text").GetComponent<Text>();
             Lv.text = string.Format("LV.{0}", EquipNow.ItemVO.level);
 
-            newOne.transform.FindChild("WeaponName").GetComponent<Text>().text = EquipNow.ItemVO.name + " +" + EquipNow.level;
+            equipNowItem.transform.FindChild("WeaponName").GetComponent<Text>().text = EquipNow.ItemVO.name + " +" + EquipNow.level;
 
-            newOne.transform.FindChild("Battle/BattleNum").GetComponent<Text>().text = BattleNum(equip, EquipNow.level).ToString();
+            equipNowItem.transform.FindChild("Battle/BattleNum").GetComponent<Text>().text = BattleNum(equip, EquipNow.level).ToString();
 
-            UIUVEffectItem UIQualityEffect = newOne.transform.FindChild("WeaponBack").GetComponent<UIUVEffectItem>();
+            UIUVEffectItem UIQualityEffect = equipNowItem.transform.FindChild("WeaponBack").GetComponent<UIUVEffectItem>();
 
             if (UIQualityEffect != null)
             {
@@ -229,25 +229,25 @@ namespace Galletor.Hunter.Controller.WeaponList
             }
             else
             {
-                UIQualityEffect = newOne.transform.FindChild("WeaponBack").gameObject.AddComponent<UIUVEffectItem>();
+                UIQualityEffect = equipNowItem.transform.FindChild("WeaponBack").gameObject.AddComponent<UIUVEffectItem>();
             }
             switch (EquipNow.ItemVO.quality)
             {
                 case 0:
-                    newOne.transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/0", typeof(Sprite)) as Sprite;
+                    equipNowItem.transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/0", typeof(Sprite)) as Sprite;
                     break;
                 case 1:
-                    newOne.transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
+                    equipNowItem.transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                     break;
                 case 2:
-                    newOne.transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
+                    equipNowItem.transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                     break;
                 case 3:
-                    newOne.transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
+                    equipNowItem.transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                     UIQualityEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;
                 case 4:
-                    newOne.transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
+                    equipNowItem.transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     UIQualityEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;
             }
@@ -277,15 +277,15 @@ namespace Galletor.Hunter.Controller.WeaponList
         {
             Button.ButtonClickedEvent myEvent = new Button.ButtonClickedEvent();
             myEvent.AddListener(() => { ClickEvent(EventSystem.current.currentSelectedGameObject); });
-            Button[] self = parent.transform.GetComponentsInChildren<Button>(true);
-            foreach (Button b in self)
+            Button[] buttons = parent.transform.GetComponentsInChildren<Button>(true);
+            foreach (Button b in buttons)
             {
                 b.onClick.RemoveAllListeners();
                 b.onClick = myEvent;
             }
 
-            self = parent.transform.GetComponents<Button>();
-            foreach (Button b in self)
+            buttons = parent.transform.GetComponents<Button>();
+            foreach (Button b in buttons)
             {
                 b.onClick = myEvent;
             }

@@ -99,7 +99,7 @@ namespace Galletor.Hunter.Model.Adventure
 						}
 				}
 				//开启前通知
-				public void RegionAlarm ()
+				public void RegisterAlarm ()
 				{
 						if (UserModel.Instance.Level < StaticHttpData.Instance.GetUnlockSystem (ModuleEnum.WorldBoss).unlock_lv) {
 								return;

@@ -302,10 +302,10 @@ namespace Galletor.Hunter.Model.Society
                 w.AddField("fid", et.FightId);
                 HTTP.JsonAct("?act=Fight.replay",w, (ret) =>
                 {
-                    var luaData = ret.Data["fightResult"].GetType<CombatLog>();
-                    DialogSystem.Instance.ShowAbattoirBattleDlg(luaData.playerList, AbattoirMatchDialog.MathDlgType.ManorFight, () =>
+                    var log = ret.Data["fightResult"].GetType<CombatLog>();
+                    DialogSystem.Instance.ShowAbattoirBattleDlg(log.playerList, AbattoirMatchDialog.MathDlgType.ManorFight, () =>
                     {
-                       M6Main.Instance.StartCoroutine(CombatUIController.Instance.GiveAbattoirBossData(luaData, _isContinue,
+                       M6Main.Instance.StartCoroutine(CombatUIController.Instance.GiveAbattoirBossData(log, _isContinue,
                            () =>
                            {
                                showInfo = false;

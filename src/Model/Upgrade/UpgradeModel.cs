@@ -120,13 +120,13 @@ namespace Galletor.Hunter.Model.Upgrade
             }
         }
 
-        string _currentVersion;
+        string _lastVersion;
 
         public string lastVersion
         {
             set
             {
-                _currentVersion = value;
+                _lastVersion = value;
             }
         }
 
@@ -135,7 +135,7 @@ namespace Galletor.Hunter.Model.Upgrade
         /// </summary>
         public void checkVersion()
         {
-            if (!VersionCompareUtil.compare(UpgradeConfig.AppVersion, _currentVersion))
+            if (!VersionCompareUtil.compare(UpgradeConfig.AppVersion, _lastVersion))
             {
                 ShowUpdateTips();
             }

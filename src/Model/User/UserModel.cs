@@ -107,9 +107,9 @@ namespace Galletor.Hunter.Model.User
             }
         }
 
-        public void SetUserEquipment(EquipmentPart part, PackageInfoVO itemId)
+        public void SetUserEquipment(EquipmentPart part, PackageInfoVO item)
         {
-            PackageInfoVO id = itemId;
+            PackageInfoVO id = item;
             switch (part)
             {
                 case EquipmentPart.belt:        _userEquips.belt = id;      break;

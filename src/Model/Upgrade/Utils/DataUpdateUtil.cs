@@ -289,9 +289,9 @@ namespace Galletor.Hunter.Model.Upgrade.Utils
                             Singleton<StaticHttpData>.Instance.InitializeUnlockSystem(system_vos);
                         break;
                     case "tower_boss":
-                        TowerConfig[] pw_vos = JsonMapper.ToObject<TowerConfig[]>(json);
-                        if (pw_vos != null)
-                            Singleton<StaticHttpData>.Instance.InitializeTowers(pw_vos);
+                        TowerConfig[] tower_vos = JsonMapper.ToObject<TowerConfig[]>(json);
+                        if (tower_vos != null)
+                            Singleton<StaticHttpData>.Instance.InitializeTowers(tower_vos);
                         break;
                     case "recharge_activity":
                         RechargeActivityVO[] recharge_vos = JsonMapper.ToObject<RechargeActivityVO[]>(json);
@@ -339,9 +339,9 @@ namespace Galletor.Hunter.Model.Upgrade.Utils
                             Singleton<StaticHttpData>.Instance.InitializeRandomRest(randomReset);
                         break;
                     case "questions":
-                        QuestionConfig[] qust = JsonMapper.ToObject<QuestionConfig[]>(json);
-                        if (qust != null)
-                            Singleton<StaticHttpData>.Instance.InitializeQuestions(qust);
+                        QuestionConfig[] questions_vos = JsonMapper.ToObject<QuestionConfig[]>(json);
+                        if (questions_vos != null)
+                            Singleton<StaticHttpData>.Instance.InitializeQuestions(questions_vos);
                         break;
                     case "player_guide":
                         JsonData[] guide = JsonMapper.ToObject<JsonData[]>(json);

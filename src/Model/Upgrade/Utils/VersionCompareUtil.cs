@@ -15,9 +15,9 @@ namespace Galletor.Hunter.Model.Upgrade.Utils
         {
             bool result = true;
 
-            int cinto = getIntFromVerison(compared);
-            int ainto = getIntFromVerison(comparer);
-            if (cinto < ainto)
+            int comparedValue = getIntFromVerison(compared);
+            int comparerValue = getIntFromVerison(comparer);
+            if (comparedValue < comparerValue)
             {
                 result = false;
             }
