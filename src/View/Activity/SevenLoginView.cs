@@ -195,8 +195,8 @@ namespace Galletor.Hunter.View.Activity {
                 Item.num = int.Parse(Ids[1]);
                 if (Ids.Length > 2)
                     Item.level = int.Parse(Ids[2]);
-                GameObject gojs = GetItemList.transform.GetChild(i).gameObject;
-                Image img = gojs.transform.FindChild("Image").GetComponent<Image>();
+                GameObject itemSlot = GetItemList.transform.GetChild(i).gameObject;
+                Image img = itemSlot.transform.FindChild("Image").GetComponent<Image>();
                 if (Item.ItemVO.icon == "0") {
                     img.overrideSprite = Resources.Load("icon/item_1", typeof(Sprite)) as Sprite;
                 }
@@ -205,72 +205,72 @@ namespace Galletor.Hunter.View.Activity {
                 }
                 img.SetNativeSize();
 
-                gojs.transform.FindChild("NumText").GetComponent<Text>().color = QualityColor[Item.ItemVO.quality];
+                itemSlot.transform.FindChild("NumText").GetComponent<Text>().color = QualityColor[Item.ItemVO.quality];
 
                 if (Item.level > 0) {
                     if (Item.level < 10) {
-                        gojs.transform.FindChild("LevelText").gameObject.SetActive(true);
-                        gojs.transform.FindChild("LevelText").GetComponent<Text>().text = string.Format("+{0}", Item.level);
+                        itemSlot.transform.FindChild("LevelText").gameObject.SetActive(true);
+                        itemSlot.transform.FindChild("LevelText").GetComponent<Text>().text = string.Format("+{0}", Item.level);
                     }
                     else {
-                        gojs.transform.FindChild("Diamond").gameObject.SetActive(true);
+                        itemSlot.transform.FindChild("Diamond").gameObject.SetActive(true);
                     }
                 }
 
                 if (Item.num > 1) {
-                    gojs.transform.FindChild("NumText").gameObject.SetActive(true);
-                    gojs.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("×{0}", Item.num);
+                    itemSlot.transform.FindChild("NumText").gameObject.SetActive(true);
+                    itemSlot.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("×{0}", Item.num);
                 }
                 else {
-                    gojs.transform.FindChild("NumText").gameObject.SetActive(true);
-                    gojs.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("Lv.{0}", Item.ItemVO.level);
+                    itemSlot.transform.FindChild("NumText").gameObject.SetActive(true);
+                    itemSlot.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("Lv.{0}", Item.ItemVO.level);
                 }
-                UIUVEffectItem effectItem = gojs.GetComponent<UIUVEffectItem>() as UIUVEffectItem;
-                gojs.GetComponent<Image>().overrideSprite = Resources.Load("icon/0", typeof(Sprite)) as Sprite;
+                UIUVEffectItem effectItem = itemSlot.GetComponent<UIUVEffectItem>() as UIUVEffectItem;
+                itemSlot.GetComponent<Image>().overrideSprite = Resources.Load("icon/0", typeof(Sprite)) as Sprite;
                 if (effectItem != null) {
                     effectItem.DestoryEffect();
                 }
                 switch (Item.ItemVO.quality) {
                     case 1:
-                        gojs.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
+                        itemSlot.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                         break;
                     case 2:
-                        gojs.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
+                        itemSlot.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                         break;
                     case 3:
-                        gojs.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
+                        itemSlot.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                         if (effectItem != null) effectItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                         break;
                     case 4:
-                        gojs.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
+                        itemSlot.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                         if (effectItem != null) effectItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                         break;
                 }
 
-                gojs.GetComponent<Button>().onClick.RemoveAllListeners();
-                gojs.GetComponent<Button>().onClick.AddListener(() => { DialogSystem.Instance.ShowItemTipsDialog(Item, null, PropsController.PropsButton.NullBtn, null, 0); });
+                itemSlot.GetComponent<Button>().onClick.RemoveAllListeners();
+                itemSlot.GetComponent<Button>().onClick.AddListener(() => { DialogSystem.Instance.ShowItemTipsDialog(Item, null, PropsController.PropsButton.NullBtn, null, 0); });
             }
             #endregion
 
             #region 金币
             if (info.gold > 0) {
-                GameObject gojs = GetItemList.transform.GetChild(2).gameObject;
-                gojs.transform.FindChild("Diamond").gameObject.SetActive(false);
-                gojs.transform.FindChild("LevelText").gameObject.SetActive(false);
-                gojs.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("×{0}", info.gold);
-                gojs.transform.FindChild("Image").GetComponent<Image>().overrideSprite = Resources.Load("icon/icon-gold", typeof(Sprite)) as Sprite; ;
-                gojs.transform.FindChild("Image").GetComponent<Image>().SetNativeSize();
+                GameObject itemSlot = GetItemList.transform.GetChild(2).gameObject;
+                itemSlot.transform.FindChild("Diamond").gameObject.SetActive(false);
+                itemSlot.transform.FindChild("LevelText").gameObject.SetActive(false);
+                itemSlot.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("×{0}", info.gold);
+                itemSlot.transform.FindChild("Image").GetComponent<Image>().overrideSprite = Resources.Load("icon/icon-gold", typeof(Sprite)) as Sprite; ;
+                itemSlot.transform.FindChild("Image").GetComponent<Image>().SetNativeSize();
             }
             #endregion
 
             #region 钻石
             if (info.diamond > 0) {
-                GameObject gojs = GetItemList.transform.GetChild(3).gameObject;
-                gojs.transform.FindChild("Diamond").gameObject.SetActive(false);
-                gojs.transform.FindChild("LevelText").gameObject.SetActive(false);
+                GameObject itemSlot = GetItemList.transform.GetChild(3).gameObject;
+                itemSlot.transform.FindChild("Diamond").gameObject.SetActive(false);
+                itemSlot.transform.FindChild("LevelText").gameObject.SetActive(false);
                 GetItemList.transform.GetChild(3).FindChild("NumText").GetComponent<Text>().text = string.Format("×{0}", info.diamond);
-                gojs.transform.FindChild("Image").GetComponent<Image>().overrideSprite = Resources.Load("icon/icon-diamond", typeof(Sprite)) as Sprite; ;
-                gojs.transform.FindChild("Image").GetComponent<Image>().SetNativeSize();
+                itemSlot.transform.FindChild("Image").GetComponent<Image>().overrideSprite = Resources.Load("icon/icon-diamond", typeof(Sprite)) as Sprite; ;
+                itemSlot.transform.FindChild("Image").GetComponent<Image>().SetNativeSize();
             }
             #endregion
         }

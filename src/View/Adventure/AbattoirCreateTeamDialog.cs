@@ -37,8 +37,8 @@ namespace Galletor.Hunter.View.Adventure
 
         public static AbattoirCreateTeamDlg Create()
         {
-            CreateViewRequest<AbattoirCreateTeamDlg> nonModalView = MonoView.Create<AbattoirCreateTeamDlg>();
-            AbattoirCreateTeamDlg view = nonModalView.View;
+            CreateViewRequest<AbattoirCreateTeamDlg> request = MonoView.Create<AbattoirCreateTeamDlg>();
+            AbattoirCreateTeamDlg view = request.View;
             return view;
         }
     }

@@ -54,8 +54,8 @@ namespace Galletor.Hunter.View.Adventure
 		{
 			if (!_isShowAnser)
 				return;
-			int elapsedTime = TimeManager.NowServer;
-			if(elapsedTime>=_model.QuestionsVO.et)
+			int now = TimeManager.NowServer;
+			if(now>=_model.QuestionsVO.et)
 			{
 				UpdateView();
 				return;
@@ -63,7 +63,7 @@ namespace Galletor.Hunter.View.Adventure
 			QuestionRecord record=_model.Questioning.CurQuestion;
 			if (record == null)
 				return;
-			int t = record.end - elapsedTime;
+			int t = record.end - now;
 			if (t > 0) {
 				Txt_Time.text = string.Format ("倒计时：{0}", t);
 			} else {

@@ -105,16 +105,16 @@ namespace Galletor.Hunter.View.Adventure
             Img_Monster.sprite = Resources.Load<Sprite>("icon/head/126X126/" + npc.icon);
 
 
-            int exp = config.id;
+            int floorId = config.id;
             int total_exp = 0;
             int total_gold = 0;
 
-            while (exp > 0)
+            while (floorId > 0)
             {
-                EndlessConfig oneConfig = Singleton<StaticHttpData>.Instance.GetEndless(exp);
+                EndlessConfig oneConfig = Singleton<StaticHttpData>.Instance.GetEndless(floorId);
                 total_exp += oneConfig.exp;
                 total_gold += oneConfig.gold;
-                exp--;
+                floorId--;
             }
 
             Txt_Endless.text = string.Format("获得经验：<color={0}>{1}</color>\n累积获得经验：<color={0}>{2}</color>", "#4FDD09", config.exp, total_exp);

@@ -27,8 +27,8 @@ namespace Galletor.Hunter.View.Adventure
                     for (int i = 0; i < senceInfo1.Count; ++i)
                     {
                         VipSenceVO info = Singleton<StaticHttpData>.Instance.GetVipSenceBySid((int)(senceInfo1[i]["sid"]));
-                        GameObject oldItem = DisplayUtils.CreateUiToParent("GUI/Adventure/VipSenceItem", SenceGrid.transform);
-                        oldItem.GetComponent<VipSenceDetail>().SetData(info, (int)(senceInfo1[i]["count"]));
+                        GameObject senceItem = DisplayUtils.CreateUiToParent("GUI/Adventure/VipSenceItem", SenceGrid.transform);
+                        senceItem.GetComponent<VipSenceDetail>().SetData(info, (int)(senceInfo1[i]["count"]));
                     }
                 });
         }

@@ -112,10 +112,10 @@ namespace Galletor.Hunter.View.Attribute
                         break;
                 }
 
-                DateTime tms = DateTime.Today;
-                tms += new TimeSpan(1, 0, 0, 0);
-                Int64 retval = (tms.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
-                TimeSpan ts = new TimeSpan(0, 0, (int)(retval - TimeManager.NowServer));
+                DateTime tomorrow = DateTime.Today;
+                tomorrow += new TimeSpan(1, 0, 0, 0);
+                Int64 tomorrowTimestamp = (tomorrow.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
+                TimeSpan ts = new TimeSpan(0, 0, (int)(tomorrowTimestamp - TimeManager.NowServer));
                 string tips = Singleton<LanguageSystem>.Instance.getText("artifact", "Progress Tips");
                 tips += "\n\n";
                 tips += Singleton<LanguageSystem>.Instance.getReplaceTxt("artifact", "Progress Tips2", tmp, ts.Hours, ts.Minutes, ts.Seconds);
@@ -135,28 +135,28 @@ namespace Galletor.Hunter.View.Attribute
             if (!CachedGameObject.activeInHierarchy) return;
 
 
-            string sid;
+            string modelName;
             Quaternion rotation;
             Int32 id;
             Int32 tmpSch;
             switch (_type)
             {
                 case ArtifactType.eternal:
-                    sid = "wing_rank";
+                    modelName = "wing_rank";
                     rotation = Quaternion.AngleAxis(270, Vector3.right);
                     id = _userModel.Eternal;
                     tmpSch = _userModel.ArtifactValues.tmpeternalsch;
                     _curProgessValue = _userModel.ArtifactValues.eternalsch + tmpSch;
                     break;
                 case ArtifactType.mount:
-                    sid = "horse_rank";
+                    modelName = "horse_rank";
                     rotation = Quaternion.AngleAxis(230, Vector3.up);
                     id = _userModel.Mount;
                     tmpSch = _userModel.ArtifactValues.tmpmountsch;
                     _curProgessValue = _userModel.ArtifactValues.mountsch + tmpSch;
                     break;
                 default:
-                    sid = "weapon_rank";
+                    modelName = "weapon_rank";
                     rotation = Quaternion.identity;
                     id = _userModel.Likewise;
                     tmpSch = _userModel.ArtifactValues.tmplikewisesch;
@@ -203,8 +203,8 @@ namespace Galletor.Hunter.View.Attribute
 
             Vector3 pos;
 
-            sid += nextArtifact.level;
-            switch (sid)
+            modelName += nextArtifact.level;
+            switch (modelName)
             {
                 case "weapon_rank1":
                 default:
@@ -305,7 +305,7 @@ namespace Galletor.Hunter.View.Attribute
             {
                 pos.y += 0.8f;
             }
-            ui3dCamera.ShowArtifact(sid, pos, rotation, this, 1);
+            ui3dCamera.ShowArtifact(modelName, pos, rotation, this, 1);
         }
 
         public void SetProgress(double current, int tmpSch, double max, bool isChange)

@@ -1269,46 +1269,46 @@ namespace Galletor.Hunter.View.Attribute
 
             var backQuaternion = Quaternion.AngleAxis(180f, Vector3.up);
             var initPos = new Vector3(0, -2f, 12.3f);
-            float ccscale = 1.0f;
+            float scale = 1.0f;
             switch(godHeadInfo.godHood.ini_id)
             {
                 case (1001):
                     backQuaternion = Quaternion.AngleAxis(176f, Vector3.up);
-                    ccscale = 0.9f;
+                    scale = 0.9f;
                     break;
                 case (2001):
                     backQuaternion = Quaternion.AngleAxis(185f, Vector3.up);
-                    ccscale = 0.8f;
+                    scale = 0.8f;
                     break;
                 case (3001):
                     backQuaternion = Quaternion.AngleAxis(200f, Vector3.up);
-                    ccscale = 0.6f;
+                    scale = 0.6f;
                     break;
                 case (4001):
                     backQuaternion = Quaternion.AngleAxis(182f, Vector3.up);
-                    ccscale = 0.6f;
+                    scale = 0.6f;
                     break;
                 case (5001):
                     backQuaternion = Quaternion.AngleAxis(167f, Vector3.up);
-                    ccscale = 0.85f;
+                    scale = 0.85f;
                     break;
                 case (6001):
 					backQuaternion = Quaternion.AngleAxis(170f, Vector3.up);
-                    ccscale = 0.8f;
+                    scale = 0.8f;
                     break;
                 case (7001):
                     backQuaternion = Quaternion.AngleAxis(180f, Vector3.up);
-                    ccscale = 0.6f;
+                    scale = 0.6f;
                     break;
                 case (8001):
                     backQuaternion = Quaternion.AngleAxis(185f, Vector3.up);
-                    ccscale = 0.8f;
+                    scale = 0.8f;
                     break;
             }
 
             var iniStar = Singleton<StaticHttpData>.Instance.GetGodHeadStarByIniId((int)godHeadInfo.godHood.ini_id, 1, 1);
 
-            _ui3dCamera.ShowGodhead(iniStar.model, initPos, backQuaternion, ccscale, this,moveTo);
+            _ui3dCamera.ShowGodhead(iniStar.model, initPos, backQuaternion, scale, this,moveTo);
             InitGodHeadView(godHeadInfo);
         }
 

@@ -27,8 +27,8 @@ namespace Galletor.Hunter.View.CombatUI{
         private UserVO mInfo;
 
         void Awake() {
-            string backUrl = ResourceManager.GetPath(false, true, "CombatUI/tichu");
-            transform.Find("KickBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(backUrl);
+            string path = ResourceManager.GetPath(false, true, "CombatUI/tichu");
+            transform.Find("KickBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
         }
 
         public void InitDetail(UserVO info, int LeaderId) {

@@ -37,13 +37,13 @@ namespace Galletor.Hunter.View.CombatUI{
 
                 string StrText = LanguageSystem.Instance.getReplaceTxt("fight", "offLineFight",
                    str, Sence.name, ret.data["award"]["fightNum"], ret.data["award"]["exp"], ret.data["award"]["gold"]);
-                int[] ItemNumStr = GetItemNum(ret.data["award"]["items"]);
+                int[] itemCountByQuality = GetItemNum(ret.data["award"]["items"]);
                 string[] color = new string[5]{ "white", "#00ff00", "#0000ff", "#7700ff", "#ff7700" };
-                string[] Language = new string[5] { "white", "green", "blue", "purple", "orange" };
+                string[] colorNameKeys = new string[5] { "white", "green", "blue", "purple", "orange" };
                 for (int i = 0; i < 5; i++) {
                     StrText += LanguageSystem.Instance.getText("fight", "drop item") + string.Format("<color={0}>", color[i])
-                    + LanguageSystem.Instance.getText("common", Language[i])
-                    + LanguageSystem.Instance.getText("common", "item") + "x " + ItemNumStr[i] + "</color>\n";
+                    + LanguageSystem.Instance.getText("common", colorNameKeys[i])
+                    + LanguageSystem.Instance.getText("common", "item") + "x " + itemCountByQuality[i] + "</color>\n";
                 }
                 ShowText.text = StrText;
             }, true);
@@ -88,10 +88,10 @@ namespace Galletor.Hunter.View.CombatUI{
         protected override void Awake() {
             base.Awake();
             CachedTransform.FindChild("WeaponTips/TopName/name").GetComponent<Text>().text = LanguageSystem.Instance.getText("combatUI", "offlineTitle");
-            string backUrl = ResourceManager.GetPath(false, true, "CombatUI/shuangbeijiangli");
-            CachedTransform.Find("WeaponTips/BottomBtn/DoubleBtn/Text").GetComponent<Image>().sprite = Resources.Load<Sprite>(backUrl);
-            backUrl = ResourceManager.GetPath(false, true, "Common/WenZi/zi-queren-blue");
-            CachedTransform.Find("WeaponTips/BottomBtn/CloseBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(backUrl);
+            string path = ResourceManager.GetPath(false, true, "CombatUI/shuangbeijiangli");
+            CachedTransform.Find("WeaponTips/BottomBtn/DoubleBtn/Text").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
+            path = ResourceManager.GetPath(false, true, "Common/WenZi/zi-queren-blue");
+            CachedTransform.Find("WeaponTips/BottomBtn/CloseBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
         }
 
         public CreateViewRequest<offLineFightDialog> Create() {

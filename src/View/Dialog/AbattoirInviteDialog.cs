@@ -23,11 +23,11 @@ namespace Galletor.Hunter.View.Dialog
 
         protected override void Awake()
         {
-            string localTarget = ResourceManager.GetPath(false, true, "Adventure/Abattoir/zi_canrenjujue");
-            CachedTransform.Find("btns/cancel_btn/Image").GetComponent<UI.Image>().sprite = Resources.Load<Sprite>(localTarget);
+            string path = ResourceManager.GetPath(false, true, "Adventure/Abattoir/zi_canrenjujue");
+            CachedTransform.Find("btns/cancel_btn/Image").GetComponent<UI.Image>().sprite = Resources.Load<Sprite>(path);
 
-            localTarget = ResourceManager.GetPath(false, true, "Adventure/Abattoir/zi_fengliqianwang");
-            CachedTransform.Find("btns/ok_btn/Image").GetComponent<UI.Image>().sprite = Resources.Load<Sprite>(localTarget);
+            path = ResourceManager.GetPath(false, true, "Adventure/Abattoir/zi_fengliqianwang");
+            CachedTransform.Find("btns/ok_btn/Image").GetComponent<UI.Image>().sprite = Resources.Load<Sprite>(path);
 
             CachedTransform.FindChild("TopName/name").GetComponent<UI.Text>().text = Singleton<LanguageSystem>.Instance.getText("Abattoir", "InviteTitle");
         }

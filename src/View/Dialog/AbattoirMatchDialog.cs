@@ -31,8 +31,8 @@ namespace Galletor.Hunter.View.Dialog
 
         protected override void Awake()
         {
-            var localTarget = ResourceManager.GetPath(false, true, "Adventure/Abattoir/zi_quxiaopipei");
-            CachedTransform.Find("canel_btn/Image").GetComponent<UI.Image>().sprite = Resources.Load<Sprite>(localTarget);
+            var path = ResourceManager.GetPath(false, true, "Adventure/Abattoir/zi_quxiaopipei");
+            CachedTransform.Find("canel_btn/Image").GetComponent<UI.Image>().sprite = Resources.Load<Sprite>(path);
 
             SecondText.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("Abattoir", "match", 60);
 

@@ -81,9 +81,9 @@ namespace Galletor.Hunter.View.Dialog
             if (!SFile.check_file_exsit("NoticeImg/" + _titleString)) return;
 
             RawImage image = new GameObject("NoticeImg").AddComponent<RawImage>();
-            Texture2D txt = new Texture2D(368, 130, TextureFormat.ARGB32, false);
-            txt.LoadImage(SFile.file_get_contents_byte("NoticeImg/" + _titleString));
-            image.texture = txt;
+            Texture2D texture = new Texture2D(368, 130, TextureFormat.ARGB32, false);
+            texture.LoadImage(SFile.file_get_contents_byte("NoticeImg/" + _titleString));
+            image.texture = texture;
 
             RectTransform rect = image.GetComponent<RectTransform>();
             rect.sizeDelta = new Vector2(368f, 130f);

@@ -28,10 +28,10 @@ namespace Galletor.Hunter.View.Dialog
         {
             base.Awake();
 
-            Color getgo = Text_Words.color;
-            getgo.a = 0f;
+            Color fadedColor = Text_Words.color;
+            fadedColor.a = 0f;
 
-            tw2 = Text_Words.DOColor(getgo, 1f)
+            tw2 = Text_Words.DOColor(fadedColor, 1f)
                 .SetAutoKill()
                 .OnComplete(() =>
                 {

@@ -189,14 +189,14 @@ namespace Galletor.Hunter.View.Dialog
 
         private void SetApplyBtn(bool Open, GameObject OpenBtn, bool ShowEffect = true)
         {
-            Material blur = Resources.Load<Material>("Materials/Grey Material");
+            Material greyMaterial = Resources.Load<Material>("Materials/Grey Material");
             Image Image_On = OpenBtn.transform.FindChild("Open").GetComponent<Image>();
             Image Image_OFF = OpenBtn.transform.FindChild("Close").GetComponent<Image>();
             Image Image_SlideBtn = OpenBtn.transform.FindChild("Button").GetComponent<Image>();
             if (Open)
             {
                 Image_On.material = null;
-                Image_OFF.material = blur;
+                Image_OFF.material = greyMaterial;
                 if (ShowEffect)
                 {
                     Image_SlideBtn.transform.DOLocalMoveX(Image_On.transform.localPosition.x, 0.3f);
@@ -209,7 +209,7 @@ namespace Galletor.Hunter.View.Dialog
             }
             else
             {
-                Image_On.material = blur;
+                Image_On.material = greyMaterial;
                 Image_OFF.material = null;
                 if (ShowEffect)
                 {

@@ -115,8 +115,8 @@ namespace Galletor.Hunter.View.Forge
 
         void DoDealPosition(Vector2 pos) {
             float yy = _currentGrid.transform.localPosition.y;
-            int _centerCell = (int)_currentGrid.GetComponent<GridLayoutGroup>().cellSize.y + (int)_currentGrid.GetComponent<GridLayoutGroup>().spacing.y;
-            int index = (int)(Math.Ceiling(yy / _centerCell));
+            int rowHeight = (int)_currentGrid.GetComponent<GridLayoutGroup>().cellSize.y + (int)_currentGrid.GetComponent<GridLayoutGroup>().spacing.y;
+            int index = (int)(Math.Ceiling(yy / rowHeight));
             index = index - 4 > 0 ? index - 4 : 0;
             if (index == _showIndex)
             {
@@ -168,9 +168,9 @@ namespace Galletor.Hunter.View.Forge
         protected override void Awake() {
             base.Awake();
             transform.FindChild("WeaponTips/TopName/name").GetComponent<Text>().text = Singleton<LanguageSystem>.Instance.getText("mosaic", "gemListTitle");
-            var diamondId = ResourceManager.GetPath(false, true, "Forge/zi_xiexia"); 
-            currentGem.transform.Find("chooseBtn/Compose").GetComponent<Image>().sprite = Resources.Load<Sprite>(diamondId);
-            currentGem.transform.Find("chooseBtn/ChooseIcon").GetComponent<Image>().sprite = Resources.Load<Sprite>(diamondId);
+            var labelPath = ResourceManager.GetPath(false, true, "Forge/zi_xiexia"); 
+            currentGem.transform.Find("chooseBtn/Compose").GetComponent<Image>().sprite = Resources.Load<Sprite>(labelPath);
+            currentGem.transform.Find("chooseBtn/ChooseIcon").GetComponent<Image>().sprite = Resources.Load<Sprite>(labelPath);
         }
     }
 }

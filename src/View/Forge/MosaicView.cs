@@ -206,11 +206,11 @@ namespace Galletor.Hunter.View.Forge
         }
 
 
-        void SetIcon(int gemId, int extradate) { 
+        void SetIcon(int gemId, int slotIndex) { 
             
             if(gemId == 0){
-                ItemIconView chooseBtn = MaterialsGo.transform.FindChild(extradate.ToString()).GetComponent<ItemIconView>();
-                chooseBtn.SetExtraData(extradate);
+                ItemIconView chooseBtn = MaterialsGo.transform.FindChild(slotIndex.ToString()).GetComponent<ItemIconView>();
+                chooseBtn.SetExtraData(slotIndex);
                 chooseBtn.InitAddIcon(
                     (extra) => {
                         currentChooseGem = (int)extra;
@@ -219,8 +219,8 @@ namespace Galletor.Hunter.View.Forge
             }else{
                 PackageInfoVO gem = new PackageInfoVO();
                 gem.itemId = gemId;
-                ItemIconView chooseBtn = MaterialsGo.transform.FindChild(extradate.ToString()).GetComponent<ItemIconView>();
-                chooseBtn.SetExtraData(extradate);
+                ItemIconView chooseBtn = MaterialsGo.transform.FindChild(slotIndex.ToString()).GetComponent<ItemIconView>();
+                chooseBtn.SetExtraData(slotIndex);
                 chooseBtn.Init(
                     gem,
                     delegate(PackageInfoVO item, object extra)

@@ -97,12 +97,12 @@ namespace Galletor.Hunter.View.Forge
         /// <param name="Info">Icon信息</param>
         void SetIconInfo(GameObject IconGO,PackageInfoVO Info)
         {
-            Image tuB = IconGO.transform.FindChild("Image").GetComponent<Image>();
+            Image iconImage = IconGO.transform.FindChild("Image").GetComponent<Image>();
 			
             if (Info.ItemVO.icon == "0")
-                tuB.overrideSprite = Resources.Load("icon/item_1", typeof(Sprite)) as Sprite;
+                iconImage.overrideSprite = Resources.Load("icon/item_1", typeof(Sprite)) as Sprite;
             else
-                tuB.overrideSprite = Resources.Load("icon/" + Info.ItemVO.icon, typeof(Sprite)) as Sprite;
+                iconImage.overrideSprite = Resources.Load("icon/" + Info.ItemVO.icon, typeof(Sprite)) as Sprite;
             //1.赋值物品等级
             Text t_level = IconGO.transform.FindChild("Level").GetComponent<Text>();
             t_level.text = string.Format("LV.{0}", Info.ItemVO.level);
@@ -189,9 +189,9 @@ namespace Galletor.Hunter.View.Forge
             UseInfo.transform.FindChild("material/materialText").GetComponent<Text>().text = Singleton<LanguageSystem>.
                 Instance.getReplaceTxt("ShowEquipView", "materialText", materialNum);
             priceNum = ((ChooseItem.level + 1) * ChooseItem.level + 1) * 1500;
-            string pricenumStr = (priceNum < Singleton<UserModel>.Instance.Gold) ? "#FF7800" : "#E41401";
+            string priceColor = (priceNum < Singleton<UserModel>.Instance.Gold) ? "#FF7800" : "#E41401";
             UseInfo.transform.FindChild("price/priceText").GetComponent<Text>().text = string.Format("<color={0}>{1}</color>",
-                pricenumStr, priceNum);
+                priceColor, priceNum);
 
            if(PackageController.Instance.equip_levelup_guide)
            {
@@ -305,10 +305,10 @@ namespace Galletor.Hunter.View.Forge
             
             priceNum = itemAd.cop_num;
             //判断钱是否够
-            string pricenumStr = (priceNum < Singleton<UserModel>.Instance.Gold)?"#FF7800":"#E41401";
+            string priceColor = (priceNum < Singleton<UserModel>.Instance.Gold)?"#FF7800":"#E41401";
             Debug.Log(Singleton<UserModel>.Instance.Gold);
             UseInfo.transform.FindChild("price/priceText").GetComponent<Text>().text =
-                string.Format("<color={0}>{1}</color>", pricenumStr, priceNum);
+                string.Format("<color={0}>{1}</color>", priceColor, priceNum);
         }
 
 

@@ -97,8 +97,8 @@ namespace Galletor.Hunter.View.HUD
 
             foreach (var item in datas)
             {
-                RechargeActivityVO reactivity = Singleton<StaticHttpData>.Instance.GetRechargeBySid((int)item["sid"]);
-                switch (reactivity.type)
+                RechargeActivityVO rechargeActivity = Singleton<StaticHttpData>.Instance.GetRechargeBySid((int)item["sid"]);
+                switch (rechargeActivity.type)
                 {
                     case 1:
                         qu1.Enqueue(item);

@@ -31,8 +31,8 @@ namespace Galletor.Hunter.View.HUD
 
         void Awake()
         {
-            string bundleUrl = ResourceManager.GetPath(false, true, "Common/WenZi/zi-lingqu");
-            transform.Find("GetGiftBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(bundleUrl);
+            string path = ResourceManager.GetPath(false, true, "Common/WenZi/zi-lingqu");
+            transform.Find("GetGiftBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
         }
 
         public void SetSevenLogin(int sid)

@@ -8,23 +8,23 @@ namespace Galletor.Hunter.View.HUD
     {
         void Awake()
         {
-            string bundleUrl = ResourceManager.GetPath(false, true, "HUD/zi-chongzhi");
-            transform.Find("RechargeBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(bundleUrl);
+            string path = ResourceManager.GetPath(false, true, "HUD/zi-chongzhi");
+            transform.Find("RechargeBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
 
-            bundleUrl = ResourceManager.GetPath(false, true, "HUD/zi-bangpai");
-            transform.Find("FactionBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(bundleUrl);
+            path = ResourceManager.GetPath(false, true, "HUD/zi-bangpai");
+            transform.Find("FactionBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
 
-            bundleUrl = ResourceManager.GetPath(false, true, "HUD/zi-zhandou");
-            transform.Find("CombatBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(bundleUrl);
+            path = ResourceManager.GetPath(false, true, "HUD/zi-zhandou");
+            transform.Find("CombatBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
 
-            bundleUrl = ResourceManager.GetPath(false, true, "HUD/zi-huanjing");
-            transform.Find("DreamlandBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(bundleUrl);
+            path = ResourceManager.GetPath(false, true, "HUD/zi-huanjing");
+            transform.Find("DreamlandBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
 
-            bundleUrl = ResourceManager.GetPath(false, true, "HUD/zi-huodong");
-            transform.Find("ActivityBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(bundleUrl);
+            path = ResourceManager.GetPath(false, true, "HUD/zi-huodong");
+            transform.Find("ActivityBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
 
-            bundleUrl = ResourceManager.GetPath(false, true, "HUD/zi-youjian");
-            transform.Find("EmailBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(bundleUrl);
+            path = ResourceManager.GetPath(false, true, "HUD/zi-youjian");
+            transform.Find("EmailBtn/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
         }
     }
 }

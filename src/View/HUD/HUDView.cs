@@ -223,13 +223,13 @@ namespace Galletor.Hunter.View.HUD
             int userlevel = Singleton<UserModel>.Instance.Level;
             //HUD功能开启，包括神秘副本、挑战竞技场
             //秘境小于等级则显示灰变
-            var miStates = Math.Min(Math.Min(Math.Min(Math.Min(Math.Min(Singleton<StaticHttpData>.Instance.GetUnlockSystem(ModuleEnum.Tower).unlock_lv,
+            var minUnlockLevel = Math.Min(Math.Min(Math.Min(Math.Min(Math.Min(Singleton<StaticHttpData>.Instance.GetUnlockSystem(ModuleEnum.Tower).unlock_lv,
                 Singleton<StaticHttpData>.Instance.GetUnlockSystem(ModuleEnum.Questions).unlock_lv),
                 Singleton<StaticHttpData>.Instance.GetUnlockSystem(ModuleEnum.Endless).unlock_lv),
                 Singleton<StaticHttpData>.Instance.GetUnlockSystem(ModuleEnum.WorldBoss).unlock_lv),
                 Singleton<StaticHttpData>.Instance.GetUnlockSystem(ModuleEnum.SenceCopy).unlock_lv),
                 Singleton<StaticHttpData>.Instance.GetUnlockSystem(ModuleEnum.Abattoir).unlock_lv);
-            if (userlevel < miStates)
+            if (userlevel < minUnlockLevel)
             {
                 Image[] images = Btn_Adventure.GetComponentsInChildren<Image>();
                 var material = Resources.Load<Material>("Materials/Grey Material");

@@ -55,8 +55,8 @@ namespace Galletor.Hunter.View.Mail
                 MailIntro.text = string.Empty;
             }
             
-            DateTime staRTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-            DateTime date = staRTime.AddSeconds(info.ct);
+            DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
+            DateTime date = startTime.AddSeconds(info.ct);
             MailDate.text = date.ToString("d");
 
             var clickEvent = new Button.ButtonClickedEvent();

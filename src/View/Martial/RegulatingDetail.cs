@@ -52,14 +52,14 @@ namespace Galletor.Hunter.View.Martial
                 _hasRewardSids = ret.data["sids"].GetType<int[]>().ToList();
                 if (_hasRewardSids.Count > 0)
                 {
-                    int jmidid = StaticHttpData.Instance.GetAcupointBySid(_hasRewardSids.Max()).next_id / 1000;
-                    if (jmidid == 0)
+                    int nextMeridianSid = StaticHttpData.Instance.GetAcupointBySid(_hasRewardSids.Max()).next_id / 1000;
+                    if (nextMeridianSid == 0)
                     {
                         _nowMeridians = StaticHttpData.Instance.GetMeridiansBySid(_hasRewardSids.Max() / 1000);
                     }
                     else
                     {
-                        _nowMeridians = StaticHttpData.Instance.GetMeridiansBySid(jmidid);
+                        _nowMeridians = StaticHttpData.Instance.GetMeridiansBySid(nextMeridianSid);
                     }
                 }
                 else
@@ -396,8 +396,8 @@ namespace Galletor.Hunter.View.Martial
 
             isShowEffect = true;
         
-            UnityEngine.Object RealityEffec = Resources.Load(VFXPath);
-            UIEffect = Instantiate(RealityEffec) as GameObject;
+            UnityEngine.Object effectPrefab = Resources.Load(VFXPath);
+            UIEffect = Instantiate(effectPrefab) as GameObject;
             EffectCallBack = CallBack;
             if (parent != null)
                 UIEffect.transform.SetParent(parent.transform);

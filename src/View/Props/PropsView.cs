@@ -587,9 +587,9 @@ namespace Galletor.Hunter.View.Props
 
         public MonoView.CreateViewRequest<PropsView> Create()
         {
-            var queItem = MonoView.Create<PropsView>();
-            queItem.View.Show();
-            return queItem;
+            var request = MonoView.Create<PropsView>();
+            request.View.Show();
+            return request;
         }
     }
 }

@@ -29,8 +29,8 @@ namespace Galletor.Hunter.View.Shop
         public static Color[] QualityColor = new Color[] { Color.white, Color.green, Color.blue, Color.magenta, Color.Lerp(Color.red, Color.yellow, 0.5f) };
         protected override void Awake()
         {
-            string AwardBtn = ResourceManager.GetPath(false, true, "Common/WenZi/zi-lingqu");
-            CachedTransform.Find("AwardPanel/Button/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(AwardBtn);
+            string path = ResourceManager.GetPath(false, true, "Common/WenZi/zi-lingqu");
+            CachedTransform.Find("AwardPanel/Button/Image").GetComponent<Image>().sprite = Resources.Load<Sprite>(path);
         }
 
         public void Init(PackageInfoVO[] changeVO)
@@ -87,9 +87,9 @@ namespace Galletor.Hunter.View.Shop
                 return;
             }
             var item = _getItemList.Dequeue();
-            GameObject history = CreateItem(item);
-            history.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
-            history.transform.DOScale(Vector3.one, 0.1f).OnComplete(() =>
+            GameObject itemIcon = CreateItem(item);
+            itemIcon.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
+            itemIcon.transform.DOScale(Vector3.one, 0.1f).OnComplete(() =>
             {
                 M6Main.Instance.DelayExecute(0.3f, AddItemIcon);
             });

@@ -107,30 +107,30 @@ namespace Galletor.Hunter.View.Smelt
 				Diamond.gameObject.SetActive (true);
 			
 			}
-			UIUVEffectItem GetEffect = transform.GetComponent<UIUVEffectItem> ();
+			UIUVEffectItem effect = transform.GetComponent<UIUVEffectItem> ();
 			switch (item.ItemVO.quality) {
 			case 0:
-				if(GetEffect!=null)
-				GetEffect.DestoryEffect ();
+				if(effect!=null)
+				effect.DestoryEffect ();
 				transform.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/0", typeof(Sprite)) as Sprite;
 				break;
 			case 1:
-				if(GetEffect!=null)
-				GetEffect.DestoryEffect ();
+				if(effect!=null)
+				effect.DestoryEffect ();
 				transform.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Green", typeof(Sprite)) as Sprite;
 				break;
 			case 2:
-				if(GetEffect!=null)
-				GetEffect.DestoryEffect ();
+				if(effect!=null)
+				effect.DestoryEffect ();
 				transform.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Blue", typeof(Sprite)) as Sprite;
 				break;
 			case 3:
 				transform.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Purple", typeof(Sprite)) as Sprite;
-				GetEffect.SetConfig (Resources.Load<Texture2D> ("VFX/Textures/zsfix"), 4, 4, new Vector3 (1.2f, 1.2f, 1.2f),16,16,true,false);
+				effect.SetConfig (Resources.Load<Texture2D> ("VFX/Textures/zsfix"), 4, 4, new Vector3 (1.2f, 1.2f, 1.2f),16,16,true,false);
 				break;
 			case 4:
 				transform.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Yellow", typeof(Sprite)) as Sprite;
-				GetEffect.SetConfig (Resources.Load<Texture2D> ("VFX/Textures/csfix"), 4, 4, new Vector3 (1.2f, 1.2f, 1.2f),16,16,true,false);
+				effect.SetConfig (Resources.Load<Texture2D> ("VFX/Textures/csfix"), 4, 4, new Vector3 (1.2f, 1.2f, 1.2f),16,16,true,false);
 				break;
 			}
 			SmeltController.Instance.AddItemToList(item,Choose);

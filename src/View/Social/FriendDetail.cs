@@ -68,8 +68,8 @@ namespace Galletor.Hunter.View.Social
 
 
             DateTime start = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-            Int64 lot = Int64.Parse(string.Concat(info["loginct"],"0000000"));
-            TimeSpan toNow = new TimeSpan(lot);
+            Int64 loginTicks = Int64.Parse(string.Concat(info["loginct"],"0000000"));
+            TimeSpan toNow = new TimeSpan(loginTicks);
             DateTime targetDt = start.Add(toNow);
             LastLoginText.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("FriendDetail", "BattleText", targetDt.Year,targetDt.Month,targetDt.Day);
             

@@ -101,15 +101,15 @@ namespace Galletor.Hunter.View.Society
                 else
                 {
                     Vector3 position = Input.mousePosition;
-                    bool[] HideTrueMax = { true, false, false, false, true };
+                    bool[] canUse = { true, false, false, false, true };
                     if (SocietyInfo.leader == tmpID || (SocietyInfo.vice_leader == tmpID && int.Parse(UserInfo.uid) != SocietyInfo.leader))
                     {
-                        HideTrueMax[1] = true;
-                        HideTrueMax[2] = true;
-                        HideTrueMax[3] = true;
+                        canUse[1] = true;
+                        canUse[2] = true;
+                        canUse[3] = true;
                         if (SocietyInfo.leader != tmpID && SocietyInfo.deacon.Contains(int.Parse(UserInfo.uid)))
                         {
-                            HideTrueMax[1] = false;
+                            canUse[1] = false;
                         }
                     }
                     else if (SocietyInfo.deacon.Contains(tmpID))
@@ -117,26 +117,26 @@ namespace Galletor.Hunter.View.Society
                         if (SocietyInfo.leader != int.Parse(UserInfo.uid) && SocietyInfo.vice_leader != int.Parse(UserInfo.uid)
                             && !SocietyInfo.deacon.Contains((int.Parse(UserInfo.uid))) && !SocietyInfo.elite.Contains(int.Parse(UserInfo.uid)))
                         {
-                            HideTrueMax[1] = true;
-                            HideTrueMax[2] = true;
-                            HideTrueMax[3] = true;
+                            canUse[1] = true;
+                            canUse[2] = true;
+                            canUse[3] = true;
                         }
                         if (SocietyInfo.elite.Contains(int.Parse(UserInfo.uid)))
                         {
-                            HideTrueMax[3] = true;
+                            canUse[3] = true;
                         }
                     }
                     if (UserInfo.uid == SocietyInfo.vice_leader.ToString())
                     {
-                        HideTrueMax[1] = false;
+                        canUse[1] = false;
                     }
                     if (SocietyInfo.vice_leader != int.Parse(UserInfo.uid) && !SocietyInfo.deacon.Contains(int.Parse(UserInfo.uid))
                           && !SocietyInfo.elite.Contains(int.Parse(UserInfo.uid)))
                     {
-                        HideTrueMax[2] = false;
+                        canUse[2] = false;
                     }
 
-                    DialogSystem.Instance.ShowSocietyMemberBtnList(position, HideTrueMax, (name) =>
+                    DialogSystem.Instance.ShowSocietyMemberBtnList(position, canUse, (name) =>
                    {
 
                        switch (name)
@@ -164,7 +164,7 @@ namespace Galletor.Hunter.View.Society
             else
             {
                 Vector3 position = Input.mousePosition;
-                bool[] HideTrue = { true, false, false, false, true };
+                bool[] showButtons = { true, false, false, false, true };
                 DialogSystem.Instance.ShowSocietyMemberBtnList(position, null, (name) =>
                 {
 
@@ -178,7 +178,7 @@ namespace Galletor.Hunter.View.Society
                             break;
                     }
 
-                }, HideTrue);
+                }, showButtons);
             }
         }
         
@@ -276,9 +276,9 @@ namespace Galletor.Hunter.View.Society
                     SocietyInfo.elite = tmpLst.ToArray();
                     if (tmpOfficeChange == 1)
                     {
-                        var tmpElite = SocietyInfo.deacon.ToList();
-                        tmpElite.Add(int.Parse(UserInfo.uid));
-                        SocietyInfo.deacon = tmpElite.ToArray();
+                        var tmpDeacon = SocietyInfo.deacon.ToList();
+                        tmpDeacon.Add(int.Parse(UserInfo.uid));
+                        SocietyInfo.deacon = tmpDeacon.ToArray();
                     }
                 }
                 else

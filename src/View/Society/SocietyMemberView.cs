@@ -145,25 +145,25 @@ namespace Galletor.Hunter.View.Society
             else if (SortBool[4]) //官衔
             {
                 List<UserVO> tmpLst = new List<UserVO>();
-                var tmpWars = _societyUsers.Find((vo) => {
+                var leader = _societyUsers.Find((vo) => {
                     if (int.Parse(vo.uid) == _societyInfo.leader)
                         return true;
                     else
                         return false;
                 });
-                tmpLst.Add(tmpWars);
-                _societyUsers.Remove(tmpWars);
+                tmpLst.Add(leader);
+                _societyUsers.Remove(leader);
                 
-                var tmpBportie = _societyUsers.Find((vo) => {
+                var viceLeader = _societyUsers.Find((vo) => {
                     if (int.Parse(vo.uid) == _societyInfo.vice_leader)
                         return true;
                     else
                         return false;
                 });
-                if (tmpBportie != null)
+                if (viceLeader != null)
                 {
-                    tmpLst.Add(tmpBportie);
-                    _societyUsers.Remove(tmpBportie);
+                    tmpLst.Add(viceLeader);
+                    _societyUsers.Remove(viceLeader);
                 }
 
                 for (int i = _societyUsers.Count; i > 0; i--)
@@ -185,8 +185,8 @@ namespace Galletor.Hunter.View.Society
 
         private void SortClick(GameObject Go)
         {
-            int tmpLinshi = int.Parse(Go.name);
-            if (SortBool[tmpLinshi - 1])
+            int column = int.Parse(Go.name);
+            if (SortBool[column - 1])
             {
                 Inverted = !Inverted;
             }
@@ -197,7 +197,7 @@ namespace Galletor.Hunter.View.Society
                 {
                     SortBool[i] = false;
                 }
-                SortBool[tmpLinshi - 1] = true;
+                SortBool[column - 1] = true;
             }
             SortMember();
         }

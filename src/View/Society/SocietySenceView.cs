@@ -139,8 +139,8 @@ namespace Galletor.Hunter.View.Society
             }
             if (showEffect)
             {
-                int num = this._fromLeft ? 0x280 : -640;
-                this.MoveGO.transform.DOLocalMoveX((float) -num, 0.1f, false).OnComplete(delegate {
+                int offset = this._fromLeft ? 640 : -640;
+                this.MoveGO.transform.DOLocalMoveX((float) -offset, 0.1f, false).OnComplete(delegate {
                     this.SetCurrentLayer(showEffect);
                 });
             }
@@ -157,8 +157,8 @@ namespace Galletor.Hunter.View.Society
             this.SetItem();
             if (showEffect)
             {
-                int num = this._fromLeft ? 640 : -640;
-                this.MoveGO.transform.localPosition = new Vector3((float) num, 0f);
+                int offset = this._fromLeft ? 640 : -640;
+                this.MoveGO.transform.localPosition = new Vector3((float) offset, 0f);
                 this.MoveGO.transform.DOLocalMoveX(0f, 0.1f, false);
             }
             this.PersonImg.material = null;
@@ -186,11 +186,11 @@ namespace Galletor.Hunter.View.Society
                 {
                     if (this._currentLayer > (this._levelNow - 1))
                     {
-                        Material material2 = Resources.Load<Material>("Materials/Grey Material");
+                        Material material = Resources.Load<Material>("Materials/Grey Material");
                         this.BattleBtn.interactable = false;
                         this.BattleBtn.gameObject.SetActive(true);
-                        this.BattleBtn.GetComponent<Image>().material = material2;
-                        this.BattleBtn.transform.FindChild("Image").GetComponent<Image>().material = material2;
+                        this.BattleBtn.GetComponent<Image>().material = material;
+                        this.BattleBtn.transform.FindChild("Image").GetComponent<Image>().material = material;
                         this.BattleBtn.transform.FindChild("Unlock").gameObject.SetActive(false);
                     }
                     else
@@ -206,12 +206,12 @@ namespace Galletor.Hunter.View.Society
         private void SetPassInfo()
         {
             JsonData data = null;
-            foreach (JsonData data2 in this._passUserInfos)
+            foreach (JsonData passInfo in this._passUserInfos)
             {
-                int num = (int) data2["sociatyFightFloor"];
-                if (num == (this._currentLayer + 1))
+                int floor = (int) passInfo["sociatyFightFloor"];
+                if (floor == (this._currentLayer + 1))
                 {
-                    data = data2;
+                    data = passInfo;
                 }
             }
             if ((this._currentLayer >= this._passUserInfos.Length) || (data == null))
@@ -227,9 +227,9 @@ namespace Galletor.Hunter.View.Society
                 this.PassUserInfoGO.gameObject.SetActive(true);
                 this.NotPassText.gameObject.SetActive(false);
                 this.SetBuff(true);
-                int num2 = (int) data["viplv"];
-                this.VipGO.transform.FindChild("Num/0").GetComponent<Image>().overrideSprite = Resources.Load<Sprite>("icon/VipNum/" + num2);
-                if (num2 > 0)
+                int vipLv = (int) data["viplv"];
+                this.VipGO.transform.FindChild("Num/0").GetComponent<Image>().overrideSprite = Resources.Load<Sprite>("icon/VipNum/" + vipLv);
+                if (vipLv > 0)
                 {
                     this.VipGO.transform.FindChild("VIP").gameObject.SetActive(false);
                     this.VipGO.transform.FindChild("VIP2").gameObject.SetActive(true);
@@ -241,14 +241,14 @@ namespace Galletor.Hunter.View.Society
                 }
                 this.PassLevelText.text = string.Format("LV{0}", data["lv"]);
                 this.PassNameText.text = data["name"].GetType<string>();
-                int num3 = (int) data["fightVal"];
-                this.PassBattleISV.SetValue(num3, false, ImgStrView.PivotType.Left);
-                int num4 = (int) data["ct"];
-                System.DateTime time = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(0x7b2, 1, 1, 0, 0, 0, 0));
-                long ticks = long.Parse(num4 + "0000000");
+                int fightVal = (int) data["fightVal"];
+                this.PassBattleISV.SetValue(fightVal, false, ImgStrView.PivotType.Left);
+                int passTime = (int) data["ct"];
+                System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0, 0));
+                long ticks = long.Parse(passTime + "0000000");
                 TimeSpan span = new TimeSpan(ticks);
-                System.DateTime time2 = time.Add(span);
-                this.PassTimeText.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("SocietySenceView", "PassTimeText", new object[] { time2.Year, time2.Month, time2.Day });
+                System.DateTime passDate = startTime.Add(span);
+                this.PassTimeText.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("SocietySenceView", "PassTimeText", new object[] { passDate.Year, passDate.Month, passDate.Day });
             }
         }
 
@@ -285,26 +285,26 @@ namespace Galletor.Hunter.View.Society
             DisplayUtils.DestoryAllChildren(this.ItemGrid.transform);
             if (this._bossInfo[this._currentLayer].gold > 0)
             {
-                int num = this._bossInfo[this._currentLayer].gold;
-                GameObject obj4 = DisplayUtils.CreateUiToParent("GUI/Activity/RebateActivity/ItemIcon", this.ItemGrid.transform);
-                obj4.transform.FindChild("Image").GetComponent<Image>().overrideSprite = Resources.Load("icon/common/icon_gold_88x88", typeof(Sprite)) as Sprite;
-                obj4.transform.FindChild("Image").GetComponent<Image>().SetNativeSize();
-                obj4.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("×{0}", num);
+                int gold = this._bossInfo[this._currentLayer].gold;
+                GameObject goldIcon = DisplayUtils.CreateUiToParent("GUI/Activity/RebateActivity/ItemIcon", this.ItemGrid.transform);
+                goldIcon.transform.FindChild("Image").GetComponent<Image>().overrideSprite = Resources.Load("icon/common/icon_gold_88x88", typeof(Sprite)) as Sprite;
+                goldIcon.transform.FindChild("Image").GetComponent<Image>().SetNativeSize();
+                goldIcon.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("×{0}", gold);
             }
             if (this._bossInfo[this._currentLayer].exp > 0)
             {
-                int num2 = this._bossInfo[this._currentLayer].exp;
-                GameObject obj5 = DisplayUtils.CreateUiToParent("GUI/Activity/RebateActivity/ItemIcon", this.ItemGrid.transform);
-                obj5.transform.FindChild("Image").GetComponent<Image>().overrideSprite = Resources.Load("icon/common/icon_EXP_88x88", typeof(Sprite)) as Sprite;
-                obj5.transform.FindChild("Image").GetComponent<Image>().SetNativeSize();
-                obj5.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("×{0}", num2);
+                int exp = this._bossInfo[this._currentLayer].exp;
+                GameObject expIcon = DisplayUtils.CreateUiToParent("GUI/Activity/RebateActivity/ItemIcon", this.ItemGrid.transform);
+                expIcon.transform.FindChild("Image").GetComponent<Image>().overrideSprite = Resources.Load("icon/common/icon_EXP_88x88", typeof(Sprite)) as Sprite;
+                expIcon.transform.FindChild("Image").GetComponent<Image>().SetNativeSize();
+                expIcon.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("×{0}", exp);
             }
             if (!string.IsNullOrEmpty(this._bossInfo[this._currentLayer].item_id))
             {
                 Model.Package.PackageInfoVO packageInfoVo = new Model.Package.PackageInfoVO();
                 packageInfoVo.itemId = int.Parse(this._bossInfo[this._currentLayer].item_id);
-                GameObject obj2 = DisplayUtils.CreateUiToParent("GUI/Activity/RebateActivity/ItemIcon", this.ItemGrid.transform);
-                obj2.GetComponent<ItemIconView>().Init(packageInfoVo, delegate (Model.Package.PackageInfoVO itemvo, object extra) {
+                GameObject itemIcon = DisplayUtils.CreateUiToParent("GUI/Activity/RebateActivity/ItemIcon", this.ItemGrid.transform);
+                itemIcon.GetComponent<ItemIconView>().Init(packageInfoVo, delegate (Model.Package.PackageInfoVO itemvo, object extra) {
                     DialogSystem.Instance.ShowItemTipsDialog(itemvo, null, PropsController.PropsButton.NullBtn, null, 0, null);
                 });
             }
