@@ -9,7 +9,7 @@ namespace Galletor.Hunter.Framework.GameTime
     [SingletonMono(Hierarchy = "Framework")]
     public class TimeManager : MonoBehaviour
     {
-        private static readonly int _localStart = (int)TimeUtil.DateTimeToTimestamp(DateTime.Now);
+        private static readonly int _localStart = TimeUtil.DateTimeToTimestamp(DateTime.Now);
         private static int _serverStart = -1;
         public static int TolerantTime = 3;
 

@@ -151,7 +151,7 @@ namespace Galletor.Hunter.View.Activity {
                 ItemIcon.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("Lv.{0}", itemVO.level);
             }
 
-            UIUVEffectItem effectItem = ItemIcon.GetComponent<UIUVEffectItem>() as UIUVEffectItem;
+            UIUVEffectItem effectItem = ItemIcon.GetComponent<UIUVEffectItem>();
             ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/0", typeof(Sprite)) as Sprite;
             if (effectItem != null) {
                 effectItem.DestoryEffect();
@@ -225,7 +225,7 @@ namespace Galletor.Hunter.View.Activity {
                     itemSlot.transform.FindChild("NumText").gameObject.SetActive(true);
                     itemSlot.transform.FindChild("NumText").GetComponent<Text>().text = string.Format("Lv.{0}", Item.ItemVO.level);
                 }
-                UIUVEffectItem effectItem = itemSlot.GetComponent<UIUVEffectItem>() as UIUVEffectItem;
+                UIUVEffectItem effectItem = itemSlot.GetComponent<UIUVEffectItem>();
                 itemSlot.GetComponent<Image>().overrideSprite = Resources.Load("icon/0", typeof(Sprite)) as Sprite;
                 if (effectItem != null) {
                     effectItem.DestoryEffect();

@@ -1306,7 +1306,7 @@ namespace Galletor.Hunter.View.Attribute
                     break;
             }
 
-            var iniStar = Singleton<StaticHttpData>.Instance.GetGodHeadStarByIniId((int)godHeadInfo.godHood.ini_id, 1, 1);
+            var iniStar = Singleton<StaticHttpData>.Instance.GetGodHeadStarByIniId(godHeadInfo.godHood.ini_id, 1, 1);
 
             _ui3dCamera.ShowGodhead(iniStar.model, initPos, backQuaternion, scale, this,moveTo);
             InitGodHeadView(godHeadInfo);
@@ -1332,7 +1332,7 @@ namespace Galletor.Hunter.View.Attribute
 
         private void GodHeadLeftBtnClick()
         {
-            int id = (int)_godHeadInfo.godHood.ini_id / 1000 - 1;
+            int id = _godHeadInfo.godHood.ini_id / 1000 - 1;
             if (id == 0)
             {
                 id = _godheadList.Count;
@@ -1342,7 +1342,7 @@ namespace Galletor.Hunter.View.Attribute
 
         private void GodHeadRightBtnClick()
         {
-            int id = (int)_godHeadInfo.godHood.ini_id / 1000 - 1;
+            int id = _godHeadInfo.godHood.ini_id / 1000 - 1;
             if (id == _godheadList.Count - 1)
             {
                 id = -1;
@@ -1356,7 +1356,7 @@ namespace Galletor.Hunter.View.Attribute
 
             _godHeadInfo = godHeadInfo;
             GodHeadController.Instance.GodHead = _godHeadInfo;
-            _cdTime = (int)_godHeadInfo.godHood.ttl;
+            _cdTime = _godHeadInfo.godHood.ttl;
 
             Godhead_LeftBtn.onClick.RemoveAllListeners();
             Godhead_LeftBtn.onClick.AddListener(GodHeadLeftBtnClick);
@@ -1391,7 +1391,7 @@ namespace Galletor.Hunter.View.Attribute
 
             UnlockGO.gameObject.SetActive(true);
             UseGO.gameObject.SetActive(false);
-            int id = ((int)_godHeadInfo.godHood.ini_id / 1000 - 1) * 10 + 1;
+            int id = (_godHeadInfo.godHood.ini_id / 1000 - 1) * 10 + 1;
             var unlockItem = Singleton<StaticHttpData>.Instance.GetGodHeadLvById(id);
 
             var itemVO = Singleton<StaticHttpData>.Instance.GetItem(unlockItem.item_id);

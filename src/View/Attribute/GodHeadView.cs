@@ -166,7 +166,7 @@ namespace Galletor.Hunter.View.Attribute {
 				GO_StarList.transform.GetChild(i).GetComponent<Image>().overrideSprite = Resources.Load<Sprite>("icon/icon_star");
 			}
 
-			for (int i = (int)_godHead.godHood.star; i < 10; i++) {
+			for (int i = _godHead.godHood.star; i < 10; i++) {
                 GO_StarList.transform.GetChild(i).GetComponent<Image>().overrideSprite = Resources.Load<Sprite>("icon/icon_noStar");
 			}
 		}
@@ -178,7 +178,7 @@ namespace Galletor.Hunter.View.Attribute {
 
 		#region 刷新
 		public void UpdateGodHead(bool isChange) {
-            GodHeadStar godheadstar = Singleton<StaticHttpData>.Instance.GetGodHeadStarById((_godHead.godHood.lv - 1) * 10 + (int)_godHead.godHood.star);
+            GodHeadStar godheadstar = Singleton<StaticHttpData>.Instance.GetGodHeadStarById((_godHead.godHood.lv - 1) * 10 + _godHead.godHood.star);
 			ItemVO itemVO = Singleton<StaticHttpData>.Instance.GetItem(ItemIdEnum.GodHeadLvUP);
             Txt_Consume.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("GodHeadView", "consume", itemVO.name, Singleton<PackageModel>.Instance.GetItemNumById(itemVO.itemId, true), godheadstar.num);
 			SetProgress(_godHead.godHood.exp, godheadstar.star_exp, isChange);
@@ -220,7 +220,7 @@ namespace Galletor.Hunter.View.Attribute {
 					Slider_Progress.value = tempValue;
 				}
 
-                GodHeadStar godheadstar = Singleton<StaticHttpData>.Instance.GetGodHeadStarById((_godHead.godHood.lv - 1) * 10 + (int)_godHead.godHood.star);
+                GodHeadStar godheadstar = Singleton<StaticHttpData>.Instance.GetGodHeadStarById((_godHead.godHood.lv - 1) * 10 + _godHead.godHood.star);
                 Txt_Progress.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("GodHeadView", "Txt_Progress_value", current, godheadstar.star_exp);
             }
 		}
@@ -238,7 +238,7 @@ namespace Galletor.Hunter.View.Attribute {
 		}
 
 		void SetAdvanceInfo() {
-			GodHeadUP godHeadUP = Singleton<StaticHttpData>.Instance.GetGodHeadLvById((int)(_godHead.godHood.lv + 1));
+			GodHeadUP godHeadUP = Singleton<StaticHttpData>.Instance.GetGodHeadLvById(_godHead.godHood.lv + 1);
 			ItemVO itemVO = Singleton<StaticHttpData>.Instance.GetItem(ItemIdEnum.GodHeadUnlock);
             Txt_Consume.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("GodHeadView", "consume", itemVO.name, Singleton<PackageModel>.Instance.GetItemNumById(itemVO.itemId, true), godHeadUP.num);
             Txt_AdvanceText.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("GodHeadView", "advance_probability", godHeadUP.chance);

@@ -49,7 +49,7 @@ namespace Galletor.Hunter.View.Equipment
         public static EquipmentDialog CreateEquip(EquipmentPart part, System.Action<EquipmentVO> onSelect)
         {
             var request = MonoView.Create<EquipmentDialog>();
-            EquipmentDialog dlg = request.View as EquipmentDialog;
+            EquipmentDialog dlg = request.View;
             dlg.createEquip(part);
             dlg._onSelect = onSelect;
             return dlg;

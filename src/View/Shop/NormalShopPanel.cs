@@ -32,11 +32,11 @@ namespace Galletor.Hunter.View.Shop
             {
                 _dataTime = TimeManager.NowServer;
 
-                ((Text)_cachedTf.FindChild("TopTips/Text").GetComponent<Text>()).text = StaticHttpData.Instance.GetRandomNoticeByType(1);
+                _cachedTf.FindChild("TopTips/Text").GetComponent<Text>().text = StaticHttpData.Instance.GetRandomNoticeByType(1);
                 _cachedTf.FindChild("Buttom")        .gameObject.SetActive(false);
                 _cachedTf.FindChild("TopInfo")       .gameObject.SetActive(false);
                 _cachedTf.FindChild("SpecialItemMask").gameObject.SetActive(true);
-                Transform parent = ((Transform)_cachedTf.FindChild("SpecialItemMask/Rect/Grid"));
+                Transform parent = _cachedTf.FindChild("SpecialItemMask/Rect/Grid");
                 List<JsonData> goodsList = ret.data["goodsList"].asList();
                 CreateExcItem(parent, goodsList);
             });

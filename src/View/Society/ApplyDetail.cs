@@ -26,7 +26,7 @@ namespace Galletor.Hunter.View.Society
             UserInfo = Info;
             Dialog = parent;
             string ResPath;
-            var sex = (int)UserInfo.sex;
+            var sex = UserInfo.sex;
             switch (sex)
             {
                 case 1:
@@ -45,7 +45,7 @@ namespace Galletor.Hunter.View.Society
             HeadIcon.overrideSprite = Resources.Load(ResPath, typeof(Sprite)) as Sprite;
             LevelText.text = string.Format("Lv.{0}", UserInfo.lv);
             NameText.text = UserInfo.name;
-            BattleISV.SetValue((int)UserInfo.MilitaryPower + "", Common.ImgStrView.PivotType.Left);
+            BattleISV.SetValue(UserInfo.MilitaryPower + "", Common.ImgStrView.PivotType.Left);
 
             AgreeBtn.onClick.RemoveAllListeners();
             AgreeBtn.onClick.AddListener(AgreeBtnCB);

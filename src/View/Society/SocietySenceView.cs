@@ -140,7 +140,7 @@ namespace Galletor.Hunter.View.Society
             if (showEffect)
             {
                 int offset = this._fromLeft ? 640 : -640;
-                this.MoveGO.transform.DOLocalMoveX((float) -offset, 0.1f, false).OnComplete(delegate {
+                this.MoveGO.transform.DOLocalMoveX(-offset, 0.1f, false).OnComplete(delegate {
                     this.SetCurrentLayer(showEffect);
                 });
             }
@@ -158,7 +158,7 @@ namespace Galletor.Hunter.View.Society
             if (showEffect)
             {
                 int offset = this._fromLeft ? 640 : -640;
-                this.MoveGO.transform.localPosition = new Vector3((float) offset, 0f);
+                this.MoveGO.transform.localPosition = new Vector3(offset, 0f);
                 this.MoveGO.transform.DOLocalMoveX(0f, 0.1f, false);
             }
             this.PersonImg.material = null;
