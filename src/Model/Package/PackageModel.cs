@@ -266,7 +266,7 @@ namespace Galletor.Hunter.Model.Package
             if (BagItems == null)
                 return null;
 
-            return BagItems.Select(t => t).Where(vo => (vo.ItemVO.type == (int)type) && (vo.ItemVO.sub_type == subType)).ToList();
+            return BagItems.Where(vo => (vo.ItemVO.type == (int)type) && (vo.ItemVO.sub_type == subType)).ToList();
         }
 
         /// <summary>
@@ -277,7 +277,7 @@ namespace Galletor.Hunter.Model.Package
             if (BagItems == null)
                 return null;
 
-            return BagItems.Select(t => t).Where(vo => (vo.ItemVO.type == (int)type) && ((vo.ItemVO.quality >= quality))).ToList();
+            return BagItems.Where(vo => (vo.ItemVO.type == (int)type) && ((vo.ItemVO.quality >= quality))).ToList();
         }
 
         public int GetItemNumById(int itemId, bool isEffect = true)

@@ -109,19 +109,18 @@ namespace Galletor.Hunter.Model.User
 
         public void SetUserEquipment(EquipmentPart part, PackageInfoVO item)
         {
-            PackageInfoVO id = item;
             switch (part)
             {
-                case EquipmentPart.belt:        _userEquips.belt = id;      break;
-                case EquipmentPart.clothe:      _userEquips.clothe = id;    break;
-                case EquipmentPart.helmet:      _userEquips.helmet = id;    break;
-                case EquipmentPart.jade:        _userEquips.jade = id;      break;
-                case EquipmentPart.necklace:    _userEquips.necklace = id;  break;
-                case EquipmentPart.pant:        _userEquips.pant = id;      break;
-                case EquipmentPart.ring1:       _userEquips.ring1 = id;     break;
-                case EquipmentPart.ring2:       _userEquips.ring2 = id;     break;
-                case EquipmentPart.shoe:        _userEquips.shoe = id;      break;
-                case EquipmentPart.weapon:      _userEquips.weapon = id;    break;
+                case EquipmentPart.belt:        _userEquips.belt = item;    break;
+                case EquipmentPart.clothe:      _userEquips.clothe = item;  break;
+                case EquipmentPart.helmet:      _userEquips.helmet = item;  break;
+                case EquipmentPart.jade:        _userEquips.jade = item;    break;
+                case EquipmentPart.necklace:    _userEquips.necklace = item;break;
+                case EquipmentPart.pant:        _userEquips.pant = item;    break;
+                case EquipmentPart.ring1:       _userEquips.ring1 = item;   break;
+                case EquipmentPart.ring2:       _userEquips.ring2 = item;   break;
+                case EquipmentPart.shoe:        _userEquips.shoe = item;    break;
+                case EquipmentPart.weapon:      _userEquips.weapon = item;  break;
             }
         }
 

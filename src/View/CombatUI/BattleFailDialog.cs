@@ -35,7 +35,7 @@ namespace Galletor.Hunter.View.CombatUI
             Understand,
         }
 
-        private string[] RankIcon = new string[] { string.Empty, 'S'.ToString(), 'A'.ToString(), 'B'.ToString(), 'C'.ToString(), 'D'.ToString() };
+        private string[] RankIcon = new string[] { string.Empty, "S", "A", "B", "C", "D" };
 
         public void Init()
         {

@@ -270,7 +270,7 @@ namespace Galletor.Hunter.View.Martial
             }
             else
             {
-                PriceText.text = "0".ToString();
+                PriceText.text = "0";
                 CurrentInfoGO.gameObject.SetActive(false);
             }
 
