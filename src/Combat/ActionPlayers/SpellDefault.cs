@@ -10,6 +10,7 @@ using Galletor.Hunter.Util;
 using System.Collections.Generic;
 using Galletor.Hunter.Controller.CombatUI;
 using Galletor.Hunter.Manager;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.Combat.ActionPlayers
 {
@@ -129,16 +130,16 @@ namespace Galletor.Hunter.Combat.ActionPlayers
 			var sexCh = sex == 1 ? string.Empty : "w";
 			switch (quality)
 			{
-				case 1:
+				case ItemQuality.Normal:
 					ef = "green";
 					break;
-				case 2:
+				case ItemQuality.Good:
 					ef = "blue";
 					break;
-                case 3:
+                case ItemQuality.Rare:
                     ef = "plogue";
                     break;
-				case 4:
+				case ItemQuality.Legend:
 					ef = "orange";
 					break;
 				default:

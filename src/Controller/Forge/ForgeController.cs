@@ -22,6 +22,7 @@ using Galletor.Hunter.Controller.NewHand;
 using Galletor.Hunter.Util;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework.Event;
+using Galletor.Hunter.Config;
 namespace Galletor.Hunter.Controller.Forge
 {
     public class ForgeController : BasicSceneController<ForgeView>
@@ -309,17 +310,17 @@ namespace Galletor.Hunter.Controller.Forge
                 case 0:
                     o.GetComponent<Image>().overrideSprite = Resources.Load("icon/0", typeof(Sprite)) as Sprite;
                     break;
-                case 1:
+                case ItemQuality.Normal:
                     o.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                     break;
-                case 2:
+                case ItemQuality.Good:
                     o.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                     break;
-                case 3:
+                case ItemQuality.Rare:
                     o.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                     effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f,1.2f,1.2f), 16, 14, true);
                     break;
-                case 4:
+                case ItemQuality.Legend:
                     o.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true);
                     break;
@@ -557,7 +558,7 @@ namespace Galletor.Hunter.Controller.Forge
                 EquipmentVO equip = EquipmentModel.Instance.EquipmentByPart(part);
                 if (equip == null) continue;
                 if (UserModel.Instance.Level < StaticHttpData.Instance.GetUnlockSystem(Config.ModuleEnum.Streng).unlock_lv) continue;
-                if (equip.Quality < 3) continue;
+                if (equip.Quality < ItemQuality.Rare) continue;
                 int strengNum = PackageModel.Instance.GetItemNumById(30001, true);
                 if (strengNum > (equip.Level + 1) * 3 && equip.Level < 10)
                 {

@@ -14,6 +14,7 @@ using System.Linq;
 using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Util;
 using System;
+using Galletor.Hunter.Config;
 using Object = UnityEngine.Object;
 
 namespace Galletor.Hunter.Controller.Smelt
@@ -115,7 +116,7 @@ namespace Galletor.Hunter.Controller.Smelt
 			    {
 				    break;
 			    }
-			    if (BagItemList[i].ItemVO.quality > 2)
+			    if (BagItemList[i].ItemVO.quality > ItemQuality.Good)
 			    {   //依次填充背包装备       
 				    continue;
 			    }
@@ -153,7 +154,7 @@ namespace Galletor.Hunter.Controller.Smelt
                 ChooseItemList.Remove(ItemToRemove);
             }
             if(!ChooseItemList.Contains(ItemToAdd)){
-                if (ItemToAdd.ItemVO.quality > 2)
+                if (ItemToAdd.ItemVO.quality > ItemQuality.Good)
                 {
                     hasRareItem = true;
                 }

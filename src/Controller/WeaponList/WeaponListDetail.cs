@@ -11,6 +11,7 @@ using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Model.Attribute;
 using Galletor.Hunter.Controller.Package;
 using Galletor.Hunter.Model.VO.Common;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.Controller.WeaponList
 {
@@ -51,17 +52,17 @@ namespace Galletor.Hunter.Controller.WeaponList
                 case 0:
                     transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/0", typeof(Sprite)) as Sprite;
                     break;
-                case 1:
+                case ItemQuality.Normal:
                     transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                     break;
-                case 2:
+                case ItemQuality.Good:
                     transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                     break;
-                case 3:
+                case ItemQuality.Rare:
                     transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                     UIQualityEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;
-                case 4:
+                case ItemQuality.Legend:
                     transform.FindChild("WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     UIQualityEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;

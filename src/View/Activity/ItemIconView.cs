@@ -5,6 +5,7 @@ using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Model.User;
 using DG.Tweening;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Activity
 {
@@ -82,17 +83,17 @@ namespace Galletor.Hunter.View.Activity
 					Effect.DestoryEffect();
 				}
 				switch (_info.ItemVO.quality) {
-				case 1:
+				case ItemQuality.Normal:
 					Effect.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Green", typeof(Sprite)) as Sprite;
 					break;
-				case 2:
+				case ItemQuality.Good:
 					Effect.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Blue", typeof(Sprite)) as Sprite;
 					break;
-				case 3:
+				case ItemQuality.Rare:
 					Effect.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Purple", typeof(Sprite)) as Sprite;
 					Effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
 					break;
-				case 4:
+				case ItemQuality.Legend:
 					Effect.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Yellow", typeof(Sprite)) as Sprite;
 					Effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
 					break;

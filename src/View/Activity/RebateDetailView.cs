@@ -9,6 +9,7 @@ using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Model.VO.Common;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Activity
 {
@@ -89,18 +90,18 @@ namespace Galletor.Hunter.View.Activity
 
             switch (_itemInfo.ItemVO.quality)
             {
-                case 1:
+                case ItemQuality.Normal:
                     ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                     break;
-                case 2:
+                case ItemQuality.Good:
                     ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                     break;
-                case 3:
+                case ItemQuality.Rare:
                     ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                     if (effectItem != null)
                         effectItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;
-                case 4:
+                case ItemQuality.Legend:
                     ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     if (effectItem != null)
                         effectItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);

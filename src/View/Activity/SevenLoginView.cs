@@ -20,6 +20,7 @@ using Galletor.Hunter.Manager;
 using Galletor.Hunter.Controller.Activity;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.Package;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Activity {
     public class SevenLoginView : MonoBehaviour {
@@ -158,17 +159,17 @@ namespace Galletor.Hunter.View.Activity {
             }
 
             switch (itemVO.quality) {
-                case 1:
+                case ItemQuality.Normal:
                     ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                     break;
-                case 2:
+                case ItemQuality.Good:
                     ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                     break;
-                case 3:
+                case ItemQuality.Rare:
                     ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                     if (effectItem != null) effectItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;
-                case 4:
+                case ItemQuality.Legend:
                     ItemIcon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     if (effectItem != null) effectItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;
@@ -231,17 +232,17 @@ namespace Galletor.Hunter.View.Activity {
                     effectItem.DestoryEffect();
                 }
                 switch (Item.ItemVO.quality) {
-                    case 1:
+                    case ItemQuality.Normal:
                         itemSlot.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                         break;
-                    case 2:
+                    case ItemQuality.Good:
                         itemSlot.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                         break;
-                    case 3:
+                    case ItemQuality.Rare:
                         itemSlot.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                         if (effectItem != null) effectItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                         break;
-                    case 4:
+                    case ItemQuality.Legend:
                         itemSlot.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                         if (effectItem != null) effectItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                         break;

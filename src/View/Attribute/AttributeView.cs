@@ -756,11 +756,11 @@ namespace Galletor.Hunter.View.Attribute
             {
                 return;
             }
-            if (EquipNow.EquipmentVO.Quality == 4)
+            if (EquipNow.EquipmentVO.Quality == ItemQuality.Legend)
             {
                 _qualityGold++;
             }
-            else if (EquipNow.EquipmentVO.Quality > 2)
+            else if (EquipNow.EquipmentVO.Quality > ItemQuality.Good)
             {
                 _qualityPurple++;
             }
@@ -1415,17 +1415,17 @@ namespace Galletor.Hunter.View.Attribute
                 }
                 switch (itemVO.quality)
                 {
-                    case 1:
+                    case ItemQuality.Normal:
                         UnlockItemEffect.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                         break;
-                    case 2:
+                    case ItemQuality.Good:
                         UnlockItemEffect.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                         break;
-                    case 3:
+                    case ItemQuality.Rare:
                         UnlockItemEffect.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                         UnlockItemEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14);
                         break;
-                    case 4:
+                    case ItemQuality.Legend:
                         UnlockItemEffect.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                         UnlockItemEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14);
                         break;

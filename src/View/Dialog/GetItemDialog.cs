@@ -13,6 +13,7 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Model.User;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Dialog
 {
@@ -126,17 +127,17 @@ namespace Galletor.Hunter.View.Dialog
                         effect.DestoryEffect();
                     switch (ItemList[i].ItemVO.quality)
                     {
-                        case 1:
+                        case ItemQuality.Normal:
                             item_uiObject.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                             break;
-                        case 2:
+                        case ItemQuality.Good:
                             item_uiObject.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                             break;
-                        case 3:
+                        case ItemQuality.Rare:
                             item_uiObject.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                             if (effect != null) effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14);
                             break;
-                        case 4:
+                        case ItemQuality.Legend:
                             item_uiObject.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                             if (effect != null) effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14);
                             break;

@@ -13,6 +13,7 @@ using Galletor.Hunter.Manager;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.View;
 using Galletor.Hunter.Framework.Event;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Dialog
 {
@@ -101,19 +102,19 @@ namespace Galletor.Hunter.View.Dialog
                     }
                     switch (ItemList[i].ItemVO.quality)
                     {
-                        case 1:
+                        case ItemQuality.Normal:
                             item.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                             break;
-                        case 2:
+                        case ItemQuality.Good:
                             item.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                             break;
-                        case 3:
+                        case ItemQuality.Rare:
                             {
                                     item.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                                     if (itemEffect != null) itemEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14, true, false);
                             }
                             break;
-                            case 4:
+                            case ItemQuality.Legend:
                                 {
                                     item.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                                     if (itemEffect != null) itemEffect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(0.77f, 0.77f, 0.77f), 16, 14, true, false);

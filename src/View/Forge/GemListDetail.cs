@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Model.Package;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Forge
 {
@@ -52,18 +53,18 @@ namespace Galletor.Hunter.View.Forge
             }
             switch (_item.ItemVO.quality)
             {
-                case 1:
+                case ItemQuality.Normal:
                     Effect.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                     break;
-                case 2:
+                case ItemQuality.Good:
                     Effect.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                     break;
-                case 3:
+                case ItemQuality.Rare:
                     Effect.GetComponent<Image>().overrideSprite = Resources.Load<Sprite>("icon/Purple");
                     Effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f),
                         16, 14, true);
                     break;
-                case 4:
+                case ItemQuality.Legend:
                     Effect.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     Effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f),
                         16, 14, true);

@@ -215,7 +215,7 @@ namespace Galletor.Hunter.View.Martial
             {
                 list.Add(Singleton<PackageModel>.Instance.GetItemByItemId(ItemIdEnum.SacrificeItem));
             }
-            list.AddRange(Singleton<PackageModel>.Instance.GetItemsByQuality(ItemType.Equipment,3));
+            list.AddRange(Singleton<PackageModel>.Instance.GetItemsByQuality(ItemType.Equipment, ItemQuality.Rare));
             foreach (PackageInfoVO chosen in _chooseList)
             {
                 if (list.Contains(chosen))

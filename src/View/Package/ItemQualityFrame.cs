@@ -2,6 +2,7 @@
 using Galletor.Hunter.Framework.Common;
 using UnityEngine;
 using UnityEngine.UI;
+using Galletor.Hunter.Config;
 
 
 namespace Galletor.Hunter.View.Package
@@ -36,18 +37,18 @@ namespace Galletor.Hunter.View.Package
 
             switch (_quality)
             {
-                case 1:
+                case ItemQuality.Normal:
                     frame.overrideSprite =  Resources.Load<Sprite>("icon/Green");
                     break;
-                case 2:
+                case ItemQuality.Good:
                     frame.overrideSprite = Resources.Load<Sprite>("icon/Blue");
                     break;
-                case 3:
+                case ItemQuality.Rare:
                     frame.overrideSprite = Resources.Load<Sprite>("icon/Purple");
                     if (UVItem != null) UVItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 16,true,false);
 
                     break;
-                case 4:
+                case ItemQuality.Legend:
                     frame.overrideSprite = Resources.Load<Sprite>("icon/Yellow");
                     if (UVItem != null) UVItem.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 16,true,false);
                     break;

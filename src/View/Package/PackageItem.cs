@@ -96,20 +96,20 @@ namespace Galletor.Hunter.View.Package
 
             switch (ItemInfo.ItemVO.quality)
             {
-                case 1:
+                case ItemQuality.Normal:
                     transform.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
 
                     break;
-                case 2:
+                case ItemQuality.Good:
                     transform.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
 
                     break;
-                case 3:
+                case ItemQuality.Rare:
                     transform.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                     if (effect != null)
                         effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;
-                case 4:
+                case ItemQuality.Legend:
                     transform.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     if (effect != null)
                         effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);

@@ -18,6 +18,7 @@ using UnityEngine.UI;
 using System;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Controller;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Props
 {
@@ -143,18 +144,18 @@ namespace Galletor.Hunter.View.Props
                 case 0://白色
                     this.transform.FindChild("ItemTips/TopInfo/ItemBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/0", typeof(Sprite)) as Sprite;
                     break;
-                case 1://绿色
+                case ItemQuality.Normal://绿色
                     this.transform.FindChild("ItemTips/TopInfo/ItemBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                     break;
-                case 2://蓝色
+                case ItemQuality.Good://蓝色
                     this.transform.FindChild("ItemTips/TopInfo/ItemBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                     break;
-                case 3://紫色
+                case ItemQuality.Rare://紫色
                     this.transform.FindChild("ItemTips/TopInfo/ItemBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                     //特效
                     effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;
-                case 4://金色
+                case ItemQuality.Legend://金色
                     this.transform.FindChild("ItemTips/TopInfo/ItemBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     //特效
                     effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
@@ -220,18 +221,18 @@ namespace Galletor.Hunter.View.Props
                 case 0://白色
                     this.transform.FindChild("WeaponTips/TopInfo/WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/0", typeof(Sprite)) as Sprite;
                     break;
-                case 1://绿色
+                case ItemQuality.Normal://绿色
                     this.transform.FindChild("WeaponTips/TopInfo/WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                     break;
-                case 2://蓝色
+                case ItemQuality.Good://蓝色
                     this.transform.FindChild("WeaponTips/TopInfo/WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                     break;
-                case 3://紫色
+                case ItemQuality.Rare://紫色
                     this.transform.FindChild("WeaponTips/TopInfo/WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                     //特效
                     effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;
-                case 4://金色
+                case ItemQuality.Legend://金色
                     this.transform.FindChild("WeaponTips/TopInfo/WeaponBack").GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     //特效
                     effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);

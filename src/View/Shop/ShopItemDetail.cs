@@ -12,6 +12,7 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Controller.Props;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Controller.NewHand;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Shop
 {
@@ -114,17 +115,17 @@ namespace Galletor.Hunter.View.Shop
             }
             switch (vo.quality)
             {
-                case 1:
+                case ItemQuality.Normal:
                     this.Icon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                     break;
-                case 2:
+                case ItemQuality.Good:
                     this.Icon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                     break;
-                case 3:
+                case ItemQuality.Rare:
                     this.Icon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                     if (Effect != null) Effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 16, true, false);
                     break;
-                case 4:
+                case ItemQuality.Legend:
                     this.Icon.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     if (Effect != null) Effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 16, true, false);
                     break;

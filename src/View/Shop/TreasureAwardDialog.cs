@@ -12,6 +12,7 @@ using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Manager;
 using Galletor.Hunter.Controller.NewHand;
 using Galletor.Hunter.Model.User;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Shop
 {
@@ -120,17 +121,17 @@ namespace Galletor.Hunter.View.Shop
 
             switch (item.ItemVO.quality)
             {
-                case 1:
+                case ItemQuality.Normal:
                     Equip.transform.FindChild("BG").gameObject.GetComponent<Image>().overrideSprite = Resources.Load("icon/Green", typeof(Sprite)) as Sprite;
                     break;
-                case 2:
+                case ItemQuality.Good:
                     Equip.transform.FindChild("BG").gameObject.GetComponent<Image>().overrideSprite = Resources.Load("icon/Blue", typeof(Sprite)) as Sprite;
                     break;
-                case 3:
+                case ItemQuality.Rare:
                     Equip.transform.FindChild("BG").gameObject.GetComponent<Image>().overrideSprite = Resources.Load("icon/Purple", typeof(Sprite)) as Sprite;
                     if (Effect != null) Effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/zsfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;
-                case 4:
+                case ItemQuality.Legend:
                     Equip.transform.FindChild("BG").gameObject.GetComponent<Image>().overrideSprite = Resources.Load("icon/Yellow", typeof(Sprite)) as Sprite;
                     if (Effect != null) Effect.SetConfig(Resources.Load<Texture2D>("VFX/Textures/csfix"), 4, 4, new Vector3(1.2f, 1.2f, 1.2f), 16, 14, true, false);
                     break;

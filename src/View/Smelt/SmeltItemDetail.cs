@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Model.User;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Smelt
 {
@@ -114,21 +115,21 @@ namespace Galletor.Hunter.View.Smelt
 				effect.DestoryEffect ();
 				transform.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/0", typeof(Sprite)) as Sprite;
 				break;
-			case 1:
+			case ItemQuality.Normal:
 				if(effect!=null)
 				effect.DestoryEffect ();
 				transform.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Green", typeof(Sprite)) as Sprite;
 				break;
-			case 2:
+			case ItemQuality.Good:
 				if(effect!=null)
 				effect.DestoryEffect ();
 				transform.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Blue", typeof(Sprite)) as Sprite;
 				break;
-			case 3:
+			case ItemQuality.Rare:
 				transform.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Purple", typeof(Sprite)) as Sprite;
 				effect.SetConfig (Resources.Load<Texture2D> ("VFX/Textures/zsfix"), 4, 4, new Vector3 (1.2f, 1.2f, 1.2f),16,16,true,false);
 				break;
-			case 4:
+			case ItemQuality.Legend:
 				transform.GetComponent<Image> ().overrideSprite = Resources.Load ("icon/Yellow", typeof(Sprite)) as Sprite;
 				effect.SetConfig (Resources.Load<Texture2D> ("VFX/Textures/csfix"), 4, 4, new Vector3 (1.2f, 1.2f, 1.2f),16,16,true,false);
 				break;
