@@ -11,6 +11,7 @@ using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Model.Attribute;
 using Galletor.Hunter.Config;
 using Galletor.Hunter.Model.VO.Common;
+using Galletor.Hunter.Controller.Package;
 
 namespace Galletor.Hunter.Controller.Attribute
 {
@@ -201,13 +202,13 @@ namespace Galletor.Hunter.Controller.Attribute
             {
                 switch (item.ItemVO.sub_type)
                 {
-                    case 1://武器
+                    case (int)GodHeadSubType.Weapon://武器
                         GodHead.equip.weapon = item;
                         break;
-                    case 2://衣服
+                    case (int)GodHeadSubType.Cloth://衣服
                         GodHead.equip.clothe = item;
                         break;
-                    case 3://饰品
+                    case (int)GodHeadSubType.Belt://饰品
                         GodHead.equip.belt = item;
                         break;
                     default:

@@ -559,7 +559,7 @@ namespace Galletor.Hunter.Controller.Forge
                 if (equip == null) continue;
                 if (UserModel.Instance.Level < StaticHttpData.Instance.GetUnlockSystem(Config.ModuleEnum.Streng).unlock_lv) continue;
                 if (equip.Quality < ItemQuality.Rare) continue;
-                int strengNum = PackageModel.Instance.GetItemNumById(30001, true);
+                int strengNum = PackageModel.Instance.GetItemNumById(ItemIdEnum.StrengGem, true);
                 if (strengNum > (equip.Level + 1) * 3 && equip.Level < 10)
                 {
                     return true;

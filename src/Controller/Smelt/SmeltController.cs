@@ -15,6 +15,7 @@ using Galletor.Hunter.Framework.Net;
 using Galletor.Hunter.Util;
 using System;
 using Galletor.Hunter.Config;
+using Galletor.Hunter.Controller.Package;
 using Object = UnityEngine.Object;
 
 namespace Galletor.Hunter.Controller.Smelt
@@ -133,7 +134,7 @@ namespace Galletor.Hunter.Controller.Smelt
         {
             var requiredList = list.Where(
                  info =>
-                     (info.ItemVO.type == 2)
+                     (info.ItemVO.type == (int)ItemType.Equipment)
                  ).ToList();
 
             requiredList.Sort(

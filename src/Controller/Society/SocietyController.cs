@@ -334,7 +334,7 @@ namespace Galletor.Hunter.Controller.Society
             for (int i = 0; i < goodsList.Count; i++)
             {
                 ExcShopVO exc = Singleton<StaticHttpData>.Instance.GetExcShopBySid((int)goodsList[i]["id"]);
-                if (exc.type != 4)
+                if (exc.type != (int)ShopController.ShopType.Contribute)
                     continue;
                 int remainNum = (int)goodsList[i]["remainNum"];
                 GameObject ExcItem = DisplayUtils.CreateUiToParent("GUI/Shop/SpecialItem", parent);

@@ -6,6 +6,7 @@ using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Model.User;
 using DG.Tweening;
 using Galletor.Hunter.Config;
+using Galletor.Hunter.Controller.Package;
 
 namespace Galletor.Hunter.View.Activity
 {
@@ -112,7 +113,7 @@ namespace Galletor.Hunter.View.Activity
 
 				if (_info.num > 1) {
 					NumText.text = string.Format ("×{0}", _info.num);
-				} else if (_info.ItemVO.type == 2) {
+				} else if (_info.ItemVO.type == (int)ItemType.Equipment) {
 					NumText.text = string.Format ("LV.{0}", _info.ItemVO.level);
 					if (_info.level>0) {
 						if (_info.level < 10) {

@@ -14,6 +14,7 @@ using Galletor.Hunter.Framework;
 using Galletor.Hunter.Util;
 using Galletor.Hunter.Model.User;
 using Galletor.Hunter.View.Common;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Adventure
 {
@@ -62,13 +63,13 @@ namespace Galletor.Hunter.View.Adventure
             string path;
             switch (data.sex)
             {
-                case 1:
+                case (int)SocietyConfig.Sex.MAN:
                     path = "icon/man_74";
                     break;
-                case 2:
+                case (int)SocietyConfig.Sex.WOMAN:
                     path = "icon/woman_74";
                     break;
-                case 3:
+                case (int)SocietyConfig.Sex.BARBARIAN:
                     path = "icon/barbarian_74";
                     break;
                 default:

@@ -13,6 +13,7 @@ using Galletor.Hunter.Model.Friends;
 using Galletor.Hunter.View.Common;
 using Galletor.Hunter.View.Dialog;
 using Galletor.Hunter.View.MainInterFace;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Attribute
 {
@@ -90,15 +91,15 @@ namespace Galletor.Hunter.View.Attribute
             string resoName = string.Empty;
             switch (ChatUserData.Sex)
             {
-                case 1:
+                case (int)SocietyConfig.Sex.MAN:
                     resoName = "icon/man_74";
 
                     break;
-                case 2:
+                case (int)SocietyConfig.Sex.WOMAN:
                     resoName = "icon/woman_74";
 
                     break;
-                case 3:
+                case (int)SocietyConfig.Sex.BARBARIAN:
                     resoName = "icon/barbarian_74";
 
                     break;

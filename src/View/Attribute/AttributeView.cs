@@ -264,13 +264,13 @@ namespace Galletor.Hunter.View.Attribute
                 string path = string.Empty;
                 switch (_data.user.sex)
                 {
-                    case 1:
+                    case (int)SocietyConfig.Sex.MAN:
                         path = "icon/man_74";
                         break;
-                    case 2:
+                    case (int)SocietyConfig.Sex.WOMAN:
                         path = "icon/woman_74";
                         break;
-                    case 3:
+                    case (int)SocietyConfig.Sex.BARBARIAN:
                         path = "icon/barbarian_74";
                         break;
                     default:

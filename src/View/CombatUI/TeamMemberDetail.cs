@@ -14,6 +14,7 @@ using Galletor.Hunter.Controller.CombatUI;
 using Galletor.Hunter.Controller.Common;
 using Galletor.Hunter.View.Common;
 using Galletor.Hunter.Model.VO.User;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.CombatUI{
     public class TeamMemberDetail : MonoBehaviour
@@ -42,13 +43,13 @@ namespace Galletor.Hunter.View.CombatUI{
 
             string res = string.Empty;
             switch (info.sex) {
-                case 1:
+                case (int)SocietyConfig.Sex.MAN:
                     res = "icon/man_74";
                     break;
-                case 2:
+                case (int)SocietyConfig.Sex.WOMAN:
                     res = "icon/woman_74";
                     break;
-                case 3:
+                case (int)SocietyConfig.Sex.BARBARIAN:
                     res = "icon/barbarian_74";
                     break;
                 default:

@@ -55,11 +55,11 @@ namespace Galletor.Hunter.View.Forge
         {
 			_currentGemInfo = current;
 
-            GemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.Gem, 1);
+            GemList = Singleton<PackageModel>.Instance.GetItemsByType(ItemType.Gem, (int)GemSubType.AttributeGem);
 
             if (!hasSkillGem)
             {
-                GemList.AddRange(Singleton<PackageModel>.Instance.GetItemsByType(ItemType.Gem, 2));
+                GemList.AddRange(Singleton<PackageModel>.Instance.GetItemsByType(ItemType.Gem, (int)GemSubType.SkillGem));
             }
 
             _compose = compose;

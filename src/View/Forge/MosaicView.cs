@@ -82,7 +82,7 @@ namespace Galletor.Hunter.View.Forge
                        continue;
                    }
                    ItemVO _currentGem = Singleton<StaticHttpData>.Instance.GetItem(_chooseItem.gem[i]);
-                   if (_currentGem.sub_type == 2)
+                   if (_currentGem.sub_type == (int)GemSubType.SkillGem)
                    {
                        hasSkillGem = true;
                        break;
@@ -143,7 +143,7 @@ namespace Galletor.Hunter.View.Forge
         }
 
         void UnloadGem(PackageInfoVO choose) {
-            if (choose.ItemVO.sub_type == 2) {
+            if (choose.ItemVO.sub_type == (int)GemSubType.SkillGem) {
                 hasSkillGem = false;
             }
             WWWForm par = new WWWForm();
@@ -169,7 +169,7 @@ namespace Galletor.Hunter.View.Forge
             par.AddField("type", _choosePart.ToString());
             par.AddField("index", currentChooseGem);
             par.AddField("gemId", choose.itemId);
-            if (choose.ItemVO.sub_type == 2)
+            if (choose.ItemVO.sub_type == (int)GemSubType.SkillGem)
             {
                 hasSkillGem = true;
             }

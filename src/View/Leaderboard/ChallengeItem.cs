@@ -14,6 +14,7 @@ using Galletor.Hunter.Framework.Dialog;
 using Galletor.Hunter.Controller.CombatUI;
 using Galletor.Hunter.Framework.Util;
 using Galletor.Hunter.Model.User;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Leaderboard
 {
@@ -88,13 +89,13 @@ namespace Galletor.Hunter.View.Leaderboard
             string photoRoute;
             switch (_data.sex)
             {
-                case 1:
+                case (int)SocietyConfig.Sex.MAN:
                     photoRoute = "icon/man_74";
                     break;
-                case 2:
+                case (int)SocietyConfig.Sex.WOMAN:
                     photoRoute = "icon/woman_74";
                     break;
-                case 3:
+                case (int)SocietyConfig.Sex.BARBARIAN:
                     photoRoute = "icon/barbarian_74";
                     break;
                 default:

@@ -57,7 +57,7 @@ namespace Galletor.Hunter.View.Package
                 transform.FindChild("Limit").gameObject.SetActive(true);
             }
          
-            if (ItemInfo.ItemVO.type == 2)
+            if (ItemInfo.ItemVO.type == (int)ItemType.Equipment)
             {
                 if (ItemInfo.level < 10&&ItemInfo.level >0)
                 {
@@ -133,25 +133,25 @@ namespace Galletor.Hunter.View.Package
             bool[] disable = null;
             switch (ItemInfo.ItemVO.type)
             {
-                case 1://道具
+                case (int)ItemType.Consume://道具
                     if (Singleton<UserModel>.Instance.Level < ItemInfo.ItemVO.level)
                     {
                         disable = new bool[] { true, false };
                     }
                     pb = PropsController.PropsButton.useItem;
                     break;
-                case 2://装备
+                case (int)ItemType.Equipment://装备
                     if (Singleton<UserModel>.Instance.Level < ItemInfo.ItemVO.level)
                     {
                         disable = new bool[] { false, true };
                     }
                     pb = PropsController.PropsButton.Package;
                     break;
-                case 3://材料
-                case 4://宝石
+                case (int)ItemType.Material://材料
+                case (int)ItemType.Gem://宝石
                     pb = PropsController.PropsButton.material;
                     break;
-                case 5://神器
+                case (int)ItemType.GodHead://神器
                     if (GodHeadController.Instance.GodHead == null || GodHeadController.Instance.GodHead.godHood.lv < ItemInfo.ItemVO.level)
                     {
                         disable = new bool[] { false, true };
@@ -182,7 +182,7 @@ namespace Galletor.Hunter.View.Package
                     break;
                 case "equip_Btn"://装备
 
-                    if (ItemInfo.ItemVO.type == 2)//装备
+                    if (ItemInfo.ItemVO.type == (int)ItemType.Equipment)//装备
                     {
                         EquipItem();
                     }

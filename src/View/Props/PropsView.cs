@@ -19,6 +19,7 @@ using System;
 using Galletor.Hunter.Framework;
 using Galletor.Hunter.Controller;
 using Galletor.Hunter.Config;
+using Galletor.Hunter.Controller.Package;
 
 namespace Galletor.Hunter.View.Props
 {
@@ -91,19 +92,19 @@ namespace Galletor.Hunter.View.Props
             this._ItemInfo = item;
             switch (this._ItemInfo.ItemVO.type)
             {
-                case 1:
+                case (int)ItemType.Consume:
                     this.InitItemView();
                     break;
-                case 2:
+                case (int)ItemType.Equipment:
                     this.InitWeaponView();
                     break;
-                case 3:
+                case (int)ItemType.Material:
                     this.InitItemView();
                     break;
-                case 4:
+                case (int)ItemType.Gem:
                     this.InitItemView();
                     break;
-                case 5://战魂类型数据与2一致
+                case (int)ItemType.GodHead://战魂类型数据与2一致
                     this.InitWeaponView();
                     break;
                 default:
@@ -165,7 +166,7 @@ namespace Galletor.Hunter.View.Props
             this.transform.FindChild("ItemTips/TopInfo/ItemNum").GetComponent<Text>().text = this._ItemInfo.num.ToString();
             switch (this._ItemInfo.ItemVO.type)
             {
-                case 1://道具
+                case (int)ItemType.Consume://道具
                     this.transform.FindChild("ItemTips/ButtomInfo/UseItem").gameObject.SetActive(true);
                     Color color = (Singleton<UserModel>.Instance.Level >= _ItemInfo.ItemVO.level) ? (Color.green) : (Color.red);
                     this.transform.FindChild("ItemTips/ButtomInfo/UseItem/NeedLevelNum").GetComponent<Text>().text = _ItemInfo.ItemVO.level.ToString();
@@ -173,8 +174,8 @@ namespace Galletor.Hunter.View.Props
                     this.transform.FindChild("ItemTips/ButtomInfo/UseItem/InfoDetail").GetComponent<Text>().text = this._ItemInfo.ItemVO.desc;
                     SetDesc("ItemTips/ButtomInfo/UseItem/LimitText");
                     break;
-                case 3://材料界面
-                case 4://宝石
+                case (int)ItemType.Material://材料界面
+                case (int)ItemType.Gem://宝石
                     this.transform.FindChild("ItemTips/ButtomInfo/InfoDetail").gameObject.SetActive(true);
                     this.transform.FindChild("ItemTips/ButtomInfo/InfoDetail").GetComponent<Text>().text = this._ItemInfo.ItemVO.desc;
                     SetDesc("ItemTips/ButtomInfo/LimitText");
@@ -331,7 +332,7 @@ namespace Galletor.Hunter.View.Props
             switch (button)
             {
                 case PropsController.PropsButton.EquipBuy:
-                    if (_ItemInfo.ItemVO.type != 2)
+                    if (_ItemInfo.ItemVO.type != (int)ItemType.Equipment)
                     {
                         MLogger.Log("Type!=2");
                         return;
@@ -349,7 +350,7 @@ namespace Galletor.Hunter.View.Props
 
                     break;
                 case PropsController.PropsButton.Package:
-                    if (_ItemInfo.ItemVO.type != 2 && _ItemInfo.ItemVO.type != 5)
+                    if (_ItemInfo.ItemVO.type != (int)ItemType.Equipment && _ItemInfo.ItemVO.type != (int)ItemType.GodHead)
                     {
                         MLogger.Log("Type!=2");
                         return;
@@ -358,7 +359,7 @@ namespace Galletor.Hunter.View.Props
                     SetPropBtns(pack, BtnCanUse);
                     break;
                 case PropsController.PropsButton.AttrUser:
-                    if (_ItemInfo.ItemVO.type != 2)
+                    if (_ItemInfo.ItemVO.type != (int)ItemType.Equipment)
                     {
                         MLogger.Log("Type!=2");
                         return;

@@ -13,6 +13,7 @@ using Galletor.Hunter.Controller.Props;
 using Galletor.Hunter.Model.Package;
 using Galletor.Hunter.Controller.NewHand;
 using Galletor.Hunter.Config;
+using Galletor.Hunter.Controller.Package;
 
 namespace Galletor.Hunter.View.Shop
 {
@@ -95,7 +96,7 @@ namespace Galletor.Hunter.View.Shop
             }
             Icon.SetNativeSize();
             Text level = transform.FindChild("Icon/LevelText").GetComponent<Text>();
-            if (vo.type == 2)
+            if (vo.type == (int)ItemType.Equipment)
             {
                 level.text = string.Format("LV.{0}", vo.level);
             }else if(info!= null) 
@@ -235,7 +236,7 @@ namespace Galletor.Hunter.View.Shop
             data.itemId = info.item_id;
             data.num = info.count;
             PropsController.PropsButton buttonShow = PropsController.PropsButton.EquipBuy;
-            if (vo.type == 2)
+            if (vo.type == (int)ItemType.Equipment)
             {
                 buttonShow = PropsController.PropsButton.EquipBuy;
             }
@@ -258,7 +259,7 @@ namespace Galletor.Hunter.View.Shop
             data.itemId = ExcInfo.item_id;
             data.num = 1;
             PropsController.PropsButton buttonShow = PropsController.PropsButton.EquipBuy;
-            if (vo.type == 2)
+            if (vo.type == (int)ItemType.Equipment)
             {
                 buttonShow = PropsController.PropsButton.EquipBuy;
             }

@@ -5,6 +5,7 @@ using Galletor.Hunter.View.Dialog;
 using Galletor.Hunter.Framework.Common;
 using Galletor.Hunter.Framework.Language;
 using Galletor.Hunter.Manager;
+using Galletor.Hunter.Config;
 
 namespace Galletor.Hunter.View.Society
 {
@@ -29,13 +30,13 @@ namespace Galletor.Hunter.View.Society
             var sex = UserInfo.sex;
             switch (sex)
             {
-                case 1:
+                case (int)SocietyConfig.Sex.MAN:
                     ResPath = "icon/man_74";
                     break;
-                case 2:
+                case (int)SocietyConfig.Sex.WOMAN:
                     ResPath = "icon/woman_74";
                     break;
-                case 3:
+                case (int)SocietyConfig.Sex.BARBARIAN:
                     ResPath = "icon/barbarian_74";
                     break;
                 default:
