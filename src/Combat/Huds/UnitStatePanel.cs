@@ -56,11 +56,11 @@ namespace Galletor.Hunter.Combat.Huds
 				mNameLabel.text = properties.Name;
 				mNumISV.SetValue(properties.VipLevel.ToString(), ImgStrView.PivotType.Left);
 				string iconPath = string.Empty;
-				switch((int)properties.Sex)
+				switch(properties.Sex)
 				{
-				case 1: iconPath = "icon/man_74"; break;
-				case 2: iconPath = "icon/woman_74"; break;
-				case 3: iconPath = "icon/barbarian_74"; break;
+				case Sex.Male: iconPath = "icon/man_74"; break;
+				case Sex.Female: iconPath = "icon/woman_74"; break;
+				case Sex.Barbarian: iconPath = "icon/barbarian_74"; break;
 				default: iconPath = "icon/man_74"; break;
 				}
 				mPortraitImage.overrideSprite = Resources.Load(iconPath, typeof(Sprite)) as Sprite;
