@@ -142,8 +142,10 @@ namespace Hunter.Tests
                 Assert.Contains("hi Luna", line);
                 var reply = new JObject { ["UID"] = "20002", ["UName"] = "Luna", ["Content"] = "hello hunter" }; // as the client writes it (MsgJsonData)
                 toLuna.WriteLine(new JObject { ["type"] = "WhisperMessageRequest", ["ToUserId"] = (string)game.Server.Player["user"]["uid"], ["Content"] = reply.ToString(Formatting.None) }.ToString(Formatting.None));
-                game.Do("wait 1");
-                string whisper = game.Dump(View + "Txt_Content");
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                string whisper;
+                do { game.Do("wait 1"); whisper = game.Dump(View + "Txt_Content"); } // the reply comes over the socket, in real time
+                while (!whisper.Contains("hello hunter") && clock.ElapsedMilliseconds < 5000);
                 Assert.Contains("Txt_Content Text \"hi Luna\"", whisper);
                 Assert.Contains("Txt_Name Text \"Luna\"", whisper);
                 Assert.Contains("Txt_Content Text \"hello hunter\"", whisper);
