@@ -472,8 +472,8 @@ namespace Hunter.Tests
                 Assert.Contains("CreateTeamBtn", game.Dump(manor + "TeamListGO"));
                 Assert.Equal(new[] { 20001 }, game.Server.Player["manor"]["teams"][0]["members"].Select(m => (int)m)); // out of the team
                 game.Do("click " + manor + "TeamListGO/CreateTeamBtn"); game.Do("wait 1");
-                game.Do("type " + Dialogs + "AbattoirTeamCreateDialog/Input_Power 1000");
-                game.Do("click " + Dialogs + "AbattoirTeamCreateDialog/Btn_Create"); game.Do("wait 1");
+                game.Do("type " + Dialogs + "ManorTeamCreateDialog/Input_Power 1000");
+                game.Do("click " + Dialogs + "ManorTeamCreateDialog/Btn_Create"); game.Do("wait 1");
                 team = game.Dump(manor + "MyTeamGO");
                 Assert.Contains("StartBattleBtn Button", team);
                 Assert.Contains("SociatyInfoText Text \"[Iron Wolves]会长\"", team);

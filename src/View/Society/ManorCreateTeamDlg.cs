@@ -35,10 +35,10 @@ namespace Galletor.Hunter.View.Society
                 Singleton<LanguageSystem>.Instance.getText("SenceCopyTeamItem", "pwdTips");
         }
 
-        public static AbattoirCreateTeamDlg Create()
+        public static ManorCreateTeamDlg Create()
         {
-            MonoView.CreateViewRequest<AbattoirCreateTeamDlg> vr = MonoView.Create<AbattoirCreateTeamDlg>();
-            AbattoirCreateTeamDlg dlg = vr.View;
+            MonoView.CreateViewRequest<ManorCreateTeamDlg> vr = MonoView.Create<ManorCreateTeamDlg>();
+            ManorCreateTeamDlg dlg = vr.View;
             return dlg;
         }
     }
