@@ -240,7 +240,7 @@ namespace Hunter.Tests
                 game.Do("wait 3");
                 Assert.Equal("[102,301]", ListAt(game, "user.skills"));
                 Assert.Equal(8, (int)game.Server.Player["user"]["spoints"]);
-                Assert.Equal(9900, (int)game.Server.Player["user"]["gold"]);
+                Assert.Equal(9800, (int)game.Server.Player["user"]["gold"]); // the price shown
                 screen = game.Dump(Martial);
                 var left = System.Text.RegularExpressions.Regex.Match(screen, "LastPointText#2 Text \"8 \\((\\d\\d):(\\d\\d)\\)\""); // the max less the 2, and the next point's countdown
                 Assert.True(left.Success, screen);
@@ -288,7 +288,7 @@ namespace Hunter.Tests
         {
             using (var game = new GameSession())
             {
-                game.Server.Player["user"]["gold"] = 50; // the level costs 100
+                game.Server.Player["user"]["gold"] = 150; // the price shown is level 2's 200, level 1's row says 100
                 game.EnterMainScreen();
                 game.Do("click " + Hud + "Bottom/MartialBtn");
                 game.Do("wait 2");
@@ -296,7 +296,7 @@ namespace Hunter.Tests
                 game.Do("wait 2");
                 Assert.Contains("主宰没钱不好办事啊！", game.Dump("M6Main/Canvas/DialogLayer/ConfirmDialog"));
                 Assert.Equal("[101,301]", ListAt(game, "user.skills"));
-                Assert.Equal(50, (int)game.Server.Player["user"]["gold"]);
+                Assert.Equal(150, (int)game.Server.Player["user"]["gold"]);
             }
         }
 

@@ -303,7 +303,7 @@ namespace Galletor.Hunter.Controller.Martial
 			AudioManager.Instance.PlayClick ();
 			SkillVO chooseSkill = BringSkillList.transform.GetChild (chooseBringSkill).GetComponent<MartialItem> ().SkillInfo;
 			SkillVO nextSkillVO = Singleton<StaticHttpData>.Instance.GetSkill (chooseSkill.next_id);
-			if (chooseSkill.levelup_gold > Singleton<UserModel>.Instance.Gold) { // 升级需要的金币
+			if (nextSkillVO.levelup_gold > Singleton<UserModel>.Instance.Gold) { // 升级需要的金币
 				AudioManager.Instance.PlayError ();
 				DialogSystem.Instance.ShowConfirmDialog ("主宰没钱不好办事啊！");
 				return;
