@@ -34,9 +34,12 @@ namespace Galletor.Hunter.View.Adventure
 			foreach (ButtonExt btn in Btn_Answers) {
 				btn.onClickExt+=OnAnswerClick;
 			}
-			_model.ChangedEvent+=delegate {
-				UpdateView();
-			};
+			_model.ChangedEvent+=UpdateView;
+		}
+
+		void OnDestroy ()
+		{
+			_model.ChangedEvent-=UpdateView;
 		}
 
 		public void UpdateView(){
