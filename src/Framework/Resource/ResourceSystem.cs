@@ -333,7 +333,7 @@ namespace Galletor.Hunter.Framework.Resource
 
                 #endregion
             }
-            if (!needUpdate)
+            if (!needUpdate && Status != ResourceStatus.Failed)
             {
                 Status = ResourceStatus.Unchecked;
             }
