@@ -133,6 +133,7 @@ namespace Hunter.Tests
                 toLuna.WriteLine(new JObject { ["type"] = "LoginRequest", ["UserId"] = "20002", ["Nickname"] = "Luna" }.ToString(Formatting.None));
 
                 game.Do("click " + Hud + "HUDTopBtns/TopGrid/FriendsBtn"); game.Do("wait 2");
+                Assert.Contains("LastLoginText Text \"上次登录：2023年11月", game.Dump("M6Main/Canvas/SceneLayer/SocialView/BottomGO")); // loginct 1700000000
                 game.Do("click M6Main/Canvas/SceneLayer/SocialView/BottomGO/FriendsView(Clone)/FriendGrid/FriendDetail(Clone)/PrivateChatButton"); game.Do("wait 1");
                 Assert.Contains("Txt_ChatTitle Text \"Luna\"", game.Dump(View + "Txt_ChatTitle"));
                 game.Do("type " + View + "Input_Chat hi Luna");

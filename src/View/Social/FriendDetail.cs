@@ -71,7 +71,7 @@ namespace Galletor.Hunter.View.Social
             Int64 loginTicks = Int64.Parse(string.Concat(info["loginct"],"0000000"));
             TimeSpan toNow = new TimeSpan(loginTicks);
             DateTime targetDt = start.Add(toNow);
-            LastLoginText.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("FriendDetail", "BattleText", targetDt.Year,targetDt.Month,targetDt.Day);
+            LastLoginText.text = Singleton<LanguageSystem>.Instance.getReplaceTxt("FriendDetail", "LastLoginText", targetDt.Year,targetDt.Month,targetDt.Day);
             
         }
 
