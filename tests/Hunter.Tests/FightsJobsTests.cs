@@ -159,23 +159,10 @@ namespace Hunter.Tests
                 game.Do("click " + view + "/AbattoirCreateBtn");
                 game.Do("click " + Dialogs + "/AbattoirTeamCreateDialog/Btn_Create");
                 game.Do("click " + view + "/Btn_StartBattle"); // the server whispers "start find" (309) to the team
-                Assert.Contains("TopName\n      name Text \"屠宰场\"", until(game, "AbattoirMatchDialog"));
+                Assert.Contains("TopName\n      name Text \"屠宰场\"", game.Until(Dialogs, "AbattoirMatchDialog"));
                 System.Threading.Thread.Sleep(2500); // a match found two seconds later: the fight (311), its teams shown before the playback
-                Assert.Contains("NameText Text \"Demon King\"", until(game, "AbattoirBattleDlg"));
+                Assert.Contains("NameText Text \"Demon King\"", game.Until(Dialogs, "AbattoirBattleDlg"));
             }
-        }
-
-        /// <summary>The dialogs once one named so shows (a chat message is read in a frame after it arrives).</summary>
-        private static string until(GameSession game, string dialog)
-        {
-            string dialogs = game.Dump(Dialogs);
-            for (int i = 0; i < 100 && !dialogs.Contains(dialog); i++)
-            {
-                System.Threading.Thread.Sleep(20);
-                game.Do("frames 1");
-                dialogs = game.Dump(Dialogs);
-            }
-            return dialogs;
         }
 
         [Fact]

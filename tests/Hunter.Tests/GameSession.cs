@@ -73,6 +73,19 @@ namespace Hunter.Tests
             return Player.Command(path == null ? "dump" : "dump " + path);
         }
 
+        /// <summary>The screen under path once it shows text, at most 2 s of real time (a chat message is read in a frame after it arrives).</summary>
+        public string Until(string path, string text)
+        {
+            string screen = Dump(path);
+            for (int i = 0; i < 100 && !screen.Contains(text); i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                Do("frames 1");
+                screen = Dump(path);
+            }
+            return screen;
+        }
+
         /// <summary>Account and password typed on the login screen, then "enter game".</summary>
         public void LogIn(string account, string password)
         {

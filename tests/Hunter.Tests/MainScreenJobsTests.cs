@@ -143,10 +143,7 @@ namespace Hunter.Tests
                 Assert.Contains("hi Luna", line);
                 var reply = new JObject { ["UID"] = "20002", ["UName"] = "Luna", ["Content"] = "hello hunter" }; // as the client writes it (MsgJsonData)
                 toLuna.WriteLine(new JObject { ["type"] = "WhisperMessageRequest", ["ToUserId"] = (string)game.Server.Player["user"]["uid"], ["Content"] = reply.ToString(Formatting.None) }.ToString(Formatting.None));
-                var clock = System.Diagnostics.Stopwatch.StartNew();
-                string whisper;
-                do { game.Do("wait 1"); whisper = game.Dump(View + "Txt_Content"); } // the reply comes over the socket, in real time
-                while (!whisper.Contains("hello hunter") && clock.ElapsedMilliseconds < 5000);
+                string whisper = game.Until(View + "Txt_Content", "hello hunter"); // the reply comes over the socket, in real time
                 Assert.Contains("Txt_Content Text \"hi Luna\"", whisper);
                 Assert.Contains("Txt_Name Text \"Luna\"", whisper);
                 Assert.Contains("Txt_Content Text \"hello hunter\"", whisper);
@@ -154,7 +151,7 @@ namespace Hunter.Tests
                 game.Do("click " + View + "Btn_World"); game.Do("wait 1");
                 game.Do("type " + View + "Input_Chat hello all");
                 game.Do("click " + View + "Btn_Send"); game.Do("wait 1");
-                string world = game.Dump(View + "Txt_Content");
+                string world = game.Until(View + "Txt_Content", "hello all"); // sent back over the socket, in real time
                 Assert.Single(System.Text.RegularExpressions.Regex.Matches(world, "Txt_Content Text \"hello all\""));
                 Assert.Single(System.Text.RegularExpressions.Regex.Matches(world, "Txt_Content Text \"welcome, hunters\"")); // the channel's history, once
                 Assert.DoesNotContain("hello hunter", world);
